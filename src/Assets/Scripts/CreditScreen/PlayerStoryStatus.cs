@@ -1,0 +1,7 @@
+using UnityEngine;
+using VikingChallenge.Storyline;
+
+namespace StoryStatusUpdate
+{
+    public enum VikingPossessionState { Possessed, FreeRunning, NotOnScene }
+}

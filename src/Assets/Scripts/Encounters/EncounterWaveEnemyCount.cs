@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class EncounterWaveEnemyCount
+{
+    public string Name;
+    public int Count;
+}

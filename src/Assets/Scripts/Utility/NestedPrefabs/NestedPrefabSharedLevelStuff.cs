@@ -1,0 +1,7 @@
+using UnityEngine;
+using Fenlemex;
+
+public class NestedPrefabSharedLevelStuff : NestedPrefab
+{
+
+}

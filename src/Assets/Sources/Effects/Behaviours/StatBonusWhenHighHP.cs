@@ -1,0 +1,19 @@
+using UnityEngine;
+
+
+/// <summary>
+/// This checks the conditions every frame, if the actor is not current Active it s as if the condition was not met
+/// it is possible for this to not do anything
+/// </summary>
+public class StatBonusWhenHighHP : StatBonus
+{
+    public float HPThreshold = 0.2f;
+
+    public override bool AreConditionsMet(ActorBrain actor, StatEffectArgs args = null)
+    {
+
+        return  actor.IsAlive() && actor.LifeBrain.hp > actor.LifeBrain.maxHp * HPThreshold;
+    }
+
+
+}

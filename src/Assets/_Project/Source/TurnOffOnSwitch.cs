@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TurnOffOnSwitch : MonoBehaviour 
+{
+    void Start () 
+    {
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WorldJumpRegisterGround : MonoBehaviour
+{
+    public MeshRenderer Renderer;
+
+    private void OnEnable()
+    {
+        WorldJumpManager.I.RegisterGroundRenderer(Renderer);
+    }
+}

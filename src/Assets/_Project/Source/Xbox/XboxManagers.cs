@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class XboxManagers : MonoBehaviour
+{
+    public TextAsset xo_manifest;
+}

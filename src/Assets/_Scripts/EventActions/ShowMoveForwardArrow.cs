@@ -1,0 +1,7 @@
+public class ShowMoveForwardArrow : EventAction
+{
+    protected override void Act(EventActionArgs args = null)
+    {
+        UIGod.I.MoveForwardArrow.SetActive(true);
+    }
+}

@@ -1,0 +1,10 @@
+public class TargetIsBurningCondition : GenericEffectCondition
+{
+    public override bool IsConditionMet(ActorBrain sender, ActorBrain target, EffectDefinition effect)
+    {
+        if (target == null)
+            return false;
+
+        return target.IsAffectedBy(EffectType.Fire);
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Rewired.Integration.BehaviorDesigner {
+    
+    [global::BehaviorDesigner.Runtime.Tasks.TaskCategory("Rewired/Player/Input")]
+    [global::BehaviorDesigner.Runtime.Tasks.TaskName("Player Compare Axis Raw Prev")]
+    [global::BehaviorDesigner.Runtime.Tasks.TaskDescription("Evaluates the the previous raw axis value of an Action.")]
+    [global::BehaviorDesigner.Runtime.Tasks.TaskIcon("Assets/Rewired/Integration/BehaviorDesigner/icon.png")]
+    public class RewiredPlayerCompareAxisRawPrev : RewiredPlayerActionCompareFloatBDConditional {
+
+        public RewiredPlayerCompareAxisRawPrev() {
+        }
+
+        protected override global::BehaviorDesigner.Runtime.Tasks.TaskStatus DoUpdate() {
+            return Compare(this.Player.GetAxisRawPrev(actionName.Value));
+        }
+    }
+}

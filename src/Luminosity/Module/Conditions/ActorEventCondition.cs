@@ -1,0 +1,4 @@
+public class ActorEventCondition : EventHubCondition<ActorBrain, ActorEventsArgs, ActorEvents>
+{
+
+}

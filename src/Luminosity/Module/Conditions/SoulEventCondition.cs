@@ -1,0 +1,3 @@
+public class SoulEventCondition : EventHubCondition<VikingSoul, SoulEventArgs, SoulEvents>
+{
+}

@@ -1,0 +1,4 @@
+public class ValkyrieEventCondition : EventHubCondition<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>
+{
+    
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public class ActivateObjectOnSoulEvent : ActivateObjectOnEvent<VikingSoul, SoulEventArgs, SoulEvents>{}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public class ActivateObjectOnValkyrieEvent: ActivateObjectOnEvent<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>{}

@@ -1,0 +1,29 @@
+using Apex.Steering;
+using UnityEngine;
+using Apex.Steering.Components;
+
+public class JarlBrain : VikingBrain
+{
+	public JarlBrain()
+	{
+	}
+
+
+    protected override void Start()
+    {
+        base.Start();
+    }
+
+	protected override void GoBerserk ()
+	{
+		base.GoBerserk ();
+		var humanSpeedComponent = GetComponent<HumanoidSpeedComponent>();
+		humanSpeedComponent.Run();
+		_targetOffset = new Vector3(-1f, 0f, 0f);
+	}
+	
+	protected override void UpdateBerserkState()
+	{
+		base.UpdateBerserkState();
+	}
+}

@@ -1,0 +1,4 @@
+public class SimpleContainer<T>
+{
+    public T Value;
+}

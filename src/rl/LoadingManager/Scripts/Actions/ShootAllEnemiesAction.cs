@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ShootAllEnemiesAction : MonoBehaviour
+{
+
+	void Start ()
+	{
+		
+	}
+	
+	void Update ()
+	{
+		
+	}
+}

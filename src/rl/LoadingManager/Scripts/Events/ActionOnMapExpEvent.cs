@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ActionOnMapExpEvent : ActionOnEvent<MapExpSlider, GloryBarEventArgs, GloryBarEvents>
+{
+}

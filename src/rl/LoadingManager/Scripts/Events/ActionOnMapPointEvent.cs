@@ -1,0 +1,6 @@
+using UnityEngine;
+using RogulikeMap;
+
+public class ActionOnMapPointEvent : ActionOnEvent<MapPoint, MapPointEventsArgs, MapPointEvents>
+{
+}

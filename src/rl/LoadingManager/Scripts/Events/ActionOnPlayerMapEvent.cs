@@ -1,0 +1,6 @@
+using UnityEngine;
+using RogulikeMap;
+
+public class ActionOnPlayerMapEvent : ActionOnEvent<MapPlayerManager, PlayerMapEventsArgs, PlayerMapEvents>
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using RogulikeMap;
+using TMPro;
+
+public class ActionOnRewiredButtonEvent : ActionOnEvent<RewiredButton, RewiredButtonEventsArgs, RewiredButtonEvents>
+{
+}
