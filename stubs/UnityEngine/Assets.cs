@@ -1,0 +1,82 @@
+// Stand-in for Unity's asset types (Material, Shader, Texture, Sprite, Mesh, AudioClip, Font) and Renderer: plain state, no drawing.
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+        public static int PropertyToID(string name) { return name.GetHashCode(); }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public int renderQueue;
+        readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
+        public void SetFloat(string prop, float value) { props[prop] = value; }
+        public float GetFloat(string prop) { return props.TryGetValue(prop, out var v) && v is float f ? f : 0f; }
+        public void SetColor(string prop, Color value) { if (prop == "_Color") color = value; props[prop] = value; }
+        public Color GetColor(string prop) { return prop == "_Color" ? color : props.TryGetValue(prop, out var v) && v is Color c ? c : default(Color); }
+        public void SetInt(string prop, int value) { props[prop] = value; }
+        public int GetInt(string prop) { return props.TryGetValue(prop, out var v) && v is int i ? i : 0; }
+        public void SetTexture(string prop, Texture value) { props[prop] = value; }
+        public Texture GetTexture(string prop) { return props.TryGetValue(prop, out var v) ? v as Texture : null; }
+        public void SetVector(string prop, Vector4 value) { props[prop] = value; }
+        public bool HasProperty(string prop) { return props.ContainsKey(prop) || prop == "_Color"; }
+        public void EnableKeyword(string keyword) { props["#" + keyword] = true; }
+        public void DisableKeyword(string keyword) { props.Remove("#" + keyword); }
+        public bool IsKeywordEnabled(string keyword) { return props.ContainsKey("#" + keyword); }
+    }
+
+    public class Texture : Object { public int width, height; }
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+        public Vector2 pivot;
+        public float pixelsPerUnit = 100f;
+        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+        }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds;
+    }
+
+    public class AudioClip : Object { public float length; public int frequency = 44100, channels = 1; }
+    public class Font : Object { }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        public Material[] sharedMaterials = new Material[0];
+        public int sortingOrder, sortingLayerID;
+        public string sortingLayerName = "Default";
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+        public Material material
+        {
+            get { if (sharedMaterial != null && !sharedMaterial.name.EndsWith(" (Instance)")) sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" }; return sharedMaterial; }
+            set { sharedMaterial = value; }
+        }
+        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+    }
+    public class MeshRenderer : Renderer { }
+    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
+}
