@@ -43,11 +43,11 @@ namespace UnityEngine
             deferAwake = 0; fixedAccumulator = 0;
             Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.realtimeSinceStartup = Time.fixedTime = 0;
             Time.timeScale = 1; Time.frameCount = 0; Time.deltaTime = Time.unscaledDeltaTime = 0;
-            SceneManager.ResetScenes();
+            SceneManager.ResetScenes(true);
             Physics.Reset();
         }
 
-        static Host() { SceneManager.ResetScenes(); }
+        static Host() { SceneManager.GetActiveScene(); }
 
         /// <summary>Creates objects without running their Awake/OnEnable until the action returns, as a scene or prefab is loaded.</summary>
         public static void Build(Action build)
@@ -249,6 +249,8 @@ namespace UnityEngine
             Call("Update");
             RunCoroutines(false);
             Call("LateUpdate");
+            GUI.Labels.Clear();
+            Call("OnGUI");
             RunCoroutines(true);
 
             foreach (var p in destroyQueue.Where(p => p.Value <= Time.time).ToList())

@@ -73,10 +73,12 @@ namespace UnityEngine.SceneManagement
             builders.Add(new KeyValuePair<string, Action>(name, builder));
         }
 
-        internal static void ResetScenes()
+        static SceneManager() { ResetScenes(false); }
+
+        internal static void ResetScenes(bool clearEvents)
         {
             loaded.Clear(); operations.Clear();
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            if (clearEvents) { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
             active = new SceneData { name = "Boot", buildIndex = -1, handle = ++handles, loaded = true };
             loaded.Add(active);
             Host.DontDestroyScene = new Scene { data = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = ++handles, loaded = true } };
