@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.TextCore: a font's face metrics (TMP_FontAsset.faceInfo); src only names the namespace.
+namespace UnityEngine.TextCore
+{
+    public struct FaceInfo
+    {
+        public string familyName;
+        public int pointSize;
+        public float lineHeight;
+    }
+}
