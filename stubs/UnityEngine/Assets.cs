@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types (Material, Shader, Texture, Sprite, Mesh, AudioClip, Font) and Renderer: plain state, no drawing.
+// Stand-in for Unity's asset types (Material, Shader, Texture, Sprite, Mesh, AudioClip, Font) and Renderer: plain state, no drawing; visibility from the cameras.
 namespace UnityEngine
 {
     public class Shader : Object
@@ -42,12 +42,22 @@ namespace UnityEngine
     {
         public Texture2D texture;
         public Rect rect;
+        /// <summary>In pixels from the rect's lower-left corner, as Unity reports it.</summary>
         public Vector2 pivot;
         public float pixelsPerUnit = 100f;
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
+        /// <summary>Local bounds in world units, centred so that the pivot sits at the origin.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var center = new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0);
+                return new Bounds(center, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+            }
+        }
+        /// <summary>pivot is normalized (0..1) here, as in Unity's Sprite.Create.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
         }
     }
 
@@ -59,7 +69,7 @@ namespace UnityEngine
     }
 
     public class AudioClip : Object { public float length; public int frequency = 44100, channels = 1; }
-    public class Font : Object { }
+    public class Font : Object { public Material material; }
 
     public class Renderer : Component
     {
@@ -68,8 +78,9 @@ namespace UnityEngine
         public Material[] sharedMaterials = new Material[0];
         public int sortingOrder, sortingLayerID;
         public string sortingLayerName = "Default";
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
+        /// <summary>Whether an enabled camera whose culling mask holds this layer has the bounds in its view.</summary>
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Camera.AnySees(bounds, gameObject.layer); } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
         public Material material
         {
             get { if (sharedMaterial != null && !sharedMaterial.name.EndsWith(" (Instance)")) sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" }; return sharedMaterial; }
@@ -77,6 +88,21 @@ namespace UnityEngine
         }
         public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
     }
-    public class MeshRenderer : Renderer { }
+    public class MeshRenderer : Renderer
+    {
+        /// <summary>The filter's mesh bounds moved into the world (scaled, not rotated); a unit box without a mesh.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                var filter = GetComponent<MeshFilter>();
+                var mesh = filter != null ? (filter.sharedMesh ?? filter.mesh) : null;
+                if (mesh == null) return base.bounds;
+                var s = transform.lossyScale;
+                var size = Vector3.Scale(mesh.bounds.size, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(transform.TransformPoint(mesh.bounds.center), size);
+            }
+        }
+    }
     public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
 }
