@@ -494,7 +494,7 @@ public class Valkyrie : MonoBehaviour, IHaveEventHub<Valkyrie, EventHubArgument<
             return false;
         }
 
-        if (enemy.IsSpecial != SpecialEnemy.NOT)
+        if (enemy.IsSpecial != SpecialType.Normal)
         {
             return false;
         }

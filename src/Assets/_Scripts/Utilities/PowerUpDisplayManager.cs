@@ -79,7 +79,7 @@ public class PowerUpDisplayManager : MonoBehaviour
         {
             MakeSpecialEnemy(e.specialSkillsIcons);
         } 
-        else if ( e.IsSpecial == SpecialType.None )
+        else if ( e.IsSpecial == SpecialType.Normal )
         {
             Hide();
             for (int i = 0; i < icons.Length; i++)

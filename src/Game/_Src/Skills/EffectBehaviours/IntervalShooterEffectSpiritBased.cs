@@ -99,6 +99,6 @@ public class IntervalShooterEffectSpiritBased : EffectBehaviour
 
 		projectileObject.transform.position = actor.Transform.position + pociskB.StartingOffset;
 
-		pociskB.Shoot(direction * pociskB.ammoSpeed);
+		pociskB.Shoot(direction * pociskB.ammoSpeed, 1);
 	}
 }

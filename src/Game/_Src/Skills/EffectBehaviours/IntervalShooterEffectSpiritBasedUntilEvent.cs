@@ -123,6 +123,6 @@ public class IntervalShooterEffectSpiritBasedUntilEvent : EffectBehaviour
 
 		projectileObject.transform.position = actor.Transform.position + pociskB.StartingOffset;
 
-		pociskB.Shoot(direction * pociskB.ammoSpeed);
+		pociskB.Shoot(direction * pociskB.ammoSpeed, 1);
 	}
 }

@@ -54,6 +54,6 @@ public class ShooterEffectSpiritBased : EffectBehaviour
 
 		projectileObject.transform.position = actor.Transform.position + pociskB.StartingOffset;
 
-		pociskB.Shoot(direction * pociskB.ammoSpeed);
+		pociskB.Shoot(direction * pociskB.ammoSpeed, 1);
 	}
 }
