@@ -1,6 +1,5 @@
 // Stand-in for ProCamera2D (Com.LuisPedroFonseca.ProCamera2D): a 2D camera that moves to the weighted mid-point of its targets each LateUpdate, kept inside its numeric boundaries.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
@@ -135,30 +134,13 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             transform.position = position;
         }
 
-        /// <summary>Reads the Camera on this object by reflection (the Camera type belongs to the engine stand-in); a 16:9 view of size 5 when there is none.</summary>
+        /// <summary>The view of the Camera on this object; a 16:9 view of size 5 when there is none.</summary>
         void UpdateScreenSize()
         {
-            float size = 5f, aspect = Screen.height > 0 ? (float)Screen.width / Screen.height : 16f / 9f;
-            foreach (var c in GetComponents<Component>())
-            {
-                var type = c.GetType();
-                if (type.FullName != "UnityEngine.Camera") continue;
-                size = ReadFloat(c, "orthographicSize", size);
-                aspect = ReadFloat(c, "aspect", aspect);
-                break;
-            }
+            var cam = GetComponent<Camera>();
+            float size = cam != null ? cam.orthographicSize : 5f;
+            float aspect = cam != null ? cam.aspect : Screen.height > 0 ? (float)Screen.width / Screen.height : 16f / 9f;
             ScreenSizeInWorldCoordinates = new Vector2(2f * size * aspect, 2f * size);
-        }
-
-        static float ReadFloat(object owner, string member, float fallback)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
-            var type = owner.GetType();
-            var field = type.GetField(member, flags);
-            if (field != null && field.FieldType == typeof(float)) return (float)field.GetValue(owner);
-            var property = type.GetProperty(member, flags);
-            if (property != null && property.PropertyType == typeof(float)) return (float)property.GetValue(owner);
-            return fallback;
         }
     }
 }
