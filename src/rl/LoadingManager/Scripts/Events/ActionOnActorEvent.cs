@@ -10,7 +10,7 @@ public class ActionOnActorEvent : ActionOnEvent<ActorBrain, ActorEventsArgs, Act
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnActorEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnActorEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

@@ -19,7 +19,7 @@ public class ActionOnActorEventWithCooldown : ActionOnEvent<ActorBrain, ActorEve
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnActorEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnActorEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

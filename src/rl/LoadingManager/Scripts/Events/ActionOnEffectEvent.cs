@@ -10,7 +10,7 @@ public class ActionOnEffectEvent : ActionOnEvent<EffectBehaviour, EventHubArgume
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnEffectEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnEffectEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

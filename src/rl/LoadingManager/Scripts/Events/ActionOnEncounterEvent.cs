@@ -11,7 +11,7 @@ public class ActionOnEncounterEvent : ActionOnEvent<Encounter, IEventHubArgument
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnEncounterEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnEncounterEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

@@ -10,7 +10,7 @@ public class ActionOnEncounterUIEvent : ActionOnEvent<EncounterUI, IEventHubArgu
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnEncounterUIEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnEncounterUIEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

@@ -10,7 +10,7 @@ public class ActionOnGameStateWatchmenEvent : ActionOnEvent<GameStateWatchman, E
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnGameStateWatchmenEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnGameStateWatchmenEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

@@ -10,7 +10,7 @@ public class ActionOnInteractiveElementEvent : ActionOnEvent<InteractiveElement,
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnInteractiveElementEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnInteractiveElementEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

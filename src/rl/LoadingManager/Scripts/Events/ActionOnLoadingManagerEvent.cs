@@ -10,7 +10,7 @@ public class ActionOnLoadingManagerEvent : ActionOnEvent<LoadingManagerEventHub,
 
 			if( a == null )
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnLoadingManagerEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnLoadingManagerEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

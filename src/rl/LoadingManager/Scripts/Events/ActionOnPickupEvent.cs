@@ -10,7 +10,7 @@ public class ActionOnPickupEvent : ActionOnEvent<PickupBehaviour, IEventHubArgum
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnPickupEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnPickupEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 

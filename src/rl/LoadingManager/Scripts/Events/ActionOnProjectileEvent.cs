@@ -10,7 +10,7 @@ public class ActionOnProjectileEvent : ActionOnEvent<pociskBrain, ProjectileEven
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat("Action is null in ActionOnProjectileEvent: {0}.", gameObject.name);
+				Debug.LogErrorFormat("Action is null in ActionOnProjectileEvent: {0}.", this.gameObject.name);
 				continue;
 			}
 

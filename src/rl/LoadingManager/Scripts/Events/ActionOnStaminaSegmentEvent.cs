@@ -10,7 +10,7 @@ public class ActionOnStaminaSegmentEvent : ActionOnEvent<StaminaSegment, EventHu
 
 			if(a == null)
 			{
-				Debug.LogErrorFormat( "Action is null in ActionOnStaminaSegmentEvent: {0}.", gameObject.name );
+				Debug.LogErrorFormat( "Action is null in ActionOnStaminaSegmentEvent: {0}.", this.gameObject.name );
 				continue;
 			}
 
