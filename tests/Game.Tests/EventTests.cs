@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -45,6 +46,39 @@ public class EventTests
 
         Host.Run(10f);
         Assert.Equal(3f, onGo.transform.position.x);
+    }
+
+    [Fact]
+    public void SpineAnimationEventsDrivePresentation()
+    {
+        Host.Reset();
+        SkeletonAnimation skeleton = null;
+        Animator animator = null;
+        Host.Build(() =>
+        {
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.AddAnimation("attack", 1f, (0.5f, "swing"));
+            skeleton = Child<SkeletonAnimation>(null, "Viking");
+            skeleton.skeletonDataAsset = data;
+            animator = Child<Animator>(skeleton.gameObject, "Trail");
+            var controller = new RuntimeAnimatorController { defaultState = "Idle" };
+            controller.states.Add(new RuntimeAnimatorController.State { name = "Idle" });
+            controller.states.Add(new RuntimeAnimatorController.State { name = "Slash" });
+            animator.runtimeAnimatorController = controller;
+            var toAnimator = Child<UnityAnimationOnSpineEvent>(skeleton.gameObject, "OnSwing");
+            toAnimator.Skeleton = skeleton;
+            toAnimator.EventName = "swing";
+            toAnimator.Animator = animator;
+            toAnimator.AnimatorBlockToPlay = "Slash";
+        });
+        Host.Step();
+
+        skeleton.state.SetAnimation(0, "attack", false);
+        Host.Run(0.3f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+
+        Host.Run(0.4f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Slash"));
     }
 
     [Fact]
