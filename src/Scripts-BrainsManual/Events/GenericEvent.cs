@@ -34,6 +34,11 @@ public class GenericEventBase<THandler> where THandler : class
         get { return _handlers.Count + _oneTimeHandlers.Count; }
     }
 
+    public int SubscribersCount
+    {
+        get { return Count; }
+    }
+
     protected void Raise(Action<THandler> call)
     {
         var handlers = _handlers.ToArray();
