@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
 
 /// <summary>The extension methods the game's files call on enums, collections and components.</summary>
 public static class Extensions
@@ -9,5 +13,95 @@ public static class Extensions
         long v = Convert.ToInt64(value);
         long f = Convert.ToInt64(flag);
         return (v & f) != 0;
+    }
+
+    public static T RandomElement<T>(this IList<T> list)
+    {
+        if (list == null || list.Count == 0)
+        {
+            return default(T);
+        }
+        return list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    /// <summary>Fisher-Yates shuffle in place.</summary>
+    public static void Shuffle<T>(this IList<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T tmp = list[i];
+            list[i] = list[j];
+            list[j] = tmp;
+        }
+    }
+
+    public static LinkedListNode<T> NextOrFirst<T>(this LinkedListNode<T> node)
+    {
+        return node.Next ?? node.List.First;
+    }
+
+    /// <summary>The element with the greatest value; elements valued null are skipped.</summary>
+    public static T MaxElement<T>(this IEnumerable<T> source, Func<T, float?> value)
+    {
+        T best = default(T);
+        float? bestValue = null;
+        foreach (var item in source)
+        {
+            float? v = value(item);
+            if (v.HasValue && (!bestValue.HasValue || v.Value > bestValue.Value))
+            {
+                best = item;
+                bestValue = v;
+            }
+        }
+        return best;
+    }
+
+    /// <summary>Picks an item by weight.</summary>
+    public static T GetRandomByChance<T, TItem>(this IList<T> list) where T : IChance<TItem>
+    {
+        float total = 0;
+        for (int i = 0; i < list.Count; i++)
+        {
+            total += Mathf.Max(0, list[i].Chance);
+        }
+        float roll = UnityEngine.Random.Range(0f, total);
+        for (int i = 0; i < list.Count; i++)
+        {
+            roll -= Mathf.Max(0, list[i].Chance);
+            if (roll <= 0)
+            {
+                return list[i];
+            }
+        }
+        return list.Count > 0 ? list[list.Count - 1] : default(T);
+    }
+
+    public static IChance<TItem> GetRandomByChance<TItem>(this IEnumerable<IChance<TItem>> source)
+    {
+        return new List<IChance<TItem>>(source).GetRandomByChance<IChance<TItem>, TItem>();
+    }
+
+    public static Coroutine StartCoroutineEx(this MonoBehaviour owner, IEnumerator routine, ref CoroutineController controller)
+    {
+        controller = new CoroutineController(routine);
+        controller.StartCoroutine(owner);
+        return controller.Coroutine;
+    }
+
+    /// <summary>The transform's path from the root, for log messages.</summary>
+    public static string GetHierarchyForDebug(this Transform transform)
+    {
+        if (transform == null)
+        {
+            return "<null>";
+        }
+        var sb = new StringBuilder(transform.name);
+        for (var t = transform.parent; t != null; t = t.parent)
+        {
+            sb.Insert(0, t.name + "/");
+        }
+        return sb.ToString();
     }
 }

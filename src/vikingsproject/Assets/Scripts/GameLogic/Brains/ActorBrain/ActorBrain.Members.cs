@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Spine;
+using Spine.Unity;
+using Apex.Units;
+
+public enum spine_track
+{
+    TRACK_WALK = 0,
+    TRACK_ATTACK = 1,
+    TRACK_WOUND = 2,
+    TRACK_EFFECTS = 3,
+}
+
+/// <summary>A timed state of an actor (stopped, slowed, pushed by a combo, lost control).</summary>
+public interface IEffectCounter
+{
+    bool IsInEffect { get; }
+
+    float TimeLeft { get; }
+}
+
+/// <summary>A countdown that is in effect while time is left.</summary>
+public class EffectCounter : IEffectCounter
+{
+    public float TimeLeft { get; set; }
+    public float Value;
+
+    public bool IsInEffect { get { return TimeLeft > 0; } }
+
+    public void Start(float duration, float value = 1f)
+    {
+        TimeLeft = Mathf.Max(TimeLeft, duration);
+        Value = value;
+    }
+
+    public void Update(float deltaTime)
+    {
+        if (TimeLeft > 0)
+        {
+            TimeLeft -= deltaTime;
+        }
+    }
+
+    public void Stop()
+    {
+        TimeLeft = 0;
+    }
+
+    public void Return()
+    {
+        Stop();
+        Value = 0;
+    }
+}
+
+public partial class ActorBrain
+{
+    #region Inspector (animations, materials, movement)
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string ForwardWalkAnimation;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string DefenceForwardWalkAnimation;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string DefenceIdle;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string BerserkingFwdWalkAnim;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string BerserkingBackWalkAnim;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string WalkingBackAttackAnim;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string DeathAnim;
+    [SpineAnimation("", dataField: "SpineSkeletonAnimation")] public string GloriousDeathAnim;
+    public Material DeadMaterial;
+    public float baseSpeed = 3f;
+    public float speed = 3f;
+    public int rng = 10;
+    public float StateChangeFreezeDuration = 0.3f;
+    public float StopMovementDuration;
+    public bool CanNPCGloryPickup;
+    public bool ReportsTryActionEvents;
+    public ShadowForActor actorShadow;
+    #endregion
+
+    #region Runtime members used by the game
+    public List<DamageType> DamageImmunities = new List<DamageType>();
+    public List<EffectType> EffectImmunities = new List<EffectType>();
+    public List<int> potionIDs = new List<int>();
+    public List<EffectBehaviour> potionEffects = new List<EffectBehaviour>();
+    public PowerUpManager powerUpManager;
+    public SkillEffectManager StatEffectManager { get; protected set; }
+    public messagesBrain MessageBrain { get; set; }
+    public IUnitFacade UnitFacade { get { return _unitFacade; } }
+    public float OutsideBoundariesCounter { get; set; }
+    public bool IsStationary { get; set; }
+    public bool IsLocomotionFacingLocked { get { return _lockFacingCounter > 0; } }
+    public bool IsAttackFacingLocked { get { return _lastComboStep != null && ActorState == ActorState.Attacking; } }
+    public bool IsCurrentAttackStrong { get { return _lastComboStep != null && _lastComboStep.IsStrong; } }
+    public bool IsCurrentAttackRunning { get; protected set; }
+    public float AnimationTimeAtWhichCurrentAttackHappened { get; protected set; }
+    public bool IsStunnedThisFrame { get { return _stunnedFrame == Time.frameCount; } }
+    public bool IsTrippedThisFrame { get { return _trippedFrame == Time.frameCount; } }
+    public IEffectCounter StopMovementCounter { get { return _stopMovementCounter; } }
+    public IEffectCounter SlowdownMovementCounter { get { return _slowdownMovementCounter; } }
+    public IEffectCounter ComboMovementCounter { get { return _comboMovementCounter; } }
+    public IEffectCounter LostControlCounter { get { return _lostControlCounter; } }
+
+    public GenericEvent<ActorBrain, IEffectTimer> EffectApplied = new GenericEvent<ActorBrain, IEffectTimer>();
+    public GenericEvent OnHpReset = new GenericEvent();
+    public GenericEvent OnNewPowerUpGenericEvent = new GenericEvent();
+    public GenericEvent<ActorBrain> OnActorEnabled = new GenericEvent<ActorBrain>();
+    public GenericEvent<ActorBrain> OnReset = new GenericEvent<ActorBrain>();
+    public GenericEvent<ActorBrain, ActionButton> TriedAction = new GenericEvent<ActorBrain, ActionButton>();
+    #endregion
+
+    #region Protected members used by subclasses
+    protected IUnitFacade _unitFacade;
+    protected Spine.Unity.Modules.SkeletonRagdoll _ragdoll;
+    protected int _ragdollCounter;
+    protected int _ragdollColliderLayer = 17;
+    protected MaterialOverrideEffect _deadEffect;
+    protected bool _fixRotation = true;
+    protected ActorBrain _trippingMeActor;
+    protected EffectCounter _stopMovementCounter = new EffectCounter();
+    protected EffectCounter _slowdownMovementCounter = new EffectCounter();
+    protected EffectCounter _comboMovementCounter = new EffectCounter();
+    protected EffectCounter _lostControlCounter = new EffectCounter();
+    protected int _update10Counter;
+    protected float _update500msCounter;
+    protected int _resetParentFramesCounter = -1;
+    protected float _lockFacingCounter;
+    protected float _buttonGhostingCounter;
+    protected float _offBalanceCounter;
+    protected bool _shortImmortalActive;
+    protected int _stunnedFrame = -1;
+    protected int _trippedFrame = -1;
+    private readonly HashSet<string> _skills = new HashSet<string>();
+    private readonly List<ActorBrain> _friends = new List<ActorBrain>();
+    private bool _pathfindingFrozen;
+    #endregion
+}
