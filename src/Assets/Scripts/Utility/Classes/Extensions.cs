@@ -83,12 +83,6 @@ public static class Extensions
         return new List<IChance<TItem>>(source).GetRandomByChance<IChance<TItem>, TItem>();
     }
 
-    public static Coroutine StartCoroutineEx(this MonoBehaviour owner, IEnumerator routine, ref CoroutineController controller)
-    {
-        controller = new CoroutineController(routine);
-        controller.StartCoroutine(owner);
-        return controller.Coroutine;
-    }
 
     /// <summary>The transform's path from the root, for log messages.</summary>
     public static string GetHierarchyForDebug(this Transform transform)

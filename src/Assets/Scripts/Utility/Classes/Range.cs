@@ -1,7 +1,7 @@
-using UnityEngine;
+using System;
 
-/// <summary>A float range (not Unity's Range attribute).</summary>
-[System.Serializable]
+/// <summary>A float range set in the inspector, both ends included.</summary>
+[Serializable]
 public class Range
 {
     public float Min;
@@ -17,11 +17,14 @@ public class Range
         Max = max;
     }
 
-    public float RandomValue { get { return Random.Range(Min, Max); } }
+    public float RandomValue
+    {
+        get { return UnityEngine.Random.Range(Min, Max); }
+    }
 
     public float Lerp(float t)
     {
-        return Mathf.Lerp(Min, Max, t);
+        return UnityEngine.Mathf.Lerp(Min, Max, t);
     }
 
     public bool IsWithin(float value)
