@@ -3,10 +3,9 @@ public enum VikingTypes
 {
     Villager,
     Warrior,
-    Shieldmaiden,
+    Archer,
     Berserker,
-    Hunter,
-    Skald,
+    Shieldmaiden,
     AnyNonViking,
 }
 

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using MCStorage;
+using UnityEngine;
+using Xunit;
+
+[Collection("Host")]
+public class PlayersAndMenusTests
+{
+    static void NewDataPath()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "players-tests-" + Guid.NewGuid().ToString("N"));
+    }
+
+    // Rule: a game slot saved is read back the same on the next start.
+    [Fact]
+    public void SavedGameProfileIsReadBackTheSame()
+    {
+        NewDataPath();
+        var players = new[] { new PlayerProfile("Blue") { playerColor = Color.blue, colorType = PlayerColorType.Blue }, new PlayerProfile("Red") };
+        players[0].storedViking.SetStoredViking(VikingTypes.Archer, 3, Color.red, 0.5f, 120, "Ulf", VikingSex.Female, 7, new System.Collections.Generic.List<int> { 2, 4 });
+        players[1].stats.attack = 5;
+        var saved = new GameProfile("GameSlot_01", players) { difficultyLevel = "hard", itsRoguelike = true, levelsToUpgrade = 2 };
+        saved.AddStoryStatus("Met_DwarfGlory");
+        saved.AddStoryStatus(new StoryStatus("Met_DwarfGlory"));
+        saved.followers.Add(new StoredFollower());
+        saved.followers[0].SetStored("Follower_Archer", 2, 0.75f, "skinA");
+        bool ok = false;
+        saved.Save(() => ok = true, () => ok = false);
+
+        GameProfile loaded = null;
+        ProfileBase.LoadProfile<GameProfile>("GameSlot_01", p => loaded = p);
+
+        Assert.True(ok);
+        Assert.Equal(JsonUtility.ToJson(saved), JsonUtility.ToJson(loaded));
+        Assert.Single(loaded.storyStatuses);
+        Assert.True(loaded.StoryStatusExists("Met_DwarfGlory"));
+        Assert.Equal(VikingTypes.Archer, loaded.playerProfiles[0].storedViking.VikingType);
+        Assert.Equal(new[] { 2, 4 }, loaded.playerProfiles[0].storedViking.potionIDs);
+        Assert.Equal(Color.blue, loaded.playerProfiles[0].playerColor);
+    }
+
+    // Rule: deleting a slot empties it; a damaged slot shows but cannot be played; a finished one cannot be played.
+    [Fact]
+    public void SlotDescriptionsFollowDeletionDamageAndFinish()
+    {
+        NewDataPath();
+        new GameProfile("GameSlot_01", new PlayerProfile[0]) { difficultyLevel = "easy" }.Save();
+        new GameProfile("GameSlot_02", new PlayerProfile[0]) { isFinished = true }.Save();
+        File.WriteAllText(ProfileBase.GetPath("GameSlot_03"), "{ not json");
+        string text = "?"; bool usable = false;
+        Action<string> describe = slot => MideRel.GameProfile.GetSlotDescription(slot, (t, u) => { text = t; usable = u; });
+
+        describe("GameSlot_01");
+        Assert.StartsWith("easy", text);
+        Assert.True(usable);
+
+        bool deleted = false;
+        ProfileBase.Delete("GameSlot_01", () => deleted = true);
+        describe("GameSlot_01");
+        Assert.True(deleted);
+        Assert.Null(text);
+        Assert.False(usable);
+
+        describe("GameSlot_02");
+        Assert.NotNull(text);
+        Assert.False(usable);
+
+        describe("GameSlot_03");
+        Assert.Equal("GameSlot_03", text);
+        Assert.False(usable);
+    }
+
+    // Rule: an exclusive poll ends with the first choice to reach its votes; on time-out the most voted wins and a
+    // tie goes to the choice that got there first; a queue poll goes on until every choice is decided.
+    [Fact]
+    public void PollDecidesOnVotesOrTimeOutWithTiesToTheEarliest()
+    {
+        PollChoice a = new PollChoice(3, null), b = new PollChoice(3, null), c = new PollChoice(3, null);
+        var exclusive = new Poll(PollMode.Exclusive);
+        exclusive.AddChoice(a); exclusive.AddChoice(b); exclusive.AddChoice(c);
+        PollChoice finished = null;
+        exclusive.Finished.Add((p, choice) => finished = choice);
+        exclusive.Start();
+        a.Vote(); b.Vote(); b.Vote(); a.Vote();
+        exclusive.Update(exclusive.Duration + 1f);
+        Assert.Same(b, finished);
+        Assert.False(a.Vote());
+
+        var queue = new Poll(PollMode.Queue);
+        PollChoice x = new PollChoice(2, null), y = new PollChoice(2, null);
+        queue.AddChoice(x); queue.AddChoice(y);
+        var decided = new System.Collections.Generic.List<PollChoice>();
+        queue.Decided.Add((p, choice) => decided.Add(choice));
+        queue.Start();
+        Assert.True(queue.Vote(1)); queue.Vote(1);
+        Assert.False(queue.IsFinished);
+        Assert.False(y.Vote());
+        x.Vote(); x.Vote();
+        Assert.Equal(new[] { y, x }, decided);
+        Assert.True(queue.IsFinished);
+    }
+
+    // J26 (poll part): the chat's "2" / "!vote 2" lines vote through the poll manager until the poll is decided.
+    [Fact]
+    public void ChatVotesDecideTheRunningPoll()
+    {
+        Host.Reset();
+        var irc = TwitchIrc.Instance;
+        irc.Username = "bot"; irc.OauthToken = "oauth:x"; irc.Channel = "vikings";
+        irc.Connect();
+        var manager = new PollManager();
+        manager.Init(new Vector2(-2f, 2f));
+        var poll = new Poll(PollMode.Exclusive);
+        var archer = new PollChoice(2, new PollResultViking { VikingType = "archer" });
+        var berserk = new PollChoice(2, new PollResultViking { VikingType = "berserk" });
+        poll.AddChoice(archer); poll.AddChoice(berserk);
+        PollChoice winner = null;
+        poll.Decided.AddOneTime((p, choice) => winner = choice);
+        manager.StartPoll(poll);
+
+        irc.ReceiveChannelMessage("ann", "2");
+        irc.ReceiveChannelMessage("bob", "hello");
+        irc.ReceiveChannelMessage("cid", "!vote 2");
+        manager.Update(0.1f);
+
+        Assert.Same(berserk, winner);
+        Assert.Equal(VikingTypes.Berserker, ((PollResultViking)winner.Result).GetVikingType());
+        Assert.Null(manager.Current);
+    }
+}
