@@ -274,7 +274,7 @@ public class Level : MonoBehaviour, IHaveSceneField
                 continue;
             }
 
-            var vikingDefinition = ClanManager.Instance.GetSpecificViking(vikingProfile.VikingType, vikingProfile.Sex, ref clan);
+            var vikingDefinition = ClanManager.Instance.GetSpecificViking(vikingProfile.VikingType, vikingProfile.Sex, out clan);
 
             if (vikingDefinition == null)
             {
