@@ -223,6 +223,7 @@ public class VikingPlayer : MonoBehaviour
         if (!Valkyrie.IsAlive())
         {
             Valkyrie.SetDirectionalInput(Vector3.zero);
+            Valkyrie.UpdateRessurectionSlider();
             return;
         }
         Valkyrie.SetDirectionalInput(direction);
