@@ -1,0 +1,29 @@
+using System;
+
+/// <summary>A float range set in the inspector: a random pick between Min and Max, or a containment test.</summary>
+[Serializable]
+public class Range
+{
+    public float Min;
+    public float Max;
+
+    public Range()
+    {
+    }
+
+    public Range(float min, float max)
+    {
+        Min = min;
+        Max = max;
+    }
+
+    public float RandomValue
+    {
+        get { return UnityEngine.Random.Range(Min, Max); }
+    }
+
+    public bool IsWithin(float value)
+    {
+        return value >= Min && value <= Max;
+    }
+}
