@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>A float range set in the inspector: a random pick between Min and Max, or a containment test.</summary>
+/// <summary>A float range set in the inspector, both ends included.</summary>
 [Serializable]
 public class Range
 {
