@@ -22,6 +22,11 @@ public class Range
         get { return UnityEngine.Random.Range(Min, Max); }
     }
 
+    public float Lerp(float t)
+    {
+        return UnityEngine.Mathf.Lerp(Min, Max, t);
+    }
+
     public bool IsWithin(float value)
     {
         return value >= Min && value <= Max;
