@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
+using Com.LuisPedroFonseca.ProCamera2D;
 using Xunit;
 
 // J3 level bootstrap and module chain, J4 scene presentation, J20 encounters, J21 waves and spawners, J22 module conditions, J27 balancing data.
@@ -67,5 +68,70 @@ public class LevelTests
         Assert.False(fade.FadeInImage.gameObject.activeSelf);
         Assert.False(env.Vignete.enabled);
         Assert.False(env.RainManager.DarkScreen.gameObject.activeSelf);
+    }
+
+    // J21 rule: a caller waits its delay, then calls its waves one interval apart (Duration spread over the waves).
+    [Fact]
+    public void ReinforcementsCallerBlackBoxCallsWavesOnTheirTimers()
+    {
+        var calls = new System.Collections.Generic.List<float>();
+        var time = 0f;
+        var box = new ReinforcementsCallerBlackBox { Delay = 1f, Waves = 3, Duration = 2f, Callback = () => calls.Add(time) };
+        box.Start();
+        for (var i = 0; i < 50; i++)
+        {
+            time += 0.1f;
+            box.Update(0.1f);
+        }
+
+        Assert.Equal(3, calls.Count);
+        Assert.Equal(1f, calls[0], 1);
+        Assert.Equal(2f, calls[1], 1);
+        Assert.Equal(3f, calls[2], 1);
+    }
+
+    // J22 rules: a distance condition needs the camera past it for more than 3 frames; an OR finishes on its first child
+    // and turns the others off; a finish delay holds the Finished event back.
+    [Fact]
+    public void DistanceOrAndDelayedConditionsFinishOnTheirRules()
+    {
+        Host.Reset();
+        ProCamera2D camera = null;
+        DistanceCondition near = null, far = null;
+        OrModuleCondition or = null;
+        Host.Build(() =>
+        {
+            camera = Make<ProCamera2D>("Camera");
+            near = Make<DistanceCondition>("Near");
+            near.TriggerDistance = 5f;
+            near.FinishEventDelay = 0.5f;
+            far = Make<DistanceCondition>("Far");
+            far.TriggerDistance = 50f;
+            or = Make<OrModuleCondition>("Or");
+            or.Conditions.Add(near);
+            or.Conditions.Add(far);
+        });
+        ModuleCondition finished = null;
+        or.Finished.Add(c => finished = c);
+        var nearFinishedAt = -1f;
+        near.Finished.Add(c => nearFinishedAt = Time.time);
+
+        camera.transform.position = new Vector3(6, 0, 0);
+        Host.Step(0.1f);
+        camera.transform.position = new Vector3(4, 0, 0);
+        Host.Step(0.1f);
+        camera.transform.position = new Vector3(6, 0, 0);
+        Host.Step(0.1f); Host.Step(0.1f); Host.Step(0.1f);
+        Assert.False(near.IsFinished);
+
+        Host.Step(0.1f);
+        Assert.True(near.IsFinished);
+        Assert.Null(finished);
+
+        Host.Run(0.6f);
+        Assert.Same(or, finished);
+        Assert.True(nearFinishedAt >= 0.5f + 0.6f - 0.01f);
+        Assert.False(far.enabled);
+        Assert.False(far.IsFinished);
     }
 }

@@ -515,14 +515,14 @@ public class EncounterWavesGenerator : EncounterWavesGeneratorBase
         else
         {
             init.WaveGroupingPattern = source.WaveGroupingPattern;
-            if (init.WaveGroupingPattern == WaveGroupingPattern.RandomPattern)
+            if (init.WaveGroupingPattern == WaveGroupingPattern.Random)
             {
                 init.WaveGroupingPattern = RandomizeWaveGroupingPattern();
             }
         }
 
         init.CreatureTypesPattern = source.CreatureTypesPattern;
-        if (source.CreatureTypesPattern == CreatureTypesPattern.RandomPattern)
+        if (source.CreatureTypesPattern == CreatureTypesPattern.Random)
         {
             init.CreatureTypesPattern = RandomizeCreatureTypesPattern();
         }

@@ -40,6 +40,8 @@ public class ReinforcementsCallerBlackBox
             {
                 Callback?.Invoke();
                 _wavesLeft--;
+                _waveCounter = _waveCounterDuration;
+                return;
             }
         }
         if (_delayCounter > 0)
