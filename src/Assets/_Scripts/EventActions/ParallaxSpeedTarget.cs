@@ -1,10 +1,8 @@
 using UnityEngine;
 
-/// <summary>A parallax camera of one layer (child of the main camera); props are placed relative to where it looks.</summary>
+/// <summary>Sits on a parallax camera (a child of the main camera): where that camera looks, to place objects in its layer.</summary>
 public class ParallaxSpeedTarget : MonoBehaviour
 {
-    public float Speed = 1f;
-
     public Vector3 CameraPosition
     {
         get { return transform.position; }
