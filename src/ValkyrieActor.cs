@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Apex.Steering;
 using MideRel;
+using MCStorage;
 
 
 public class ValkyrieActor : ActorBrain

@@ -14,14 +14,6 @@ public enum spine_track
     TRACK_EFFECTS = 3,
 }
 
-/// <summary>A timed state of an actor (stopped, slowed, pushed by a combo, lost control).</summary>
-public interface IEffectCounter
-{
-    bool IsInEffect { get; }
-
-    float TimeLeft { get; }
-}
-
 /// <summary>A countdown that is in effect while time is left.</summary>
 public class EffectCounter : IEffectCounter
 {
