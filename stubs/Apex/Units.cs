@@ -140,23 +140,21 @@ namespace Apex.Units
     }
 }
 
-namespace Apex
+/// <summary>Apex's extension methods sit in the global namespace: the game calls them without a using.</summary>
+public static class ApexUnityExtensions
 {
-    public static class UnityExtensions
+    /// <summary>The unit facade of the object's UnitComponent; null when the object is no unit.</summary>
+    public static IUnitFacade GetUnitFacade(this GameObject gameObject, bool createIfMissing = true)
     {
-        /// <summary>The unit facade of the object's UnitComponent; null when the object is no unit.</summary>
-        public static IUnitFacade GetUnitFacade(this GameObject gameObject, bool createIfMissing = true)
-        {
-            if (gameObject == null) return null;
-            var unit = gameObject.GetComponent<UnitComponent>();
-            if (unit == null) return null;
-            if (unit.facade == null && createIfMissing) unit.facade = new UnitFacade(unit);
-            return unit.facade;
-        }
+        if (gameObject == null) return null;
+        var unit = gameObject.GetComponent<UnitComponent>();
+        if (unit == null) return null;
+        if (unit.facade == null && createIfMissing) unit.facade = new UnitFacade(unit);
+        return unit.facade;
+    }
 
-        public static IUnitFacade GetUnitFacade(this Component component, bool createIfMissing = true)
-        {
-            return component == null ? null : GetUnitFacade(component.gameObject, createIfMissing);
-        }
+    public static IUnitFacade GetUnitFacade(this Component component, bool createIfMissing = true)
+    {
+        return component == null ? null : GetUnitFacade(component.gameObject, createIfMissing);
     }
 }

@@ -115,6 +115,11 @@ namespace Rewired
             motorUntil = new float[vibrationMotorCount];
         }
 
+        readonly System.Collections.Generic.Dictionary<System.Type, object> extensions = new System.Collections.Generic.Dictionary<System.Type, object>();
+        /// <summary>The controller's special features (a DualShock 4's light bar); null when it has none. Stand-in only: AddExtension gives one.</summary>
+        public T GetExtension<T>() where T : class { return extensions.TryGetValue(typeof(T), out var e) ? (T)e : null; }
+        public T AddExtension<T>() where T : class, new() { var e = new T(); extensions[typeof(T)] = e; return e; }
+
         public int vibrationMotorCount { get { return motorLevels.Length; } }
         public bool supportsVibration { get { return motorLevels.Length > 0; } }
 
@@ -352,5 +357,14 @@ namespace Rewired
             }
             return axisContribution == Pole.Negative ? -v : v;
         }
+    }
+}
+
+namespace Rewired.ControllerExtensions
+{
+    public sealed class DualShock4Extension
+    {
+        public UnityEngine.Color lightColor;
+        public void SetLightColor(UnityEngine.Color color) { lightColor = color; }
     }
 }

@@ -48,5 +48,9 @@ namespace Steamworks
         public static string PersonaName = "Player";
 
         public static string GetPersonaName() { return PersonaName; }
+
+        /// <summary>Stand-in only: the rich presence keys and values set, as Steam would show them to friends.</summary>
+        public static readonly System.Collections.Generic.Dictionary<string, string> RichPresence = new System.Collections.Generic.Dictionary<string, string>();
+        public static bool SetRichPresence(string key, string value) { RichPresence[key] = value; return SteamManager.Initialized; }
     }
 }

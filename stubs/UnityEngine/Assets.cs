@@ -69,7 +69,15 @@ namespace UnityEngine
     }
 
     public class AudioClip : Object { public float length; public int frequency = 44100, channels = 1; }
-    public class Font : Object { public Material material; }
+    public class Font : Object
+    {
+        public Material material;
+        /// <summary>Stand-in only: every character requested so far (no glyph atlas is built).</summary>
+        public readonly System.Collections.Generic.HashSet<char> requested = new System.Collections.Generic.HashSet<char>();
+        public void RequestCharactersInTexture(string characters) { foreach (var c in characters ?? "") requested.Add(c); }
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style = FontStyle.Normal) { RequestCharactersInTexture(characters); }
+    }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public class Renderer : Component
     {

@@ -46,6 +46,7 @@ namespace UnityEngine.SceneManagement
             var d = data;
             return Host.AllObjects().Where(g => g.transform.parent == null && g.sceneRef.data == d).ToArray();
         }
+        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
