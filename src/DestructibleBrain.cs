@@ -38,7 +38,7 @@ public class DestructibleBrain : PossessableActorBrain
         _needStatReset = true;
         int maxHp = LifeBrain.hp;
         LifeBrain.hp = 0;
-        Died(this, new DeathHandler(LifeBrain, null, maxHp, maxHp, true, true, false));
+        Died.Invoke(this, new DeathHandler(LifeBrain, null, maxHp, maxHp, true, true, false));
 
         ActorEventsHub.Invoke(this, new ActorEventsArgs(ActorEvents.Suicide));
 

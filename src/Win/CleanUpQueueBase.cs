@@ -16,7 +16,7 @@ public class CleanUpQueueBase<T> where T : ResetableMonoBehviour
 	internal void Init()
 	{
 		_actualLimit = Limit;
-		_queue = new Apex.DataStructures.FloatPriorityQueue<T>(_actualLimit);
+		_queue = new Apex.DataStructures.FloatPriorityQueue<T>(_actualLimit, Apex.DataStructures.QueueType.Min);
 	}
 
 	public int GetPoolingLimit()

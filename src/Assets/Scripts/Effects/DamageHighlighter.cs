@@ -16,7 +16,7 @@ public class DamageHighlighter : MonoBehaviour, IActorBrain
 	protected MaterialOverrideEffect _damagedEffect;
 
 	public float DefaultAnimationTimescale = 1;
-	private FloatPriorityQueue<Material> _materialOverwrites = new FloatPriorityQueue<Material>();
+	private FloatPriorityQueue<Material> _materialOverwrites = new FloatPriorityQueue<Material>(4, QueueType.Max);
 	protected float _animationFreezeCounter = -1;
 	protected EffectManager EffectManager = new EffectManager();
 	private IEnumerator Start()

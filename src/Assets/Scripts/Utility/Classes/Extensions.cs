@@ -98,4 +98,20 @@ public static class Extensions
         }
         return sb.ToString();
     }
+
+    public static void SetLayerRecursively(this GameObject gameObject, int layer)
+    {
+        gameObject.layer = layer;
+        foreach (Transform child in gameObject.transform)
+        {
+            child.gameObject.SetLayerRecursively(layer);
+        }
+    }
+
+    /// <summary>The world-space box an orthographic camera sees.</summary>
+    public static Bounds OrthographicBounds(this Camera camera)
+    {
+        float height = camera.orthographicSize * 2f;
+        return new Bounds(camera.transform.position, new Vector3(height * camera.aspect, height, 0f));
+    }
 }

@@ -17,13 +17,11 @@ public interface IResetable
 /// <summary>A pooled component: reset when it comes back from the pool, returned to GameObjectPool when done.</summary>
 public class ResetableMonoBehviour : MonoBehaviour, IResetable
 {
-    [SerializeField]
-    private string _objectPoolName;
+    public string PoolName;
 
     public virtual string ObjectPoolName
     {
-        get { return string.IsNullOrEmpty(_objectPoolName) ? name : _objectPoolName; }
-        set { _objectPoolName = value; }
+        get { return string.IsNullOrEmpty(PoolName) ? name : PoolName; }
     }
 
     public virtual void Init()

@@ -180,7 +180,7 @@ public class EnemyBrain : PossessableActorBrain
             if (LifeBrain.DemandBossHpBar)
             {
                 if (!LifeBrain.WillActivateHpBarInCutscene)
-                    GameGod.I.bossHpBar.AttachToBrain(this);
+                    GameGod.I.bossHpBar.AttachToBrain(this, StoryActorName);
                 GameGod.I.GameDirector.RegisterBossEnemy(this);
             }
             else

@@ -167,9 +167,19 @@ public partial class ActorBrain
         var timer = EffectManager.ApplyEffect(effect);
         if (timer != null)
         {
+            if (!ActiveTimers.Contains(timer))
+            {
+                ActiveTimers.Add(timer);
+                timer.OnRemoved.AddOneTime(OnTimerRemoved);
+            }
             EffectApplied.Invoke(this, timer);
         }
         return timer;
+    }
+
+    private void OnTimerRemoved(IEffectTimer timer)
+    {
+        ActiveTimers.Remove(timer);
     }
 
     public void RemoveEffect(IEffect effect)
@@ -180,11 +190,6 @@ public partial class ActorBrain
     public void RemoveEffects(EffectSource source)
     {
         EffectManager.Remove(source);
-    }
-
-    public void CleanUpEffects()
-    {
-        EffectManager.Clear();
     }
 
     public bool IsAffectedBy(EffectType effectType)
@@ -256,6 +261,8 @@ public partial class ActorBrain
         {
             actor.Died.Remove(_threatDied);
             actor.Died.Add(_threatDied);
+            actor.NoLongerAThreat.Remove(RemoveThreat);
+            actor.NoLongerAThreat.Add(RemoveThreat);
         }
         _threats[actor] = current + value;
         if (Threat == null || _threats[actor] > GetThreatValue(Threat) || force)
@@ -301,7 +308,7 @@ public partial class ActorBrain
         SetThreat(threat);
     }
 
-    public void NoLongerAThreat(ActorBrain actor)
+    public void RemoveThreat(ActorBrain actor)
     {
         if (actor == null)
         {
@@ -309,6 +316,7 @@ public partial class ActorBrain
         }
         _threats.Remove(actor);
         actor.Died.Remove(_threatDied);
+        actor.NoLongerAThreat.Remove(RemoveThreat);
         if (Threat == actor)
         {
             SetThreat();
@@ -377,7 +385,7 @@ public partial class ActorBrain
     {
         _offBalanceCounter = duration;
         BreakAttackAnimation();
-        _stopMovementCounter?.Start(duration);
+        StopMovementFor(duration);
     }
 
     public void FreezeAnimationTracks(float duration)
@@ -402,24 +410,75 @@ public partial class ActorBrain
         }
     }
 
+    public void StopMovementFor(float duration)
+    {
+        if (_stopMovementCounter != null)
+        {
+            _stopMovementCounter.Return();
+        }
+        _stopMovementCounter = EffectCounter<float>.Get(0f, duration);
+    }
+
+    public void SlowDownMovement(float multiplier, float duration)
+    {
+        if (_slowdownMovementCounter != null)
+        {
+            _slowdownMovementCounter.Return();
+        }
+        _slowdownMovementCounter = EffectCounter<float>.Get(multiplier, duration);
+    }
+
+    protected void AddMovementEffect(Vector3 velocity, float duration)
+    {
+        _movementEffectsCounters.Push(EffectCounter<Vector3>.Get(velocity, duration));
+    }
+
+    protected void AddLostControl(Vector3 velocity, float duration)
+    {
+        _lostControlEffectsCounters.Push(EffectCounter<Vector3>.Get(velocity, duration));
+    }
+
     protected void UpdateMovementFreezeCountdown(float deltaTime)
     {
-        _stopMovementCounter?.Update(deltaTime);
+        if (_stopMovementCounter != null && !_stopMovementCounter.IsInEffect)
+        {
+            _stopMovementCounter.Return();
+            _stopMovementCounter = null;
+        }
         if (StopMovementDuration > 0)
         {
             StopMovementDuration -= deltaTime;
         }
     }
 
+    /// <summary>Moves the actor by its pushes in effect and drops the finished ones.</summary>
     protected void UpdateComboMovement(float deltaTime)
     {
-        _comboMovementCounter?.Update(deltaTime);
-        _slowdownMovementCounter?.Update(deltaTime);
+        if (_slowdownMovementCounter != null && !_slowdownMovementCounter.IsInEffect)
+        {
+            _slowdownMovementCounter.Return();
+            _slowdownMovementCounter = null;
+        }
+        _movementEffects.Clear();
+        DropFinished(_movementEffectsCounters);
+        foreach (var counter in _movementEffectsCounters)
+        {
+            _movementEffects.Add(counter.Value);
+            Transform.position += counter.Value * deltaTime;
+        }
     }
 
     protected void UpdateLostControlCounter(float deltaTime)
     {
-        _lostControlCounter?.Update(deltaTime);
+        DropFinished(_lostControlEffectsCounters);
+    }
+
+    private static void DropFinished(Stack<EffectCounter<Vector3>> counters)
+    {
+        while (counters.Count > 0 && !counters.Peek().IsInEffect)
+        {
+            counters.Pop().Return();
+        }
     }
 
     protected void UpdateButtonGhosting(float deltaTime)
@@ -453,21 +512,31 @@ public partial class ActorBrain
         }
         if (SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null)
         {
-            SpineSkeletonAnimation.state.ClearTrack((int)spine_track.TRACK_ATTACK);
+            SpineSkeletonAnimation.state.ClearTrack(AttackTrack);
         }
     }
 
     protected void BreakDaze()
     {
         _stunCounter = 0;
+        IsStunned = false;
         _offBalanceCounter = 0;
     }
 
     protected void BreakTies()
     {
         _tripCounter = 0;
+        IsTripped = false;
         _trippingMeActor = null;
-        _lostControlCounter?.Stop();
+        while (_lostControlEffectsCounters.Count > 0)
+        {
+            _lostControlEffectsCounters.Pop().Return();
+        }
+    }
+
+    protected void ResetLockFacing()
+    {
+        _lockFacingCounter = 0;
     }
 
     public void StopMovement()
@@ -486,6 +555,54 @@ public partial class ActorBrain
     #endregion
 
     #region Movement, facing and AI
+    /// <summary>Moves by the velocity, kept inside the camera's horizontal view.</summary>
+    public void CameraClampedMove(Vector3 velocity, float deltaTime)
+    {
+        Velocity = velocity;
+        var delta = velocity * deltaTime;
+        if (CharacterController != null)
+        {
+            CharacterController.Move(delta);
+        }
+        else
+        {
+            Transform.position += delta;
+        }
+        var position = Transform.position;
+        position.x = Mathf.Clamp(position.x, GameGlobals.Global.ograniczenieLewe + Radius, GameGlobals.Global.ograniczeniePrawe - Radius);
+        Transform.position = position;
+    }
+
+    public void Hide()
+    {
+        OnHideAction();
+    }
+
+    public void ExitHidingNow()
+    {
+        OnExitHideAction();
+    }
+
+    public void InvokeMultikillOrderEvent(int order)
+    {
+        MultikillOrder = order;
+    }
+
+    public void InvokeMultikillSummaryEvent()
+    {
+        ActorEventsHub.Invoke(this, new ActorEventsArgs(ActorEvents.MultikillCompleted));
+    }
+
+    /// <summary>A tied (needing rescue) human hit by an ally is freed.</summary>
+    public void RescueFromTiedsIfNeeded(ActorBrain rescuer)
+    {
+        if (ActorState == ActorState.NeedRescue && rescuer != null && rescuer.GetActualPlayer() != null)
+        {
+            BreakTies();
+            ActorState = ActorState.Active;
+        }
+    }
+
     public void SetDirectionalInput(Vector3 input)
     {
         LastInput = input;
@@ -550,6 +667,11 @@ public partial class ActorBrain
     protected void OnTryAction(ActionButton button)
     {
         TriedAction.Invoke(this, button);
+    }
+
+    public void SetBehaviorStateType(BehaviorStateType stateType)
+    {
+        _behaviorStateType = stateType;
     }
 
     public void SetAndInitStateType(BehaviorStateType stateType)

@@ -89,7 +89,7 @@ public partial class ActorBrain
     {
     }
 
-    public virtual void Init()
+    public override void Init()
     {
     }
 
@@ -109,6 +109,13 @@ public partial class ActorBrain
         DamageTableActors.Clear();
         DamageTablePlayers.Clear();
         ResetStatsAndBalance();
+        OnReset.Invoke(this);
+    }
+
+    public override void OnTakenFromPool()
+    {
+        base.OnTakenFromPool();
+        ResetActor();
     }
 
     protected virtual void ResetStatsAndBalance()
@@ -146,6 +153,7 @@ public partial class ActorBrain
         LifeBrain.def = def;
         LifeBrain.points = points;
         _healthCheckStep = 0;
+        OnHpReset.Invoke();
     }
 
     public virtual int GetLevel()

@@ -43,9 +43,9 @@ public partial class ActorBrain
         {
             _currentAttackEntry = SpineSkeletonAnimation.state.SetAnimation(step.AnimationTrack, step.Animation, false);
         }
-        if (step.Movement != null && step.Movement.Duration > 0)
+        if (step.Movement != null && step.Movement.Use && step.Movement.Duration > 0)
         {
-            _comboMovementCounter?.Start(step.Movement.Duration);
+            AddMovementEffect(FacingVector * step.Movement.Force, step.Movement.Duration);
         }
         OnComboStep(step);
         return step;
@@ -248,7 +248,7 @@ public partial class ActorBrain
     {
         if (SpineSkeletonAnimation != null && !string.IsNullOrEmpty(BlockedAnimation))
         {
-            SpineSkeletonAnimation.state.SetAnimation((int)spine_track.TRACK_WOUND, BlockedAnimation, false);
+            SpineSkeletonAnimation.state.SetAnimation(WoundTrack, BlockedAnimation, false);
         }
     }
 
@@ -261,6 +261,11 @@ public partial class ActorBrain
         FreezeAnimationTracks(GameGod.I.AnimationFreezeDuration);
     }
 
+    public void FreezeAnimation(float duration)
+    {
+        FreezeAnimationTracks(duration);
+    }
+
     public virtual void Stun(StunDuration duration)
     {
         if (!IsAlive())
@@ -269,6 +274,8 @@ public partial class ActorBrain
         }
         float seconds = GameGod.I != null ? GameGod.I.BalancingData.GetStunDuration(duration).Duration : 0.5f;
         _stunCounter = Mathf.Max(_stunCounter, seconds);
+        IsStunned = true;
+        IsStunnedThisFrame = true;
         _stunnedFrame = Time.frameCount;
         BreakAttackAnimation();
         if (SpineSkeletonAnimation != null && !string.IsNullOrEmpty(StunAnimation))
@@ -285,9 +292,11 @@ public partial class ActorBrain
         }
         var trip = GameGod.I != null ? GameGod.I.TripComboMovement : new TripComboMovement(1f);
         _tripCounter = Mathf.Max(_tripCounter, trip.Duration);
+        IsTripped = true;
+        IsTrippedThisFrame = true;
         _trippedFrame = Time.frameCount;
         _trippingMeActor = source;
-        _lostControlCounter?.Start(trip.Duration);
+        AddLostControl(Vector3.zero, trip.Duration);
         BreakAttackAnimation();
         if (SpineSkeletonAnimation != null && !string.IsNullOrEmpty(TripAnimation))
         {
@@ -304,22 +313,22 @@ public partial class ActorBrain
         float side = origin != null && origin.Transform.position.x > Transform.position.x ? -1f : 1f;
         var dir = movement.Direction;
         dir.x *= side;
-        Velocity = dir.normalized * movement.Force;
-        _comboMovementCounter?.Start(movement.Duration);
+        var velocity = dir.normalized * movement.Force;
+        AddMovementEffect(velocity, movement.Duration);
         if (movement.Stuns)
         {
-            _lostControlCounter?.Start(movement.Duration);
+            AddLostControl(velocity, movement.Duration);
         }
     }
 
     public virtual void MakeShortImmortal()
     {
-        MakeShortImmortalFor(GameGod.I != null ? GameGod.I.ShortImmortalDuration : 1f);
+        MakeShortImmortalFor(ShortImmortalDuration);
     }
     #endregion
 
     #region Attacking
-    public virtual int GetAtk(out bool isCrit, ActorBrain enemy, bool canBeCrit = true, bool canUseUpBonus = true)
+    public virtual int GetAtk(out bool isCrit, ActorBrain enemy = null, bool canBeCrit = true, bool canUseUpBonus = true)
     {
         isCrit = canBeCrit && (ForceCrit() || (GetSkillTag(EffectTags.CanDoCriticalDamage) && UnityEngine.Random.value < 0.1f));
         float value = (atk + GetAdditiveBonus(Stat.Attack)) * GetMultiplicativeBonus(Stat.Attack);
@@ -393,6 +402,7 @@ public partial class ActorBrain
             if (threat != null)
             {
                 threat.Died.Remove(_threatDied);
+                threat.NoLongerAThreat.Remove(RemoveThreat);
             }
         }
         _threats.Clear();
@@ -406,7 +416,7 @@ public partial class ActorBrain
             var entry = SpineSkeletonAnimation.state.SetAnimation(0, DeathAnimation, false);
             entry.Complete += OnDeathAnimationFinished;
         }
-        if (GameGod.I != null)
+        if (GameGod.I != null && GameGod.I.KillSoundSystem != null)
         {
             GameGod.I.KillSoundSystem.Play(Stats.CreatureSize, Transform.position);
         }
@@ -476,7 +486,7 @@ public partial class ActorBrain
 
     protected virtual void _threatDied(ActorBrain threat, DeathHandler handler)
     {
-        NoLongerAThreat(threat);
+        RemoveThreat(threat);
     }
 
     protected virtual void OnHealthCheckStep(ActorEvents e)
@@ -513,7 +523,7 @@ public partial class ActorBrain
     {
         if (Threat != null && !Threat.IsAlive())
         {
-            NoLongerAThreat(Threat);
+            RemoveThreat(Threat);
         }
     }
     #endregion

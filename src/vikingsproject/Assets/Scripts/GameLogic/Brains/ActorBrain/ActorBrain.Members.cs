@@ -6,56 +6,6 @@ using Spine;
 using Spine.Unity;
 using Apex.Units;
 
-public enum spine_track
-{
-    TRACK_WALK = 0,
-    TRACK_ATTACK = 1,
-    TRACK_WOUND = 2,
-    TRACK_EFFECTS = 3,
-}
-
-/// <summary>A timed state of an actor (stopped, slowed, pushed by a combo, lost control).</summary>
-public interface IEffectCounter
-{
-    bool IsInEffect { get; }
-
-    float TimeLeft { get; }
-}
-
-/// <summary>A countdown that is in effect while time is left.</summary>
-public class EffectCounter : IEffectCounter
-{
-    public float TimeLeft { get; set; }
-    public float Value;
-
-    public bool IsInEffect { get { return TimeLeft > 0; } }
-
-    public void Start(float duration, float value = 1f)
-    {
-        TimeLeft = Mathf.Max(TimeLeft, duration);
-        Value = value;
-    }
-
-    public void Update(float deltaTime)
-    {
-        if (TimeLeft > 0)
-        {
-            TimeLeft -= deltaTime;
-        }
-    }
-
-    public void Stop()
-    {
-        TimeLeft = 0;
-    }
-
-    public void Return()
-    {
-        Stop();
-        Value = 0;
-    }
-}
-
 public partial class ActorBrain
 {
     #region Inspector (animations, materials, movement)
@@ -70,7 +20,8 @@ public partial class ActorBrain
     public Material DeadMaterial;
     public float baseSpeed = 3f;
     public float speed = 3f;
-    public int rng = 10;
+    public float rng = 10f;
+    public float ShortImmortalDuration = 1f;
     public float StateChangeFreezeDuration = 0.3f;
     public float StopMovementDuration;
     public bool CanNPCGloryPickup;
@@ -86,6 +37,8 @@ public partial class ActorBrain
     public PowerUpManager powerUpManager;
     public SkillEffectManager StatEffectManager { get; protected set; }
     public messagesBrain MessageBrain { get; set; }
+    public CharacterController CharacterController { get; set; }
+    public int MultikillOrder { get; protected set; }
     public IUnitFacade UnitFacade { get { return _unitFacade; } }
     public float OutsideBoundariesCounter { get; set; }
     public bool IsStationary { get; set; }
@@ -94,18 +47,22 @@ public partial class ActorBrain
     public bool IsCurrentAttackStrong { get { return _lastComboStep != null && _lastComboStep.IsStrong; } }
     public bool IsCurrentAttackRunning { get; protected set; }
     public float AnimationTimeAtWhichCurrentAttackHappened { get; protected set; }
-    public bool IsStunnedThisFrame { get { return _stunnedFrame == Time.frameCount; } }
-    public bool IsTrippedThisFrame { get { return _trippedFrame == Time.frameCount; } }
+    public bool IsStunned { get; protected set; }
+    public bool IsTripped { get; protected set; }
+    public bool IsStunnedThisFrame { get; protected set; }
+    public bool IsTrippedThisFrame { get; protected set; }
+    public List<IEffectTimer> ActiveTimers = new List<IEffectTimer>();
     public IEffectCounter StopMovementCounter { get { return _stopMovementCounter; } }
     public IEffectCounter SlowdownMovementCounter { get { return _slowdownMovementCounter; } }
-    public IEffectCounter ComboMovementCounter { get { return _comboMovementCounter; } }
-    public IEffectCounter LostControlCounter { get { return _lostControlCounter; } }
+    public IEffectCounter ComboMovementCounter { get { return _movementEffectsCounters.Count > 0 ? _movementEffectsCounters.Peek() : null; } }
+    public IEffectCounter LostControlCounter { get { return _lostControlEffectsCounters.Count > 0 ? _lostControlEffectsCounters.Peek() : null; } }
 
     public GenericEvent<ActorBrain, IEffectTimer> EffectApplied = new GenericEvent<ActorBrain, IEffectTimer>();
     public GenericEvent OnHpReset = new GenericEvent();
     public GenericEvent OnNewPowerUpGenericEvent = new GenericEvent();
     public GenericEvent<ActorBrain> OnActorEnabled = new GenericEvent<ActorBrain>();
     public GenericEvent<ActorBrain> OnReset = new GenericEvent<ActorBrain>();
+    public GenericEvent<ActorBrain> NoLongerAThreat = new GenericEvent<ActorBrain>();
     public GenericEvent<ActorBrain, ActionButton> TriedAction = new GenericEvent<ActorBrain, ActionButton>();
     #endregion
 
@@ -117,10 +74,11 @@ public partial class ActorBrain
     protected MaterialOverrideEffect _deadEffect;
     protected bool _fixRotation = true;
     protected ActorBrain _trippingMeActor;
-    protected EffectCounter _stopMovementCounter = new EffectCounter();
-    protected EffectCounter _slowdownMovementCounter = new EffectCounter();
-    protected EffectCounter _comboMovementCounter = new EffectCounter();
-    protected EffectCounter _lostControlCounter = new EffectCounter();
+    protected EffectCounter<float> _stopMovementCounter;
+    protected EffectCounter<float> _slowdownMovementCounter;
+    protected Stack<EffectCounter<Vector3>> _movementEffectsCounters = new Stack<EffectCounter<Vector3>>();
+    protected Stack<EffectCounter<Vector3>> _lostControlEffectsCounters = new Stack<EffectCounter<Vector3>>();
+    protected List<Vector3> _movementEffects = new List<Vector3>();
     protected int _update10Counter;
     protected float _update500msCounter;
     protected int _resetParentFramesCounter = -1;
@@ -130,6 +88,8 @@ public partial class ActorBrain
     protected bool _shortImmortalActive;
     protected int _stunnedFrame = -1;
     protected int _trippedFrame = -1;
+    protected float _stunCounter;
+    protected float _tripCounter;
     private readonly HashSet<string> _skills = new HashSet<string>();
     private readonly List<ActorBrain> _friends = new List<ActorBrain>();
     private bool _pathfindingFrozen;

@@ -14,6 +14,9 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         ActorEvents.Action6, ActorEvents.Action7, ActorEvents.Action8, ActorEvents.Action9,
     };
 
+    protected const int AttackTrack = 1;
+    protected const int WoundTrack = 2;
+
     #region Inspector
     [Header("Stats")]
     public int atk;
@@ -38,7 +41,6 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     public bool IgnoreForKillOrder;
     public bool IsLeader;
     public bool Swarm;
-    public string PoolName;
     public Stats Stats = new Stats();
     public ComboManager ComboManager = new ComboManager();
     public Material DamagedMaterial;
@@ -95,14 +97,11 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     public bool StateChangeFrozen { get { return _stateChangeFreezeTimer > 0; } }
     public bool AnimationFrozen { get { return _animationFreezeCounter > 0; } }
     public float AnimationFrozenTimeLeft { get { return _animationFreezeCounter; } }
-    public bool IsTripped { get { return _tripCounter > 0; } }
-    public bool IsStunned { get { return _stunCounter > 0; } }
     public bool IsAtDeathsDoor { get; protected set; }
     public bool UseDeathsDoor { get; set; }
     public Vector3 Velocity { get; set; }
     public Vector3 LastInput { get; set; }
     public ComboStep LastSuccessfulComboStep { get; protected set; }
-    public string ObjectPoolName { get { return string.IsNullOrEmpty(PoolName) ? name : PoolName; } }
 
     public ActorState ActorState
     {
@@ -135,8 +134,6 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected bool _isDead;
     protected float _animationFreezeCounter;
     protected float _stateChangeFreezeTimer;
-    protected float _stunCounter;
-    protected float _tripCounter;
     protected float _shortImmortalCounter;
     protected float _threatEngineTimer;
     protected MaterialOverrideEffect _damagedEffect;
@@ -191,6 +188,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         {
             OnStartAndEnable();
         }
+        OnActorEnabled.Invoke(this);
     }
 
     protected virtual void OnStartAndEnable()
@@ -255,13 +253,23 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         {
             ResetShortImmortal();
         }
+        if (_stunnedFrame != Time.frameCount)
+        {
+            IsStunnedThisFrame = false;
+        }
+        if (_trippedFrame != Time.frameCount)
+        {
+            IsTrippedThisFrame = false;
+        }
         if (_stunCounter > 0)
         {
             _stunCounter -= deltaTime;
+            IsStunned = _stunCounter > 0;
         }
         if (_tripCounter > 0)
         {
             _tripCounter -= deltaTime;
+            IsTripped = _tripCounter > 0;
         }
         _threatEngineTimer -= deltaTime;
         if (_threatEngineTimer <= 0)

@@ -1,0 +1,157 @@
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+// J9 combat core: damage after defence through lifeBrain, stun/trip/push, stamina, death and Died/ActorEvents, kill credit, kill order, clean-up.
+[Collection("Host")]
+public class CombatTests
+{
+    const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
+    const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
+
+    static GameGod MakeGod()
+    {
+        var god = new GameObject("GameGod").AddComponent<GameGod>();
+        god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
+        JsonUtility.FromJsonOverwrite(Balancing, god.BalancingData);
+        god.availableBalancingDatas = new BalancingData[0];
+        god.CleanUpQueue.Limit = 0;
+        god.gameObject.AddComponent<Ground>();
+        var level = new GameObject("Level");
+        level.SetActive(false);
+        god.Level = level.AddComponent<Level>();
+        return god;
+    }
+
+    static ActorBrain MakeActor(string name, int hp, int def, int atk, float x)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 1);
+        var life = go.AddComponent<lifeBrain>();
+        life.WoundAnimation = "";
+        var actor = go.AddComponent<ActorBrain>();
+        actor.ActorType = ActorType.Enemy;
+        actor.Stats.CreatureType = CreatureType.Enemy;
+        actor.hp = hp;
+        actor.def = def;
+        actor.atk = atk;
+        actor.stamina = 2;
+        actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        return actor;
+    }
+
+    static DmgInfo Hit(ActorBrain attacker, ActorBrain target)
+    {
+        bool crit;
+        return new DmgInfo { dmg = attacker.GetAtk(out crit, target, false), damageSource = attacker, FromCombo = true };
+    }
+
+    // J9: a combo hit lands through defence, trips; stamina is spent and regained; a second hit kills once, credits the killer, moves the kill order and the corpse is cleaned up.
+    [Fact]
+    public void AttackDamagesKillsCreditsAndCleansUp()
+    {
+        Host.Reset();
+        GameGlobals.Global.ograniczenieLewe = -50;
+        GameGlobals.Global.ograniczeniePrawe = 50;
+        ActorBrain viking = null, enemy = null, other = null;
+        Host.Build(() =>
+        {
+            MakeGod();
+            viking = MakeActor("Viking", 100, 0, 60, 0);
+            viking.ActorType = ActorType.Viking;
+            viking.Stats.CreatureType = CreatureType.Viking;
+            viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light, UsesStamina = true, Trips = true });
+            enemy = MakeActor("Enemy", 100, 100, 10, 1);
+            enemy.points = 30;
+            enemy.GetComponent<lifeBrain>().CanDropPoints = false;
+            other = MakeActor("Other", 100, 0, 10, 2);
+            other.points = 10;
+        });
+        Host.Step(0.02f);
+        var killOrder = new KillOrder();
+        killOrder.Init(() => new[] { enemy, other });
+        killOrder.TriggerUpdate();
+        Assert.Same(enemy, killOrder.Current);
+
+        int died = 0, deathEvents = 0;
+        enemy.Died.Add((a, h) => died++);
+        enemy.EventHub.Add((a, args) => { if (args.Event == ActorEvents.EnemyDeath) deathEvents++; });
+
+        Assert.NotNull(viking.Act(ActionButton.Light, false));
+        Assert.Equal(1f, viking.StaminaManager.CurrentStamina, 2);
+        Assert.Equal(HitResult.Damaged, enemy.DoDamage(Hit(viking, enemy)));
+        int expected = lifeBrain.GetDefModifiedDamage(60, 100, GameGod.I.MaxDef);
+        Assert.Equal(100 - expected, enemy.LifeBrain.hp);
+        Assert.True(enemy.IsTripped);
+        Assert.Same(viking, enemy.Threat);
+
+        Host.Run(1.2f);
+        Assert.False(enemy.IsTripped);
+        Assert.Equal(2f, viking.StaminaManager.CurrentStamina, 2);
+
+        viking.atk = 1000;
+        Assert.Equal(HitResult.Killed, enemy.DoDamage(Hit(viking, enemy)));
+        Assert.Equal(HitResult.AlreadyDead, enemy.DoDamage(Hit(viking, enemy)));
+        Assert.Equal(1, died);
+        Assert.Equal(1, deathEvents);
+        Assert.Equal(1, viking.enemiesKilledByThisChar);
+        Assert.True(enemy.DamageTableActors.EverHitMe(viking));
+        Assert.Same(other, killOrder.Current);
+
+        GameGod.I.EnqueueForCleanUp(enemy);
+        Host.Step(0.02f);
+        Host.Step(0.02f);
+        Assert.True(enemy == null);
+    }
+
+    // Rules: defence lowers damage, an immune damage type does nothing, defence mode blocks, a parry stuns the attacker.
+    [Fact]
+    public void DefenceImmunitiesBlockAndParry()
+    {
+        Host.Reset();
+        ActorBrain attacker = null, soft = null, hard = null;
+        Host.Build(() =>
+        {
+            MakeGod();
+            attacker = MakeActor("Attacker", 100, 0, 50, 0);
+            soft = MakeActor("Soft", 1000, 0, 10, 1);
+            hard = MakeActor("Hard", 1000, 150, 10, 2);
+        });
+        Host.Step(0.02f);
+
+        soft.DoDamage(Hit(attacker, soft));
+        hard.DoDamage(Hit(attacker, hard));
+        Assert.True(1000 - hard.LifeBrain.hp < 1000 - soft.LifeBrain.hp);
+
+        hard.DamageImmunities.Add(DamageType.Slash);
+        var slash = Hit(attacker, hard);
+        slash.damageType = DamageType.Slash;
+        int before = hard.LifeBrain.hp;
+        Assert.Equal(HitResult.Immortal, hard.DoDamage(slash));
+        Assert.Equal(before, hard.LifeBrain.hp);
+
+        soft.StartDefenceMode(null);
+        Assert.Equal(HitResult.Parried, soft.DoDamage(Hit(attacker, soft)));
+        Assert.True(attacker.IsStunned);
+        soft.ResetParrying();
+        before = soft.LifeBrain.hp;
+        Assert.Equal(HitResult.Blocked, soft.DoDamage(Hit(attacker, soft)));
+        Assert.True(soft.LifeBrain.hp < before);
+    }
+
+    // Rule: one last hit after another's many is a kill steal; the top damage dealer is known.
+    [Fact]
+    public void DamageTableFindsKillSteal()
+    {
+        Host.Reset();
+        var a = new GameObject("A").AddComponent<ActorBrain>();
+        var b = new GameObject("B").AddComponent<ActorBrain>();
+        var table = new DamageTableActor();
+        table.AddDmg(a, 40);
+        table.AddDmg(a, 40);
+        table.AddDmg(b, 5);
+        Assert.True(table.IsKillSteal(b));
+        Assert.False(table.IsKillSteal(a));
+        Assert.Same(a, table.GetTop());
+    }
+}
