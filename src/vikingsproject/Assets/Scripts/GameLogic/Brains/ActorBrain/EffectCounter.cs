@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IEffectCounter
-{
-    bool IsInEffect { get; }
-    float TimeLeft { get; }
-}
-
 /// <summary>A pooled timed modifier (a movement push, a stop, a slowdown): a value in effect until its time runs out.</summary>
 public class EffectCounter<T> : IEffectCounter
 {
