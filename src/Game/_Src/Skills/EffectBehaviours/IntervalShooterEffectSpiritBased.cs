@@ -61,7 +61,7 @@ public class IntervalShooterEffectSpiritBased : EffectBehaviour
 		if (UseActorDamage)
 		{
 			bool isCrit = false;
-			dmg = _actor.GetAtk(out isCrit);
+			dmg = _actor.GetAtk(out isCrit, null);
 		}
 		else
 		{

@@ -87,7 +87,7 @@ public class AoEEffectsShapeFieldEffect : EffectBehaviour
 			if (!_preticked && tickCouter + PreTickAheadTime > nextTick)
 			{
 				_preticked = true;
-				_hub.Invoke(this, EffectBehaviourEvents.PreTick);
+				_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.PreTick));
 			}
 
 			if (tickCouter > nextTick)
@@ -101,7 +101,7 @@ public class AoEEffectsShapeFieldEffect : EffectBehaviour
 			yield return null;
 		}
 
-		_hub.Invoke(this, EffectBehaviourEvents.BeforeDestroy);
+		_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.BeforeDestroy));
 		if (DelayDestroy > 0f)
 		{
 			yield return new WaitForSeconds(DelayDestroy);
@@ -111,7 +111,7 @@ public class AoEEffectsShapeFieldEffect : EffectBehaviour
 
 	private void Tick()
 	{
-		_hub.Invoke(this, EffectBehaviourEvents.Ticked);
+		_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.Ticked));
 		Explode(_actor);
 	}
 

@@ -8,4 +8,5 @@ public class SkillRuneDefinition : ScriptableObject
     public string Description;
     public EffectDefinition Effect = new EffectDefinition();
     public Sprite Image;
+    public Sprite RuneIcon;
 }

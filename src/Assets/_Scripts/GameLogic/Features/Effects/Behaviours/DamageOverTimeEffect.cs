@@ -59,7 +59,7 @@ public class DamageOverTimeEffect : EffectBehaviour, IEffect
             }
         }
 
-        ActorBrain currentApply = target.ApplyEffect(this);
+        var currentApply = target.ApplyEffect(this);
 
         if (currentApply != null)
         {

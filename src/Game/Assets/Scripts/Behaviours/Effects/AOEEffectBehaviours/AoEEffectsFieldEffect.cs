@@ -89,7 +89,7 @@ public class AoEEffectsFieldEffect : AOEEffectBehaviour
 			if(!_preticked && tickCouter + PreTickAheadTime > nextTick)
 			{
 				_preticked = true;
-				_hub.Invoke(this, EffectBehaviourEvents.PreTick);
+				_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.PreTick));
 			}
 
 			if(tickCouter > nextTick)
@@ -103,7 +103,7 @@ public class AoEEffectsFieldEffect : AOEEffectBehaviour
 			yield return null;
 		}
 
-		_hub.Invoke(this, EffectBehaviourEvents.BeforeDestroy);
+		_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.BeforeDestroy));
 		if (DelayDestroy > 0f)
 		{
 			float delay2 = DelayDestroy;
@@ -116,7 +116,7 @@ public class AoEEffectsFieldEffect : AOEEffectBehaviour
 
 	private void Tick()
 	{
-		_hub.Invoke(this, EffectBehaviourEvents.Ticked);
+		_hub.Invoke(this, new EventHubArgument<EffectBehaviourEvents>(EffectBehaviourEvents.Ticked));
 		Explode(_actor, Radius);
 	}
 
