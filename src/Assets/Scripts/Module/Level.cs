@@ -6,6 +6,7 @@ using ClansTools;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class Level : MonoBehaviour, IHaveSceneField

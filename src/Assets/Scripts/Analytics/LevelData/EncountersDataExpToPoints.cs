@@ -153,7 +153,7 @@ public class EncountersDataExpToPoints : MonoBehaviour
 
 					p = Mathf.CeilToInt(BalancingData.GetPointsMultiplier(PlayersCount) * p);
 
-					total += reinforcement.TotalCount(PlayersCount) * p;
+					total += reinforcement.TotalCount(PlayersCount, BalancingData.EncounterCountMultiplier) * p;
 				}
 			}
 
