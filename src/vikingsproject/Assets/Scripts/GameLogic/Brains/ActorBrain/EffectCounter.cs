@@ -1,6 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>A timed state of an actor (stopped, slowed, pushed, lost control).</summary>
+public interface IEffectCounter
+{
+    bool IsInEffect { get; }
+    float TimeLeft { get; }
+}
+
 /// <summary>A pooled timed modifier (a movement push, a stop, a slowdown): a value in effect until its time runs out.</summary>
 public class EffectCounter<T> : IEffectCounter
 {
