@@ -59,7 +59,7 @@ public class DamageOverTimeEffect : EffectBehaviour, IEffect
             }
         }
 
-        var currentApply = target.ApplyEffect(this);
+        IEffectTimer currentApply = target.ApplyEffect(this);
 
         if (currentApply != null)
         {
