@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A timed state of an actor (stopped, slowed, pushed by a combo, lost control).</summary>
+/// <summary>A timed state of an actor (stopped, slowed, pushed, lost control).</summary>
 public interface IEffectCounter
 {
     bool IsInEffect { get; }
-
     float TimeLeft { get; }
 }
 
