@@ -554,7 +554,7 @@ public class Valkyrie : MonoBehaviour, IHaveEventHub<Valkyrie, EventHubArgument<
         }
 
         _ressurectionPlayer = cameraScript.I.GetClosestDeadValkyrieActor(Actor.Transform, GameGod.I.PossessionRadius, 
-                                        otherwise: null, conditions: ActorSearchConditions.DeadPlayerValkyrie | ActorSearchConditions.VikingIsValkyrie) as ValkyrieActor;
+                                        basicConditions: ActorSearchConditions.DeadPlayerValkyrie | ActorSearchConditions.VikingIsValkyrie) as ValkyrieActor;
         // Add Valkyrie hints to iniactive players
         if (_ressurectionPlayer != _previousRessuretionPlayer)
         {
@@ -662,7 +662,7 @@ public class Valkyrie : MonoBehaviour, IHaveEventHub<Valkyrie, EventHubArgument<
         if (_ressurectionPlayer == null && _interactiveElement == null)
         {
             actor = cameraScript.I.GetClosestPossesable(Transform, GameGod.I.PossessionRadius, DoesNotBelongsToAPlayerAndIsNotABerserkAndCanPossess_Func,
-                                              otherwise: null, conditions:ActorSearchConditions.None) as PossessableActorBrain;
+                                              basicConditions:ActorSearchConditions.None) as PossessableActorBrain;
 
             soul  = cameraScript.I.GetClosestSoul(Transform, GameGod.I.PossessionRadius, CanBeSent_Func);
             

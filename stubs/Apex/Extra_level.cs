@@ -10,5 +10,10 @@ namespace Apex
         {
             return ApexUnityExtensions.GetUnitFacade(gameObject, createIfMissing);
         }
+
+        public static IUnitFacade GetUnitFacade(Component component, bool createIfMissing = true)
+        {
+            return ApexUnityExtensions.GetUnitFacade(component, createIfMissing);
+        }
     }
 }

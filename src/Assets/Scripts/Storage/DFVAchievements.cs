@@ -28,6 +28,11 @@ public static class DFVAchievements
         public bool levelWithoutBeingHit;
         public bool iMovedOnlyRight;
         public VikingTypes vikingType;
+        public CreatureSubtype killingAs;
+        public CreatureSubtype killingWhilePossessing;
+        public bool enemyByEnemy;
+        public int enemiesKilledBySource;
+        public System.Guid actorGuid;
 
         public AchievementStatsChangedArgs(AchievementReportType type, int value = 1, int value2 = 0)
         {

@@ -62,7 +62,7 @@ public class CreditsScript : MonoBehaviour
                     xd.localPosition = new Vector3(0, currentPos, 0);
 
                 }
-                else if (credit.type == CreditType.Normal)
+                else if (credit.type == CreditType.Content)
                 {
 
                     go = Instantiate(content.gameObject, gameObject.transform);

@@ -58,6 +58,12 @@ public class ClanManager : MonoBehaviour
         return clan != null ? clan.Vikings : new List<VikingDefinition>();
     }
 
+    public VikingDefinition GetRandomViking()
+    {
+        var vikings = GetClanVikings();
+        return vikings.Count > 0 ? vikings[Random.Range(0, vikings.Count)] : null;
+    }
+
     public VikingDefinition GetRandomViking(VikingTypes except)
     {
         var candidates = new List<VikingDefinition>();

@@ -8,4 +8,6 @@ public class VikingDefinition
     public VikingTypes Type;
     public VikingSex Sex;
     public GameObject Prefab;
+    public string SkinName;
+    public Sprite Icon;
 }

@@ -58,6 +58,12 @@ public abstract class EventAction : MonoBehaviour, ISerializationCallbackReceive
         }
     }
 
+    /// <summary>Acts at once, without the delay.</summary>
+    public void ForceInvoke(EventActionArgs args = null)
+    {
+        Act(args);
+    }
+
     private IEnumerator DelayedInvoke(EventActionArgs args, float delay)
     {
         var w = WaitForSecondsPool.New(delay);

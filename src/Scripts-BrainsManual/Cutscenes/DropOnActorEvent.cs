@@ -1,0 +1,7 @@
+public class DropOnActorEvent : DropOnEvent<ActorBrain, ActorEventsArgs, ActorEvents>
+{
+    protected override bool EventsEqual(ActorEvents a, ActorEvents b)
+    {
+        return a == b;
+    }
+}

@@ -1,0 +1,7 @@
+public class ParticleBurstOnActorEvent : ParticleBurstOnEvent<ActorBrain, ActorEventsArgs, ActorEvents>
+{
+    protected override bool EventsEqual(ActorEvents a, ActorEvents b)
+    {
+        return a == b;
+    }
+}

@@ -1,0 +1,3 @@
+public class ParticleBurstOnSoulEvent : ParticleBurstOnEvent<VikingSoul, SoulEventArgs, SoulEvents>
+{
+}

@@ -1,0 +1,3 @@
+public class ParticleBurstOnValkyrieEvent : ParticleBurstOnEvent<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>
+{
+}

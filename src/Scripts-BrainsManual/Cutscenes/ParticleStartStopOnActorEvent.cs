@@ -1,0 +1,3 @@
+public class ParticleStartStopOnActorEvent : ParticleStartStopOnEvent<ActorBrain, ActorEventsArgs, ActorEvents>
+{
+}

@@ -1,0 +1,3 @@
+public class ParticleStartStopOnRuneBoardEvent : ParticleStartStopOnEvent<BoardManager, RuneBoardEventsArgs, RuneBoardEvents>
+{
+}

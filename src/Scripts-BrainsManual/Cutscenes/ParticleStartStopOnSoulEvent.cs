@@ -1,0 +1,3 @@
+public class ParticleStartStopOnSoulEvent : ParticleStartStopOnEvent<VikingSoul, SoulEventArgs, SoulEvents>
+{
+}

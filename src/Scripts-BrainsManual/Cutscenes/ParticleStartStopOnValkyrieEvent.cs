@@ -1,0 +1,3 @@
+public class ParticleStartStopOnValkyrieEvent : ParticleStartStopOnEvent<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>
+{
+}

@@ -1,0 +1,7 @@
+public class SoundOnActorEvent : SoundOnEvent<ActorBrain, ActorEventsArgs, ActorEvents>
+{
+    protected override bool EventsEqual(ActorEvents a, ActorEvents b)
+    {
+        return a == b;
+    }
+}

@@ -1,0 +1,3 @@
+public class SoundOnRuneBoardEvent : SoundOnEvent<BoardManager, RuneBoardEventsArgs, RuneBoardEvents>
+{
+}

@@ -1,0 +1,3 @@
+public class SoundOnSoulEvent : SoundOnEvent<VikingSoul, SoulEventArgs, SoulEvents>
+{
+}

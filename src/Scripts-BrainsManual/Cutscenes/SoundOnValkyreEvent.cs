@@ -1,0 +1,3 @@
+public class SoundOnValkyreEvent : SoundOnEvent<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>
+{
+}

@@ -1,0 +1,3 @@
+public class SpineAnimationOnSoulEvent : SpineAnimationOnEvent<VikingSoul, SoulEventArgs, SoulEvents>
+{
+}

@@ -1,0 +1,3 @@
+public class SpineAnimationOnValkyrieEvent : SpineAnimationOnEvent<Valkyrie, EventHubArgument<ValkyrieEvents>, ValkyrieEvents>
+{
+}
