@@ -6,6 +6,7 @@ using ClansTools;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 public class Level : MonoBehaviour, IHaveSceneField
@@ -274,7 +275,7 @@ public class Level : MonoBehaviour, IHaveSceneField
                 continue;
             }
 
-            var vikingDefinition = ClanManager.Instance.GetSpecificViking(vikingProfile.VikingType, vikingProfile.Sex, ref clan);
+            var vikingDefinition = ClanManager.Instance.GetSpecificViking(vikingProfile.VikingType, vikingProfile.Sex, out clan);
 
             if (vikingDefinition == null)
             {
