@@ -22,7 +22,7 @@ public class ValkyrieActor : ActorBrain
         SetBaseStats(player.PlayerProfile);
     }
 
-    protected override void SetBaseStats(MCStorage.PlayerProfile profile)
+    protected override void SetBaseStats(PlayerProfile profile)
     {
         int playerLevel = profile.GetPlayerLevel();
         float bonus = playerLevel * 10f;
