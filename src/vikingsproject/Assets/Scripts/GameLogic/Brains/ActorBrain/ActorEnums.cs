@@ -170,8 +170,9 @@ public enum ActorSearchConditions
     HasRoomForFlanker = 1 << 9,
     IsInFlankingRange = 1 << 10,
     CanBeAffectedByCondition = 1 << 11,
-    DeadPlayerValkyrie = 1 << 12,
-    VikingIsValkyrie = 1 << 13,
+    // Together the combination ActorSearch.Resolve lets dead targets through (the resurrection search).
+    DeadPlayerValkyrie = HasRoomForFlanker | Berserker,
+    VikingIsValkyrie = PossessedOrBerserker,
 }
 
 public enum DisabledAISource

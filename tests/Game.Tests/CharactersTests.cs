@@ -1,0 +1,322 @@
+using System.Collections.Generic;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.DieForValhalla;
+using Spine.Unity;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+// J7 valkyrie, J8 vikings and followers, J10 enemies and bosses, J11 environment actors, J12 locomotion,
+// J13 AI tasks, J15 projectiles, J28 misc helpers.
+[Collection("Host")]
+public class CharactersTests
+{
+    const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
+    const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_champions\":" + Unit + ",\"_uniques\":" + Unit + ",\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
+
+    static GameGod God()
+    {
+        GameGlobals.Global.ograniczenieLewe = -20;
+        GameGlobals.Global.ograniczeniePrawe = 20;
+        var god = new GameObject("GameGod").AddComponent<GameGod>();
+        god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
+        JsonUtility.FromJsonOverwrite(Balancing, god.BalancingData);
+        god.availableBalancingDatas = new BalancingData[0];
+        god.PossessionBaseTime = 4f;
+        god.ValkyrieResurrectionBaseTime = 4f;
+        god.PossessionRadius = 2f;
+        god.gameObject.AddComponent<Ground>();
+        var level = new GameObject("Level");
+        level.SetActive(false);
+        god.Level = level.AddComponent<Level>();
+        return god;
+    }
+
+    static T Set<T>(T target, string member, object value)
+    {
+        var type = target.GetType();
+        while (type != null)
+        {
+            var p = type.GetProperty(member, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (p != null) { p.SetValue(target, value); return target; }
+            var f = type.GetField(member, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return target; }
+            type = type.BaseType;
+        }
+        throw new System.MissingMemberException(member);
+    }
+
+    static C Make<C>(string name, Transform parent = null) where C : Component
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.AddComponent<C>();
+    }
+
+    static readonly System.Type[] Singletons = { typeof(cameraScript), typeof(GameGod), typeof(GameProfileManager), typeof(LobbyPlayersManager),
+        typeof(GameplayPlayersManager), typeof(GameObjectPool), typeof(GlobalEventHubResolver), typeof(GlobalValkyrieEventsHub),
+        typeof(GlobalActorEventsHub), typeof(GlobalSoulEventsHub), typeof(ClanManager), typeof(GlyphHelper.GlyphData), typeof(EncounterManager) };
+
+    // Host.Reset drops the objects without OnDestroy: the scene singletons are cleared as a new scene would find them.
+    static void ClearSingletons()
+    {
+        var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        foreach (var type in Singletons)
+            foreach (var name in new[] { "I", "Instance", "instance" })
+            {
+                var p = type.GetProperty(name, flags);
+                if (p != null && p.CanWrite) p.SetValue(null, null);
+                else if (p != null && p.GetSetMethod(true) != null) p.GetSetMethod(true).Invoke(null, new object[] { null });
+                var f = type.GetField(name, flags);
+                if (f != null) f.SetValue(null, null);
+            }
+    }
+
+    // The level scene's services: camera (ProCamera2D, cameraScript), profiles, players, pool, GameGod with an entered module.
+    static GameGod World()
+    {
+        ClearSingletons();
+        Make<GlobalEventHubResolver>("Hubs");
+        Make<GlobalValkyrieEventsHub>("ValkyrieHub");
+        Make<GlobalActorEventsHub>("ActorHub");
+        Make<GlobalSoulEventsHub>("SoulHub");
+        ScriptableObject.CreateInstance<GlyphHelper.GlyphData>();
+        var cam = Make<Camera>("Main Camera");
+        cam.gameObject.tag = "MainCamera";
+        cam.orthographic = true;
+        cam.orthographicSize = 5;
+        cam.transform.position = new Vector3(0, 3, -10);
+        cam.gameObject.AddComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>();
+        var bounds = cam.gameObject.AddComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2DNumericBoundaries>();
+        bounds.LeftBoundary = -30;
+        bounds.RightBoundary = 30;
+        cam.gameObject.AddComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake>();
+        cam.gameObject.AddComponent<AudioSource>();
+        var script = cam.gameObject.AddComponent<cameraScript>();
+        script.LeftBoundary = Make<BoxCollider>("Left", cam.transform);
+        script.RightBoundary = Make<BoxCollider>("Right", cam.transform);
+
+        var profiles = Make<GameProfileManager>("Profiles");
+        profiles.gameProfile = new MCStorage.GameProfile("GameSlot_01", new MCStorage.PlayerProfile[0]);
+        Make<LobbyPlayersManager>("Lobby");
+        Make<GameplayPlayersManager>("Players");
+        Make<GameObjectPool>("Pool");
+        var god = God();
+        var module = Make<Module>("Module");
+        Set(module, "PlayerEnteredThisModule", true);
+        Set(god.Level, "CurrentModule", module);
+        return god;
+    }
+
+    static PossessionSlider Slider(Transform parent)
+    {
+        return new PossessionSlider { Image = Make<UnityEngine.UI.Image>("Fill", parent), standardButton = Make<UnityEngine.UI.Image>("Button", parent) };
+    }
+
+    // The GUI a NestedPrefab puts over an actor: possession and resurrection sliders and hints.
+    static GameObject PlayersGui()
+    {
+        var gui = Host.Prefab("ActorPlayersGui", typeof(ActorPlayersGui));
+        var g = gui.GetComponent<ActorPlayersGui>();
+        g.TieredSoundEffect = gui.AddComponent<SoundEffectSFXClipTiered>();
+        g.DifferentAxisFollower = gui.AddComponent<DifferentAxisFollower>();
+        g.possessionHints = Make<Canvas>("PossessionHints", gui.transform);
+        g.ressurectionHints = new GameObject("ResurrectionHints");
+        g.ressurectionHints.transform.SetParent(gui.transform, false);
+        g.possessionSlider = Slider(gui.transform);
+        g.ressurectionSlider = Slider(gui.transform);
+        return gui;
+    }
+
+    // A joined player: a VikingPlayer with its valkyrie (and her actor) driven by a Rewired player.
+    static VikingPlayer Player(int id, float x)
+    {
+        var root = new GameObject("VikingPlayer" + id);
+        root.transform.position = new Vector3(x, 0, 1);
+        var player = root.AddComponent<VikingPlayer>();
+        var valkyrie = Make<Valkyrie>("Valkyrie", root.transform);
+        valkyrie.gameObject.AddComponent<CharacterController>();
+        valkyrie.SpineSkeletonAnimation = valkyrie.gameObject.AddComponent<SkeletonAnimation>();
+        valkyrie.IdleAnimation = "idle";
+        valkyrie.DeatAnimation = "death";
+        valkyrie.WithVikingState = new GameObject("WithViking");
+        valkyrie.NoVikingState = new GameObject("NoViking");
+        valkyrie.OtherVisuals = new GameObject("Visuals");
+        foreach (var state in new[] { valkyrie.WithVikingState, valkyrie.NoVikingState, valkyrie.OtherVisuals }) state.transform.SetParent(valkyrie.transform, false);
+        var ring = Make<ParticleSystemArcAnimation>("Ring", valkyrie.transform);
+        ring.ParticleSystem = Make<ParticleSystem>("Mana", ring.transform);
+        valkyrie.ManaSlider = new ManaSlider { Particles = ring, Image = Make<SpriteRenderer>("ManaImage", valkyrie.transform), playersRings = new Sprite[0] };
+        valkyrie.ValkyrieColoring = new ValkyrieColoring { SkeletonAnimation = valkyrie.SpineSkeletonAnimation,
+            PlayerColorIndicator = Make<SpriteRenderer>("Indicator", valkyrie.transform), ParticleSystems = new ParticleSystem[0] };
+        valkyrie.PlayerRessurectionGui = Make<Fenlemex.NestedPrefab>("ResurrectionGui", valkyrie.transform);
+        valkyrie.PlayerRessurectionGui.Prefab = PlayersGui();
+        var actor = Make<ValkyrieActor>("ValkyrieActor", valkyrie.transform);
+        actor.gameObject.AddComponent<lifeBrain>().WoundAnimation = "";
+        actor.SpineSkeletonAnimation = valkyrie.SpineSkeletonAnimation;
+        actor.hp = 100;
+        actor.speed = 5;
+        Make<HitBox>("HitBox", actor.transform).gameObject.AddComponent<BoxCollider>();
+        player.Valkyrie = valkyrie;
+        return player;
+    }
+
+    // After the scene's Awake: the lobby player (a Rewired player and a profile) takes the VikingPlayer, as GameplayPlayersManager joins one.
+    static Rewired.Player Join(VikingPlayer player)
+    {
+        var input = ReInput.players.AddPlayer(player.name);
+        foreach (var action in new[] { "Horizontal", "Vertical", "Attack", "Defend", "Ultimate", "Interact", "Mastery" })
+            if (ReInput.mapping.GetAction(action) == null) ReInput.mapping.AddAction(action);
+        player.Init(new LobbyPlayer(input, new MCStorage.PlayerProfile(player.name) { valkiriaSkinName = "Valkyrie" }));
+        GameplayPlayersManager.Instance.VikingPlayers.Add(player);
+        return input;
+    }
+
+    // A possessable viking as the clan prefabs are: life, skeleton, the players' GUI over it, a level table, a soul, a berserk tree.
+    static V Viking<V>(string name, float x) where V : VikingBrain
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 1);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var viking = go.AddComponent<V>();
+        viking.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        viking.IdleAnimation = "idle";
+        viking.hp = 100;
+        viking.atk = 20;
+        viking.stamina = 3;
+        viking.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", go.transform);
+        viking.PlayerGuiSpawner.Prefab = PlayersGui();
+        var levels = ScriptableObject.CreateInstance<LevelingData>();
+        for (int i = 0; i < 3; i++) levels.Levels.Add(new LevelDefinition { ExpNeeded = 50 });
+        viking.LevelManager = new LevelManager { LevelingData = levels };
+        viking.BerserkBehavior = go.AddComponent<BehaviorTree>();
+        viking.BerserkBehavior.StartWhenEnabled = false;
+        viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
+        Make<VikingSoul>("Soul", go.transform);
+        return viking;
+    }
+
+    static ActorBrain Actor(string name, float x, int hp = 100, CreatureType type = CreatureType.Enemy)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 1);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var actor = go.AddComponent<ActorBrain>();
+        actor.ActorType = type == CreatureType.Viking ? ActorType.Viking : ActorType.Enemy;
+        actor.Stats.CreatureType = type;
+        actor.hp = hp;
+        actor.atk = 10;
+        actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        return actor;
+    }
+
+    static BehaviorTree Tree(ActorBrain owner, Task root)
+    {
+        var tree = owner.gameObject.AddComponent<BehaviorTree>();
+        tree.RootTask = root;
+        return tree;
+    }
+
+    static TaskStatus Tick(BehaviorTree tree)
+    {
+        tree.EnableBehavior();
+        Host.Step(0.02f);
+        return tree.ExecutionStatus;
+    }
+
+    static Sequence Seq(params Task[] children) { return new Sequence { Children = new List<Task>(children) }; }
+
+    // J7: moved by her player's stick the valkyrie raises a fallen valkyrie, then finds the nearest viking and holding Interact
+    // possesses it; kills close together make a multikill that pays bonus glory.
+    [Fact]
+    public void ValkyrieResurrectsPossessesAndCountsMultikills()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null, fallen = null;
+        WarriorBrain viking = null;
+        ActorBrain enemy = null, second = null;
+        Host.Build(() =>
+        {
+            World();
+            player = Player(0, -4);
+            fallen = Player(1, -2);
+            viking = Viking<WarriorBrain>("Warrior", 1);
+            enemy = Actor("Enemy", 6);
+            second = Actor("Second", 7);
+        });
+        var input = Join(player);
+        Join(fallen);
+        Host.Step(0.02f);
+        var events = new List<ValkyrieEvents>();
+        fallen.Valkyrie.EventHub.Add((v, e) => events.Add(e.Event));
+
+        Host.Run(fallen.Valkyrie.Actor.ShortImmortalDuration);
+        fallen.Valkyrie.Actor.DoDamage(new DmgInfo { dmg = 1000, damageSource = enemy });
+        Assert.False(fallen.Valkyrie.IsAlive());
+        input.SetAxis("Horizontal", 1f);
+        Host.Run(0.3f);
+        input.SetAxis("Horizontal", 0f);
+        Assert.True(player.Valkyrie.Transform.position.x > -3.5f);
+        Press(input, "Interact", () => fallen.Valkyrie.IsAlive());
+        Assert.Contains(ValkyrieEvents.Resurrected, events);
+
+        input.SetAxis("Horizontal", 1f);
+        Host.Run(0.5f);
+        input.SetAxis("Horizontal", 0f);
+        Press(input, "Interact", () => player.Viking != null);
+        Assert.Same(viking, player.Viking);
+        Assert.Same(player, viking.Player);
+        Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
+
+        int points = player.points;
+        events.Clear();
+        player.Valkyrie.EventHub.Add((v, e) => events.Add(e.Event));
+        player.Valkyrie.CountKillForMultikill(enemy, 50);
+        player.Valkyrie.CountKillForMultikill(second, 50);
+        Host.Run(1.2f);
+        Assert.Contains(ValkyrieEvents.Multikill, events);
+        Assert.Equal(points + Mathf.CeilToInt(100 * GameGod.I.MultikillBonusMultiplier * 2), player.points);
+    }
+
+    // Presses and releases a button frame by frame until done (at most 40 times).
+    static void Press(Rewired.Player input, string button, System.Func<bool> done)
+    {
+        for (int i = 0; i < 40 && !done(); i++)
+        {
+            input.SetButton(button, true);
+            Host.Step(0.02f);
+            input.SetButton(button, false);
+            Host.Step(0.02f);
+        }
+    }
+
+    // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
+    [Fact]
+    public void TasksCheckStateAndShareTheirTarget()
+    {
+        Host.Reset();
+        ActorBrain enemy = null, viking = null;
+        BehaviorTree tree = null;
+        var target = new SharedActorBrain { Name = "Target", IsShared = true };
+        Host.Build(() =>
+        {
+            World();
+            enemy = Actor("Enemy", 0);
+            viking = Actor("Viking", 2, type: CreatureType.Viking);
+            tree = Tree(enemy, Seq(
+                new IsHpPercentageBelow { Percentage = 0.5f },
+                new GetHighestThreatActor { returnedActor = target },
+                new IsCreatureOfType { CreatureType = CreatureType.Viking, Actor = target }));
+        });
+        Host.Step(0.02f);
+
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+        enemy.LifeBrain.hp = 30;
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+        enemy.AddThreat(viking, 1);
+        Assert.Equal(TaskStatus.Success, Tick(tree));
+        Assert.Same(viking, tree.GetVariable("Target").GetValue());
+        Assert.Same(viking, enemy.CurrentTarget);
+    }
+}
