@@ -181,6 +181,7 @@ public class CharactersTests
         var viking = go.AddComponent<V>();
         viking.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
         viking.IdleAnimation = "idle";
+        viking.Stats.CreatureType = CreatureType.Viking;
         viking.hp = 100;
         viking.atk = 20;
         viking.stamina = 3;
@@ -196,18 +197,33 @@ public class CharactersTests
         return viking;
     }
 
-    static ActorBrain Actor(string name, float x, int hp = 100, CreatureType type = CreatureType.Enemy)
+    static ActorBrain Actor(string name, float x, int hp = 100, CreatureType type = CreatureType.Human)
     {
         var go = new GameObject(name);
         go.transform.position = new Vector3(x, 0, 1);
-        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var life = go.AddComponent<lifeBrain>();
+        life.WoundAnimation = "";
+        life.CanDropPoints = false;
         var actor = go.AddComponent<ActorBrain>();
         actor.ActorType = type == CreatureType.Viking ? ActorType.Viking : ActorType.Enemy;
         actor.Stats.CreatureType = type;
         actor.hp = hp;
         actor.atk = 10;
         actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        var hitBox = Make<HitBox>("HitBox", go.transform);
+        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.AddComponent<BoxCollider>();
         return actor;
+    }
+
+    // Placeholder skeleton data: named animations of a duration, with events at times.
+    static SkeletonDataAsset Skeleton(params (string name, float duration, string hitAt)[] animations)
+    {
+        var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        foreach (var a in animations)
+            if (a.hitAt == null) asset.AddAnimation(a.name, a.duration);
+            else asset.AddAnimation(a.name, a.duration, (a.duration / 2, a.hitAt));
+        return asset;
     }
 
     static BehaviorTree Tree(ActorBrain owner, Task root)
@@ -289,6 +305,54 @@ public class CharactersTests
             input.SetButton(button, false);
             Host.Step(0.02f);
         }
+    }
+
+    // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill gives
+    // it experience and a level, and the ultimate it earned is used (and spent) with the Ultimate button.
+    [Fact]
+    public void PossessedVikingFightsLevelsUpAndUsesItsUltimate()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null;
+        WarriorBrain viking = null;
+        ActorBrain enemy = null;
+        Host.Build(() =>
+        {
+            World();
+            player = Player(0, -4);
+            viking = Viking<WarriorBrain>("Warrior", 0);
+            viking.SpineSkeletonAnimation.skeletonDataAsset = Skeleton(("attack", 0.3f, "hit"), ("ulti", 0.5f, null));
+            viking.ComboManager.Steps[0].Animation = "attack";
+            viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Ultimate, Animation = "ulti" });
+            viking.LevelManager.LevelingData.Levels.RemoveAt(2);
+            var strike = viking.gameObject.AddComponent<AOEOnEvent>();
+            strike.Skeleton = viking.SpineSkeletonAnimation;
+            strike.Owner = viking;
+            strike.EventName = "hit";
+            strike.Radius = 1.5f;
+            enemy = Actor("Enemy", 1, hp: 10);
+            enemy.points = 200;
+        });
+        var input = Join(player);
+        Host.Step(0.02f);
+        viking.Seduce(false, player);
+        Host.Run(viking.ShortImmortalDuration);
+        var events = new List<ActorEvents>();
+        viking.EventHub.Add((a, e) => events.Add(e.Event));
+
+        Press(input, "Attack", () => !enemy.IsAlive());
+        Assert.False(enemy.IsAlive());
+        Assert.Equal(1, viking.enemiesKilledByThisChar);
+        Assert.Equal(1, viking.LevelManager.CurrentLevel);
+        Assert.Contains(ActorEvents.LevelUp, events);
+        Assert.True(viking.ConditionManager.IsAbleToUlti());
+
+        Host.Run(0.5f);
+        Press(input, "Ultimate", () => events.Contains(ActorEvents.UltiTauntExecuted));
+        Assert.Contains(ActorEvents.UltiTauntExecuted, events);
+        Assert.False(viking.ConditionManager.IsAbleToUlti());
+        Assert.Equal(0, viking.LevelManager.Exp);
     }
 
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
