@@ -26,6 +26,7 @@ public class CharactersTests
         god.PossessionBaseTime = 4f;
         god.ValkyrieResurrectionBaseTime = 4f;
         god.PossessionRadius = 2f;
+        god.HeatVibrationFormula = new HeatVibrationFormula { VibrationCurve = new CurveValue() };
         god.gameObject.AddComponent<Ground>();
         var level = new GameObject("Level");
         level.SetActive(false);
@@ -197,6 +198,32 @@ public class CharactersTests
         return viking;
     }
 
+    // An enemy as its prefab is: life, skeleton, the players' GUI (possessable ones), an empty level table, a berserk tree.
+    static E Enemy<E>(string name, float x, int hp = 50) where E : EnemyBrain
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 1);
+        var life = go.AddComponent<lifeBrain>();
+        life.WoundAnimation = "";
+        life.CanDropPoints = false;
+        var enemy = go.AddComponent<E>();
+        enemy.Stats.CreatureType = CreatureType.Human;
+        enemy.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        enemy.IdleAnimation = "idle";
+        enemy.hp = hp;
+        enemy.atk = 10;
+        enemy.points = 20;
+        enemy.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", go.transform);
+        enemy.PlayerGuiSpawner.Prefab = PlayersGui();
+        enemy.LevelManager = new LevelManager();
+        enemy.BerserkBehavior = go.AddComponent<BehaviorTree>();
+        enemy.BerserkBehavior.StartWhenEnabled = false;
+        var hitBox = Make<HitBox>("HitBox", go.transform);
+        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.AddComponent<BoxCollider>();
+        return enemy;
+    }
+
     static ActorBrain Actor(string name, float x, int hp = 100, CreatureType type = CreatureType.Human)
     {
         var go = new GameObject(name);
@@ -353,6 +380,49 @@ public class CharactersTests
         Assert.Contains(ActorEvents.UltiTauntExecuted, events);
         Assert.False(viking.ConditionManager.IsAbleToUlti());
         Assert.Equal(0, viking.LevelManager.Exp);
+    }
+
+    // Rules: an enemy above the valkyrie's possession level is refused; one she can take is possessed, and when its heat
+    // fills up it goes berserk: the player loses it and its berserk tree runs until it cools down.
+    [Fact]
+    public void PossessionRefusedAboveLevelAndFullHeatSendsBerserk()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null;
+        EnemyBrain strong = null, weak = null;
+        Host.Build(() =>
+        {
+            World();
+            player = Player(0, 0);
+            strong = Enemy<EnemyBrain>("Strong", 1);
+            strong.PossessionLevel = 1;
+            strong.Stats.CreatureSize = CreatureSize.Medium;
+            weak = Enemy<EnemyBrain>("Weak", 5);
+        });
+        var input = Join(player);
+        Host.Step(0.02f);
+
+        Press(input, "Interact", () => player.Possessed != null);
+        Assert.Null(player.Possessed);
+        Assert.Equal(ActorState.NeedRescue, strong.ActorState);
+
+        player.Valkyrie.Transform.position = new Vector3(4.5f, 0, 1);
+        Press(input, "Interact", () => player.Possessed != null);
+        Assert.Same(weak, player.Possessed);
+
+        var events = new List<ActorEvents>();
+        weak.EventHub.Add((a, e) => events.Add(e.Event));
+        weak.AddHeat(0.5f);
+        Assert.Same(player, weak.Player);
+        weak.AddHeat(0.6f);
+        Assert.Contains(ActorEvents.BecomeBerserk, events);
+        Assert.Null(weak.Player);
+        Assert.Null(player.Possessed);
+        Assert.Equal(ValkyrieState.NoViking, player.Valkyrie.State);
+        Assert.Equal(TaskStatus.Running, weak.BerserkBehavior.ExecutionStatus);
+        for (int i = 0; i < 70; i++) Host.Step(0.1f);
+        Assert.Equal(ActorState.NeedRescue, weak.ActorState);
     }
 
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
