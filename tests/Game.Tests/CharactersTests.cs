@@ -13,7 +13,8 @@ using Xunit;
 public class CharactersTests
 {
     const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
-    const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_champions\":" + Unit + ",\"_uniques\":" + Unit + ",\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
+    const string Twice = "{\"_hp\":2,\"_atk\":2,\"_def\":1,\"_spirit\":1,\"_points\":1}";
+    const string Balancing = "{\"_enemies\":" + Twice + ",\"_vikings\":" + Unit + ",\"_champions\":" + Unit + ",\"_uniques\":" + Unit + ",\"_championSkillsCount\":0,\"_uniquesSkillsCount\":0,\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
 
     static GameGod God()
     {
@@ -75,6 +76,8 @@ public class CharactersTests
     }
 
     // The level scene's services: camera (ProCamera2D, cameraScript), profiles, players, pool, GameGod with an entered module.
+    static GameObjectPool Pool;
+
     static GameGod World()
     {
         ClearSingletons();
@@ -102,7 +105,7 @@ public class CharactersTests
         profiles.gameProfile = new MCStorage.GameProfile("GameSlot_01", new MCStorage.PlayerProfile[0]);
         Make<LobbyPlayersManager>("Lobby");
         Make<GameplayPlayersManager>("Players");
-        Make<GameObjectPool>("Pool");
+        Pool = Make<GameObjectPool>("Pool");
         var god = God();
         var module = Make<Module>("Module");
         Set(module, "PlayerEnteredThisModule", true);
@@ -155,6 +158,7 @@ public class CharactersTests
         var actor = Make<ValkyrieActor>("ValkyrieActor", valkyrie.transform);
         actor.gameObject.AddComponent<lifeBrain>().WoundAnimation = "";
         actor.SpineSkeletonAnimation = valkyrie.SpineSkeletonAnimation;
+        actor.Stats.CreatureType = CreatureType.Player;
         actor.hp = 100;
         actor.speed = 5;
         Make<HitBox>("HitBox", actor.transform).gameObject.AddComponent<BoxCollider>();
@@ -199,9 +203,9 @@ public class CharactersTests
     }
 
     // An enemy as its prefab is: life, skeleton, the players' GUI (possessable ones), an empty level table, a berserk tree.
-    static E Enemy<E>(string name, float x, int hp = 50) where E : EnemyBrain
+    static E Enemy<E>(string name, float x, int hp = 50, GameObject go = null) where E : EnemyBrain
     {
-        var go = new GameObject(name);
+        go = go ?? new GameObject(name);
         go.transform.position = new Vector3(x, 0, 1);
         var life = go.AddComponent<lifeBrain>();
         life.WoundAnimation = "";
@@ -216,6 +220,7 @@ public class CharactersTests
         enemy.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", go.transform);
         enemy.PlayerGuiSpawner.Prefab = PlayersGui();
         enemy.LevelManager = new LevelManager();
+        enemy.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
         enemy.BerserkBehavior = go.AddComponent<BehaviorTree>();
         enemy.BerserkBehavior.StartWhenEnabled = false;
         var hitBox = Make<HitBox>("HitBox", go.transform);
@@ -423,6 +428,47 @@ public class CharactersTests
         Assert.Equal(TaskStatus.Running, weak.BerserkBehavior.ExecutionStatus);
         for (int i = 0; i < 70; i++) Host.Step(0.1f);
         Assert.Equal(ActorState.NeedRescue, weak.ActorState);
+    }
+
+    // J10: an enemy taken from the pool (as the spawner does) gets the balanced stats, takes the valkyrie near it as its
+    // biggest threat over a viking, attacks only when its cooldown has passed, and a champion hint makes it a champion.
+    [Fact]
+    public void SpawnedEnemyIsBalancedPicksThreatAttacksOnCooldownAndBecomesChampion()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null;
+        VikingBrain viking = null;
+        Host.Build(() =>
+        {
+            World();
+            var prefab = Host.Prefab("Minion");
+            Enemy<minion1Brain>("Minion", 0, hp: 50, go: prefab).attackCooldown = 1f;
+            Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = "Minion", Prefab = prefab, Count = 1 });
+            player = Player(0, 0);
+            viking = Viking<VikingBrain>("Viking", 2);
+        });
+        Join(player);
+        var enemy = GameObjectPool.I.GetObjectForType("Minion").GetComponent<EnemyBrain>();
+        enemy.Transform.position = new Vector3(1, 0, 1);
+        Host.Run(1f);
+
+        Assert.Equal(100, enemy.LifeBrain.maxHp);
+        Assert.Equal(20, enemy.atk);
+        Assert.Same(player.Valkyrie.Actor, enemy.Threat);
+
+        Assert.True(enemy.CanAttack());
+        Assert.True(enemy.Attack(enemy.Threat.Transform));
+        Assert.False(enemy.CanAttack());
+        Host.Run(1.1f);
+        Assert.True(enemy.CanAttack());
+
+        int changed = 0;
+        enemy.SpecialTypeChanged.Add(e => changed++);
+        enemy.HintSpecial(SpecialType.Champion, true);
+        Assert.Equal(SpecialType.Champion, enemy.IsSpecial);
+        Assert.Same(enemy, GameGod.I.GameDirector.CurrentSpecial);
+        Assert.Equal(1, changed);
     }
 
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
