@@ -471,6 +471,84 @@ public class CharactersTests
         Assert.Equal(1, changed);
     }
 
+    // An archer whose combo step shoots a pooled arrow on the spine event "shoot", and an enemy to aim at.
+    static ArcherBrain Archer(float x, float lifetime)
+    {
+        var arrow = Host.Prefab("Arrow", typeof(Rigidbody), typeof(SphereCollider), typeof(pociskBrain));
+        arrow.GetComponent<Rigidbody>().isKinematic = true;
+        arrow.GetComponent<SphereCollider>().isTrigger = true;
+        arrow.GetComponent<SphereCollider>().radius = 0.2f;
+        var brain = arrow.GetComponent<pociskBrain>();
+        brain.PoolName = "Arrow";
+        brain.Lifetime = lifetime;
+        brain.StartingOffset = new Vector3(0.5f, 0, 0);
+        Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = "Arrow", Prefab = arrow, Count = 1 });
+        var archer = Viking<ArcherBrain>("Archer", x);
+        archer.gameObject.AddComponent<HasRangedAttacks>();
+        archer.SpineSkeletonAnimation.skeletonDataAsset = Skeleton(("shoot", 0.3f, "shoot"));
+        archer.ComboManager.Steps[0].Animation = "shoot";
+        archer.ComboManager.Steps[0].Projectiles.Add(new ComboProjectile { EventName = "shoot", ProjectilePrefab = arrow });
+        return archer;
+    }
+
+    // Shoots once and returns the arrow in flight with the projectile events it reports.
+    static pociskBrain Shoot(ActorBrain archer, List<ProjectileEvents> events)
+    {
+        archer.Act(ActionButton.Light, false);
+        pociskBrain arrow = null;
+        Host.RunUntil(() => (arrow = Object.FindObjectOfType<pociskBrain>()) != null, 1f);
+        arrow.EventHub.Add((p, e) => events.Add(e.Event));
+        return arrow;
+    }
+
+    // J15: an archer's shot flies, hits the enemy's hitbox, damages it, reports the hit and goes back to the pool.
+    [Fact]
+    public void ArrowFliesHitsDamagesAndReturnsToThePool()
+    {
+        Host.Reset();
+        ArcherBrain archer = null;
+        EnemyBrain enemy = null;
+        Host.Build(() =>
+        {
+            World();
+            archer = Archer(0, 2f);
+            enemy = Enemy<minion1Brain>("Target", 2);
+        });
+        Host.Step(0.02f);
+        var events = new List<ProjectileEvents>();
+        var arrow = Shoot(archer, events);
+        Assert.Equal(0, Pool.Count("Arrow"));
+        Host.RunUntil(() => events.Contains(ProjectileEvents.DestroyRequested), 1f);
+
+        Assert.Contains(ProjectileEvents.HitboxHit, events);
+        Assert.True(enemy.LifeBrain.hp < enemy.LifeBrain.maxHp);
+        Assert.False(arrow.gameObject.activeSelf);
+        Assert.Equal(1, Pool.Count("Arrow"));
+    }
+
+    // Rule: a shot that hits nothing ends at its lifetime and goes back to the pool; nothing is damaged.
+    [Fact]
+    public void ArrowThatMissesEndsAtItsLifetime()
+    {
+        Host.Reset();
+        ArcherBrain archer = null;
+        EnemyBrain enemy = null;
+        Host.Build(() =>
+        {
+            World();
+            archer = Archer(0, 0.3f);
+            enemy = Enemy<minion1Brain>("Behind", -3);
+        });
+        Host.Step(0.02f);
+        var events = new List<ProjectileEvents>();
+        Shoot(archer, events);
+        Host.Run(0.5f);
+
+        Assert.Equal(new[] { ProjectileEvents.AutoDestructedUponLifetime, ProjectileEvents.DestroyRequested }, events);
+        Assert.Equal(enemy.LifeBrain.maxHp, enemy.LifeBrain.hp);
+        Assert.Equal(1, Pool.Count("Arrow"));
+    }
+
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
