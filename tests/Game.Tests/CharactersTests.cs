@@ -14,7 +14,7 @@ public class CharactersTests
 {
     const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
     const string Twice = "{\"_hp\":2,\"_atk\":2,\"_def\":1,\"_spirit\":1,\"_points\":1}";
-    const string Balancing = "{\"_enemies\":" + Twice + ",\"_vikings\":" + Unit + ",\"_champions\":" + Unit + ",\"_uniques\":" + Unit + ",\"_championSkillsCount\":0,\"_uniquesSkillsCount\":0,\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
+    const string Balancing = "{\"_enemies\":" + Twice + ",\"_vikings\":" + Unit + ",\"_destructibles\":" + Unit + ",\"_followers\":" + Unit + ",\"_valkyries\":" + Unit + ",\"_champions\":" + Unit + ",\"_uniques\":" + Unit + ",\"_championSkillsCount\":0,\"_uniquesSkillsCount\":0,\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
 
     static GameGod God()
     {
@@ -199,6 +199,10 @@ public class CharactersTests
         viking.BerserkBehavior.StartWhenEnabled = false;
         viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
         Make<VikingSoul>("Soul", go.transform);
+        var hitBox = Make<HitBox>("HitBox", go.transform);
+        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.AddComponent<BoxCollider>();
+        hitBox.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         return viking;
     }
 
@@ -547,6 +551,77 @@ public class CharactersTests
         Assert.Equal(new[] { ProjectileEvents.AutoDestructedUponLifetime, ProjectileEvents.DestroyRequested }, events);
         Assert.Equal(enemy.LifeBrain.maxHp, enemy.LifeBrain.hp);
         Assert.Equal(1, Pool.Count("Arrow"));
+    }
+
+    // J11: a viking's blow breaks a barrel (it dies once and is cleaned away); a turret shoots its pooled bolt at an enemy
+    // and waits its cooldown; a trap springs when a hitbox steps in and its "attackStart" event hurts the nearest viking.
+    [Fact]
+    public void BarrelBreaksTurretShootsTrapSprings()
+    {
+        Host.Reset();
+        BarrelBrain barrel = null;
+        EnviroShooter turret = null;
+        pulapkaBrain trap = null;
+        VikingBrain viking = null;
+        EnemyBrain victim = null;
+        Host.Build(() =>
+        {
+            World();
+            viking = Viking<VikingBrain>("Viking", 0);
+            barrel = new GameObject("Barrel").AddComponent<BarrelBrain>();
+            barrel.transform.position = new Vector3(1, 0, 1);
+            var barrelLife = barrel.gameObject.AddComponent<lifeBrain>();
+            barrelLife.CanDropPoints = false;
+            barrelLife.WoundAnimation = "";
+            barrel.SpineSkeletonAnimation = barrel.gameObject.AddComponent<SkeletonAnimation>();
+            barrel.hp = 10;
+            barrel.LevelManager = new LevelManager();
+            barrel.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", barrel.transform);
+            barrel.PlayerGuiSpawner.Prefab = PlayersGui();
+
+            var bolt = Host.Prefab("Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(pociskBrain));
+            bolt.GetComponent<Rigidbody>().isKinematic = true;
+            bolt.GetComponent<SphereCollider>().isTrigger = true;
+            bolt.GetComponent<pociskBrain>().PoolName = "Bolt";
+            bolt.GetComponent<pociskBrain>().UseDmg = true;
+            Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = "Bolt", Prefab = bolt, Count = 1 });
+            turret = Make<EnviroShooter>("Turret");
+            turret.transform.position = new Vector3(6, 0, 1);
+            turret.transform.rotation = Quaternion.Euler(0, 180, 0);
+            turret.Projectiles.Add(new ButtonProjectileDefinition { Button = ActionButton.Light, ProjectilePrefab = bolt, Cooldown = 1f });
+            victim = Enemy<minion1Brain>("Victim", 4);
+
+            trap = Make<pulapkaBrain>("Trap");
+            trap.transform.position = new Vector3(-4, 0, 1);
+            trap.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            trap.attackAnim = "attack";
+            trap.atk = 30;
+            trap.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = Skeleton(("attack", 0.2f, "attackStart"));
+        });
+        Host.Step(0.02f);
+
+        int died = 0;
+        barrel.Died.Add((a, h) => died++);
+        barrel.DoDamage(new DmgInfo { dmg = 50, damageSource = viking });
+        barrel.DoDamage(new DmgInfo { dmg = 50, damageSource = viking });
+        Assert.False(barrel.IsAlive());
+        Assert.Equal(1, died);
+
+        turret.Act(ActionButton.Light, false);
+        Assert.Equal(1, Pool.Count("Bolt"));
+        Host.Run(1f);
+        turret.Act(ActionButton.Light, false);
+        Assert.Equal(0, Pool.Count("Bolt"));
+        Host.Run(0.5f);
+        Assert.True(victim.LifeBrain.hp < victim.LifeBrain.maxHp);
+        Assert.Equal(1, Pool.Count("Bolt"));
+
+        viking.Transform.position = new Vector3(-4.2f, 0, 1);
+        Host.Run(0.5f);
+        Assert.True(viking.LifeBrain.hp < viking.LifeBrain.maxHp);
+
+        for (int i = 0; i < 20; i++) Host.Step(0.5f);
+        Assert.True(barrel == null);
     }
 
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
