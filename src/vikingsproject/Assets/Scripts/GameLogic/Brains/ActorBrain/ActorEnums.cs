@@ -123,12 +123,13 @@ public enum WalkState
 public enum WalkMode
 {
     Set = 1 << 0,
-    Aggressive = 1 << 1,
-    Defensive = 1 << 2,
-    Attacks = 1 << 3,
     Run = 1 << 4,
     Sprint = 1 << 5,
     Omni = 1 << 6,
+    // The older locomotion's names of the same modes (BaseLocomotion): defence, walking, sprinting.
+    Defensive = Set,
+    Aggressive = Run,
+    Attacks = Sprint,
 }
 
 public enum GroundedMode
