@@ -624,6 +624,37 @@ public class CharactersTests
         Assert.True(barrel == null);
     }
 
+    // J12: an enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
+    // the viking moves.
+    [Fact]
+    public void ChaserSteersBesideThePlayersVikingAndFollowsIt()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null;
+        WarriorBrain viking = null;
+        EnemyBrain chaser = null;
+        Host.Build(() =>
+        {
+            World();
+            player = Player(0, -6);
+            viking = Viking<WarriorBrain>("Warrior", 0);
+            chaser = Enemy<minion1Brain>("Chaser", 10);
+            chaser.gameObject.AddComponent<Apex.Units.UnitComponent>();
+            chaser.gameObject.AddComponent<Apex.Steering.SteerableUnitComponent>();
+            chaser.gameObject.AddComponent<Apex.Steering.Components.HumanoidSpeedComponent>();
+            chaser.gameObject.AddComponent<ChaseClosestEnemy>().TargetOffset = new Vector3(2, 0, 0);
+        });
+        Join(player);
+        Host.Step(0.02f);
+        viking.Seduce(false, player);
+        Host.Run(2f);
+        Assert.InRange(chaser.Transform.position.x, 1.5f, 2.5f);
+        viking.Transform.position = new Vector3(5, 0, 1);
+        Host.Run(1.5f);
+        Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
+    }
+
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
