@@ -655,6 +655,44 @@ public class CharactersTests
         Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
     }
 
+    // J28: a nested actor prefab is placed with its behaviour state; a viking's hair takes the overwritten colour;
+    // the crosshair follows the second stick but not past the camera's left bound.
+    [Fact]
+    public void NestedActorColourOverwriteAndCrosshairDoTheirJobs()
+    {
+        Host.Reset();
+        NestedPrefabActor nested = null;
+        SkeletonAnimation skeleton = null;
+        targetController crosshair = null;
+        Host.Build(() =>
+        {
+            World();
+            var prefab = Host.Prefab("Ambusher");
+            Enemy<minion1Brain>("Ambusher", 0, go: prefab).transform.position = Vector3.zero;
+            nested = Make<NestedPrefabActor>("AmbusherSpot");
+            nested.transform.position = new Vector3(3, 0, 1);
+            nested.Prefab = prefab;
+            nested.BehaviorStateType = BehaviorStateType.Ambush;
+
+            var asset = Skeleton();
+            asset.GetSkeletonData(true).AddSlot("hair");
+            skeleton = Make<SkeletonAnimation>("VillagerSkeleton", Make<OverwriteVikingColor>("Villager").transform);
+            skeleton.skeletonDataAsset = asset;
+            skeleton.GetComponentInParent<OverwriteVikingColor>().color = Color.red;
+
+            crosshair = Make<targetController>("Crosshair");
+            crosshair.transform.position = new Vector3(-8, 1, 0);
+        });
+        Input.Axes["Horizontal2"] = -1f;
+        Host.Run(0.5f);
+
+        Assert.Equal(new Vector3(3, 0, 1), nested.Item.Transform.position);
+        Assert.Equal(BehaviorStateType.Ambush, nested.Item.BehaviorStateType);
+        Assert.Equal(Color.red, skeleton.Skeleton.FindSlot("hair").GetColor());
+        Assert.Equal(GameGlobals.Global.ograniczenieLewe, crosshair.transform.position.x, 3);
+        Input.Axes.Clear();
+    }
+
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
