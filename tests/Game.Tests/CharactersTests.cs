@@ -178,9 +178,9 @@ public class CharactersTests
     }
 
     // A possessable viking as the clan prefabs are: life, skeleton, the players' GUI over it, a level table, a soul, a berserk tree.
-    static V Viking<V>(string name, float x) where V : VikingBrain
+    static V Viking<V>(string name, float x, GameObject go = null) where V : VikingBrain
     {
-        var go = new GameObject(name);
+        go = go ?? new GameObject(name);
         go.transform.position = new Vector3(x, 0, 1);
         go.AddComponent<lifeBrain>().WoundAnimation = "";
         var viking = go.AddComponent<V>();
@@ -691,6 +691,53 @@ public class CharactersTests
         Assert.Equal(Color.red, skeleton.Skeleton.FindSlot("hair").GetColor());
         Assert.Equal(GameGlobals.Global.ograniczenieLewe, crosshair.transform.position.x, 3);
         Input.Axes.Clear();
+    }
+
+    // J8 (souls): a free soul in the level, sent to Freya by the valkyrie holding Interact, brings a new viking of the
+    // clan from the viking spawner, and the valkyrie possesses it.
+    [Fact]
+    public void SoulSentToFreyaBringsANewVikingToTheValkyrie()
+    {
+        Host.Reset();
+        ReInput.Reset();
+        VikingPlayer player = null;
+        VikingSoul soul = null;
+        Host.Build(() =>
+        {
+            var god = World();
+            god.RewardDelay = 0.2f;
+            god.VikingSpawner = Make<VikingSpawner>("VikingSpawner");
+            var prefab = Host.Prefab("WarriorPrefab");
+            Viking<WarriorBrain>("Warrior", 0, prefab).transform.position = Vector3.zero;
+            Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Prefab = prefab, Count = 1 });
+            var clan = ScriptableObject.CreateInstance<ClansTools.ClanDefinitonsData>();
+            clan.Vikings.Add(new VikingDefinition { Name = "Warrior", Type = VikingTypes.Warrior, Sex = VikingSex.male, Prefab = prefab, SkinName = "green" });
+            Make<ClanManager>("Clans").Clans.Add(clan);
+
+            player = Player(0, -2);
+            var free = Make<RandomizeVikingSkin>("FreeViking");
+            free.transform.position = new Vector3(0, 0, 1);
+            free.SpineSkeletonAnimation = free.gameObject.AddComponent<SkeletonAnimation>();
+            soul = Make<VikingSoul>("Soul", free.transform);
+            var ui = Make<SoulSendingUI>("SoulUI", soul.transform);
+            ui.SendingSoundEffect = ui.gameObject.AddComponent<SoundEffectSFXClipTiered>();
+            ui.SendingToFreya = Make<SendingInstructionsUI>("Instructions", ui.transform);
+            ui.SendingToFreya.VikingIcon = Make<UnityEngine.UI.Image>("Icon", ui.transform);
+            ui.SendingSlider = Slider(ui.transform);
+            ui.SendingSlider.masteringButton = Make<UnityEngine.UI.Image>("Mastery", ui.transform);
+            ui.Canvas = new GameObject("Canvas");
+        });
+        var input = Join(player);
+        Host.Run(0.1f);
+        Assert.Equal(VikingTypes.Warrior, soul.FreyaReward.Type);
+
+        Press(input, "Interact", () => soul.SentAlready());
+        Assert.True(soul.SentAlready());
+        Host.Run(1f);
+        var viking = player.Viking;
+        Assert.NotNull(viking);
+        Assert.Equal("WarriorPrefab", viking.name);
+        Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
     }
 
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
