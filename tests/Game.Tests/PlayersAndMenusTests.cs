@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using MCStorage;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Host")]
@@ -127,5 +129,48 @@ public class PlayersAndMenusTests
         Assert.Same(berserk, winner);
         Assert.Equal(VikingTypes.Berserker, ((PollResultViking)winner.Result).GetVikingType());
         Assert.Null(manager.Current);
+    }
+
+    // J1: the loading screen shows a localized hint, loads the level additively, activates it, and the event object's
+    // LoadingEventForce fires LevelLoaded after its timeout.
+    [Fact]
+    public void LoadingScreenLoadsLevelAndFiresLevelLoaded()
+    {
+        Host.Reset();
+        LocalizationDictionary.I.ChangeLanguage("en");
+        LocalizationDictionary.I.CurrentLanguage.Set("Hint_Parry", "Block just before the hit to parry.");
+        bool levelLoaded = false;
+        SceneManager.RegisterScene("Level_Test", () =>
+        {
+            new GameObject("Resolver", typeof(GlobalEventHubResolver));
+            new GameObject("LoadingHub", typeof(LoadingManagerEventHub));
+        });
+        GameGlobals.CustomSceneManager.levelToLoadWithLoading = "Level_Test";
+        LoadingScript loading = null;
+        Host.Build(() =>
+        {
+            loading = new GameObject("Loading", typeof(LoadingScript)).GetComponent<LoadingScript>();
+            loading.hintLabel = new GameObject("Hint", typeof(Text)).GetComponent<Text>();
+            loading.textList = ScriptableObject.CreateInstance<RandomTextScriptableObj>();
+            loading.textList.texts.Add("Hint_Parry");
+            loading.delayBefore = 0.5f; loading.delayAfter = 0.5f;
+            loading.loadingEventGo = new GameObject("LoadingEvent", typeof(LoadingEventForce));
+            loading.loadingEventGo.GetComponent<LoadingEventForce>().timeOut = 1f;
+            loading.loadingEventGo.SetActive(false);
+        });
+        Host.Step();
+        Assert.Equal("Block just before the hit to parry.", loading.hintLabel.text);
+        Assert.True(GameGlobals.Global.blockUserInputLoading);
+
+        Assert.True(Host.RunUntil(() => LoadingManagerEventHub.I != null, 3f));
+        Assert.True(SceneManager.GetSceneByName("Level_Test").isLoaded);
+        LoadingManagerEventHub.I.EventHub.Add((hub, e) => levelLoaded = e.Event == LoadingManagerEvents.LevelLoaded);
+        Host.Run(0.5f);
+        Assert.True(loading.loadingEventGo.activeSelf);
+        Assert.False(levelLoaded);
+        Host.Run(1f);
+        Assert.True(levelLoaded);
+        loading.SwitchToLoadedScene();
+        Assert.False(GameGlobals.Global.blockUserInputLoading);
     }
 }
