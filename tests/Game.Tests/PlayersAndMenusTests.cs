@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using MCStorage;
+using MainMenuUI;
+using Rewired;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -172,5 +175,91 @@ public class PlayersAndMenusTests
         Assert.True(levelLoaded);
         loading.SwitchToLoadedScene();
         Assert.False(GameGlobals.Global.blockUserInputLoading);
+    }
+
+    static GameObject Go(string name, bool active = true, params Type[] types)
+    {
+        var go = new GameObject(name, types);
+        go.SetActive(active);
+        return go;
+    }
+
+    static void FreshSingletons()
+    {
+        Host.Reset(); ReInput.Reset(); NewDataPath();
+        GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
+    }
+
+    // J2: new game makes and saves a profile in the empty slot, continue reads it back the same, delete empties the slot.
+    [Fact]
+    public void MainMenuCreatesContinuesAndDeletesASlot()
+    {
+        FreshSingletons();
+        var input = ReInput.players.AddPlayer("Player0");
+        MainMenuButtonHandlers menu = null;
+        Host.Build(() =>
+        {
+            Go("Managers", true, typeof(GameProfileManager), typeof(LobbyPlayersManager), typeof(ClanManager));
+            Go("SaveFailed", true, typeof(SaveFailedIndicator));
+            menu = Go("Menu", true, typeof(MainMenuButtonHandlers)).GetComponent<MainMenuButtonHandlers>();
+            foreach (var f in typeof(MainMenuButtonHandlers).GetFields())
+                if (f.FieldType == typeof(GameObject)) f.SetValue(menu, Go(f.Name, f.Name == "mainMenu"));
+            menu.newGame = Go("New", true, typeof(Button)).GetComponent<Button>();
+            menu.contin = Go("Continue", true, typeof(Button)).GetComponent<Button>();
+            menu.SwitchPlayerBtn = Go("Switch", true, typeof(Button)).GetComponent<Button>();
+            menu.leftSlotLabel = Go("Left", true, typeof(TextPic)).GetComponent<TextPic>();
+            menu.rightSlotLabel = Go("Right", true, typeof(TextPic)).GetComponent<TextPic>();
+            menu.mixer = new AudioMixer();
+            menu.optionsButtonHandler = Go("Options", false, typeof(OptionsButtonHandler)).GetComponent<OptionsButtonHandler>();
+            menu.playerProfiles.AddComponent<PlayerProfileSelector>();
+            menu.slots = Go("Slots", false, typeof(SlotInfo)).GetComponent<SlotInfo>();
+            menu.slots.panel = Go("Panel"); menu.slots.loadingValknut = menu.loadingValknut;
+            menu.slots.backBtn = menu.contin;
+            menu.slotBtns = new Button[2];
+            for (int i = 0; i < 2; i++)
+            {
+                var slot = Go("Slot" + i, true, typeof(Button), typeof(SlotButtonInfo)).GetComponent<SlotButtonInfo>();
+                slot.slotButton = menu.slotBtns[i] = slot.GetComponent<Button>();
+                slot.progressLabel = Go("Progress" + i, true, typeof(Text)).GetComponent<Text>();
+                if (i == 0) menu.slots.slot1 = slot; else menu.slots.slot2 = slot;
+            }
+        });
+        Host.Step();
+        Assert.False(menu.contin.interactable);
+
+        menu.NewGame();
+        Host.Run(0.2f);
+        Assert.True(menu.slots.slot1.isEmpty);
+        menu.SlotSelected(0);
+        Assert.True(menu.difficultyPanel.activeSelf);
+        var difficulty = Go("Hard", true, typeof(DifficultyLevelInfo)).GetComponent<DifficultyLevelInfo>();
+        difficulty.balancingData = ScriptableObject.CreateInstance<BalancingData>();
+        difficulty.balancingData.difficultyName = "hard";
+        menu.GenerateProfile(difficulty);
+        var created = GameProfileManager.Instance.gameProfile;
+        Assert.Equal("hard", created.difficultyLevel);
+        Assert.True(menu.playerProfiles.activeSelf && menu.contin.interactable);
+        Assert.True(menu.playerProfiles.GetComponent<PlayerProfileSelector>().newGame);
+
+        menu.Back();
+        menu.Continue();
+        Host.Run(0.2f);
+        Assert.True(menu.slots.slot1.isUsable);
+        menu.SlotSelected(0);
+        Assert.NotSame(created, GameProfileManager.Instance.gameProfile);
+        Assert.Equal(JsonUtility.ToJson(created), JsonUtility.ToJson(GameProfileManager.Instance.gameProfile));
+        Assert.False(menu.playerProfiles.GetComponent<PlayerProfileSelector>().newGame);
+
+        menu.Back();
+        menu.Continue();
+        Host.Run(0.2f);
+        menu.SetSelectedSlot(menu.slots.slot1);
+        input.SetButton((int)ActionId.MainMenuDelete, true);
+        Host.Step();
+        Assert.True(menu.deleteConfirmation.activeSelf);
+        menu.DeleteCurrentSelectedSlot();
+        Host.Run(0.2f);
+        Assert.True(menu.slots.slot1.isEmpty);
+        Assert.False(ProfileBase.Exists("GameSlot_01"));
     }
 }
