@@ -9,7 +9,7 @@ public class CombatTests
     const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
     const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_tripDuration\":1.0,\"_shortStunDuration\":0.5}";
 
-    static GameGod MakeGod()
+    internal static GameGod MakeGod()
     {
         var god = new GameObject("GameGod").AddComponent<GameGod>();
         god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
@@ -23,7 +23,7 @@ public class CombatTests
         return god;
     }
 
-    static ActorBrain MakeActor(string name, int hp, int def, int atk, float x)
+    internal static ActorBrain MakeActor(string name, int hp, int def, int atk, float x)
     {
         var go = new GameObject(name);
         go.transform.position = new Vector3(x, 0, 1);

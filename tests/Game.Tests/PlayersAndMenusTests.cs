@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using MCStorage;
 using MainMenuUI;
 using Rewired;
+using Spine.Unity;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -261,5 +264,86 @@ public class PlayersAndMenusTests
         Host.Run(0.2f);
         Assert.True(menu.slots.slot1.isEmpty);
         Assert.False(ProfileBase.Exists("GameSlot_01"));
+    }
+
+    static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+    {
+        var go = Go(name, active);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.AddComponent<T>();
+    }
+
+    // J5: in game, Start opens the join panel; the player moves to the second valkyrie and joins with her profile;
+    // an actor's HP bar shows up and follows the damage it takes.
+    [Fact]
+    public void PlayerJoinsInGameAndHpBarFollowsDamage()
+    {
+        FreshSingletons();
+        var input = ReInput.players.AddPlayer("Player0");
+        var skeleton = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        skeleton.AddSkin("blue"); skeleton.AddSkin("green");
+        skeleton.AddAnimation("idle", 1f); skeleton.AddAnimation("highlight", 1f);
+        InGameJoinPanel.PlayerPanel panel = null;
+        ActorBrain actor = null;
+        HPBarUI bar = null;
+        Host.Build(() =>
+        {
+            Go("Managers", true, typeof(GameProfileManager), typeof(LobbyPlayersManager)).GetComponent<LobbyPlayersManager>().allowToJoin = false;
+            Add<GameplayPlayersManager>("Players").enabled = false;
+            var refresh = Add<upgradePointsRefresh>("Hud");
+            panel = Add<InGameJoinPanel.PlayerPanel>("Panel", refresh.transform);
+            refresh.playerPanel = new[] { panel };
+            var join = panel.joinPanel = Add<InGameJoinPanel.PlayerJoinPanel>("Join", panel.transform, false);
+            join.selectSound = join.confirmSound = Add<PlaySoundAction>("Sound", join.transform);
+            join.selectSound.Sounds = new List<SoundEffect> { join.selectSound.gameObject.AddComponent<SoundEffect>() };
+            join.players = new PlayerInGameSlot[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var slot = join.players[i] = Add<PlayerInGameSlot>("Slot" + i, join.transform);
+                slot.playerDefinition = ScriptableObject.CreateInstance<PlayerDefinitionScriptable>();
+                slot.playerDefinition.skeletonDataAsset = skeleton;
+                slot.playerDefinition.skinName = i == 1 ? "green" : "blue";
+                slot.playerDefinition.colorType = (PlayerColorType)i;
+                slot.skeletonGraphic = slot.gameObject.AddComponent<SkeletonGraphic>();
+                slot.skeletonGraphic.skeletonDataAsset = skeleton;
+                slot.button = slot.gameObject.AddComponent<RewiredButton>();
+                slot.lvl = Add<TextMeshProUGUI>("Level", slot.transform);
+                slot.charName = Add<TextMeshProUGUI>("Name", slot.transform);
+            }
+            Add<Camera>("Camera").tag = "MainCamera";
+            if (cameraScript.I == null) Add<cameraScript>("CameraScript").enabled = false;
+            CombatTests.MakeGod();
+            actor = CombatTests.MakeActor("Enemy", 100, 0, 10, 0);
+            bar = Add<HPBarUI>("HPBar", actor.transform);
+            bar.DefaultVisible = false;
+            bar.Slider = Add<Slider>("Slider", bar.transform);
+            bar.Fill = Add<Image>("Fill", bar.transform);
+            bar.Canvas = bar.gameObject.AddComponent<Canvas>();
+            bar.Canvas.enabled = false;
+        });
+        Host.Step();
+
+        input.SetButton("Start", true);
+        Host.Step();
+        input.SetButton("Start", false);
+        input.SetButton("UIHorizontal", true);
+        Host.Run(0.1f);
+        var chosen = panel.joinPanel.players[1];
+        Assert.True(chosen.button.IsSelected);
+        Assert.Equal("highlight", chosen.skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name);
+        input.SetButton("UISubmit", true);
+        Host.Step();
+
+        var joined = Assert.Single(LobbyPlayersManager.Instance.LobbyPlayers);
+        Assert.Same(GameProfileManager.Instance.gameProfile.playerProfiles[1], joined.profile);
+        Assert.Equal("green", joined.profile.valkiriaSkinName);
+        Assert.False(panel.joinPanel.gameObject.activeSelf);
+        Assert.Same(input, panel.player);
+
+        Assert.False(bar.Canvas.enabled);
+        actor.DoDamage(new DmgInfo { dmg = 25, damageSource = actor });
+        Assert.True(bar.Canvas.enabled);
+        Assert.True(actor.LifeBrain.hp < actor.LifeBrain.maxHp);
+        Assert.Equal((float)actor.LifeBrain.hp / actor.LifeBrain.maxHp, bar.Slider.value, 3);
     }
 }
