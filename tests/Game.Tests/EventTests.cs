@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using Com.LuisPedroFonseca.ProCamera2D;
 using Xunit;
 
-// J23 hub events -> designer actions; rules: one-time handlers, event filters.
+// J23 hub events, triggers -> designer actions; J24 Spine events -> presentation; rules: one-time handlers, event filters.
 [Collection("Host")]
 public class EventTests
 {
@@ -94,5 +95,54 @@ public class EventTests
 
         Assert.Equal(2, plain);
         Assert.Equal(1, once);
+    }
+
+    // J24: one Spine event shakes the camera, bursts particles, plays a sound and runs the designer's actions.
+    [Fact]
+    public void SpineEventShakesBurstsSoundsAndActs()
+    {
+        Host.Reset();
+        SkeletonAnimation skeleton = null;
+        ProCamera2DShake shake = null;
+        ParticleSystem particles = null;
+        SoundEffect sound = null;
+        SetRandomPositionAction action = null;
+        Host.Build(() =>
+        {
+            var cam = Child<Camera>(null, "Camera");
+            cam.tag = "MainCamera";
+            shake = cam.gameObject.AddComponent<ProCamera2DShake>();
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.AddAnimation("attack", 1f, (0.5f, "hit"));
+            skeleton = Child<SkeletonAnimation>(null, "Viking");
+            skeleton.skeletonDataAsset = data;
+            var shaker = Child<ScreenShakeOnEvent>(skeleton.gameObject, "Shake");
+            (shaker.Skeleton, shaker.EventName, shaker.shakePresetName) = (skeleton, "hit", "Heavy");
+            var burst = Child<ParticleBurstOnEvent>(skeleton.gameObject, "Burst");
+            particles = Child<ParticleSystem>(burst.gameObject, "Sparks");
+            var emission = particles.emission;
+            emission.enabled = false;
+            (burst.Skeleton, burst.EventName, burst.ParticleSystem, burst.ParticleCount, burst.Duration) = (skeleton, "hit", particles, 10, 0.2f);
+            var sounds = Child<SoundOnEvent>(skeleton.gameObject, "Sound");
+            (sounds.Skeleton, sounds.EventName, sounds.Sounds) = (skeleton, "hit", new List<SoundEffect>());
+            sound = Child<SoundEffect>(sounds.gameObject, "Clang");
+            sound.Clip = new AudioClip { length = 1f };
+            var onHit = Child<ActionOnSpineEvent>(skeleton.gameObject, "Act");
+            action = Child<SetRandomPositionAction>(null, "Move");
+            (action.useX, action.rangeX) = (true, new Range(4f, 4f));
+            (onHit.Skeleton, onHit.EventName, onHit.Actions) = (skeleton, "hit", new List<EventAction> { action });
+        });
+        Host.Step();
+
+        skeleton.state.SetAnimation(0, "attack", false);
+        Host.Run(0.3f);
+        Assert.Empty(shake.ShakesRequested);
+        Assert.False(sound.Source.isPlaying);
+
+        Host.Run(0.4f);
+        Assert.Equal(new[] { "Heavy" }, shake.ShakesRequested);
+        Assert.InRange(particles.particleCount, 9, 10);
+        Assert.True(sound.Source.isPlaying);
+        Assert.Equal(4f, action.transform.position.x);
     }
 }
