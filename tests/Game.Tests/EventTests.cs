@@ -145,4 +145,66 @@ public class EventTests
         Assert.True(sound.Source.isPlaying);
         Assert.Equal(4f, action.transform.position.x);
     }
+
+    static ActorBrain Actor(string name, ActorType type)
+    {
+        var actor = Child<ActorBrain>(null, name);
+        actor.ActorType = type;
+        return actor;
+    }
+
+    // J23: an enemy's hub event, relayed by the global actors hub, runs the filtered handler's teleport on that enemy only.
+    [Fact]
+    public void GlobalActorEventRunsTheFilteredHandlersActions()
+    {
+        Host.Reset();
+        ActorBrain enemy = null, viking = null;
+        Host.Build(() =>
+        {
+            Child<GlobalEventHubResolver>(null, "Resolver");
+            Child<GlobalActorEventsHub>(null, "AllActors");
+            enemy = Actor("Enemy", ActorType.Enemy);
+            viking = Actor("Viking", ActorType.Viking);
+            var handler = Child<ActionOnActorEvent>(null, "OnDeath");
+            (handler.ListenToAllActors, handler.Event) = (true, ActorEvents.EnemyDeath);
+            handler.gameObject.AddComponent<ActorEventFilter>().TypeRequired = ActorType.Enemy;
+            var teleport = Child<TeleportAction>(null, "ToGrave");
+            teleport.TargetPosition = new Vector3(5, 0, 0);
+            handler.Actions = new List<EventAction> { teleport };
+        });
+        Host.Step();
+
+        viking.EventHub.Invoke(viking, new ActorEventsArgs(ActorEvents.EnemyDeath));
+        enemy.EventHub.Invoke(enemy, new ActorEventsArgs(ActorEvents.LevelUp));
+        Assert.Equal(Vector3.zero, viking.transform.position);
+        Assert.Equal(Vector3.zero, enemy.transform.position);
+
+        enemy.EventHub.Invoke(enemy, new ActorEventsArgs(ActorEvents.EnemyDeath));
+        Assert.Equal(new Vector3(5, 0, 0), enemy.transform.position);
+    }
+
+    // Rule: the actor filter matches by type flags (none = any) and, when required, by whether a player possesses the actor.
+    [Fact]
+    public void ActorFilterMatchesTypeFlagsAndPossession()
+    {
+        Host.Reset();
+        var filter = new GameObject("Filter").AddComponent<ActorEventFilter>();
+        var berserker = Actor("Berserker", ActorType.Berserker);
+        var enemy = Actor("Enemy", ActorType.Enemy);
+        var args = new ActorEventsArgs(ActorEvents.Running);
+
+        filter.TypeRequired = ActorType.Viking | ActorType.Berserker;
+        Assert.True(filter.IsMatch(berserker, args));
+        Assert.False(filter.IsMatch(enemy, args));
+
+        filter.TypeRequired = ActorType.None;
+        Assert.True(filter.IsMatch(enemy, args));
+        berserker.Player = new GameObject("P1").AddComponent<VikingPlayer>();
+        Assert.False(filter.IsMatch(berserker, args));
+        filter.IsPossessed = true;
+        Assert.True(filter.IsMatch(berserker, args));
+        Assert.False(filter.IsMatch(enemy, args));
+        filter.RequirePossessed = false;
+        Assert.True(filter.IsMatch(enemy, args));
+    }
 }

@@ -177,6 +177,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected virtual void Start()
     {
         _hasStarted = true;
+        if (GlobalActorEventsHub.I != null)
+        {
+            GlobalActorEventsHub.I.Subscribe(this);
+        }
         WalkModeMachine.Start(this);
         ResetActor();
         OnStartAndEnable();
