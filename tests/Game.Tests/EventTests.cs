@@ -207,4 +207,43 @@ public class EventTests
         filter.RequirePossessed = false;
         Assert.True(filter.IsMatch(enemy, args));
     }
+
+    // J23: a trigger zone runs its actions (here: back to the start) when a viking's rigidbody collider is inside, not for an enemy.
+    [Fact]
+    public void TriggerZoneRunsActionsForTheChosenActorType()
+    {
+        Host.Reset();
+        ActorBrain viking = null, enemy = null;
+        Host.Build(() =>
+        {
+            var zone = Child<ActionOnTriggerEnter>(null, "Pit");
+            zone.transform.position = new Vector3(10, 0, 0);
+            zone.GetComponent<BoxCollider>().isTrigger = true;
+            zone.ActorType = ActorType.Viking;
+            var back = Child<TeleportAction>(null, "BackToStart");
+            back.TargetPosition = new Vector3(1, 0, 0);
+            zone.Actions.Add(back);
+            viking = Actor("Viking", ActorType.Viking);
+            enemy = Actor("Enemy", ActorType.Enemy);
+            foreach (var actor in new[] { viking, enemy })
+            {
+                actor.gameObject.AddComponent<BoxCollider>();
+                actor.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            }
+        });
+        Host.Step();
+
+        enemy.transform.position = new Vector3(10, 0, 0);
+        viking.transform.position = new Vector3(8, 0, 0);
+        Host.Run(0.1f);
+        Assert.Equal(new Vector3(10, 0, 0), enemy.transform.position);
+        Assert.Equal(new Vector3(8, 0, 0), viking.transform.position);
+
+        for (int i = 0; i < 2; i++)
+        {
+            viking.transform.position = new Vector3(10.5f, 0, 0);
+            Host.Run(0.1f);
+            Assert.Equal(new Vector3(1, 0, 0), viking.transform.position);
+        }
+    }
 }
