@@ -246,4 +246,37 @@ public class EventTests
             Assert.Equal(new Vector3(1, 0, 0), viking.transform.position);
         }
     }
+
+    // J23: designer actions do their work when invoked: a delayed spawn at an offset, a local move, a story status saved to the profile.
+    [Fact]
+    public void DesignerActionsSpawnMoveAndSetStoryStatus()
+    {
+        Host.Reset();
+        SpawnObjectAction spawn = null;
+        SetRandomLocalPositionAction move = null;
+        SetStoryStatusAction story = null;
+        Host.Build(() =>
+        {
+            Child<GameProfileManager>(null, "Profiles");
+            spawn = Child<SpawnObjectAction>(null, "SpawnCrate");
+            spawn.transform.position = new Vector3(3, 0, 0);
+            (spawn.Prefab, spawn.Offset, spawn.NewDelay) = (Host.Prefab("Crate"), new Vector3(0, 2, 0), 0.5f);
+            move = Child<SetRandomLocalPositionAction>(spawn.gameObject, "Marker");
+            (move.useZ, move.RangeZ) = (true, new Range(-1f, -1f));
+            story = Child<SetStoryStatusAction>(null, "MetDwarf");
+            story.StoryStatus = "Met_DwarfGlory";
+        });
+        Host.Step();
+
+        foreach (var action in new EventAction[] { spawn, move, story })
+        {
+            action.Invoke(new EventActionArgs());
+        }
+        Assert.Equal(new Vector3(0, 0, -1), move.transform.position);
+        Assert.True(GameProfileManager.Instance.gameProfile.StoryStatusExists("Met_DwarfGlory"));
+        Assert.Null(GameObject.Find("Crate(Clone)"));
+
+        Host.Run(0.6f);
+        Assert.Equal(new Vector3(3, 2, 0), GameObject.Find("Crate(Clone)").transform.position);
+    }
 }
