@@ -23,7 +23,7 @@ public class LevelTests
     }
 
     // A fresh player: the last test's objects destroyed (their singletons let go), then the host reset.
-    static void Fresh()
+    internal static void Fresh()
     {
         EnemyGui = null;
         foreach (var go in Object.FindObjectsOfType<GameObject>(true)) Object.DestroyImmediate(go);
@@ -158,7 +158,7 @@ public class LevelTests
     }
 
     // A level scene: GameGod (ground, extra modules, walls), the level's stages, pool, profile, clan, lobby, camera, players, UI.
-    static Level BuildLevel(RegionName region, params LevelStage[] extraStages)
+    internal static Level BuildLevel(RegionName region, params LevelStage[] extraStages)
     {
         Level level = null;
         Host.Build(() =>

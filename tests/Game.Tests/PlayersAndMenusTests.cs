@@ -4,6 +4,7 @@ using System.IO;
 using MCStorage;
 using MainMenuUI;
 using Rewired;
+using Com.LuisPedroFonseca.ProCamera2D;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
@@ -18,6 +19,13 @@ public class PlayersAndMenusTests
     static void NewDataPath()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "players-tests-" + Guid.NewGuid().ToString("N"));
+    }
+
+    // A fresh player: the last test's objects destroyed (their singletons let go), the host and input reset.
+    static void Fresh()
+    {
+        GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
+        LevelTests.Fresh(); ReInput.Reset(); NewDataPath();
     }
 
     // Rule: a game slot saved is read back the same on the next start.
@@ -113,7 +121,7 @@ public class PlayersAndMenusTests
     [Fact]
     public void ChatVotesDecideTheRunningPoll()
     {
-        Host.Reset();
+        Fresh();
         var irc = TwitchIrc.Instance;
         irc.Username = "bot"; irc.OauthToken = "oauth:x"; irc.Channel = "vikings";
         irc.Connect();
@@ -142,7 +150,7 @@ public class PlayersAndMenusTests
     [Fact]
     public void LoadingScreenLoadsLevelAndFiresLevelLoaded()
     {
-        Host.Reset();
+        Fresh();
         LocalizationDictionary.I.ChangeLanguage("en");
         LocalizationDictionary.I.CurrentLanguage.Set("Hint_Parry", "Block just before the hit to parry.");
         bool levelLoaded = false;
@@ -187,17 +195,12 @@ public class PlayersAndMenusTests
         return go;
     }
 
-    static void FreshSingletons()
-    {
-        Host.Reset(); ReInput.Reset(); NewDataPath();
-        GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
-    }
 
     // J2: new game makes and saves a profile in the empty slot, continue reads it back the same, delete empties the slot.
     [Fact]
     public void MainMenuCreatesContinuesAndDeletesASlot()
     {
-        FreshSingletons();
+        Fresh();
         var input = ReInput.players.AddPlayer("Player0");
         MainMenuButtonHandlers menu = null;
         Host.Build(() =>
@@ -278,7 +281,7 @@ public class PlayersAndMenusTests
     [Fact]
     public void PlayerJoinsInGameAndHpBarFollowsDamage()
     {
-        FreshSingletons();
+        Fresh();
         var input = ReInput.players.AddPlayer("Player0");
         var skeleton = ScriptableObject.CreateInstance<SkeletonDataAsset>();
         skeleton.AddSkin("blue"); skeleton.AddSkin("green");
@@ -345,5 +348,124 @@ public class PlayersAndMenusTests
         Assert.True(bar.Canvas.enabled);
         Assert.True(actor.LifeBrain.hp < actor.LifeBrain.maxHp);
         Assert.Equal((float)actor.LifeBrain.hp / actor.LifeBrain.maxHp, bar.Slider.value, 3);
+    }
+
+    // A player's prefab as GameplayPlayersManager spawns it: the valkyrie with her actor, mana ring and resurrection hints.
+    static VikingPlayer MakeVikingPlayerPrefab()
+    {
+        VikingPlayer player = null;
+        Host.Build(() =>
+        {
+            player = Host.Prefab("VikingPlayer", typeof(VikingPlayer)).GetComponent<VikingPlayer>();
+            var valkyrie = Add<Valkyrie>("Valkyrie", player.transform);
+            valkyrie.SpineSkeletonAnimation = valkyrie.gameObject.AddComponent<SkeletonAnimation>();
+            valkyrie.SpineSkeletonAnimation.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            foreach (var skin in new[] { "default", "blue", "green" }) valkyrie.SpineSkeletonAnimation.skeletonDataAsset.AddSkin(skin);
+            valkyrie.SpineSkeletonAnimation.skeletonDataAsset.AddAnimation("idle", 1f);
+            valkyrie.IdleAnimation = "idle"; valkyrie.DeatAnimation = "death";
+            var particles = Add<ParticleSystemArcAnimation>("Arc", valkyrie.transform);
+            particles.ParticleSystem = particles.gameObject.AddComponent<ParticleSystem>();
+            valkyrie.ManaSlider = new ManaSlider { Image = Add<SpriteRenderer>("Ring", valkyrie.transform), Particles = particles, playersRings = new Sprite[0] };
+            valkyrie.ValkyrieColoring = new ValkyrieColoring { PlayerColorIndicator = valkyrie.ManaSlider.Image, SkeletonAnimation = valkyrie.SpineSkeletonAnimation, ParticleSystems = new ParticleSystem[0] };
+            valkyrie.NoVikingState = Go("NoViking"); valkyrie.NoVikingState.transform.SetParent(valkyrie.transform, false);
+            valkyrie.WithVikingState = Go("WithViking"); valkyrie.WithVikingState.transform.SetParent(valkyrie.transform, false);
+            valkyrie.PlayerRessurectionGui = Add<Fenlemex.NestedPrefab>("ResurrectionGui", valkyrie.transform);
+            var gui = Host.Prefab("ResurrectionGui", typeof(ActorPlayersGui)).GetComponent<ActorPlayersGui>();
+            gui.possessionSlider = new PossessionSlider();
+            gui.ressurectionSlider = new PossessionSlider { Image = Add<Image>("Fill", gui.transform) };
+            valkyrie.PlayerRessurectionGui.Prefab = gui.gameObject;
+            var actor = Add<lifeBrain>("Actor", valkyrie.transform).gameObject.AddComponent<ValkyrieActor>();
+            actor.GetComponent<lifeBrain>().WoundAnimation = "";
+            actor.hp = 100;
+            actor.SpineSkeletonAnimation = actor.gameObject.AddComponent<SkeletonAnimation>();
+        });
+        return player;
+    }
+
+    // A level (LevelTests' scene) with the watchman, summary, timer and pause menu, and one player joined with her valkyrie.
+    static VikingPlayer BuildLevelWithPlayer(out PauseMenuScript pause, out GameStateWatchman watchman)
+    {
+        Fresh();
+        var input = ReInput.players.AddPlayer("Player0");
+        var level = LevelTests.BuildLevel(RegionName.None);
+        GameplayPlayersManager.Instance.VikingPlayerPrefab = MakeVikingPlayerPrefab();
+        GameGod.I.PossessionRadius = 2f;
+        GameGod.I.LevelTimeout = 1f;
+        GameGod.I.LevelFinishedEffects = new EffectDefinitionObject[0];
+        PauseMenuScript p = null;
+        GameStateWatchman w = null;
+        Host.Build(() =>
+        {
+            Add<GlobalValkyrieEventsHub>("ValkyrieHub");
+            GameGod.I.bossHpBar = Add<HPBarUIBoss>("BossBar", null, false);
+            var timer = Add<OnScreenTimer>("Timer");
+            timer.timerLabel = Add<TextMeshProUGUI>("Time", timer.transform);
+            timer.titleLabel = Add<TextMeshProUGUI>("Title", timer.transform);
+            w = Add<GameStateWatchman>("Watchman");
+            w.summaryScreen = Add<SummaryScreen.SummaryScreenEvents>("Summary", null, false);
+            p = Add<PauseMenuScript>("Pause");
+            p.panelMode = PausePanelMode.InGame;
+            foreach (var f in typeof(PauseMenuScript).GetFields())
+                if (f.FieldType == typeof(GameObject)) f.SetValue(p, Go(f.Name, false));
+            p.Resume = Add<Button>("Resume"); p.DisconnectPlayer = Add<Button>("Disconnect");
+            p.ExitBtnText = Add<Text>("Exit");
+            p.saveFailedInd = Add<SaveFailedIndicator>("SaveFailed");
+            p.optionSpawner = Add<Fenlemex.NestedPrefab>("Options");
+            p.optionSpawner.Prefab = Host.Prefab("Options", typeof(OptionsButtonHandler));
+        });
+        pause = p; watchman = w;
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        LobbyPlayersManager.Instance.AddLobbyPlayer(input, GameProfileManager.Instance.gameProfile.playerProfiles[0]);
+        Assert.True(Host.RunUntil(() => GameplayPlayersManager.Instance.VikingPlayers.Count == 1, 2f));
+        Host.Run(1.2f);
+        return GameplayPlayersManager.Instance.VikingPlayers[0];
+    }
+
+    // J6: a player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
+    // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win.
+    [Fact]
+    public void PauseResumesAndFinishedLevelIsWon()
+    {
+        var player = BuildLevelWithPlayer(out var pause, out var watchman);
+        var input = player._player.InputPlayer;
+        var point = new MapPointProfile();
+        GameProfileManager.Instance.gameProfile.worlds.Add(new WorldProfile());
+        GameProfileManager.Instance.gameProfile.worlds[0].map.points.Add(point);
+
+        input.SetButton("Pause", true);
+        Host.Step();
+        input.SetButton("Pause", false);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(pause.gameIsPaused && pause.pauseMenu.activeSelf);
+        Host.Step();
+        input.SetButton("Pause", true);
+        Host.Run(0.1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(pause.gameIsPaused || pause.pauseMenu.activeSelf);
+
+        var won = false;
+        watchman.EventHub.Add((w, e) => won = e.Event == GameStateWatchmenEvents.LevelWin);
+        ProCamera2D.Instance.transform.position = new Vector3(12, 0, 0);
+        Assert.True(Host.RunUntil(() => watchman.SummaryShown, 5f));
+        Assert.True(won && point.unlocked && watchman.IsGameWon);
+        Assert.Equal(SummaryScreen.ScreenType.GameWon, watchman.summaryScreen.type);
+        Assert.True(watchman.summaryScreen.gameObject.activeSelf);
+        Assert.True(player.Valkyrie.Actor.LifeBrain.immortal);
+    }
+
+    // Rule: when every valkyrie is dead the watchman shows the game-over summary, and the level's end no longer wins.
+    [Fact]
+    public void AllValkyriesDeadIsGameOver()
+    {
+        var player = BuildLevelWithPlayer(out var pause, out var watchman);
+        var lost = false;
+        watchman.EventHub.Add((w, e) => lost = e.Event == GameStateWatchmenEvents.LevelLose);
+        player.Valkyrie.Actor.DoDamage(new DmgInfo { dmg = 100000, damageSource = player.Valkyrie.Actor });
+        Host.Run(0.2f);
+        Assert.True(watchman.gameOver && lost);
+        Assert.Equal(SummaryScreen.ScreenType.GameLost, watchman.summaryScreen.type);
+        ProCamera2D.Instance.transform.position = new Vector3(12, 0, 0);
+        Host.Run(2f);
+        Assert.False(watchman.IsGameWon);
     }
 }
