@@ -468,4 +468,56 @@ public class PlayersAndMenusTests
         Host.Run(2f);
         Assert.False(watchman.IsGameWon);
     }
+
+    // J25: a level action plays an introduction: its title shows localized while the game is halted and input blocked;
+    // after the skip delay the player's Interact skips it, the hide animation runs, and on Finished the designer's
+    // story-status action marks it seen in the game profile, which the save keeps.
+    [Fact]
+    public void IntroductionPlaysSkipsAndItsStoryStatusIsSaved()
+    {
+        var player = BuildLevelWithPlayer(out var pause, out var watchman);
+        LocalizationDictionary.I.CurrentLanguage.Set("intro.berserk.title", "Berserkers");
+        IntroductionManager intro = null;
+        PlayIntroductionAction play = null;
+        Host.Build(() =>
+        {
+            intro = Add<IntroductionManager>("Introduction");
+            intro.Title = Add<TextMeshProUGUI>("Title", intro.transform);
+            intro.SubTitle = Add<TextMeshProUGUI>("SubTitle", intro.transform);
+            intro.Graphic = Add<Image>("Graphic", intro.transform);
+            intro.ShowSkipButtonDelay = 1f; intro.HideAnimationDuration = 0.5f;
+            var onFinished = Add<ActionOnIntroductionEvent>("OnFinished", intro.transform);
+            onFinished.Event = IntroductionEvents.Finished;
+            var seen = Add<SetStoryStatusesAction>("Seen", onFinished.transform);
+            seen.StoryStatuses.Add("Intro_Berserk"); seen.StoryStatuses.Add("Met_Berserker");
+            onFinished.Actions = new List<EventAction> { seen };
+            play = Add<PlayIntroductionAction>("PlayIntro");
+            play.Data = ScriptableObject.CreateInstance<IntroductionData>();
+            JsonUtility.FromJsonOverwrite("{\"_title\":\"intro.berserk.title\",\"_subTitle\":\"intro.berserk.sub\"}", play.Data);
+        });
+        var events = new List<IntroductionEvents>();
+        intro.EventHub.Add((m, e) => events.Add(e.Event));
+        Host.Step();
+
+        play.Invoke(new EventActionArgs());
+        Assert.Equal("Berserkers", intro.Title.text);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GameGlobals.Global.blockUserInputCinematic);
+        var input = player._player.InputPlayer;
+        input.SetButton((int)ActionId.Interact, true);
+        Host.Run(0.5f);
+        Assert.Equal(new[] { IntroductionEvents.Started }, events);
+        input.SetButton((int)ActionId.Interact, false);
+        Host.Run(0.6f);
+        input.SetButton((int)ActionId.Interact, true);
+        Host.Run(0.7f);
+        Assert.Equal(new[] { IntroductionEvents.Started, IntroductionEvents.ShowSkipButton, IntroductionEvents.PlayHideAnimation, IntroductionEvents.Finished }, events);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(GameGlobals.Global.blockUserInputCinematic);
+
+        var profile = GameProfileManager.Instance.gameProfile;
+        Assert.True(profile.StoryStatusExists("Intro_Berserk") && profile.StoryStatusExists("Met_Berserker"));
+        GameProfileManager.Instance.SaveGame(null, null);
+        Assert.Equal(profile.storyStatuses, ProfileBase.TryLoad<GameProfile>(profile.slotName).storyStatuses);
+    }
 }
