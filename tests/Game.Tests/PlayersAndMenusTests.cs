@@ -26,6 +26,7 @@ public class PlayersAndMenusTests
     {
         GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
         LevelTests.Fresh(); ReInput.Reset(); NewDataPath();
+        SteamManager.Initialized = false; Steamworks.SteamUserStats.Achievements.Clear();
     }
 
     // Rule: a game slot saved is read back the same on the next start.
@@ -387,6 +388,7 @@ public class PlayersAndMenusTests
     {
         Fresh();
         var input = ReInput.players.AddPlayer("Player0");
+        SteamManager.Initialized = true;
         var level = LevelTests.BuildLevel(RegionName.None);
         GameplayPlayersManager.Instance.VikingPlayerPrefab = MakeVikingPlayerPrefab();
         GameGod.I.PossessionRadius = 2f;
@@ -422,7 +424,8 @@ public class PlayersAndMenusTests
     }
 
     // J6: a player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
-    // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win.
+    // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win;
+    // the level made as a valkyrie unlocks its achievement on Steam (J26 platform part).
     [Fact]
     public void PauseResumesAndFinishedLevelIsWon()
     {
@@ -451,9 +454,11 @@ public class PlayersAndMenusTests
         Assert.Equal(SummaryScreen.ScreenType.GameWon, watchman.summaryScreen.type);
         Assert.True(watchman.summaryScreen.gameObject.activeSelf);
         Assert.True(player.Valkyrie.Actor.LifeBrain.immortal);
+        Assert.Contains("LEVEL_AS_VALKYRIE", Steamworks.SteamUserStats.Achievements);
     }
 
-    // Rule: when every valkyrie is dead the watchman shows the game-over summary, and the level's end no longer wins.
+    // Rule: when every valkyrie is dead the watchman shows the game-over summary (Steam friends see "JustDied"),
+    // and the level's end no longer wins.
     [Fact]
     public void AllValkyriesDeadIsGameOver()
     {
@@ -464,6 +469,7 @@ public class PlayersAndMenusTests
         Host.Run(0.2f);
         Assert.True(watchman.gameOver && lost);
         Assert.Equal(SummaryScreen.ScreenType.GameLost, watchman.summaryScreen.type);
+        Assert.Equal("#JustDied", Steamworks.SteamFriends.RichPresence["steam_display"]);
         ProCamera2D.Instance.transform.position = new Vector3(12, 0, 0);
         Host.Run(2f);
         Assert.False(watchman.IsGameWon);

@@ -171,5 +171,9 @@ public class GameProfileManager : MonoBehaviour
     public void SetRichStatus(string status)
     {
         RichStatus = status;
+        if (SteamManager.Initialized)
+        {
+            Steamworks.SteamFriends.SetRichPresence("steam_display", "#" + status);
+        }
     }
 }
