@@ -211,23 +211,18 @@ public class PlayersAndMenusTests
             menu = Go("Menu", true, typeof(MainMenuButtonHandlers)).GetComponent<MainMenuButtonHandlers>();
             foreach (var f in typeof(MainMenuButtonHandlers).GetFields())
                 if (f.FieldType == typeof(GameObject)) f.SetValue(menu, Go(f.Name, f.Name == "mainMenu"));
-            menu.newGame = Go("New", true, typeof(Button)).GetComponent<Button>();
-            menu.contin = Go("Continue", true, typeof(Button)).GetComponent<Button>();
-            menu.SwitchPlayerBtn = Go("Switch", true, typeof(Button)).GetComponent<Button>();
-            menu.leftSlotLabel = Go("Left", true, typeof(TextPic)).GetComponent<TextPic>();
-            menu.rightSlotLabel = Go("Right", true, typeof(TextPic)).GetComponent<TextPic>();
-            menu.mixer = new AudioMixer();
-            menu.optionsButtonHandler = Go("Options", false, typeof(OptionsButtonHandler)).GetComponent<OptionsButtonHandler>();
+            (menu.newGame, menu.contin, menu.SwitchPlayerBtn) = (Add<Button>("New"), Add<Button>("Continue"), Add<Button>("Switch"));
+            (menu.leftSlotLabel, menu.rightSlotLabel, menu.mixer) = (Add<TextPic>("Left"), Add<TextPic>("Right"), new AudioMixer());
+            menu.optionsButtonHandler = Add<OptionsButtonHandler>("Options", null, false);
             menu.playerProfiles.AddComponent<PlayerProfileSelector>();
-            menu.slots = Go("Slots", false, typeof(SlotInfo)).GetComponent<SlotInfo>();
-            menu.slots.panel = Go("Panel"); menu.slots.loadingValknut = menu.loadingValknut;
-            menu.slots.backBtn = menu.contin;
+            menu.slots = Add<SlotInfo>("Slots", null, false);
+            (menu.slots.panel, menu.slots.loadingValknut, menu.slots.backBtn) = (Go("Panel"), menu.loadingValknut, menu.contin);
             menu.slotBtns = new Button[2];
             for (int i = 0; i < 2; i++)
             {
-                var slot = Go("Slot" + i, true, typeof(Button), typeof(SlotButtonInfo)).GetComponent<SlotButtonInfo>();
-                slot.slotButton = menu.slotBtns[i] = slot.GetComponent<Button>();
-                slot.progressLabel = Go("Progress" + i, true, typeof(Text)).GetComponent<Text>();
+                var slot = Add<SlotButtonInfo>("Slot" + i);
+                slot.slotButton = menu.slotBtns[i] = slot.gameObject.AddComponent<Button>();
+                slot.progressLabel = Add<Text>("Progress" + i, slot.transform);
                 if (i == 0) menu.slots.slot1 = slot; else menu.slots.slot2 = slot;
             }
         });
@@ -239,13 +234,12 @@ public class PlayersAndMenusTests
         Assert.True(menu.slots.slot1.isEmpty);
         menu.SlotSelected(0);
         Assert.True(menu.difficultyPanel.activeSelf);
-        var difficulty = Go("Hard", true, typeof(DifficultyLevelInfo)).GetComponent<DifficultyLevelInfo>();
+        var difficulty = Add<DifficultyLevelInfo>("Hard");
         difficulty.balancingData = ScriptableObject.CreateInstance<BalancingData>();
         difficulty.balancingData.difficultyName = "hard";
         menu.GenerateProfile(difficulty);
         var created = GameProfileManager.Instance.gameProfile;
-        Assert.Equal("hard", created.difficultyLevel);
-        Assert.True(menu.playerProfiles.activeSelf && menu.contin.interactable);
+        Assert.True(created.difficultyLevel == "hard" && menu.playerProfiles.activeSelf && menu.contin.interactable);
         Assert.True(menu.playerProfiles.GetComponent<PlayerProfileSelector>().newGame);
 
         menu.Back();
@@ -266,8 +260,7 @@ public class PlayersAndMenusTests
         Assert.True(menu.deleteConfirmation.activeSelf);
         menu.DeleteCurrentSelectedSlot();
         Host.Run(0.2f);
-        Assert.True(menu.slots.slot1.isEmpty);
-        Assert.False(ProfileBase.Exists("GameSlot_01"));
+        Assert.True(menu.slots.slot1.isEmpty && !ProfileBase.Exists("GameSlot_01"));
     }
 
     static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
@@ -275,80 +268,6 @@ public class PlayersAndMenusTests
         var go = Go(name, active);
         if (parent != null) go.transform.SetParent(parent, false);
         return go.AddComponent<T>();
-    }
-
-    // J5: in game, Start opens the join panel; the player moves to the second valkyrie and joins with her profile;
-    // an actor's HP bar shows up and follows the damage it takes.
-    [Fact]
-    public void PlayerJoinsInGameAndHpBarFollowsDamage()
-    {
-        Fresh();
-        var input = ReInput.players.AddPlayer("Player0");
-        var skeleton = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-        skeleton.AddSkin("blue"); skeleton.AddSkin("green");
-        skeleton.AddAnimation("idle", 1f); skeleton.AddAnimation("highlight", 1f);
-        InGameJoinPanel.PlayerPanel panel = null;
-        ActorBrain actor = null;
-        HPBarUI bar = null;
-        Host.Build(() =>
-        {
-            Go("Managers", true, typeof(GameProfileManager), typeof(LobbyPlayersManager)).GetComponent<LobbyPlayersManager>().allowToJoin = false;
-            Add<GameplayPlayersManager>("Players").enabled = false;
-            var refresh = Add<upgradePointsRefresh>("Hud");
-            panel = Add<InGameJoinPanel.PlayerPanel>("Panel", refresh.transform);
-            refresh.playerPanel = new[] { panel };
-            var join = panel.joinPanel = Add<InGameJoinPanel.PlayerJoinPanel>("Join", panel.transform, false);
-            join.selectSound = join.confirmSound = Add<PlaySoundAction>("Sound", join.transform);
-            join.selectSound.Sounds = new List<SoundEffect> { join.selectSound.gameObject.AddComponent<SoundEffect>() };
-            join.players = new PlayerInGameSlot[4];
-            for (int i = 0; i < 4; i++)
-            {
-                var slot = join.players[i] = Add<PlayerInGameSlot>("Slot" + i, join.transform);
-                slot.playerDefinition = ScriptableObject.CreateInstance<PlayerDefinitionScriptable>();
-                slot.playerDefinition.skeletonDataAsset = skeleton;
-                slot.playerDefinition.skinName = i == 1 ? "green" : "blue";
-                slot.playerDefinition.colorType = (PlayerColorType)i;
-                slot.skeletonGraphic = slot.gameObject.AddComponent<SkeletonGraphic>();
-                slot.skeletonGraphic.skeletonDataAsset = skeleton;
-                slot.button = slot.gameObject.AddComponent<RewiredButton>();
-                slot.lvl = Add<TextMeshProUGUI>("Level", slot.transform);
-                slot.charName = Add<TextMeshProUGUI>("Name", slot.transform);
-            }
-            Add<Camera>("Camera").tag = "MainCamera";
-            if (cameraScript.I == null) Add<cameraScript>("CameraScript").enabled = false;
-            CombatTests.MakeGod();
-            actor = CombatTests.MakeActor("Enemy", 100, 0, 10, 0);
-            bar = Add<HPBarUI>("HPBar", actor.transform);
-            bar.DefaultVisible = false;
-            bar.Slider = Add<Slider>("Slider", bar.transform);
-            bar.Fill = Add<Image>("Fill", bar.transform);
-            bar.Canvas = bar.gameObject.AddComponent<Canvas>();
-            bar.Canvas.enabled = false;
-        });
-        Host.Step();
-
-        input.SetButton("Start", true);
-        Host.Step();
-        input.SetButton("Start", false);
-        input.SetButton("UIHorizontal", true);
-        Host.Run(0.1f);
-        var chosen = panel.joinPanel.players[1];
-        Assert.True(chosen.button.IsSelected);
-        Assert.Equal("highlight", chosen.skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name);
-        input.SetButton("UISubmit", true);
-        Host.Step();
-
-        var joined = Assert.Single(LobbyPlayersManager.Instance.LobbyPlayers);
-        Assert.Same(GameProfileManager.Instance.gameProfile.playerProfiles[1], joined.profile);
-        Assert.Equal("green", joined.profile.valkiriaSkinName);
-        Assert.False(panel.joinPanel.gameObject.activeSelf);
-        Assert.Same(input, panel.player);
-
-        Assert.False(bar.Canvas.enabled);
-        actor.DoDamage(new DmgInfo { dmg = 25, damageSource = actor });
-        Assert.True(bar.Canvas.enabled);
-        Assert.True(actor.LifeBrain.hp < actor.LifeBrain.maxHp);
-        Assert.Equal((float)actor.LifeBrain.hp / actor.LifeBrain.maxHp, bar.Slider.value, 3);
     }
 
     // A player's prefab as GameplayPlayersManager spawns it: the valkyrie with her actor, mana ring and resurrection hints.
@@ -383,11 +302,10 @@ public class PlayersAndMenusTests
         return player;
     }
 
-    // A level (LevelTests' scene) with the watchman, summary, timer and pause menu, and one player joined with her valkyrie.
-    static VikingPlayer BuildLevelWithPlayer(out PauseMenuScript pause, out GameStateWatchman watchman)
+    // A level (LevelTests' scene) with the watchman, summary, timer and pause menu; players spawn from a VikingPlayer prefab.
+    static Level BuildPlayableLevel(out PauseMenuScript pause, out GameStateWatchman watchman)
     {
         Fresh();
-        var input = ReInput.players.AddPlayer("Player0");
         SteamManager.Initialized = true;
         var level = LevelTests.BuildLevel(RegionName.None);
         GameplayPlayersManager.Instance.VikingPlayerPrefab = MakeVikingPlayerPrefab();
@@ -417,6 +335,14 @@ public class PlayersAndMenusTests
         });
         pause = p; watchman = w;
         Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        return level;
+    }
+
+    // The playable level with one player joined with her valkyrie.
+    static VikingPlayer BuildLevelWithPlayer(out PauseMenuScript pause, out GameStateWatchman watchman)
+    {
+        BuildPlayableLevel(out pause, out watchman);
+        var input = ReInput.players.AddPlayer("Player0");
         LobbyPlayersManager.Instance.AddLobbyPlayer(input, GameProfileManager.Instance.gameProfile.playerProfiles[0]);
         Assert.True(Host.RunUntil(() => GameplayPlayersManager.Instance.VikingPlayers.Count == 1, 2f));
         Host.Run(1.2f);
@@ -525,5 +451,73 @@ public class PlayersAndMenusTests
         Assert.True(profile.StoryStatusExists("Intro_Berserk") && profile.StoryStatusExists("Met_Berserker"));
         GameProfileManager.Instance.SaveGame(null, null);
         Assert.Equal(profile.storyStatuses, ProfileBase.TryLoad<GameProfile>(profile.slotName).storyStatuses);
+    }
+
+    // J5: in a level, Start opens the join panel; the player moves to the second valkyrie and joins with her profile,
+    // her valkyrie spawns and the panel shows her glory; an enemy's HP bar shows up and follows the damage it takes.
+    [Fact]
+    public void PlayerJoinsInGameAndHudFollows()
+    {
+        BuildPlayableLevel(out var pause, out var watchman);
+        LobbyPlayersManager.Instance.allowToJoin = false;
+        var input = ReInput.players.AddPlayer("Player0");
+        var skeleton = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        skeleton.AddSkin("blue"); skeleton.AddSkin("green");
+        skeleton.AddAnimation("idle", 1f); skeleton.AddAnimation("highlight", 1f);
+        InGameJoinPanel.PlayerPanel panel = null;
+        ActorBrain enemy = null;
+        HPBarUI bar = null;
+        Host.Build(() =>
+        {
+            var refresh = Add<upgradePointsRefresh>("Hud");
+            panel = Add<InGameJoinPanel.PlayerPanel>("Panel", refresh.transform);
+            refresh.playerPanel = new[] { panel };
+            panel.pointsPanel = Add<PlayerPointsPanel>("Points", panel.transform, false);
+            panel.pointsPanel.pointsLabel = Add<TextMeshProUGUI>("Glory", panel.pointsPanel.transform);
+            var join = panel.joinPanel = Add<InGameJoinPanel.PlayerJoinPanel>("Join", panel.transform, false);
+            join.selectSound = join.confirmSound = Add<PlaySoundAction>("Sound", join.transform);
+            join.selectSound.Sounds = new List<SoundEffect> { join.selectSound.gameObject.AddComponent<SoundEffect>() };
+            join.players = new PlayerInGameSlot[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var slot = join.players[i] = Add<PlayerInGameSlot>("Slot" + i, join.transform);
+                slot.playerDefinition = ScriptableObject.CreateInstance<PlayerDefinitionScriptable>();
+                (slot.playerDefinition.skeletonDataAsset, slot.playerDefinition.skinName) = (skeleton, i == 1 ? "green" : "blue");
+                slot.skeletonGraphic = slot.gameObject.AddComponent<SkeletonGraphic>();
+                slot.skeletonGraphic.skeletonDataAsset = skeleton;
+                slot.button = slot.gameObject.AddComponent<RewiredButton>();
+                (slot.lvl, slot.charName) = (Add<TextMeshProUGUI>("Level", slot.transform), Add<TextMeshProUGUI>("Name", slot.transform));
+            }
+            enemy = CombatTests.MakeActor("Enemy", 100, 0, 10, 0);
+            bar = Add<HPBarUI>("HPBar", enemy.transform);
+            (bar.DefaultVisible, bar.Slider, bar.Fill) = (false, Add<Slider>("Slider", bar.transform), Add<Image>("Fill", bar.transform));
+            bar.Canvas = bar.gameObject.AddComponent<Canvas>();
+            bar.Canvas.enabled = false;
+        });
+        Host.Step();
+
+        input.SetButton("Start", true);
+        Host.Step();
+        input.SetButton("Start", false);
+        input.SetButton("UIHorizontal", true);
+        Host.Run(0.1f);
+        var chosen = panel.joinPanel.players[1];
+        Assert.True(chosen.button.IsSelected);
+        Assert.Equal("highlight", chosen.skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name);
+        input.SetButton("UISubmit", true);
+        Assert.True(Host.RunUntil(() => GameplayPlayersManager.Instance.VikingPlayers.Count == 1, 2f));
+        var player = GameplayPlayersManager.Instance.VikingPlayers[0];
+        Assert.Same(GameProfileManager.Instance.gameProfile.playerProfiles[1], player.PlayerProfile);
+        Assert.Equal("green", player.PlayerProfile.valkiriaSkinName);
+        Assert.False(panel.joinPanel.gameObject.activeSelf);
+        player.AddPoints(1500);
+        Host.Run(0.1f);
+        Assert.True(panel.initialized && panel.pointsPanel.gameObject.activeSelf);
+        Assert.Equal("1,500", panel.pointsPanel.pointsLabel.text);
+
+        Assert.False(bar.Canvas.enabled);
+        enemy.DoDamage(new DmgInfo { dmg = 25, damageSource = enemy });
+        Assert.True(bar.Canvas.enabled && enemy.LifeBrain.hp < enemy.LifeBrain.maxHp);
+        Assert.Equal((float)enemy.LifeBrain.hp / enemy.LifeBrain.maxHp, bar.Slider.value, 3);
     }
 }
