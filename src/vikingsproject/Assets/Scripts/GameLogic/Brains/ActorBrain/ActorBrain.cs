@@ -160,6 +160,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         Locomotion = GetComponent<BaseLocomotion>();
         EffectManager = new EffectManager();
         EffectManager.Actor = this;
+        StatEffectManager = new SkillEffectManager();
         AffectedStats = new AffectedStats();
         AffectedStats.Init(Stats);
         ConditionManager = new ConditionManager(AffectedStats);
