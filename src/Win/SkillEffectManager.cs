@@ -87,9 +87,8 @@ public class SkillEffectManager
 	
 	public void Clear()
 	{
-		if (_stats == null)
-			return;
-		
+		if (_stats != null)
+		{
 		for (int i = 0; i < _stats.Count; i++)
 		{
 			ListPool<IStatEffect>.Release(_statEffects[_stats[i]]);
@@ -97,6 +96,7 @@ public class SkillEffectManager
 		
 		ListPool<Stat>.Release(_stats);
 		_stats = null;
+		}
 		
 		_statEffects.Clear();
 		

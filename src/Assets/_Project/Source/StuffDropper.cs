@@ -39,7 +39,7 @@ public static class StuffDropper
     public static PickupBehaviour Drop(Drop drop, bool explodeLeft, Vector3 position, 
         System.Action<Drop, PickupBehaviour> callback = null, float additionalDropForce = 0f)
     {
-        var pickup = InternalDrop(drop.Name, explodeLeft, position, 0f);
+        var pickup = InternalDrop(drop.Name, explodeLeft, position, additionalDropForce);
         if (pickup == null)
         {
             return null;

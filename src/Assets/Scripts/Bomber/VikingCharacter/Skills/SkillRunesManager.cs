@@ -38,6 +38,7 @@ public class SkillRunesManager : MonoBehaviour
         if (def == null)
         {
             Debug.LogErrorFormat("SkillRunesManager.ApplyRuneToActor Effect not found {0}", name);
+            return null;
         }
         SkillRune instance = new SkillRune(def);
         ApplyRuneToActor(actor, instance);

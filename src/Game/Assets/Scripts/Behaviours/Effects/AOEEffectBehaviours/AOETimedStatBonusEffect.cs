@@ -28,7 +28,7 @@ public class AOETimedStatBonusEffect : AOEEffectBehaviour
 
 		if(Multiplicative)
 		{
-			multi = Mathf.CeilToInt(effect.GetValue(_playerProfile, actor.GetLevel(), 0f));
+			multi = effect.GetValue(_playerProfile, actor.GetLevel(), 0f);
 		}
 		else
 		{
