@@ -36,9 +36,10 @@ namespace UnityEngine
 
         class Invocation { public MonoBehaviour target; public string method; public float at, repeat; }
 
-        /// <summary>Clears every object, scene and timer: a fresh player.</summary>
+        /// <summary>Destroys every object (OnDisable/OnDestroy run), clears scenes and timers: a fresh player.</summary>
         public static void Reset()
         {
+            foreach (var go in objects.Where(g => g && g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invocations.Clear(); deferred.Clear();
             deferAwake = 0; fixedAccumulator = 0;
             Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.realtimeSinceStartup = Time.fixedTime = 0;
