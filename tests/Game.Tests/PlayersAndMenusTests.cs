@@ -263,6 +263,36 @@ public class PlayersAndMenusTests
         Assert.True(menu.slots.slot1.isEmpty && !ProfileBase.Exists("GameSlot_01"));
     }
 
+    // Rule: on the profile screen Submit takes the next free profile, Cancel gives it back, and Start (once joined)
+    // loads the continued game's scene behind the loading screen.
+    [Fact]
+    public void ProfileScreenJoinsLeavesAndStartsTheGame()
+    {
+        Fresh();
+        var (ann, bob) = (ReInput.players.AddPlayer("Ann"), ReInput.players.AddPlayer("Bob"));
+        SceneManager.RegisterScene(GameGlobals.CustomSceneManager.LoadingScene, () => Go("LoadingScreen"));
+        PlayerProfileSelector selector = null;
+        Host.Build(() =>
+        {
+            Go("Managers", true, typeof(GameProfileManager), typeof(LobbyPlayersManager)).GetComponent<LobbyPlayersManager>().allowToJoin = false;
+            selector = Add<PlayerProfileSelector>("Profiles");
+            selector.continueScene = new SceneField("Map");
+        });
+        var profiles = GameProfileManager.Instance.gameProfile.playerProfiles;
+        var lobby = LobbyPlayersManager.Instance.LobbyPlayers;
+        bob.SetButton("UISubmit", true); Host.Step();
+        ann.SetButton("UISubmit", true); Host.Step();
+        Assert.Equal(new[] { profiles[0], profiles[1] }, lobby.ConvertAll(p => p.profile));
+        bob.SetButton("UICancel", true); Host.Step();
+        Assert.Same(ann, Assert.Single(lobby).InputPlayer);
+        Assert.Same(profiles[0], GameProfileManager.Instance.GetFirstUnusedProfile());
+
+        ann.SetButton("Start", true); Host.Step();
+        Assert.Equal("Map", GameGlobals.CustomSceneManager.levelToLoadWithLoading);
+        Assert.NotNull(GameObject.Find("LoadingScreen"));
+        Assert.True(selector == null && lobby.Count == 1);
+    }
+
     static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
     {
         var go = Go(name, active);
