@@ -16,7 +16,7 @@ public enum ActorType
     Ranged = 1 << 6,
     Special = 1 << 7,
     Unique = 1 << 8,
-    Valkyrie = 1 << 9,
+    Valkyrie = Player,
     Barrel = 1 << 10,
     Destructible = 1 << 11,
     EnviroActor = 1 << 12,
