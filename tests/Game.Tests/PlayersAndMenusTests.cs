@@ -196,7 +196,6 @@ public class PlayersAndMenusTests
         return go;
     }
 
-
     // J2: new game makes and saves a profile in the empty slot, continue reads it back the same, delete empties the slot.
     [Fact]
     public void MainMenuCreatesContinuesAndDeletesASlot()
