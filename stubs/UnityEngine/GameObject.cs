@@ -76,6 +76,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.attachedTo = this;
+            if (c is MonoBehaviour) Serialized.FillDefaults(c);
             components.Add(c);
             return c;
         }

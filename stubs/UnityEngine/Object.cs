@@ -125,9 +125,44 @@ namespace UnityEngine
             return cache[type] = list.ToArray();
         }
 
+        /// <summary>What a freshly deserialized object holds: empty lists and arrays, "" strings, new [Serializable] class values.</summary>
+        public static void FillDefaults(object target, int depth = 0)
+        {
+            foreach (var f in Fields(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                var type = f.FieldType;
+                object value = null;
+                if (type == typeof(string)) value = "";
+                else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(type);
+                else if (depth < 4 && type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type)
+                    && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType
+                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(type, true);
+                    FillDefaults(value, depth + 1);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
+        /// <summary>Copies the serialized fields; a value Unity can't serialize (an event object, a dictionary) is left as the
+        /// copy's own initial value, unless the field is marked [SerializeField] (a stand-in's own way to hand state on).</summary>
         public static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            foreach (var f in Fields(from.GetType())) f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+            foreach (var f in Fields(from.GetType()))
+            {
+                var value = f.GetValue(from);
+                if (value != null && !CanSerialize(value.GetType()) && !f.IsDefined(typeof(SerializeField), true)) continue;
+                f.SetValue(to, CopyValue(value, map, 0));
+            }
+        }
+
+        static bool CanSerialize(Type t)
+        {
+            return t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t)
+                || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object CopyValue(object value, Dictionary<object, object> map, int depth)

@@ -149,6 +149,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Serialized.FillDefaults(so);
             var m = Host.FindMethod(type, "Awake");
             m?.Invoke(so, null);
             (Host.FindMethod(type, "OnEnable"))?.Invoke(so, null);

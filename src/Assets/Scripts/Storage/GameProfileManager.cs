@@ -13,6 +13,7 @@ public class GameProfileManager : MonoBehaviour
     public string slot2Name = "GameSlot_02";
 
     public GlobalProfile globalProfile = new GlobalProfile();
+    [System.NonSerialized]
     public GameProfile gameProfile;
     public bool isContinueAvailable;
     public ConsoleUser User;
