@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-// J1 (boot part): the start creates LoadStartupScene and HandleCmdArgs; the startup scene loads 0.4 s in, cheats come from the command line.
+// J1 (boot part): the start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come from the command line.
 public class BootTests
 {
     static string RunStart(string args)
@@ -26,7 +26,7 @@ public class BootTests
     {
         var output = RunStart("-godMode -LEVELUNLOCKING --seconds 1");
 
-        Assert.Matches(@"\[0\.4\d+s\] scene 'Startup' loaded \(Additive\)", output);
+        Assert.Matches(@"\[0\.4\d+s\] scene 'Menu' loaded \(Additive\)", output);
         Assert.Contains("God Mode enabled, Level unlocking enabled", output);
         Assert.Contains("cheats: godMode=True levelUnlocking=True valkiriaTimeoutMode=False recording=False", output);
     }

@@ -1,0 +1,34 @@
+// The data assets the scenes use (balancing, clans, level and wave data), created in code in their plainest form.
+using System.Collections.Generic;
+using ClansTools;
+using UnityEngine;
+
+public static class GameData
+{
+    static List<BalancingData> _difficulties;
+
+    /// <summary>The difficulties of the new-game panel (a BalancingData asset each, as the inspector would set them).</summary>
+    public static List<BalancingData> Difficulties()
+    {
+        if (_difficulties != null) return _difficulties;
+        _difficulties = new List<BalancingData>();
+        foreach (var name in new[] { "normal", "hard" })
+        {
+            var data = ScriptableObject.CreateInstance<BalancingData>();
+            JsonUtility.FromJsonOverwrite("{\"_encounterCountMultiplier\":1,\"_pointsMultiplier\":[1],\"_enemies\":{},\"_vikings\":{},"
+                + "\"_valkyries\":{},\"_followers\":{},\"_destructibles\":{},\"_champions\":{},\"_uniques\":{}}", data);
+            data.name = name;
+            data.difficultyName = name;
+            data.label = "menu.difficulty." + name;
+            _difficulties.Add(data);
+        }
+        return _difficulties;
+    }
+
+    public static ClanDefinitonsData Clan()
+    {
+        var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();
+        clan.name = clan.ClanName = "Raven";
+        return clan;
+    }
+}

@@ -1,0 +1,60 @@
+// The person at the controller: presses the menu's buttons through the UI stand-in and plays through Rewired player 0.
+using System.Linq;
+using MainMenuUI;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Pilot
+{
+    readonly Narrator _narrator;
+    readonly Player _input;
+    int _step;
+    float _waitUntil;
+
+    public Pilot(Narrator narrator)
+    {
+        _narrator = narrator;
+        foreach (ActionId id in System.Enum.GetValues(typeof(ActionId))) ReInput.mapping.AddAction((int)id, id.ToString());
+        _input = ReInput.players.AddPlayer("Player0");
+        ReInput.controllers.AddJoystick("Gamepad 1");
+    }
+
+    void Press(Button button, string what)
+    {
+        if (button.Press()) _narrator.Say("presses " + what);
+    }
+
+    /// <summary>Sets this frame's input from what is on screen.</summary>
+    public void Tick()
+    {
+        _input.ClearInput();
+        if (Time.time < _waitUntil) return;
+        var menu = Object.FindObjectOfType<MainMenuButtonHandlers>();
+        if (menu != null && LobbyPlayersManager.Instance != null)
+        {
+            if (menu.mainMenu.activeInHierarchy && menu.newGame.IsInteractable())
+            {
+                Press(menu.newGame, "New Game");
+            }
+            else if (menu.slots.panel.activeInHierarchy && EventSystem.current.currentSelectedGameObject != null)
+            {
+                _narrator.Say("submits " + EventSystem.current.currentSelectedGameObject.name);
+                EventSystem.current.Submit();
+            }
+            else if (menu.difficultyPanel.activeInHierarchy)
+            {
+                var normal = menu.difficultyPanel.GetComponentsInChildren<DifficultyLevelInfo>().First();
+                Press(normal.GetComponent<Button>(), "difficulty '" + normal.balancingData.difficultyName + "'");
+            }
+            else if (menu.playerProfiles.activeInHierarchy)
+            {
+                bool joined = LobbyPlayersManager.Instance.FindLobbyPlayer(_input) != null;
+                _input.SetButton(joined ? "Start" : "UISubmit", true);
+                _narrator.Say(joined ? "presses Start" : "presses Submit to join");
+            }
+            _waitUntil = Time.time + 0.25f;
+        }
+    }
+}
