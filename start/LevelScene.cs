@@ -1,14 +1,75 @@
 // The level scene: built from the first commit's gameplay components as the level's scene file would hold them.
+using Com.LuisPedroFonseca.ProCamera2D;
+using TMPro;
 using UnityEngine;
 
 public static class LevelScene
 {
     public const string Name = "Level_01";
+    public const float ModuleLength = 40f;
+
+    static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
+    {
+        return Scenes.Make<T>(name, parent, active);
+    }
 
     public static void Build()
     {
-        Scenes.Make<GlobalEventHubResolver>("GlobalEventHubResolver");
-        Scenes.Make<LoadingManagerEventHub>("LoadingManagerEventHub");
-        Scenes.Make<LoadingEventForce>("LoadingEventForce").timeOut = 0.5f;
+        Make<GlobalEventHubResolver>("GlobalEventHubResolver");
+        Make<LoadingManagerEventHub>("LoadingManagerEventHub");
+
+        var god = Make<GameGod>("GameGod");
+        var ground = god.gameObject.AddComponent<Ground>();
+        ground.MinZ = -2f; ground.MaxZ = 2f;
+        god.availableBalancingDatas = GameData.Difficulties().ToArray();
+        god.BalancingData = god.availableBalancingDatas[0];
+        god.vikingBeardColors = new VikingColorHSV[0];
+        god.LevelFinishedEffects = new EffectDefinitionObject[0];
+        god.ExtraModulesManager = Make<ExtraModulesManager>("ExtraModules", god.transform);
+        god.EncounterWallsManager = Make<EncounterWallsManager>("EncounterWalls", god.transform);
+        god.EncounterWallsManager.LeftWall = Make<BoxCollider>("LeftWall", god.EncounterWallsManager.transform, false).gameObject;
+        god.EncounterWallsManager.RightWall = Make<BoxCollider>("RightWall", god.EncounterWallsManager.transform, false).gameObject;
+        god.bossHpBar = Make<HPBarUIBoss>("BossHpBar", god.transform, false);
+        god.PossessionRadius = 2f;
+        god.PossessionBaseTime = 0.3f;
+        god.LevelTimeout = 1f;
+
+        var pool = Make<GameObjectPool>("GameObjectPool");
+        Prefabs.Register(pool);
+
+        Make<EncounterManager>("EncounterManager");
+        var watchman = Make<GameStateWatchman>("GameStateWatchman");
+        watchman.timeBeforeVictory = 0.2f;
+        watchman.victoryDuration = 0.5f;
+
+        var camera = Make<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        camera.orthographic = true;
+        camera.orthographicSize = 5f;
+        camera.gameObject.AddComponent<ProCamera2D>();
+        camera.gameObject.AddComponent<ProCamera2DNumericBoundaries>();
+        camera.gameObject.AddComponent<ProCamera2DShake>();
+        camera.gameObject.AddComponent<AudioSource>();
+        var cam = camera.gameObject.AddComponent<cameraScript>();
+        cam.LeftBoundary = Make<BoxCollider>("LeftBoundary", camera.transform);
+        cam.RightBoundary = Make<BoxCollider>("RightBoundary", camera.transform);
+
+        var ui = Make<UIGod>("UIGod");
+        ui.MoveForwardArrow = new GameObject("MoveForwardArrow");
+        ui.MoveForwardArrow.transform.SetParent(ui.transform, false);
+        var timer = Make<OnScreenTimer>("OnScreenTimer", ui.transform);
+        timer.timerLabel = Make<TextMeshProUGUI>("Timer", timer.transform, false);
+        timer.titleLabel = Make<TextMeshProUGUI>("Title", timer.transform, false);
+
+        var players = Make<GameplayPlayersManager>("GameplayPlayersManager");
+
+        var module = Make<Module>("Module_Start");
+        module.Length = ModuleLength;
+
+        var level = Make<Level>("Level");
+        level.RegionName = RegionName.None;
+        var stage = Make<StartingStage>("StartingStage", level.transform);
+        stage.StartingModule = module;
+        level.Stages = new LevelStage[] { stage };
     }
 }

@@ -29,6 +29,12 @@ public class Narrator
         {
             LoadingManagerEventHub.I.EventHub.Add((hub, args) => Say("loading manager: " + args.Event));
         }
+        var level = GameGod.I != null ? GameGod.I.Level : null;
+        if (scene.name == LevelScene.Name && level != null)
+        {
+            Say($"level '{level.name}' up: {level.ModulesCount()} module(s), current '{level.CurrentModule.name}'");
+            level.ModuleChanged.Add((l, args) => Say($"module changed to '{l.CurrentModule.name}'"));
+        }
     }
 
     /// <summary>Watches state the game keeps without an event.</summary>
