@@ -17,6 +17,8 @@ public static class LevelScene
     {
         Make<GlobalEventHubResolver>("GlobalEventHubResolver");
         Make<LoadingManagerEventHub>("LoadingManagerEventHub");
+        Make<GlobalActorEventsHub>("GlobalActorEventsHub");
+        Make<GlobalValkyrieEventsHub>("GlobalValkyrieEventsHub");
 
         var god = Make<GameGod>("GameGod");
         var ground = god.gameObject.AddComponent<Ground>();
@@ -62,6 +64,7 @@ public static class LevelScene
         timer.titleLabel = Make<TextMeshProUGUI>("Title", timer.transform, false);
 
         var players = Make<GameplayPlayersManager>("GameplayPlayersManager");
+        players.VikingPlayerPrefab = Prefabs.VikingPlayer();
 
         var module = Make<Module>("Module_Start");
         module.Length = ModuleLength;

@@ -1,4 +1,5 @@
 // Prints one line per notable event, with the simulated time, by subscribing to the game's own events.
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -6,7 +7,10 @@ using UnityEngine.SceneManagement;
 public class Narrator
 {
     readonly TextWriter _out;
+    readonly HashSet<ActorBrain> _known = new HashSet<ActorBrain>();
+    readonly Dictionary<VikingPlayer, int> _glory = new Dictionary<VikingPlayer, int>();
     bool _loadingShown;
+    string _last;
 
     public bool Over { get; private set; }
     public string Result = "the level did not end";
@@ -19,22 +23,26 @@ public class Narrator
 
     public void Say(string text)
     {
+        if (text == _last) return;
+        _last = text;
         _out.WriteLine($"[{Time.time:0.00}s] {text}");
     }
+
+    static string Name(Object o) { return o == null ? "nobody" : o.name; }
+    static string At(Component c) { return $"x={c.transform.position.x:0.0}"; }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         Say($"scene '{scene.name}' loaded ({mode})");
-        if (scene.name == LevelScene.Name && LoadingManagerEventHub.I != null)
-        {
-            LoadingManagerEventHub.I.EventHub.Add((hub, args) => Say("loading manager: " + args.Event));
-        }
-        var level = GameGod.I != null ? GameGod.I.Level : null;
-        if (scene.name == LevelScene.Name && level != null)
-        {
-            Say($"level '{level.name}' up: {level.ModulesCount()} module(s), current '{level.CurrentModule.name}'");
-            level.ModuleChanged.Add((l, args) => Say($"module changed to '{l.CurrentModule.name}'"));
-        }
+        if (scene.name != LevelScene.Name) return;
+        LoadingManagerEventHub.I.EventHub.Add((hub, args) => Say("loading manager: " + args.Event));
+        var level = GameGod.I.Level;
+        Say($"level '{level.name}' up: {level.ModulesCount()} module(s), current '{level.CurrentModule.name}'");
+        level.ModuleChanged.Add((l, args) => Say($"module changed to '{l.CurrentModule.name}'"));
+        GameplayPlayersManager.Instance.PlayerJoined.Add(p =>
+            Say($"player '{p.PlayerProfile.profileName}' joined: valkyrie '{Name(p.Valkyrie)}' at {At(p.Valkyrie)}"));
+        GlobalValkyrieEventsHub.I.EventHub.Add((v, args) =>
+            Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}"));
     }
 
     /// <summary>Watches state the game keeps without an event.</summary>
@@ -47,6 +55,10 @@ public class Narrator
 
     public void Outcome()
     {
+        var players = GameplayPlayersManager.Instance;
+        if (players != null)
+            foreach (var p in players.VikingPlayers)
+                Say($"player '{p.PlayerProfile.profileName}': {(p.Actor == null ? "gone" : Name(p.Actor) + " at " + At(p.Actor) + ", hp " + p.Actor.LifeBrain.hp + "/" + p.Actor.LifeBrain.maxHp)}, glory {p.PlayerProfile.levelStatistics.collectedGlorry}");
         Say("outcome: " + Result);
     }
 }

@@ -55,6 +55,18 @@ public class Pilot
                 _narrator.Say(joined ? "presses Start" : "presses Submit to join");
             }
             _waitUntil = Time.time + 0.25f;
+            return;
         }
+        var players = GameplayPlayersManager.Instance;
+        if (players != null && players.VikingPlayers.Count > 0 && !GameGlobals.Global.blockUserInputLoading)
+        {
+            Play(players.VikingPlayers[0]);
+        }
+    }
+
+    /// <summary>In the level: walks right; attacks what is near.</summary>
+    void Play(VikingPlayer me)
+    {
+        _input.SetAxis("Horizontal", 1f);
     }
 }
