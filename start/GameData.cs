@@ -29,6 +29,7 @@ public static class GameData
     {
         var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();
         clan.name = clan.ClanName = "Raven";
+        clan.Vikings.Add(new VikingDefinition { Name = "Warrior", Type = VikingTypes.Warrior, Sex = VikingSex.male, Prefab = Prefabs.Viking("Viking_Warrior", VikingTypes.Warrior) });
         return clan;
     }
 }

@@ -33,9 +33,11 @@ public static class LevelScene
         god.EncounterWallsManager.RightWall = Make<BoxCollider>("RightWall", god.EncounterWallsManager.transform, false).gameObject;
         god.bossHpBar = Make<HPBarUIBoss>("BossHpBar", god.transform, false);
         god.PossessionRadius = 2f;
-        god.PossessionBaseTime = 0.3f;
+        god.PossessionBaseTime = 2f;
+        god.ValkyrieResurrectionBaseTime = 2f;
         god.LevelTimeout = 1f;
 
+        ScriptableObject.CreateInstance<GlyphHelper.GlyphData>();
         var pool = Make<GameObjectPool>("GameObjectPool");
         Prefabs.Register(pool);
 
@@ -68,6 +70,11 @@ public static class LevelScene
 
         var module = Make<Module>("Module_Start");
         module.Length = ModuleLength;
+
+        // a viking waiting to be rescued, placed in the starting module
+        var viking = Object.Instantiate(ClanManager.Instance.GetClanVikings()[0].Prefab, module.transform);
+        viking.name = "Viking_Warrior";
+        viking.transform.position = new Vector3(6f, 0f, 0f);
 
         var level = Make<Level>("Level");
         level.RegionName = RegionName.None;

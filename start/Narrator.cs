@@ -42,7 +42,32 @@ public class Narrator
         GameplayPlayersManager.Instance.PlayerJoined.Add(p =>
             Say($"player '{p.PlayerProfile.profileName}' joined: valkyrie '{Name(p.Valkyrie)}' at {At(p.Valkyrie)}"));
         GlobalValkyrieEventsHub.I.EventHub.Add((v, args) =>
-            Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}"));
+        {
+            if (args.Event != ValkyrieEvents.TrySeduce) Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}");
+        });
+        GlobalActorEventsHub.I.EventHub.Add(OnActorEvent);
+    }
+
+    static readonly HashSet<ActorEvents> Told = new HashSet<ActorEvents>
+    {
+        ActorEvents.Seduced, ActorEvents.LevelUp, ActorEvents.CollectedGloryOrb, ActorEvents.BecomeBerserk, ActorEvents.GodSent,
+        ActorEvents.KillOrderStarted, ActorEvents.MultikillCompleted, ActorEvents.DeathOfAlly, ActorEvents.Death_Champion,
+    };
+
+    void OnActorEvent(ActorBrain actor, ActorEventsArgs args)
+    {
+        if (Told.Contains(args.Event)) Say($"{Name(actor)}: {args.Event}");
+    }
+
+    /// <summary>Follows an actor the camera registered: its hits and its death.</summary>
+    void Follow(ActorBrain actor)
+    {
+        if (!_known.Add(actor)) return;
+        Say($"{Name(actor)} ({actor.ActorType}) appears at {At(actor)}");
+        actor.OnHit.Add((attacker, target) =>
+            Say($"{Name(attacker)} hits {Name(target)}: hp {target.LifeBrain.hp}/{target.LifeBrain.maxHp}"));
+        actor.Died.Add((dead, handler) =>
+            Say($"{Name(dead)} dies{(handler.DamageSource != null ? " (killed by " + Name(handler.DamageSource as Object) + ")" : "")}"));
     }
 
     /// <summary>Watches state the game keeps without an event.</summary>
@@ -51,6 +76,17 @@ public class Narrator
         bool loading = GameGlobals.Global.blockUserInputLoading;
         if (loading != _loadingShown) Say(loading ? "loading screen up (input blocked)" : "loading screen gone (input free)");
         _loadingShown = loading;
+        if (cameraScript.I == null) return;
+        foreach (var a in cameraScript.I.GetAllVikings()) if (a != null) Follow(a);
+        foreach (var a in cameraScript.I.GetAllEnemies()) if (a != null) Follow(a);
+        foreach (var p in GameplayPlayersManager.Instance.VikingPlayers)
+        {
+            if (p.Valkyrie != null && p.Valkyrie.Actor != null) Follow(p.Valkyrie.Actor);
+            int glory = p.PlayerProfile.levelStatistics.collectedGlorry;
+            _glory.TryGetValue(p, out var before);
+            if (glory != before) Say($"glory of '{p.PlayerProfile.profileName}': {glory}");
+            _glory[p] = glory;
+        }
     }
 
     public void Outcome()

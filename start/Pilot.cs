@@ -64,9 +64,27 @@ public class Pilot
         }
     }
 
-    /// <summary>In the level: walks right; attacks what is near.</summary>
+    /// <summary>In the level: as the valkyrie, possesses the viking in reach; with a viking, attacks the enemy in reach,
+    /// else walks right.</summary>
     void Play(VikingPlayer me)
     {
-        _input.SetAxis("Horizontal", 1f);
+        bool tap = Time.frameCount % 6 == 0;
+        var self = me.Actor;
+        if (self == null || !self.IsAlive()) return;
+        if (me.Possessed == null)
+        {
+            var viking = cameraScript.I.GetAllVikings().OfType<PossessableActorBrain>()
+                .FirstOrDefault(v => v.Player == null && v.IsAlive() && Mathf.Abs(v.Transform.position.x - self.Transform.position.x) < GameGod.I.PossessionRadius * 0.8f);
+            if (viking != null) _input.SetButton("Interact", tap);
+            else _input.SetAxis("Horizontal", 1f);
+            return;
+        }
+        var enemy = cameraScript.I.GetClosestEnemy(self.Transform, 1.5f);
+        if (enemy != null)
+        {
+            _input.SetAxis("Horizontal", Mathf.Sign(enemy.Transform.position.x - self.Transform.position.x) * 0.05f);
+            _input.SetButton("Attack", tap);
+        }
+        else _input.SetAxis("Horizontal", 1f);
     }
 }

@@ -10,6 +10,8 @@ using UnityEngine.UI;
 public static class Prefabs
 {
     public const float AnimationLength = 0.3f;
+    public const string HitEvent = "hit";
+    public const int HitBoxLayer = 23;
 
     static T Make<T>(string name, Transform parent, bool active = true) where T : Component
     {
@@ -24,6 +26,7 @@ public static class Prefabs
     public static void Register(GameObjectPool pool)
     {
         Entry(pool, Host.Prefab("DamageParticle", typeof(DamageParticle)), 15);
+        foreach (var viking in ClanManager.Instance.GetClanVikings()) Entry(pool, viking.Prefab, 0);
     }
 
     /// <summary>Gives every SkeletonAnimation under the prefab skeleton data with a default skin and the animations that
@@ -42,6 +45,9 @@ public static class Prefabs
             data.AddSkin("default");
             foreach (var skin in skins) data.AddSkin(skin);
             foreach (var n in names) data.AddAnimation(n, AnimationLength);
+            foreach (var actor in prefab.GetComponentsInChildren<ActorBrain>(true))
+                foreach (var step in actor.ComboManager.Steps.Where(st => !string.IsNullOrEmpty(st.Animation)))
+                    data.AddAnimation(step.Animation, AnimationLength, (step.AttackTime, HitEvent));
             skeleton.skeletonDataAsset = data;
         }
     }
@@ -76,7 +82,7 @@ public static class Prefabs
             actor.speed = actor.baseSpeed = 4f;
             actor.Stats.CreatureType = CreatureType.Player;
             Animations(actor);
-            Make<BoxCollider>("HitBox", go.transform).gameObject.AddComponent<HitBox>();
+            HitBox(go.transform);
 
             valkyrie.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", go.transform);
             valkyrie.IdleAnimation = "idle";
@@ -104,6 +110,68 @@ public static class Prefabs
         return player;
     }
 
+    static PossessionSlider Slider(string name, Transform parent)
+    {
+        return new PossessionSlider
+        {
+            Image = Make<Image>(name, parent),
+            masteringImage = Make<Image>(name + "Mastering", parent),
+            standardButton = Make<Image>(name + "Button", parent),
+            masteringButton = Make<Image>(name + "MasteringButton", parent),
+        };
+    }
+
+    /// <summary>The collider other actors' attacks find (layer 23), sized like a body.</summary>
+    static void HitBox(Transform actor)
+    {
+        var box = Make<BoxCollider>("HitBox", actor);
+        box.size = new Vector3(1f, 2f, 1f);
+        box.gameObject.layer = HitBoxLayer;
+        box.gameObject.AddComponent<HitBox>();
+    }
+
+    /// <summary>A melee attack: the combo step's animation fires "hit" at its attack time; AOEOnEvent in front of the
+    /// actor damages the hit boxes it reaches.</summary>
+    static void Melee(ActorBrain actor, SkeletonAnimation skeleton, string animation, float reach)
+    {
+        actor.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light, Animation = animation, AttackTime = 0.15f, ComboWindow = 0.2f });
+        var aoe = Make<AOEOnEvent>("AttackArea", actor.transform);
+        aoe.transform.localPosition = new Vector3(reach * 0.5f, 0, 0);
+        aoe.Skeleton = skeleton;
+        aoe.EventName = HitEvent;
+        aoe.Owner = actor;
+        aoe.Radius = reach;
+    }
+
+    /// <summary>A viking of the clan: VikingBrain with its locomotion, a melee attack and the possession GUI.</summary>
+    public static GameObject Viking(string name, VikingTypes type)
+    {
+        var root = Host.Prefab(name);
+        Host.Build(() =>
+        {
+            root.AddComponent<lifeBrain>().WoundAnimation = "";
+            var viking = root.AddComponent<VikingBrain>();
+            viking.VikingType = type;
+            viking.vikingSex = VikingSex.male;
+            viking.hp = 120; viking.atk = 40; viking.def = 10; viking.spirit = 10; viking.stamina = 3; viking.points = 50;
+            viking.speed = viking.baseSpeed = 3f;
+            viking.Stats.CreatureType = CreatureType.Viking;
+            Animations(viking);
+            viking.NeedRescueIdle = "need_rescue";
+            viking.TransitionToPossessedAnim = "stand_up";
+            viking.Victory = "victory";
+            viking.LevelManager = new LevelManager();
+            viking.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
+            root.AddComponent<Locomotion>();
+            HitBox(root.transform);
+            Melee(viking, viking.SpineSkeletonAnimation, "attack", 1.6f);
+            viking.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
+            viking.PlayerGuiSpawner.Prefab = PlayersGui();
+        });
+        Animate(root);
+        return root;
+    }
+
     /// <summary>The possession/resurrection hints and sliders over an actor.</summary>
     static GameObject PlayersGui()
     {
@@ -113,9 +181,11 @@ public static class Prefabs
             var gui = root.AddComponent<ActorPlayersGui>();
             gui.possessionHints = Make<Canvas>("PossessionHints", root.transform);
             gui.ressurectionHints = Make<Transform>("ResurrectionHints", root.transform).gameObject;
-            gui.possessionSlider = new PossessionSlider { Image = Make<Image>("PossessionSlider", root.transform) };
-            gui.ressurectionSlider = new PossessionSlider { Image = Make<Image>("ResurrectionSlider", root.transform) };
+            gui.possessionSlider = Slider("PossessionSlider", root.transform);
+            gui.ressurectionSlider = Slider("ResurrectionSlider", root.transform);
+            gui.DifferentAxisFollower = root.AddComponent<DifferentAxisFollower>();
             gui.buttons = new Image[0];
+            gui.TieredSoundEffect = root.AddComponent<SoundEffectSFXClipTiered>();
         });
         return root;
     }
