@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using Com.LuisPedroFonseca.ProCamera2D;
 using Xunit;
 
-// J23 hub events -> designer actions; rules: one-time handlers, event filters.
+// J23 hub events, triggers -> designer actions; J24 Spine events -> presentation; rules: one-time handlers, event filters.
 [Collection("Host")]
 public class EventTests
 {
@@ -94,5 +95,188 @@ public class EventTests
 
         Assert.Equal(2, plain);
         Assert.Equal(1, once);
+    }
+
+    // J24: one Spine event shakes the camera, bursts particles, plays a sound and runs the designer's actions.
+    [Fact]
+    public void SpineEventShakesBurstsSoundsAndActs()
+    {
+        Host.Reset();
+        SkeletonAnimation skeleton = null;
+        ProCamera2DShake shake = null;
+        ParticleSystem particles = null;
+        SoundEffect sound = null;
+        SetRandomPositionAction action = null;
+        Host.Build(() =>
+        {
+            var cam = Child<Camera>(null, "Camera");
+            cam.tag = "MainCamera";
+            shake = cam.gameObject.AddComponent<ProCamera2DShake>();
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.AddAnimation("attack", 1f, (0.5f, "hit"));
+            skeleton = Child<SkeletonAnimation>(null, "Viking");
+            skeleton.skeletonDataAsset = data;
+            var shaker = Child<ScreenShakeOnEvent>(skeleton.gameObject, "Shake");
+            (shaker.Skeleton, shaker.EventName, shaker.shakePresetName) = (skeleton, "hit", "Heavy");
+            var burst = Child<ParticleBurstOnEvent>(skeleton.gameObject, "Burst");
+            particles = Child<ParticleSystem>(burst.gameObject, "Sparks");
+            var emission = particles.emission;
+            emission.enabled = false;
+            (burst.Skeleton, burst.EventName, burst.ParticleSystem, burst.ParticleCount, burst.Duration) = (skeleton, "hit", particles, 10, 0.2f);
+            var sounds = Child<SoundOnEvent>(skeleton.gameObject, "Sound");
+            (sounds.Skeleton, sounds.EventName, sounds.Sounds) = (skeleton, "hit", new List<SoundEffect>());
+            sound = Child<SoundEffect>(sounds.gameObject, "Clang");
+            sound.Clip = new AudioClip { length = 1f };
+            var onHit = Child<ActionOnSpineEvent>(skeleton.gameObject, "Act");
+            action = Child<SetRandomPositionAction>(null, "Move");
+            (action.useX, action.rangeX) = (true, new Range(4f, 4f));
+            (onHit.Skeleton, onHit.EventName, onHit.Actions) = (skeleton, "hit", new List<EventAction> { action });
+        });
+        Host.Step();
+
+        skeleton.state.SetAnimation(0, "attack", false);
+        Host.Run(0.3f);
+        Assert.Empty(shake.ShakesRequested);
+        Assert.False(sound.Source.isPlaying);
+
+        Host.Run(0.4f);
+        Assert.Equal(new[] { "Heavy" }, shake.ShakesRequested);
+        Assert.InRange(particles.particleCount, 9, 10);
+        Assert.True(sound.Source.isPlaying);
+        Assert.Equal(4f, action.transform.position.x);
+    }
+
+    static ActorBrain Actor(string name, ActorType type)
+    {
+        var actor = Child<ActorBrain>(null, name);
+        actor.ActorType = type;
+        return actor;
+    }
+
+    // J23: an enemy's hub event, relayed by the global actors hub, runs the filtered handler's teleport on that enemy only.
+    [Fact]
+    public void GlobalActorEventRunsTheFilteredHandlersActions()
+    {
+        Host.Reset();
+        ActorBrain enemy = null, viking = null;
+        Host.Build(() =>
+        {
+            Child<GlobalEventHubResolver>(null, "Resolver");
+            Child<GlobalActorEventsHub>(null, "AllActors");
+            enemy = Actor("Enemy", ActorType.Enemy);
+            viking = Actor("Viking", ActorType.Viking);
+            var handler = Child<ActionOnActorEvent>(null, "OnDeath");
+            (handler.ListenToAllActors, handler.Event) = (true, ActorEvents.EnemyDeath);
+            handler.gameObject.AddComponent<ActorEventFilter>().TypeRequired = ActorType.Enemy;
+            var teleport = Child<TeleportAction>(null, "ToGrave");
+            teleport.TargetPosition = new Vector3(5, 0, 0);
+            handler.Actions = new List<EventAction> { teleport };
+        });
+        Host.Step();
+
+        viking.EventHub.Invoke(viking, new ActorEventsArgs(ActorEvents.EnemyDeath));
+        enemy.EventHub.Invoke(enemy, new ActorEventsArgs(ActorEvents.LevelUp));
+        Assert.Equal(Vector3.zero, viking.transform.position);
+        Assert.Equal(Vector3.zero, enemy.transform.position);
+
+        enemy.EventHub.Invoke(enemy, new ActorEventsArgs(ActorEvents.EnemyDeath));
+        Assert.Equal(new Vector3(5, 0, 0), enemy.transform.position);
+    }
+
+    // Rule: the actor filter matches by type flags (none = any) and, when required, by whether a player possesses the actor.
+    [Fact]
+    public void ActorFilterMatchesTypeFlagsAndPossession()
+    {
+        Host.Reset();
+        var filter = new GameObject("Filter").AddComponent<ActorEventFilter>();
+        var berserker = Actor("Berserker", ActorType.Berserker);
+        var enemy = Actor("Enemy", ActorType.Enemy);
+        var args = new ActorEventsArgs(ActorEvents.Running);
+
+        filter.TypeRequired = ActorType.Viking | ActorType.Berserker;
+        Assert.True(filter.IsMatch(berserker, args));
+        Assert.False(filter.IsMatch(enemy, args));
+
+        filter.TypeRequired = ActorType.None;
+        Assert.True(filter.IsMatch(enemy, args));
+        berserker.Player = new GameObject("P1").AddComponent<VikingPlayer>();
+        Assert.False(filter.IsMatch(berserker, args));
+        filter.IsPossessed = true;
+        Assert.True(filter.IsMatch(berserker, args));
+        Assert.False(filter.IsMatch(enemy, args));
+        filter.RequirePossessed = false;
+        Assert.True(filter.IsMatch(enemy, args));
+    }
+
+    // J23: a trigger zone runs its actions (here: back to the start) when a viking's rigidbody collider is inside, not for an enemy.
+    [Fact]
+    public void TriggerZoneRunsActionsForTheChosenActorType()
+    {
+        Host.Reset();
+        ActorBrain viking = null, enemy = null;
+        Host.Build(() =>
+        {
+            var zone = Child<ActionOnTriggerEnter>(null, "Pit");
+            zone.transform.position = new Vector3(10, 0, 0);
+            zone.GetComponent<BoxCollider>().isTrigger = true;
+            zone.ActorType = ActorType.Viking;
+            var back = Child<TeleportAction>(null, "BackToStart");
+            back.TargetPosition = new Vector3(1, 0, 0);
+            zone.Actions.Add(back);
+            viking = Actor("Viking", ActorType.Viking);
+            enemy = Actor("Enemy", ActorType.Enemy);
+            foreach (var actor in new[] { viking, enemy })
+            {
+                actor.gameObject.AddComponent<BoxCollider>();
+                actor.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            }
+        });
+        Host.Step();
+
+        enemy.transform.position = new Vector3(10, 0, 0);
+        viking.transform.position = new Vector3(8, 0, 0);
+        Host.Run(0.1f);
+        Assert.Equal(new Vector3(10, 0, 0), enemy.transform.position);
+        Assert.Equal(new Vector3(8, 0, 0), viking.transform.position);
+
+        for (int i = 0; i < 2; i++)
+        {
+            viking.transform.position = new Vector3(10.5f, 0, 0);
+            Host.Run(0.1f);
+            Assert.Equal(new Vector3(1, 0, 0), viking.transform.position);
+        }
+    }
+
+    // J23: designer actions do their work when invoked: a delayed spawn at an offset, a local move, a story status saved to the profile.
+    [Fact]
+    public void DesignerActionsSpawnMoveAndSetStoryStatus()
+    {
+        Host.Reset();
+        SpawnObjectAction spawn = null;
+        SetRandomLocalPositionAction move = null;
+        SetStoryStatusAction story = null;
+        Host.Build(() =>
+        {
+            Child<GameProfileManager>(null, "Profiles");
+            spawn = Child<SpawnObjectAction>(null, "SpawnCrate");
+            spawn.transform.position = new Vector3(3, 0, 0);
+            (spawn.Prefab, spawn.Offset, spawn.NewDelay) = (Host.Prefab("Crate"), new Vector3(0, 2, 0), 0.5f);
+            move = Child<SetRandomLocalPositionAction>(spawn.gameObject, "Marker");
+            (move.useZ, move.RangeZ) = (true, new Range(-1f, -1f));
+            story = Child<SetStoryStatusAction>(null, "MetDwarf");
+            story.StoryStatus = "Met_DwarfGlory";
+        });
+        Host.Step();
+
+        foreach (var action in new EventAction[] { spawn, move, story })
+        {
+            action.Invoke(new EventActionArgs());
+        }
+        Assert.Equal(new Vector3(0, 0, -1), move.transform.position);
+        Assert.True(GameProfileManager.Instance.gameProfile.StoryStatusExists("Met_DwarfGlory"));
+        Assert.Null(GameObject.Find("Crate(Clone)"));
+
+        Host.Run(0.6f);
+        Assert.Equal(new Vector3(3, 2, 0), GameObject.Find("Crate(Clone)").transform.position);
     }
 }
