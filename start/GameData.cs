@@ -25,6 +25,26 @@ public static class GameData
         return _difficulties;
     }
 
+    /// <summary>The encounter's waves: two waves of draugrs, the second called when the first is dead.</summary>
+    public static EncounterWavesData Waves()
+    {
+        var data = ScriptableObject.CreateInstance<EncounterWavesData>();
+        data.name = "Waves_Draugrs";
+        data.Waves = new[]
+        {
+            Wave(2, 20f),
+            Wave(3, 20f),
+        };
+        return data;
+    }
+
+    static EncounterWave Wave(int count, float duration)
+    {
+        var wave = new EncounterWave { Duration = duration, Wave = new ReinforcementData() };
+        wave.Wave.Reinforcments.Add(new Reinforcement { Name = Prefabs.EnemyName, Count = count, SpawnSide = SpawnSide.Right });
+        return wave;
+    }
+
     public static ClanDefinitonsData Clan()
     {
         var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();

@@ -22,7 +22,14 @@ public static class LevelScene
 
         var god = Make<GameGod>("GameGod");
         var ground = god.gameObject.AddComponent<Ground>();
-        ground.MinZ = -2f; ground.MaxZ = 2f;
+        ground.MinZ = 2f; ground.MaxZ = 8f;
+        var grid = Make<Apex.WorldGeometry.GridComponent>("Grid");
+        grid.transform.position = new Vector3(80f, 0f, 5f);
+        grid.sizeX = 200; grid.sizeZ = 6; grid.cellSize = 1f;
+        god.EnemySpawner = Make<EnemySpawner>("EnemySpawner", god.transform);
+        god.EnemySpawner.HP = new StatIncreaseOverTime();
+        god.EnemySpawner.DMG = new StatIncreaseOverTime();
+        god.EnemySpawner.Points = new StatIncreaseOverTime();
         god.availableBalancingDatas = GameData.Difficulties().ToArray();
         god.BalancingData = god.availableBalancingDatas[0];
         god.vikingBeardColors = new VikingColorHSV[0];
@@ -36,12 +43,16 @@ public static class LevelScene
         god.PossessionBaseTime = 2f;
         god.ValkyrieResurrectionBaseTime = 2f;
         god.LevelTimeout = 1f;
+        god.HeatVibrationFormula = new HeatVibrationFormula();
 
         ScriptableObject.CreateInstance<GlyphHelper.GlyphData>();
         var pool = Make<GameObjectPool>("GameObjectPool");
         Prefabs.Register(pool);
 
-        Make<EncounterManager>("EncounterManager");
+        var encounters = Make<EncounterManager>("EncounterManager");
+        encounters.EncounterUI = Make<EncounterUI>("EncounterUI", encounters.transform);
+        encounters.EncounterUI.Title = Make<UnityEngine.UI.Text>("Title", encounters.EncounterUI.transform);
+        encounters.EncounterUI.Title.font = new Font { name = "Title" };
         var watchman = Make<GameStateWatchman>("GameStateWatchman");
         watchman.timeBeforeVictory = 0.2f;
         watchman.victoryDuration = 0.5f;
@@ -74,7 +85,18 @@ public static class LevelScene
         // a viking waiting to be rescued, placed in the starting module
         var viking = Object.Instantiate(ClanManager.Instance.GetClanVikings()[0].Prefab, module.transform);
         viking.name = "Viking_Warrior";
-        viking.transform.position = new Vector3(6f, 0f, 0f);
+        viking.transform.position = new Vector3(6f, 0f, 5f);
+
+        // the encounter: entered when the camera's target reaches it; its waves come from the right
+        var encounter = Make<Encounter>("Encounter_Draugrs", module.transform);
+        encounter.transform.position = new Vector3(14f, 0f, 5f);
+        encounter.Title = "encounter.draugrs";
+        encounter.GenerateEncounter = false;
+        encounter.WavesDatas = new System.Collections.Generic.List<EncounterWavesData> { GameData.Waves() };
+        encounter.Boundaries = encounter.gameObject.AddComponent<ProCamera2DTriggerBoundaries>();
+        encounter.Boundaries.TriggerSize = new Vector2(4f, 100f);
+        encounter.Boundaries.LeftBoundary = -10f;
+        encounter.Boundaries.RightBoundary = 10f;
 
         var level = Make<Level>("Level");
         level.RegionName = RegionName.None;

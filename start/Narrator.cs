@@ -28,7 +28,19 @@ public class Narrator
         _out.WriteLine($"[{Time.time:0.00}s] {text}");
     }
 
-    static string Name(Object o) { return o == null ? "nobody" : o.name; }
+    readonly Dictionary<Object, string> _names = new Dictionary<Object, string>();
+    readonly Dictionary<string, int> _counts = new Dictionary<string, int>();
+
+    /// <summary>An actor's name, numbered when several share it (Draugr#2).</summary>
+    string Name(Object o)
+    {
+        if (o == null) return "nobody";
+        if (_names.TryGetValue(o, out var n)) return n;
+        if (!(o is ActorBrain)) return o.name;
+        _counts.TryGetValue(o.name, out var c);
+        _counts[o.name] = ++c;
+        return _names[o] = c == 1 ? o.name : o.name + "#" + c;
+    }
     static string At(Component c) { return $"x={c.transform.position.x:0.0}"; }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -46,7 +58,21 @@ public class Narrator
             if (args.Event != ValkyrieEvents.TrySeduce) Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}");
         });
         GlobalActorEventsHub.I.EventHub.Add(OnActorEvent);
+        foreach (var e in Object.FindObjectsOfType<Encounter>())
+        {
+            Say($"encounter '{e.name}' waits at x={e.transform.position.x:0.0}");
+            e.EventHub.Add((enc, args) => Say($"encounter '{enc.name}': {args.Event}{(args.Event == EncounterEvents.Started || args.Event == EncounterEvents.WaveFinished ? ", wave " + enc.GetWaveNumber() + "/" + enc.WavesCount : "")}"));
+        }
+        GameStateWatchman.Instance.EventHub.Add((w, args) =>
+        {
+            Say("game state: " + args.Event);
+            if (args.Event == GameStateWatchmenEvents.LevelWin) Result = "level won";
+            if (args.Event == GameStateWatchmenEvents.LevelLose) Result = "level lost";
+            _overAt = Time.time + 3f;
+        });
     }
+
+    float _overAt = float.MaxValue;
 
     static readonly HashSet<ActorEvents> Told = new HashSet<ActorEvents>
     {
@@ -76,6 +102,7 @@ public class Narrator
         bool loading = GameGlobals.Global.blockUserInputLoading;
         if (loading != _loadingShown) Say(loading ? "loading screen up (input blocked)" : "loading screen gone (input free)");
         _loadingShown = loading;
+        if (Time.time >= _overAt) Over = true;
         if (cameraScript.I == null) return;
         foreach (var a in cameraScript.I.GetAllVikings()) if (a != null) Follow(a);
         foreach (var a in cameraScript.I.GetAllEnemies()) if (a != null) Follow(a);
@@ -95,6 +122,9 @@ public class Narrator
         if (players != null)
             foreach (var p in players.VikingPlayers)
                 Say($"player '{p.PlayerProfile.profileName}': {(p.Actor == null ? "gone" : Name(p.Actor) + " at " + At(p.Actor) + ", hp " + p.Actor.LifeBrain.hp + "/" + p.Actor.LifeBrain.maxHp)}, glory {p.PlayerProfile.levelStatistics.collectedGlorry}");
+        if (cameraScript.I != null)
+            foreach (var e in cameraScript.I.GetAllEnemies())
+                if (e != null && e.IsAlive()) Say($"still standing: {Name(e)} at {At(e)} z={e.Transform.position.z:0.0}, hp {e.LifeBrain.hp}/{e.LifeBrain.maxHp}, {e.ActorState}, threat {Name(e.Threat)}");
         Say("outcome: " + Result);
     }
 }

@@ -79,12 +79,15 @@ public class Pilot
             else _input.SetAxis("Horizontal", 1f);
             return;
         }
-        var enemy = cameraScript.I.GetClosestEnemy(self.Transform, 1.5f);
-        if (enemy != null)
+        var enemy = cameraScript.I.GetClosestEnemy(self.Transform, 8f);
+        if (enemy == null)
         {
-            _input.SetAxis("Horizontal", Mathf.Sign(enemy.Transform.position.x - self.Transform.position.x) * 0.05f);
-            _input.SetButton("Attack", tap);
+            _input.SetAxis("Horizontal", 1f);
+            return;
         }
-        else _input.SetAxis("Horizontal", 1f);
+        var to = enemy.Transform.position - self.Transform.position;
+        _input.SetAxis("Horizontal", Mathf.Abs(to.x) > 1f ? Mathf.Sign(to.x) : Mathf.Sign(to.x) * 0.05f);
+        _input.SetAxis("Vertical", Mathf.Abs(to.z) > 0.4f ? Mathf.Sign(to.z) : 0f);
+        if (Mathf.Abs(to.x) < 1.5f && Mathf.Abs(to.z) < 1f) _input.SetButton("Attack", tap);
     }
 }

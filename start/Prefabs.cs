@@ -27,6 +27,10 @@ public static class Prefabs
     {
         Entry(pool, Host.Prefab("DamageParticle", typeof(DamageParticle)), 15);
         foreach (var viking in ClanManager.Instance.GetClanVikings()) Entry(pool, viking.Prefab, 0);
+        Entry(pool, Enemy(EnemyName), 0);
+        Entry(pool, Orb("orb"), 0);
+        Entry(pool, Orb("orb_gold"), 0);
+        Entry(pool, Enemy("dwarfGlory1"), 0);
     }
 
     /// <summary>Gives every SkeletonAnimation under the prefab skeleton data with a default skin and the animations that
@@ -136,7 +140,6 @@ public static class Prefabs
     {
         actor.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light, Animation = animation, AttackTime = 0.15f, ComboWindow = 0.2f });
         var aoe = Make<AOEOnEvent>("AttackArea", actor.transform);
-        aoe.transform.localPosition = new Vector3(reach * 0.5f, 0, 0);
         aoe.Skeleton = skeleton;
         aoe.EventName = HitEvent;
         aoe.Owner = actor;
@@ -167,6 +170,69 @@ public static class Prefabs
             Melee(viking, viking.SpineSkeletonAnimation, "attack", 1.6f);
             viking.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
             viking.PlayerGuiSpawner.Prefab = PlayersGui();
+        });
+        Animate(root);
+        return root;
+    }
+
+    public const string EnemyName = "Draugr";
+
+    /// <summary>A glory orb a dead actor drops: it bounces away, rests, is pulled to the nearest possessed actor, and its
+    /// trigger gives its glory to the hit box that touches it.</summary>
+    static GameObject Orb(string name)
+    {
+        var root = Host.Prefab(name);
+        Host.Build(() =>
+        {
+            var body = root.AddComponent<Rigidbody>();
+            body.drag = 4f;
+            body.useGravity = false;
+            root.AddComponent<SphereCollider>().radius = 0.2f;
+            var orb = root.AddComponent<orbBrain>();
+            orb.Mass = 1f;
+            orb.ExplosionForce = 3f;
+            orb.ExplosionRangeX = new Vector2(0.5f, 1f);
+            orb.ExplosionRangeZ = new Vector2(-0.5f, 0.5f);
+            orb.SpawnOffset = Vector3.zero;
+            orb.PullRadius = 4f;
+            orb.PullForce = 30f;
+            orb.NoPickupTime = 0.3f;
+            var trigger = Make<SphereCollider>("PickupTrigger", root.transform);
+            trigger.isTrigger = true;
+            trigger.radius = 0.5f;
+            trigger.gameObject.AddComponent<PickupTrigger>();
+        });
+        return root;
+    }
+
+    /// <summary>An enemy: EnemyBrain with a melee attack, an Apex unit that steers, and a behaviour tree (AttackThreat).</summary>
+    public static GameObject Enemy(string name)
+    {
+        var root = Host.Prefab(name);
+        Host.Build(() =>
+        {
+            root.AddComponent<lifeBrain>().WoundAnimation = "";
+            var enemy = root.AddComponent<EnemyBrain>();
+            enemy.hp = 60; enemy.atk = 12; enemy.def = 5; enemy.spirit = 5; enemy.stamina = 2; enemy.points = 30;
+            enemy.speed = enemy.baseSpeed = 2f;
+            enemy.AttackRadius = 1.2f;
+            enemy.attackCooldown = 1.2f;
+            enemy.CanBeSpecial = false;
+            enemy.Stats.CreatureType = CreatureType.Creep;
+            Animations(enemy);
+            enemy.LevelManager = new LevelManager();
+            enemy.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
+            root.AddComponent<Locomotion>();
+            root.AddComponent<Apex.Units.UnitComponent>();
+            root.AddComponent<Apex.Steering.SteerableUnitComponent>().defaultSpeed = 2f;
+            HitBox(root.transform);
+            Melee(enemy, enemy.SpineSkeletonAnimation, "attack", 1.4f);
+            enemy.ComboManager.DefaultAIAttack = ActionButton.Light;
+            enemy.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
+            enemy.PlayerGuiSpawner.Prefab = PlayersGui();
+            var tree = root.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+            tree.SetVariable("StateType", new BehaviorDesigner.Runtime.SharedInt());
+            tree.RootTask = new AttackThreat();
         });
         Animate(root);
         return root;
