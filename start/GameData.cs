@@ -45,6 +45,21 @@ public static class GameData
         return wave;
     }
 
+    /// <summary>The English texts the run shows (the rest fall back to their keys).</summary>
+    public static DFV.Localization.LanguageData English()
+    {
+        var en = new DFV.Localization.LanguageData { code = "en" };
+        foreach (var (key, text) in new[]
+        {
+            ("coregame.valkiriaName.blue", "Blue Valkyrie"), ("coregame.valkiriaName.green", "Green Valkyrie"),
+            ("coregame.valkiriaName.yellow", "Yellow Valkyrie"), ("coregame.valkiriaName.red", "Red Valkyrie"),
+            ("encounter.draugrs", "The draugrs rise!"), ("encounters.yeah", "Yeah!"),
+            ("menu.game_slots.empty", "Empty"), ("loading.hint.possess", "Mash Interact near a viking to possess him."),
+        })
+            en.entries.Add(new DFV.Localization.LanguageData.Entry { key = key, text = text });
+        return en;
+    }
+
     public static ClanDefinitonsData Clan()
     {
         var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();

@@ -56,6 +56,11 @@ public static class LevelScene
         var watchman = Make<GameStateWatchman>("GameStateWatchman");
         watchman.timeBeforeVictory = 0.2f;
         watchman.victoryDuration = 0.5f;
+        var summary = watchman.summaryScreen = Make<SummaryScreen.SummaryScreenEvents>("SummaryScreen", watchman.transform, false);
+        summary.Trees = new GameObject[5];
+        for (int i = 0; i < summary.Trees.Length; i++) summary.Trees[i] = Make<RectTransform>("Panel" + i, summary.transform).gameObject;
+        summary.PlayerLines = new UnityEngine.UI.Text[4];
+        for (int i = 0; i < summary.PlayerLines.Length; i++) summary.PlayerLines[i] = Make<UnityEngine.UI.Text>("Player" + i, summary.transform);
 
         var camera = Make<Camera>("Main Camera");
         camera.tag = "MainCamera";

@@ -66,9 +66,14 @@ public class Narrator
         GameStateWatchman.Instance.EventHub.Add((w, args) =>
         {
             Say("game state: " + args.Event);
-            if (args.Event == GameStateWatchmenEvents.LevelWin) Result = "level won";
-            if (args.Event == GameStateWatchmenEvents.LevelLose) Result = "level lost";
-            _overAt = Time.time + 3f;
+
+        });
+        GameStateWatchman.Instance.summaryScreen.Shown.Add(type =>
+        {
+            var lines = GameStateWatchman.Instance.summaryScreen.PlayerLines;
+            Say($"summary screen: {type}" + (lines.Length > 0 && lines[0].gameObject.activeSelf ? " (" + lines[0].text + ")" : ""));
+            Result = (type == SummaryScreen.ScreenType.GameWon ? "level won" : "level lost") + $" ({type}) at {Time.time:0.00}s";
+            _overAt = Time.time + 0.5f;
         });
     }
 

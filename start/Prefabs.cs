@@ -166,6 +166,8 @@ public static class Prefabs
             viking.LevelManager = new LevelManager();
             viking.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
             root.AddComponent<Locomotion>();
+            root.AddComponent<Apex.Units.UnitComponent>();
+            root.AddComponent<Apex.Steering.SteerableUnitComponent>().enabled = false;
             HitBox(root.transform);
             Melee(viking, viking.SpineSkeletonAnimation, "attack", 1.6f);
             viking.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);

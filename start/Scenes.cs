@@ -42,9 +42,9 @@ public static class Scenes
     /// <summary>The main menu with the game's persistent managers (they keep themselves across scenes).</summary>
     static void BuildMenu()
     {
+        Make<LocalizationDictionary>("LocalizationDictionary").Languages.Add(GameData.English());
         Make<GameProfileManager>("GameProfileManager");
         Make<LobbyPlayersManager>("LobbyPlayersManager");
-        Make<LocalizationDictionary>("LocalizationDictionary");
         var clans = Make<ClanManager>("ClanManager");
         clans.Clans.Add(GameData.Clan());
         Make<EventSystem>("EventSystem");

@@ -2,7 +2,8 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-// J1 (boot part): the start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come from the command line.
+// J1: the start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come
+// from the command line; then the start plays the game through its menu, loading screen and a level.
 public class BootTests
 {
     static string RunStart(string args)
@@ -29,6 +30,25 @@ public class BootTests
         Assert.Matches(@"\[0\.4\d+s\] scene 'Menu' loaded \(Additive\)", output);
         Assert.Contains("God Mode enabled, Level unlocking enabled", output);
         Assert.Contains("cheats: godMode=True levelUnlocking=True valkiriaTimeoutMode=False recording=False", output);
+    }
+
+    // The whole run: menu (New Game, slot, difficulty, join, Start) -> loading -> level; the valkyrie possesses the viking,
+    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the run ends with its outcome line.
+    [Fact]
+    public void StartPlaysFromMenuThroughLoadingIntoTheLevelFight()
+    {
+        var output = RunStart("--seconds 22");
+
+        Assert.Contains("presses New Game", output);
+        Assert.Contains("scene 'Loading' loaded (Single)", output);
+        Assert.Contains("scene 'Level_01' loaded (Additive)", output);
+        Assert.Contains("loading manager: LevelLoaded", output);
+        Assert.Contains("valkyrie of 'Blue Valkyrie': PlayerPossessed", output);
+        Assert.Contains("encounter 'Encounter_Draugrs': Started, wave 1/2", output);
+        Assert.Matches(@"Draugr(#\d)? hits Viking_Warrior", output);
+        Assert.Matches(@"Draugr(#\d)? dies \(killed by Viking_Warrior\)", output);
+        Assert.Matches(@"glory of 'Blue Valkyrie': [1-9]\d*", output);
+        Assert.Contains("outcome: ", output);
     }
 
     [Fact]
