@@ -34,7 +34,7 @@ public static class Program
                 Host.Step();
                 narrator.Tick();
                 var labels = string.Join(", ", GUI.Labels);
-                if (labels != shown) narrator.Say("on screen: " + labels);
+                if (labels != shown && labels.Length > 0) narrator.Say("on screen: " + labels);
                 shown = labels;
             }
             narrator.Outcome();
