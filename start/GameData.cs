@@ -1,0 +1,70 @@
+// The data assets the scenes use (balancing, clans, level and wave data), created in code in their plainest form.
+using System.Collections.Generic;
+using ClansTools;
+using UnityEngine;
+
+public static class GameData
+{
+    static List<BalancingData> _difficulties;
+
+    /// <summary>The difficulties of the new-game panel (a BalancingData asset each, as the inspector would set them).</summary>
+    public static List<BalancingData> Difficulties()
+    {
+        if (_difficulties != null) return _difficulties;
+        _difficulties = new List<BalancingData>();
+        foreach (var name in new[] { "normal", "hard" })
+        {
+            var data = ScriptableObject.CreateInstance<BalancingData>();
+            JsonUtility.FromJsonOverwrite("{\"_encounterCountMultiplier\":1,\"_pointsMultiplier\":[1],\"_enemies\":{},\"_vikings\":{},"
+                + "\"_valkyries\":{},\"_followers\":{},\"_destructibles\":{},\"_champions\":{},\"_uniques\":{}}", data);
+            data.name = name;
+            data.difficultyName = name;
+            data.label = "menu.difficulty." + name;
+            _difficulties.Add(data);
+        }
+        return _difficulties;
+    }
+
+    /// <summary>The encounter's waves: two waves of draugrs, the second called when the first is dead.</summary>
+    public static EncounterWavesData Waves()
+    {
+        var data = ScriptableObject.CreateInstance<EncounterWavesData>();
+        data.name = "Waves_Draugrs";
+        data.Waves = new[]
+        {
+            Wave(2, 20f),
+            Wave(3, 20f),
+        };
+        return data;
+    }
+
+    static EncounterWave Wave(int count, float duration)
+    {
+        var wave = new EncounterWave { Duration = duration, Wave = new ReinforcementData() };
+        wave.Wave.Reinforcments.Add(new Reinforcement { Name = Prefabs.EnemyName, Count = count, SpawnSide = SpawnSide.Right });
+        return wave;
+    }
+
+    /// <summary>The English texts the run shows (the rest fall back to their keys).</summary>
+    public static DFV.Localization.LanguageData English()
+    {
+        var en = new DFV.Localization.LanguageData { code = "en" };
+        foreach (var (key, text) in new[]
+        {
+            ("coregame.valkiriaName.blue", "Blue Valkyrie"), ("coregame.valkiriaName.green", "Green Valkyrie"),
+            ("coregame.valkiriaName.yellow", "Yellow Valkyrie"), ("coregame.valkiriaName.red", "Red Valkyrie"),
+            ("encounter.draugrs", "The draugrs rise!"), ("encounters.yeah", "Yeah!"),
+            ("menu.game_slots.empty", "Empty"), ("loading.hint.possess", "Mash Interact near a viking to possess him."),
+        })
+            en.entries.Add(new DFV.Localization.LanguageData.Entry { key = key, text = text });
+        return en;
+    }
+
+    public static ClanDefinitonsData Clan()
+    {
+        var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();
+        clan.name = clan.ClanName = "Raven";
+        clan.Vikings.Add(new VikingDefinition { Name = "Warrior", Type = VikingTypes.Warrior, Sex = VikingSex.male, Prefab = Prefabs.Viking("Viking_Warrior", VikingTypes.Warrior) });
+        return clan;
+    }
+}
