@@ -33,11 +33,11 @@ public class BootTests
     }
 
     // The whole run: menu (New Game, slot, difficulty, join, Start) -> loading -> level; the valkyrie possesses the viking,
-    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the run ends with its outcome line.
+    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the encounter succeeds and the level is won.
     [Fact]
     public void StartPlaysFromMenuThroughLoadingIntoTheLevelFight()
     {
-        var output = RunStart("--seconds 22");
+        var output = RunStart("--seconds 23");
 
         Assert.Contains("presses New Game", output);
         Assert.Contains("scene 'Loading' loaded (Single)", output);
@@ -48,7 +48,8 @@ public class BootTests
         Assert.Matches(@"Draugr(#\d)? hits Viking_Warrior", output);
         Assert.Matches(@"Draugr(#\d)? dies \(killed by Viking_Warrior\)", output);
         Assert.Matches(@"glory of 'Blue Valkyrie': [1-9]\d*", output);
-        Assert.Contains("outcome: ", output);
+        Assert.Contains("encounter 'Encounter_Draugrs': Success", output);
+        Assert.Contains("outcome: level won (GameWon)", output);
     }
 
     [Fact]
