@@ -13,6 +13,7 @@ public class GameProfileManager : MonoBehaviour
     public string slot2Name = "GameSlot_02";
 
     public GlobalProfile globalProfile = new GlobalProfile();
+    [System.NonSerialized]
     public GameProfile gameProfile;
     public bool isContinueAvailable;
     public ConsoleUser User;
@@ -171,5 +172,9 @@ public class GameProfileManager : MonoBehaviour
     public void SetRichStatus(string status)
     {
         RichStatus = status;
+        if (SteamManager.Initialized)
+        {
+            Steamworks.SteamFriends.SetRichPresence("steam_display", "#" + status);
+        }
     }
 }

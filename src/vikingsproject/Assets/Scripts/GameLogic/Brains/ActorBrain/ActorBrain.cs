@@ -160,6 +160,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         Locomotion = GetComponent<BaseLocomotion>();
         EffectManager = new EffectManager();
         EffectManager.Actor = this;
+        StatEffectManager = new SkillEffectManager();
         AffectedStats = new AffectedStats();
         AffectedStats.Init(Stats);
         ConditionManager = new ConditionManager(AffectedStats);
@@ -177,6 +178,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected virtual void Start()
     {
         _hasStarted = true;
+        if (GlobalActorEventsHub.I != null)
+        {
+            GlobalActorEventsHub.I.Subscribe(this);
+        }
         WalkModeMachine.Start(this);
         ResetActor();
         OnStartAndEnable();
