@@ -740,6 +740,41 @@ public class CharactersTests
         Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
     }
 
+    // J8 (followers): when the level is won a follower plays its victory and then seeks its order, a point off the right
+    // of the screen, walking its Apex unit there until it is out of sight.
+    [Fact]
+    public void VictoriousFollowerSeeksItsOrderOffScreen()
+    {
+        Host.Reset();
+        FollowerBrain follower = null;
+        Host.Build(() =>
+        {
+            World();
+            var go = new GameObject("Follower");
+            go.transform.position = new Vector3(0, 0, 1);
+            go.AddComponent<lifeBrain>().WoundAnimation = "";
+            follower = go.AddComponent<FollowerBrain>();
+            follower.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+            follower.IdleAnimation = "idle";
+            follower.Victory = "victory";
+            follower.hp = 50;
+            follower.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", go.transform);
+            follower.PlayerGuiSpawner.Prefab = PlayersGui();
+            go.AddComponent<Locomotion>();
+            go.AddComponent<Apex.Units.UnitComponent>();
+            go.AddComponent<Apex.Steering.SteerableUnitComponent>().defaultSpeed = 20f;
+        });
+        Host.Step(0.02f);
+
+        follower.PlayVictoryAnimation();
+        Host.Run(0.5f);
+        Assert.Equal("victory", follower.SpineSkeletonAnimation.state.GetCurrent(0).Animation.Name);
+        Assert.Equal(0f, follower.Transform.position.x, 3);
+        Host.Run(4f);
+        Assert.True(follower.Transform.position.x > GameGlobals.Global.ograniczeniePrawe + 2f);
+        Assert.False(follower.IsVisible(2f));
+    }
+
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
