@@ -775,6 +775,48 @@ public class CharactersTests
         Assert.False(follower.IsVisible(2f));
     }
 
+    // J10 (bosses): the Dagon worshipper fights on its walker legs; losing 60% of its life makes it drop into its head
+    // form (its head AI, locomotion, combos and sounds take over); healed back over half it stands up again.
+    [Fact]
+    public void DagonBossSwitchesPhasesWithItsLife()
+    {
+        Host.Reset();
+        DagonWorshipperBrain dagon = null;
+        ActorBrain viking = null;
+        Host.Build(() =>
+        {
+            World();
+            dagon = Enemy<DagonWorshipperBrain>("Dagon", 0, hp: 100);
+            dagon.EnterHeadModeAnimation = "toHead";
+            dagon.EnterWalkerModeAnimation = "toWalker";
+            dagon.WalkerModeAnimations.ForwardWalkAnimation = "walk";
+            dagon.HeadModeAnimations.IdleAnimation = "headIdle";
+            dagon.WalkerModeAI = dagon.gameObject.AddComponent<BehaviorTree>();
+            dagon.HeadModeAI = dagon.gameObject.AddComponent<BehaviorTree>();
+            dagon.HeadModeAI.StartWhenEnabled = false;
+            dagon.WalkerLocomotion = dagon.gameObject.AddComponent<Locomotion>();
+            dagon.HeadModeLocomotion = dagon.gameObject.AddComponent<LookAtLocomotion>();
+            dagon.WalkerSounds = new GameObject("WalkerSounds");
+            dagon.HeadSounds = new GameObject("HeadSounds");
+            viking = Actor("Viking", 2, type: CreatureType.Viking);
+        });
+        Host.Step(0.02f);
+        Assert.Same(dagon.WalkerLocomotion, dagon.Locomotion);
+        Assert.Equal(TaskStatus.Running, dagon.WalkerModeAI.ExecutionStatus);
+
+        dagon.DoDamage(new DmgInfo { dmg = (int)(dagon.LifeBrain.maxHp * 0.65f), damageSource = viking });
+        Host.Step(0.02f);
+        Assert.Same(dagon.HeadModeLocomotion, dagon.Locomotion);
+        Assert.Same(dagon.HeadModeComboManager, dagon.ComboManager);
+        Assert.True(dagon.HeadModeAI.ExecutionStatus == TaskStatus.Running && dagon.WalkerModeAI.IsPaused);
+        Assert.True(dagon.HeadSounds.activeSelf && !dagon.WalkerSounds.activeSelf);
+
+        dagon.Heal(dagon.LifeBrain.maxHp);
+        Host.Step(0.02f);
+        Assert.Same(dagon.WalkerLocomotion, dagon.Locomotion);
+        Assert.True(dagon.WalkerSounds.activeSelf);
+    }
+
     // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
