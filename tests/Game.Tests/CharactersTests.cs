@@ -27,7 +27,6 @@ public class CharactersTests
         god.PossessionBaseTime = 4f;
         god.ValkyrieResurrectionBaseTime = 4f;
         god.PossessionRadius = 2f;
-        god.HeatVibrationFormula = new HeatVibrationFormula { VibrationCurve = new CurveValue() };
         god.gameObject.AddComponent<Ground>();
         var level = new GameObject("Level");
         level.SetActive(false);
@@ -223,7 +222,6 @@ public class CharactersTests
         enemy.points = 20;
         enemy.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", go.transform);
         enemy.PlayerGuiSpawner.Prefab = PlayersGui();
-        enemy.LevelManager = new LevelManager();
         enemy.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
         enemy.BerserkBehavior = go.AddComponent<BehaviorTree>();
         enemy.BerserkBehavior.StartWhenEnabled = false;
@@ -575,7 +573,6 @@ public class CharactersTests
             barrelLife.WoundAnimation = "";
             barrel.SpineSkeletonAnimation = barrel.gameObject.AddComponent<SkeletonAnimation>();
             barrel.hp = 10;
-            barrel.LevelManager = new LevelManager();
             barrel.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", barrel.transform);
             barrel.PlayerGuiSpawner.Prefab = PlayersGui();
 
