@@ -248,6 +248,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         {
             return;
         }
+        if (!WasEverVisible)
+        {
+            IsVisible();
+        }
         if (StaminaManager != null)
         {
             StaminaManager.Update(deltaTime, this);

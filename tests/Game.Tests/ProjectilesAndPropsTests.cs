@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+// J15 projectiles, J11 environment actors, J28 misc helpers.
+[Collection("Host")]
+public class ProjectilesAndPropsTests
+{
+    const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
+
+    static GameGod MakeGod(params GameObject[] pooled)
+    {
+        var pool = new GameObject("Pool").AddComponent<GameObjectPool>();
+        foreach (var p in pooled) pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = p.name, Prefab = p, Count = 1 });
+        var god = new GameObject("GameGod").AddComponent<GameGod>();
+        god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
+        JsonUtility.FromJsonOverwrite("{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + "}", god.BalancingData);
+        god.availableBalancingDatas = new BalancingData[0];
+        god.CleanUpQueue.Limit = 0;
+        god.enabled = false;
+        GameGlobals.Global.ograniczenieLewe = -20;
+        GameGlobals.Global.ograniczeniePrawe = 20;
+        return god;
+    }
+
+    static ActorBrain MakeActor(string name, CreatureType type, float x)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var actor = go.AddComponent<ActorBrain>();
+        actor.Stats.CreatureType = type;
+        actor.ActorType = type == CreatureType.Enemy ? ActorType.Enemy : ActorType.Viking;
+        actor.hp = 100;
+        actor.atk = 20;
+        var box = new GameObject("HitBox").AddComponent<BoxCollider>();
+        box.transform.SetParent(go.transform, false);
+        box.center = new Vector3(0, 1, 0);
+        box.size = new Vector3(1, 2, 1);
+        box.gameObject.layer = 23;
+        box.gameObject.AddComponent<HitBox>().Actor = actor;
+        return actor;
+    }
+
+    // An arrow flying flat to the right from one unit above the shooter: a trigger box with a kinematic rigidbody.
+    static GameObject ArrowPrefab()
+    {
+        var prefab = Host.Prefab("Arrow", typeof(BoxCollider), typeof(Rigidbody), typeof(pociskBrain));
+        prefab.GetComponent<BoxCollider>().isTrigger = true;
+        prefab.GetComponent<Rigidbody>().isKinematic = true;
+        var arrow = prefab.GetComponent<pociskBrain>();
+        arrow.DirectionalScale = arrow.MaxDirectionalScale = new Vector3(1, 0, 0);
+        arrow.StartingOffset = new Vector3(0.5f, 1, 0);
+        arrow.drag = 0;
+        return prefab;
+    }
+
+    static ActorBrain MakeArcher(GameObject arrowPrefab, float x)
+    {
+        var archer = MakeActor("Archer", CreatureType.Enemy, x);
+        var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        data.AddAnimation("shoot", 0.5f, (0.1f, "arrow"));
+        archer.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = data;
+        archer.ComboManager.Steps.Add(new ComboStep { Animation = "shoot", Projectiles = new List<ComboProjectile> { new ComboProjectile { EventName = "arrow", ProjectilePrefab = arrowPrefab } } });
+        archer.gameObject.AddComponent<HasRangedAttacks>();
+        return archer;
+    }
+
+    // J15: the archer's shot animation fires a pooled arrow that flies to the viking, hurts it, reports its events and goes back to the pool.
+    [Fact]
+    public void ArrowFliesHitsAndReturnsToPool()
+    {
+        Host.Reset();
+        var prefab = ArrowPrefab();
+        ActorBrain archer = null, viking = null;
+        Host.Build(() => { MakeGod(prefab); archer = MakeArcher(prefab, 0); viking = MakeActor("Viking", CreatureType.Viking, 4); });
+        Host.Step(0.02f);
+
+        Assert.NotNull(archer.Act(ActionButton.Light, false));
+        pociskBrain arrow = null;
+        Assert.True(Host.RunUntil(() => (arrow = Object.FindObjectOfType<pociskBrain>()) != null, 1f));
+        var events = new List<ProjectileEvents>();
+        arrow.EventHub.Add((p, a) => events.Add(a.Event));
+        float x = arrow.transform.position.x;
+        Host.Step(0.02f);
+        Assert.True(arrow.transform.position.x > x);
+
+        Assert.True(Host.RunUntil(() => !arrow.gameObject.activeSelf, 2f));
+        Assert.True(viking.LifeBrain.hp < 100);
+        Assert.Equal(new[] { ProjectileEvents.HitboxHit, ProjectileEvents.DestroyRequested }, events);
+        Assert.Equal(1, GameObjectPool.I.Count("Arrow"));
+    }
+
+    // Rule: an arrow passes through the shooter's friends, and when its lifetime ends unspent it goes back to the pool having hurt no one.
+    [Fact]
+    public void MissingArrowPassesFriendsAndExpiresIntoPool()
+    {
+        Host.Reset();
+        var prefab = ArrowPrefab();
+        prefab.GetComponent<pociskBrain>().Lifetime = 0.6f;
+        ActorBrain archer = null, goblin = null, viking = null;
+        Host.Build(() =>
+        {
+            MakeGod(prefab);
+            archer = MakeArcher(prefab, 0);
+            goblin = MakeActor("Goblin", CreatureType.Enemy, 2);
+            viking = MakeActor("Viking", CreatureType.Viking, 15);
+        });
+        Host.Step(0.02f);
+
+        archer.Act(ActionButton.Light, false);
+        pociskBrain arrow = null;
+        Assert.True(Host.RunUntil(() => (arrow = Object.FindObjectOfType<pociskBrain>()) != null, 1f));
+        var events = new List<ProjectileEvents>();
+        arrow.EventHub.Add((p, a) => events.Add(a.Event));
+        Assert.True(Host.RunUntil(() => !arrow.gameObject.activeSelf, 2f));
+        Assert.True(arrow.transform.position.x > 3f);
+        Assert.Equal(100, goblin.LifeBrain.hp);
+        Assert.Equal(100, viking.LifeBrain.hp);
+        Assert.Equal(new[] { ProjectileEvents.AutoDestructedUponLifetime, ProjectileEvents.DestroyRequested }, events);
+        Assert.Equal(1, GameObjectPool.I.Count("Arrow"));
+    }
+
+    // Rule: a falling arrow that meets the ground stops there, reports it and stays there, out of the pool.
+    [Fact]
+    public void FallingArrowSticksInGround()
+    {
+        Host.Reset();
+        var prefab = ArrowPrefab();
+        var arrow = prefab.GetComponent<pociskBrain>();
+        arrow.DirectionalScale = arrow.MaxDirectionalScale = new Vector3(1, 0.5f, 0);
+        arrow.gravity = new Vector3(0, -20, 0);
+        ActorBrain archer = null;
+        Host.Build(() =>
+        {
+            MakeGod(prefab);
+            archer = MakeArcher(prefab, 0);
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            ground.size = new Vector3(100, 1, 10);
+            ground.transform.position = new Vector3(0, -0.5f, 0);
+            ground.gameObject.layer = 14;
+        });
+        Host.Step(0.02f);
+
+        archer.Act(ActionButton.Light, false);
+        Assert.True(Host.RunUntil(() => (arrow = Object.FindObjectOfType<pociskBrain>()) != null, 1f));
+        var events = new List<ProjectileEvents>();
+        arrow.EventHub.Add((p, a) => events.Add(a.Event));
+        Assert.True(Host.RunUntil(() => !arrow.moving, 2f));
+        Assert.Equal(new[] { ProjectileEvents.CollideWithGround }, events);
+        var x = arrow.transform.position.x;
+        Host.Run(0.5f);
+        Assert.Equal(x, arrow.transform.position.x);
+        Assert.True(arrow.gameObject.activeSelf);
+    }
+
+    // Rule: a volley shoots its sub-arrows (the second later, reusing the first's pooled arrow) and goes back to the pool only once every sub-arrow is done.
+    [Fact]
+    public void VolleyEndsWhenAllItsArrowsAreDone()
+    {
+        Host.Reset();
+        var arrowPrefab = ArrowPrefab();
+        var volleyPrefab = Host.Prefab("Volley", typeof(pociskBrainMultiple));
+        volleyPrefab.GetComponent<pociskBrainMultiple>().NewProjectilesPrefabs = new List<SubProjectileDefiniton>
+        {
+            new SubProjectileDefiniton { Prefab = arrowPrefab, Delay = new FloatOptionalRange() },
+            new SubProjectileDefiniton { Prefab = arrowPrefab, Delay = new FloatOptionalRange { Value = 0.5f } },
+        };
+        ActorBrain archer = null, viking = null;
+        Host.Build(() => { MakeGod(arrowPrefab, volleyPrefab); archer = MakeArcher(volleyPrefab, 0); viking = MakeActor("Viking", CreatureType.Viking, 4); });
+        Host.Step(0.02f);
+
+        archer.Act(ActionButton.Light, false);
+        pociskBrainMultiple volley = null;
+        Assert.True(Host.RunUntil(() => (volley = Object.FindObjectOfType<pociskBrainMultiple>()) != null, 1f));
+        int hits = 0;
+        foreach (var a in Object.FindObjectsOfType<pociskBrain>()) a.EventHub.Add((p, e) => { if (e.Event == ProjectileEvents.HitboxHit) hits++; });
+        Assert.True(Host.RunUntil(() => hits == 1, 1f));
+        Host.Step(0.02f);
+        Assert.Equal(1, GameObjectPool.I.Count("Arrow"));
+        Assert.True(volley.gameObject.activeSelf);
+        Assert.True(Host.RunUntil(() => !volley.gameObject.activeSelf, 2f));
+        Assert.True(viking.LifeBrain.hp < 100);
+        Assert.Equal(1, GameObjectPool.I.Count("Volley"));
+        Assert.Equal(2, hits);
+        Assert.Equal(1, GameObjectPool.I.Count("Arrow"));
+    }
+}
