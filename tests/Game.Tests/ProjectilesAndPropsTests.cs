@@ -186,4 +186,44 @@ public class ProjectilesAndPropsTests
         Assert.Equal(2, hits);
         Assert.Equal(1, GameObjectPool.I.Count("Arrow"));
     }
+
+    // Rule: a particle shooter turns each particle it emits into a pooled bolt that rides the particle and hurts what it meets; the shooter and its bolts end in the pool.
+    [Fact]
+    public void ParticleShooterBoltsRideParticles()
+    {
+        Host.Reset();
+        var boltPrefab = Host.Prefab("Bolt", typeof(SphereCollider), typeof(Rigidbody), typeof(ParticleProjectile));
+        boltPrefab.GetComponent<SphereCollider>().isTrigger = true;
+        boltPrefab.GetComponent<Rigidbody>().isKinematic = true;
+        var shooterPrefab = Host.Prefab("Sparks", typeof(pociskBrainParticleShooter));
+        var shooter = shooterPrefab.GetComponent<pociskBrainParticleShooter>();
+        shooter.RotationBehaviour = RotationBehaviour.UseDirectionVector;
+        shooter.ProjectilesPrefab = boltPrefab.GetComponent<ParticleProjectile>();
+        shooter.Lifetime = 3f;
+        var emitter = new GameObject("Emitter");
+        emitter.transform.SetParent(shooterPrefab.transform, false);
+        emitter.transform.localRotation = Quaternion.Euler(0, 90, 0);
+        emitter.transform.localPosition = new Vector3(0, 1, 0);
+        shooter.ParticleSystem = emitter.AddComponent<ParticleSystem>();
+        var main = shooter.ParticleSystem.main;
+        main.playOnAwake = false;
+        main.loop = false;
+        main.duration = 1f;
+        main.startSpeed = 6f;
+        main.startLifetime = 1.5f;
+        main.simulationSpace = ParticleSystemSimulationSpace.World;
+        var emission = shooter.ParticleSystem.emission;
+        emission.rateOverTime = 3f;
+        ActorBrain archer = null, viking = null;
+        Host.Build(() => { MakeGod(boltPrefab, shooterPrefab); archer = MakeArcher(shooterPrefab, 0); viking = MakeActor("Viking", CreatureType.Viking, 4); });
+        Host.Step(0.02f);
+
+        archer.Act(ActionButton.Light, false);
+        Assert.True(Host.RunUntil(() => viking.LifeBrain.hp < 100, 2f));
+        int perBolt = 100 - viking.LifeBrain.hp;
+        Host.Run(3f);
+        Assert.Equal(100 - 3 * perBolt, viking.LifeBrain.hp);
+        Assert.Empty(Object.FindObjectsOfType<pociskBrain>());
+        Assert.Equal(1, GameObjectPool.I.Count("Sparks"));
+    }
 }
