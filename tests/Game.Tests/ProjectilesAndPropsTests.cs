@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
@@ -15,7 +16,7 @@ public class ProjectilesAndPropsTests
         foreach (var p in pooled) pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = p.name, Prefab = p, Count = 1 });
         var god = new GameObject("GameGod").AddComponent<GameGod>();
         god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
-        JsonUtility.FromJsonOverwrite("{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + "}", god.BalancingData);
+        JsonUtility.FromJsonOverwrite("{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_destructibles\":" + Unit + "}", god.BalancingData);
         god.availableBalancingDatas = new BalancingData[0];
         god.CleanUpQueue.Limit = 0;
         god.enabled = false;
@@ -41,6 +42,66 @@ public class ProjectilesAndPropsTests
         box.gameObject.layer = 23;
         box.gameObject.AddComponent<HitBox>().Actor = actor;
         return actor;
+    }
+
+    // The camera the environment actors register with (its frame work off).
+    static cameraScript MakeCamera()
+    {
+        var camera = new GameObject("Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        var cs = camera.AddComponent<cameraScript>();
+        cs.enabled = false;
+        cs.LeftBoundary = new GameObject("Left").AddComponent<BoxCollider>();
+        cs.RightBoundary = new GameObject("Right").AddComponent<BoxCollider>();
+        return cs;
+    }
+
+    static GameObject OrbPrefab()
+    {
+        var orb = Host.Prefab("orb", typeof(Rigidbody), typeof(SphereCollider), typeof(orbBrain));
+        orb.GetComponent<Rigidbody>().useGravity = false;
+        orb.GetComponent<orbBrain>().Mass = 1f;
+        return orb;
+    }
+
+    static GameObject PossessionGui;
+
+    // The possession hint a possessable prop carries as a nested prefab.
+    static GameObject MakePossessionGui()
+    {
+        var prefab = Host.Prefab("PossessionGui", typeof(ActorPlayersGui), typeof(DifferentAxisFollower));
+        var gui = prefab.GetComponent<ActorPlayersGui>();
+        gui.DifferentAxisFollower = prefab.GetComponent<DifferentAxisFollower>();
+        gui.possessionSlider = new PossessionSlider();
+        gui.possessionSlider.Image = new GameObject("Fill").AddComponent<UnityEngine.UI.Image>();
+        gui.possessionSlider.Image.transform.SetParent(prefab.transform, false);
+        return prefab;
+    }
+
+    static T MakeProp<T>(string name, float x, int hp, CreatureType type) where T : ActorBrain
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 0);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var prop = go.AddComponent<T>();
+        prop.Stats.CreatureType = type;
+        prop.hp = hp;
+        prop.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        var possessable = prop as PossessableActorBrain;
+        if (possessable != null)
+        {
+            possessable.LevelManager = new LevelManager();
+            possessable.PlayerGuiSpawner = new GameObject("Gui").AddComponent<Fenlemex.NestedPrefab>();
+            possessable.PlayerGuiSpawner.transform.SetParent(go.transform, false);
+            possessable.PlayerGuiSpawner.Prefab = PossessionGui ?? (PossessionGui = MakePossessionGui());
+        }
+        var box = new GameObject("HitBox").AddComponent<BoxCollider>();
+        box.transform.SetParent(go.transform, false);
+        box.center = new Vector3(0, 1, 0);
+        box.size = new Vector3(1, 2, 1);
+        box.gameObject.layer = 23;
+        box.gameObject.AddComponent<HitBox>().Actor = prop;
+        return prop;
     }
 
     // An arrow flying flat to the right from one unit above the shooter: a trigger box with a kinematic rigidbody.
@@ -225,5 +286,78 @@ public class ProjectilesAndPropsTests
         Assert.Equal(100 - 3 * perBolt, viking.LifeBrain.hp);
         Assert.Empty(Object.FindObjectsOfType<pociskBrain>());
         Assert.Equal(1, GameObjectPool.I.Count("Sparks"));
+    }
+
+    // J11: the turret shoots once its cooldown is over (one arrow however often told), the arrow breaks the barrel, and the broken barrel drops its glory as orbs.
+    [Fact]
+    public void TurretArrowBreaksBarrelIntoGlory()
+    {
+        Host.Reset();
+        var arrow = ArrowPrefab();
+        var orb = OrbPrefab();
+        EnviroShooter turret = null;
+        BarrelBrain barrel = null;
+        Host.Build(() =>
+        {
+            MakeGod(arrow, orb);
+            MakeCamera();
+            turret = new GameObject("Turret").AddComponent<EnviroShooter>();
+            turret.Stats.CreatureType = CreatureType.Enemy;
+            turret.atk = 50;
+            turret.Projectiles.Add(new ButtonProjectileDefinition { Button = ActionButton.Light, ProjectilePrefab = arrow, Cooldown = 1f });
+            barrel = MakeProp<BarrelBrain>("Barrel", 3, 10, CreatureType.Creep);
+            barrel.points = 4;
+        });
+        Host.Step(0.02f);
+
+        turret.Act(ActionButton.Light, false);
+        Assert.Empty(Object.FindObjectsOfType<pociskBrain>());
+        Host.Run(1f);
+        turret.Act(ActionButton.Light, false);
+        turret.Act(ActionButton.Light, false);
+        Assert.Single(Object.FindObjectsOfType<pociskBrain>());
+        Assert.True(Host.RunUntil(() => !barrel.IsAlive(), 1f));
+        var orbs = Object.FindObjectsOfType<orbBrain>();
+        Assert.NotEmpty(orbs);
+        Assert.Equal(4f, orbs.Sum(o => o.experience));
+    }
+
+    // J11: a patrolling trap snaps when a viking's hitbox touches it: its attack's spine event bites everything hostile in reach.
+    [Fact]
+    public void TrapSnapsOnContact()
+    {
+        Host.Reset();
+        TrapABrain trap = null;
+        ActorBrain viking = null;
+        Host.Build(() =>
+        {
+            MakeGod();
+            MakeCamera();
+            trap = MakeProp<TrapABrain>("Trap", 5, 50, CreatureType.Enemy);
+            trap.Stats.ActorState = ActorState.Patrolling;
+            trap.atk = 30;
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.AddAnimation("snap", 0.4f, (0.1f, "bite"));
+            trap.SpineSkeletonAnimation.skeletonDataAsset = data;
+            trap.ComboManager.Steps.Add(new ComboStep { Animation = "snap" });
+            var zone = trap.gameObject.AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.size = new Vector3(1, 1, 1);
+            var bite = trap.gameObject.AddComponent<AOEOnEvent>();
+            bite.Skeleton = trap.SpineSkeletonAnimation;
+            bite.EventName = "bite";
+            bite.Owner = trap;
+            bite.Radius = 1.5f;
+            viking = MakeActor("Viking", CreatureType.Viking, 2);
+            viking.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        });
+        Host.Run(0.5f);
+        Assert.Equal(ActorState.Patrolling, trap.ActorState);
+        Assert.Equal(100, viking.LifeBrain.hp);
+
+        viking.transform.position = new Vector3(5, 0, 0);
+        Host.Run(0.5f);
+        Assert.True(viking.LifeBrain.hp < 100);
+        Assert.Equal(50, trap.LifeBrain.hp);
     }
 }

@@ -102,7 +102,7 @@ public partial class ActorBrain
         _stunCounter = 0;
         _tripCounter = 0;
         _animationFreezeCounter = 0;
-        _stateChangeFreezeTimer = 0;
+        _stateChangeFreezeTimer = StateChangeFreezeDuration;
         IsKillOrderTarget = false;
         IsAtDeathsDoor = false;
         DefenceMode = false;
@@ -134,7 +134,7 @@ public partial class ActorBrain
         {
             StaminaManager.Init(stamina, staminaRegenTime, this);
         }
-        ActorState = ActorState.None;
+        ActorState = _startingActorState;
     }
 
     protected virtual void SetBaseStats(MCStorage.PlayerProfile profile)

@@ -37,7 +37,7 @@ public partial class ActorBrain
         LastSuccessfulComboStep = step;
         IsCurrentAttackRunning = IsMovingFast;
         AnimationTimeAtWhichCurrentAttackHappened = step.AttackTime;
-        _stateChangeFreezeTimer = StateChangeFreezeDuration;
+        _stateChangeFreezeTimer = 0;
         ActorState = ActorState.Attacking;
         if (SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null && !string.IsNullOrEmpty(step.Animation))
         {

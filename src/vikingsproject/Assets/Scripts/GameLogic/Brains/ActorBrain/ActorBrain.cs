@@ -94,7 +94,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     public bool WasEverVisible { get; protected set; }
     public bool IsHiding { get; protected set; }
     public bool DefenceMode { get; set; }
-    public bool StateChangeFrozen { get { return _stateChangeFreezeTimer > 0; } }
+    public bool StateChangeFrozen { get { return _stateChangeFreezeTimer < StateChangeFreezeDuration; } }
     public bool AnimationFrozen { get { return _animationFreezeCounter > 0; } }
     public float AnimationFrozenTimeLeft { get { return _animationFreezeCounter; } }
     public bool IsAtDeathsDoor { get; protected set; }
@@ -143,6 +143,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected Dictionary<ActorBrain, int> _threats = new Dictionary<ActorBrain, int>();
     protected int _healthCheckStep;
     protected int _skeletonRefs;
+    protected ActorState _startingActorState;
     #endregion
 
     #region Unity lifecycle
@@ -163,6 +164,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         StatEffectManager = new SkillEffectManager();
         AffectedStats = new AffectedStats();
         AffectedStats.Init(Stats);
+        _startingActorState = Stats.ActorState;
         ConditionManager = new ConditionManager(AffectedStats);
         DamageTableActors = new DamageTableActor();
         DamageTablePlayers = new DamageTablePlayer();
@@ -214,6 +216,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
 
     protected virtual void Update()
     {
+        if (!WasEverVisible)
+        {
+            IsVisible();
+        }
         BetterUpdate(IsAlive(), Time.deltaTime);
     }
 
@@ -248,15 +254,14 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         {
             return;
         }
-        if (!WasEverVisible)
-        {
-            IsVisible();
-        }
         if (StaminaManager != null)
         {
             StaminaManager.Update(deltaTime, this);
         }
-        _stateChangeFreezeTimer = Mathf.Max(0, _stateChangeFreezeTimer - deltaTime);
+        if (_stateChangeFreezeTimer < StateChangeFreezeDuration)
+        {
+            _stateChangeFreezeTimer += deltaTime;
+        }
         _shortImmortalCounter -= deltaTime;
         if (_shortImmortalCounter <= 0 && LifeBrain != null && _shortImmortalActive)
         {
