@@ -360,4 +360,66 @@ public class ProjectilesAndPropsTests
         Assert.True(viking.LifeBrain.hp < 100);
         Assert.Equal(50, trap.LifeBrain.hp);
     }
+
+    // J28: the small helpers - a nested prefab expands under itself, a text takes the language's font and follows a button's
+    // interactable with its colour, a viking's hair is recoloured, the best score shows, a projector scales, forces push.
+    [Fact]
+    public void SmallHelpersDoWhatTheirNamesSay()
+    {
+        Host.Reset();
+        PlayerPrefs.SetInt("HighScore", 1234);
+        var lamp = Host.Prefab("Lamp", typeof(SpriteRenderer));
+        Font english = new Font(), polish = new Font();
+        Fenlemex.NestedPrefab nested = null;
+        UnityEngine.UI.Button button = null;
+        UnityEngine.UI.Text label = null, score = null;
+        SkeletonAnimation viking = null;
+        AOEProjector projector = null;
+        Host.Build(() =>
+        {
+            var dictionary = LocalizationDictionary.I;
+            dictionary.Languages.Add(new DFV.Localization.LanguageData { code = "en", font = english });
+            dictionary.Languages.Add(new DFV.Localization.LanguageData { code = "pl", font = polish });
+            nested = new GameObject("LampSpot").AddComponent<Fenlemex.NestedPrefab>();
+            nested.Prefab = lamp;
+            button = new GameObject("Play").AddComponent<UnityEngine.UI.Button>();
+            label = new GameObject("Label").AddComponent<UnityEngine.UI.Text>();
+            label.transform.SetParent(button.transform, false);
+            label.color = Color.white;
+            label.gameObject.AddComponent<RuntimeLocalizeFont>();
+            label.gameObject.AddComponent<TextColorOnInteractable>().color = Color.gray;
+            score = new GameObject("Best").AddComponent<UnityEngine.UI.Text>();
+            score.gameObject.AddComponent<bestScoreShow>();
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.GetSkeletonData(true).AddSlot("hair");
+            viking = new GameObject("Viking").AddComponent<SkeletonAnimation>();
+            viking.skeletonDataAsset = data;
+            viking.gameObject.AddComponent<OverwriteVikingColor>().color = Color.red;
+            projector = new GameObject("Ring").AddComponent<AOEProjector>();
+            projector.Projector = projector.gameObject.AddComponent<Projector>();
+            projector.Size = 2;
+            projector.transform.localScale = new Vector3(3, 3, 3);
+        });
+        Host.Run(0.2f);
+
+        Assert.Same(nested.transform, nested.Instance.transform.parent);
+        Assert.Same(english, label.font);
+        LocalizationDictionary.I.ChangeLanguage("pl");
+        Assert.Same(polish, label.font);
+        button.interactable = false;
+        Host.Step(0.02f);
+        Assert.Equal(Color.gray, label.color);
+        button.interactable = true;
+        Host.Step(0.02f);
+        Assert.Equal(Color.white, label.color);
+        Assert.Equal("1234", score.text);
+        Assert.Equal(Color.red, viking.Skeleton.FindSlot("hair").GetColor());
+        Assert.Equal(6f, projector.Projector.orthographicSize);
+
+        var body = new GameObject("Crate").AddComponent<Rigidbody>();
+        var forces = ScriptableObject.CreateInstance<PhysicsForceData>();
+        forces.ImpulseForce = 2;
+        forces.ApplyForces(body, Vector3.right);
+        Assert.Equal(2f / body.mass, body.velocity.x, 3);
+    }
 }
