@@ -7,8 +7,8 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-// J7 valkyrie, J8 vikings and followers, J10 enemies and bosses, J11 environment actors, J12 locomotion,
-// J13 AI tasks, J15 projectiles, J28 misc helpers.
+// J7 valkyrie, J8 vikings and followers, J10 enemies and bosses, J12 locomotion, J13 AI tasks
+// (J11, J15 and J28 are in ProjectilesAndPropsTests).
 [Collection("Host")]
 public class CharactersTests
 {
@@ -473,154 +473,6 @@ public class CharactersTests
         Assert.Equal(1, changed);
     }
 
-    // An archer whose combo step shoots a pooled arrow on the spine event "shoot", and an enemy to aim at.
-    static ArcherBrain Archer(float x, float lifetime)
-    {
-        var arrow = Host.Prefab("Arrow", typeof(Rigidbody), typeof(SphereCollider), typeof(pociskBrain));
-        arrow.GetComponent<Rigidbody>().isKinematic = true;
-        arrow.GetComponent<SphereCollider>().isTrigger = true;
-        arrow.GetComponent<SphereCollider>().radius = 0.2f;
-        var brain = arrow.GetComponent<pociskBrain>();
-        brain.PoolName = "Arrow";
-        brain.Lifetime = lifetime;
-        brain.StartingOffset = new Vector3(0.5f, 0, 0);
-        Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = "Arrow", Prefab = arrow, Count = 1 });
-        var archer = Viking<ArcherBrain>("Archer", x);
-        archer.gameObject.AddComponent<HasRangedAttacks>();
-        archer.SpineSkeletonAnimation.skeletonDataAsset = Skeleton(("shoot", 0.3f, "shoot"));
-        archer.ComboManager.Steps[0].Animation = "shoot";
-        archer.ComboManager.Steps[0].Projectiles.Add(new ComboProjectile { EventName = "shoot", ProjectilePrefab = arrow });
-        return archer;
-    }
-
-    // Shoots once and returns the arrow in flight with the projectile events it reports.
-    static pociskBrain Shoot(ActorBrain archer, List<ProjectileEvents> events)
-    {
-        archer.Act(ActionButton.Light, false);
-        pociskBrain arrow = null;
-        Host.RunUntil(() => (arrow = Object.FindObjectOfType<pociskBrain>()) != null, 1f);
-        arrow.EventHub.Add((p, e) => events.Add(e.Event));
-        return arrow;
-    }
-
-    // J15: an archer's shot flies, hits the enemy's hitbox, damages it, reports the hit and goes back to the pool.
-    [Fact]
-    public void ArrowFliesHitsDamagesAndReturnsToThePool()
-    {
-        Host.Reset();
-        ArcherBrain archer = null;
-        EnemyBrain enemy = null;
-        Host.Build(() =>
-        {
-            World();
-            archer = Archer(0, 2f);
-            enemy = Enemy<minion1Brain>("Target", 2);
-        });
-        Host.Step(0.02f);
-        var events = new List<ProjectileEvents>();
-        var arrow = Shoot(archer, events);
-        Assert.Equal(0, Pool.Count("Arrow"));
-        Host.RunUntil(() => events.Contains(ProjectileEvents.DestroyRequested), 1f);
-
-        Assert.Contains(ProjectileEvents.HitboxHit, events);
-        Assert.True(enemy.LifeBrain.hp < enemy.LifeBrain.maxHp);
-        Assert.False(arrow.gameObject.activeSelf);
-        Assert.Equal(1, Pool.Count("Arrow"));
-    }
-
-    // Rule: a shot that hits nothing ends at its lifetime and goes back to the pool; nothing is damaged.
-    [Fact]
-    public void ArrowThatMissesEndsAtItsLifetime()
-    {
-        Host.Reset();
-        ArcherBrain archer = null;
-        EnemyBrain enemy = null;
-        Host.Build(() =>
-        {
-            World();
-            archer = Archer(0, 0.3f);
-            enemy = Enemy<minion1Brain>("Behind", -3);
-        });
-        Host.Step(0.02f);
-        var events = new List<ProjectileEvents>();
-        Shoot(archer, events);
-        Host.Run(0.5f);
-
-        Assert.Equal(new[] { ProjectileEvents.AutoDestructedUponLifetime, ProjectileEvents.DestroyRequested }, events);
-        Assert.Equal(enemy.LifeBrain.maxHp, enemy.LifeBrain.hp);
-        Assert.Equal(1, Pool.Count("Arrow"));
-    }
-
-    // J11: a viking's blow breaks a barrel (it dies once and is cleaned away); a turret shoots its pooled bolt at an enemy
-    // and waits its cooldown; a trap springs when a hitbox steps in and its "attackStart" event hurts the nearest viking.
-    [Fact]
-    public void BarrelBreaksTurretShootsTrapSprings()
-    {
-        Host.Reset();
-        BarrelBrain barrel = null;
-        EnviroShooter turret = null;
-        pulapkaBrain trap = null;
-        VikingBrain viking = null;
-        EnemyBrain victim = null;
-        Host.Build(() =>
-        {
-            World();
-            viking = Viking<VikingBrain>("Viking", 0);
-            barrel = new GameObject("Barrel").AddComponent<BarrelBrain>();
-            barrel.transform.position = new Vector3(1, 0, 1);
-            var barrelLife = barrel.gameObject.AddComponent<lifeBrain>();
-            barrelLife.CanDropPoints = false;
-            barrelLife.WoundAnimation = "";
-            barrel.SpineSkeletonAnimation = barrel.gameObject.AddComponent<SkeletonAnimation>();
-            barrel.hp = 10;
-            barrel.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("PlayersGui", barrel.transform);
-            barrel.PlayerGuiSpawner.Prefab = PlayersGui();
-
-            var bolt = Host.Prefab("Bolt", typeof(Rigidbody), typeof(SphereCollider), typeof(pociskBrain));
-            bolt.GetComponent<Rigidbody>().isKinematic = true;
-            bolt.GetComponent<SphereCollider>().isTrigger = true;
-            bolt.GetComponent<pociskBrain>().PoolName = "Bolt";
-            bolt.GetComponent<pociskBrain>().UseDmg = true;
-            Pool.Entries.Add(new GameObjectPool.ObjectPoolEntry { Name = "Bolt", Prefab = bolt, Count = 1 });
-            turret = Make<EnviroShooter>("Turret");
-            turret.transform.position = new Vector3(6, 0, 1);
-            turret.transform.rotation = Quaternion.Euler(0, 180, 0);
-            turret.Projectiles.Add(new ButtonProjectileDefinition { Button = ActionButton.Light, ProjectilePrefab = bolt, Cooldown = 1f });
-            victim = Enemy<minion1Brain>("Victim", 4);
-
-            trap = Make<pulapkaBrain>("Trap");
-            trap.transform.position = new Vector3(-4, 0, 1);
-            trap.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            trap.attackAnim = "attack";
-            trap.atk = 30;
-            trap.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = Skeleton(("attack", 0.2f, "attackStart"));
-        });
-        Host.Step(0.02f);
-
-        int died = 0;
-        barrel.Died.Add((a, h) => died++);
-        barrel.DoDamage(new DmgInfo { dmg = 50, damageSource = viking });
-        barrel.DoDamage(new DmgInfo { dmg = 50, damageSource = viking });
-        Assert.False(barrel.IsAlive());
-        Assert.Equal(1, died);
-
-        turret.Act(ActionButton.Light, false);
-        Assert.Equal(1, Pool.Count("Bolt"));
-        Host.Run(1f);
-        turret.Act(ActionButton.Light, false);
-        Assert.Equal(0, Pool.Count("Bolt"));
-        Host.Run(0.5f);
-        Assert.True(victim.LifeBrain.hp < victim.LifeBrain.maxHp);
-        Assert.Equal(1, Pool.Count("Bolt"));
-
-        viking.Transform.position = new Vector3(-4.2f, 0, 1);
-        Host.Run(0.5f);
-        Assert.True(viking.LifeBrain.hp < viking.LifeBrain.maxHp);
-
-        for (int i = 0; i < 20; i++) Host.Step(0.5f);
-        Assert.True(barrel == null);
-    }
-
     // J12: an enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
     // the viking moves.
     [Fact]
@@ -650,44 +502,6 @@ public class CharactersTests
         viking.Transform.position = new Vector3(5, 0, 1);
         Host.Run(1.5f);
         Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
-    }
-
-    // J28: a nested actor prefab is placed with its behaviour state; a viking's hair takes the overwritten colour;
-    // the crosshair follows the second stick but not past the camera's left bound.
-    [Fact]
-    public void NestedActorColourOverwriteAndCrosshairDoTheirJobs()
-    {
-        Host.Reset();
-        NestedPrefabActor nested = null;
-        SkeletonAnimation skeleton = null;
-        targetController crosshair = null;
-        Host.Build(() =>
-        {
-            World();
-            var prefab = Host.Prefab("Ambusher");
-            Enemy<minion1Brain>("Ambusher", 0, go: prefab).transform.position = Vector3.zero;
-            nested = Make<NestedPrefabActor>("AmbusherSpot");
-            nested.transform.position = new Vector3(3, 0, 1);
-            nested.Prefab = prefab;
-            nested.BehaviorStateType = BehaviorStateType.Ambush;
-
-            var asset = Skeleton();
-            asset.GetSkeletonData(true).AddSlot("hair");
-            skeleton = Make<SkeletonAnimation>("VillagerSkeleton", Make<OverwriteVikingColor>("Villager").transform);
-            skeleton.skeletonDataAsset = asset;
-            skeleton.GetComponentInParent<OverwriteVikingColor>().color = Color.red;
-
-            crosshair = Make<targetController>("Crosshair");
-            crosshair.transform.position = new Vector3(-8, 1, 0);
-        });
-        Input.Axes["Horizontal2"] = -1f;
-        Host.Run(0.5f);
-
-        Assert.Equal(new Vector3(3, 0, 1), nested.Item.Transform.position);
-        Assert.Equal(BehaviorStateType.Ambush, nested.Item.BehaviorStateType);
-        Assert.Equal(Color.red, skeleton.Skeleton.FindSlot("hair").GetColor());
-        Assert.Equal(GameGlobals.Global.ograniczenieLewe, crosshair.transform.position.x, 3);
-        Input.Axes.Clear();
     }
 
     // J8 (souls): a free soul in the level, sent to Freya by the valkyrie holding Interact, brings a new viking of the
