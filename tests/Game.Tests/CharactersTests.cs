@@ -342,7 +342,8 @@ public class CharactersTests
     }
 
     // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill gives
-    // it experience and a level, and the ultimate it earned is used (and spent) with the Ultimate button.
+    // it experience and a level, the ultimate it earned is used (and spent) with the Ultimate button, and holding
+    // Defend it parries a blow, which stuns the attacker.
     [Fact]
     public void PossessedVikingFightsLevelsUpAndUsesItsUltimate()
     {
@@ -356,9 +357,10 @@ public class CharactersTests
             World();
             player = Player(0, -4);
             viking = Viking<WarriorBrain>("Warrior", 0);
-            viking.SpineSkeletonAnimation.skeletonDataAsset = Skeleton(("attack", 0.3f, "hit"), ("ulti", 0.5f, null));
+            viking.SpineSkeletonAnimation.skeletonDataAsset = Skeleton(("attack", 0.3f, "hit"), ("ulti", 0.5f, null), ("defend", 0.3f, null));
             viking.ComboManager.Steps[0].Animation = "attack";
             viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Ultimate, Animation = "ulti" });
+            viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.ButtonB_Defend, Animation = "defend", IsDefence = true });
             viking.LevelManager.LevelingData.Levels.RemoveAt(2);
             var strike = viking.gameObject.AddComponent<AOEOnEvent>();
             strike.Skeleton = viking.SpineSkeletonAnimation;
@@ -387,6 +389,14 @@ public class CharactersTests
         Assert.Contains(ActorEvents.UltiTauntExecuted, events);
         Assert.False(viking.ConditionManager.IsAbleToUlti());
         Assert.Equal(0, viking.LevelManager.Exp);
+
+        Host.Run(viking.ShortImmortalDuration);
+        var attacker = Actor("Attacker", 1);
+        Host.Step(0.02f);
+        input.SetButton("Defend", true);
+        Host.Step(0.02f);
+        Assert.Equal(HitResult.Parried, viking.DoDamage(new DmgInfo { dmg = 10, damageSource = attacker }));
+        Assert.True(attacker.IsStunned);
     }
 
     // Rules: an enemy above the valkyrie's possession level is refused; one she can take is possessed, and when its heat

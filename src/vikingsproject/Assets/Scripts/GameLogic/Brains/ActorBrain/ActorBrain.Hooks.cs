@@ -14,23 +14,23 @@ public partial class ActorBrain
         {
             return null;
         }
-        if (a == ActionButton.ButtonB_Defend)
-        {
-            DefendDownHold(canCombo);
-            return null;
-        }
         var step = ComboManager.GetNextStep(a, canCombo, ConditionManager, Time.time);
-        if (step == null)
-        {
-            return null;
-        }
-        if (step.UsesStamina)
+        if (step != null && step.UsesStamina)
         {
             if (StaminaManager == null || !StaminaManager.CanUseStamina())
             {
                 return null;
             }
             StaminaManager.UseStamina();
+        }
+        if (a == ActionButton.ButtonB_Defend)
+        {
+            StartDefenceMode(step);
+            return step;
+        }
+        if (step == null)
+        {
+            return null;
         }
         ComboManager.StepUsed(step, Time.time);
         _lastComboStep = step;
