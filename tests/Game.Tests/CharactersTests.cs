@@ -443,7 +443,8 @@ public class CharactersTests
     }
 
     // J10: an enemy taken from the pool (as the spawner does) gets the balanced stats, takes the valkyrie near it as its
-    // biggest threat over a viking, attacks only when its cooldown has passed, and a champion hint makes it a champion.
+    // biggest threat over a viking, attacks only when its cooldown has passed (its attack over, it may turn again), and a
+    // champion hint makes it a champion.
     [Fact]
     public void SpawnedEnemyIsBalancedPicksThreatAttacksOnCooldownAndBecomesChampion()
     {
@@ -474,6 +475,7 @@ public class CharactersTests
         Assert.False(enemy.CanAttack());
         Host.Run(1.1f);
         Assert.True(enemy.CanAttack());
+        Assert.False(enemy.IsAttackFacingLocked);
 
         int changed = 0;
         enemy.SpecialTypeChanged.Add(e => changed++);

@@ -508,11 +508,26 @@ public partial class ActorBrain
         ComboManager.BreakCombo();
         if (ActorState == ActorState.Attacking)
         {
-            ActorState = ActorState.Active;
+            ActorState = _stateBeforeAttack;
         }
         if (SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null)
         {
             SpineSkeletonAnimation.state.ClearTrack(AttackTrack);
+        }
+    }
+
+    /// <summary>The attack is over once its animation has completed or was replaced: the actor leaves Attacking.</summary>
+    protected void UpdateAttackEnd()
+    {
+        if (ActorState != ActorState.Attacking)
+        {
+            return;
+        }
+        var entry = _currentAttackEntry;
+        if (entry == null || entry.IsComplete || SpineSkeletonAnimation.state.GetCurrent(entry.TrackIndex) != entry)
+        {
+            _currentAttackEntry = null;
+            ActorState = _stateBeforeAttack;
         }
     }
 

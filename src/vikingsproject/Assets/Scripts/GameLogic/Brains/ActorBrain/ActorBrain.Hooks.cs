@@ -38,6 +38,10 @@ public partial class ActorBrain
         IsCurrentAttackRunning = IsMovingFast;
         AnimationTimeAtWhichCurrentAttackHappened = step.AttackTime;
         _stateChangeFreezeTimer = 0;
+        if (ActorState != ActorState.Attacking)
+        {
+            _stateBeforeAttack = ActorState;
+        }
         ActorState = ActorState.Attacking;
         if (SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null && !string.IsNullOrEmpty(step.Animation))
         {

@@ -144,6 +144,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected int _healthCheckStep;
     protected int _skeletonRefs;
     protected ActorState _startingActorState;
+    protected ActorState _stateBeforeAttack = ActorState.Active;
     #endregion
 
     #region Unity lifecycle
@@ -301,6 +302,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         UpdateComboMovement(deltaTime);
         UpdateLostControlCounter(deltaTime);
         UpdateButtonGhosting(deltaTime);
+        UpdateAttackEnd();
         UpdateRunningCheck(Velocity, LastInput, deltaTime);
     }
 
