@@ -88,6 +88,6 @@ public class Pilot
         var to = enemy.Transform.position - self.Transform.position;
         _input.SetAxis("Horizontal", Mathf.Abs(to.x) > 1f ? Mathf.Sign(to.x) : Mathf.Sign(to.x) * 0.05f);
         _input.SetAxis("Vertical", Mathf.Abs(to.z) > 0.4f ? Mathf.Sign(to.z) : 0f);
-        if (Mathf.Abs(to.x) < 1.5f && Mathf.Abs(to.z) < 1f) _input.SetButton("Attack", tap);
+        if (Mathf.Abs(to.x) < 2f && Mathf.Abs(to.z) < 1f) _input.SetButton("Attack", tap);
     }
 }

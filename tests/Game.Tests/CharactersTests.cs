@@ -277,7 +277,7 @@ public class CharactersTests
     static Sequence Seq(params Task[] children) { return new Sequence { Children = new List<Task>(children) }; }
 
     // J7: moved by her player's stick the valkyrie raises a fallen valkyrie, then finds the nearest viking and holding Interact
-    // possesses it; kills close together make a multikill that pays bonus glory.
+    // possesses it, which then walks by the stick (not while stunned); kills close together make a multikill that pays bonus glory.
     [Fact]
     public void ValkyrieResurrectsPossessesAndCountsMultikills()
     {
@@ -318,6 +318,17 @@ public class CharactersTests
         Assert.Same(viking, player.Viking);
         Assert.Same(player, viking.Player);
         Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
+
+        float x = viking.Transform.position.x;
+        input.SetAxis("Horizontal", 1f);
+        Host.Run(0.6f);
+        Assert.True(viking.Transform.position.x > x + 0.5f && viking.Velocity.x > 0);
+        Assert.Equal(viking.Transform.position.x, player.Valkyrie.Transform.position.x, 1);
+        viking.Stun(StunDuration.Short);
+        x = viking.Transform.position.x;
+        Host.Run(0.2f);
+        input.SetAxis("Horizontal", 0f);
+        Assert.Equal(x, viking.Transform.position.x, 3);
 
         int points = player.points;
         events.Clear();
@@ -486,7 +497,7 @@ public class CharactersTests
     }
 
     // J12: an enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
-    // the viking moves.
+    // the viking moves (walking at its unit's velocity).
     [Fact]
     public void ChaserSteersBesideThePlayersVikingAndFollowsIt()
     {
@@ -511,8 +522,11 @@ public class CharactersTests
         viking.Seduce(false, player);
         Host.Run(2f);
         Assert.InRange(chaser.Transform.position.x, 1.5f, 2.5f);
+        Assert.Equal(0f, chaser.Velocity.x, 3);
         viking.Transform.position = new Vector3(5, 0, 1);
-        Host.Run(1.5f);
+        Host.Run(0.3f);
+        Assert.True(chaser.Velocity.x > 0);
+        Host.Run(1.2f);
         Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
     }
 

@@ -197,7 +197,6 @@ public class VikingPlayer : MonoBehaviour
         if (possessed != null && possessed.IsAlive())
         {
             possessed.SetDirectionalInput(direction);
-            possessed.CameraClampedMove(possessed.StateChangeFrozen ? Vector3.zero : direction * possessed.GetSpeed(), Time.deltaTime);
             Valkyrie.MoveToFollow(possessed.Transform, possessed.FacingVector);
             if (!blocked)
             {

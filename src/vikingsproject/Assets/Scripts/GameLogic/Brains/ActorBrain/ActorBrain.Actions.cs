@@ -623,6 +623,35 @@ public partial class ActorBrain
         LastInput = input;
     }
 
+    /// <summary>The actor a player possesses walks by its input (held while frozen, stunned, tripped or stopped, slowed
+    /// by a slowdown); an AI actor's velocity is its Apex unit's.</summary>
+    protected void UpdateMovement(float deltaTime)
+    {
+        if (Player == null)
+        {
+            if (_unitFacade != null)
+            {
+                Velocity = _unitFacade.velocity;
+            }
+            return;
+        }
+        if (Player.Possessed != this)
+        {
+            return;
+        }
+        var velocity = LastInput * GetSpeed();
+        if (StateChangeFrozen || IsStunned || IsTripped || LostControlCounter != null || StopMovementDuration > 0
+            || (_stopMovementCounter != null && _stopMovementCounter.IsInEffect))
+        {
+            velocity = Vector3.zero;
+        }
+        else if (_slowdownMovementCounter != null && _slowdownMovementCounter.IsInEffect)
+        {
+            velocity *= _slowdownMovementCounter.Value;
+        }
+        CameraClampedMove(velocity, deltaTime);
+    }
+
     public void ForceLookAt(Transform target)
     {
         if (target == null || Locomotion == null)

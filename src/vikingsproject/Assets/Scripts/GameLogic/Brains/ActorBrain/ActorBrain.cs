@@ -160,6 +160,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
             SpineSkeletonAnimation = GetComponentInChildren<SkeletonAnimation>(true);
         }
         Locomotion = GetComponent<BaseLocomotion>();
+        _unitFacade = this.GetUnitFacade();
         EffectManager = new EffectManager();
         EffectManager.Actor = this;
         StatEffectManager = new SkillEffectManager();
@@ -303,6 +304,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         UpdateLostControlCounter(deltaTime);
         UpdateButtonGhosting(deltaTime);
         UpdateAttackEnd();
+        UpdateMovement(deltaTime);
         UpdateRunningCheck(Velocity, LastInput, deltaTime);
     }
 
