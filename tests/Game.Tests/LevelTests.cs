@@ -196,6 +196,30 @@ public class LevelTests
             cs.RightBoundary = Make<BoxCollider>("Right", camera.transform);
 
             new GameObject("Players").AddComponent<GameplayPlayersManager>();
+            new GameObject("Watchman").AddComponent<GameStateWatchman>();
+            var timer = new GameObject("Timer").AddComponent<OnScreenTimer>();
+            timer.timerLabel = Make<TMPro.TextMeshProUGUI>("TimerLabel", timer.transform);
+            timer.titleLabel = Make<TMPro.TextMeshProUGUI>("TitleLabel", timer.transform);
+            new GameObject("Localization").AddComponent<LocalizationDictionary>();
+            var encounters = new GameObject("Encounters").AddComponent<EncounterManager>();
+            encounters.EncounterUI = Make<EncounterUI>("EncounterUI", encounters.transform);
+            encounters.EncounterUI.Title = encounters.EncounterUI.gameObject.AddComponent<Text>();
+            encounters.EncounterUI.Title.font = new Font();
+            new GameObject("ActorHub").AddComponent<GlobalActorEventsHub>();
+            new GameObject("ValkyrieHub").AddComponent<GlobalValkyrieEventsHub>();
+            god.bossHpBar = Make<HPBarUIBoss>("BossHpBar", god.transform);
+            god.bossHpBar.gameObject.SetActive(false);
+            god.EnemySpawner = Make<EnemySpawner>("EnemySpawner", god.transform);
+            god.EnemySpawner.HP = new StatIncreaseOverTime();
+            god.EnemySpawner.DMG = new StatIncreaseOverTime();
+            god.EnemySpawner.Points = new StatIncreaseOverTime();
+            var grid = new GameObject("Grid").AddComponent<Apex.WorldGeometry.GridComponent>();
+            grid.transform.position = new Vector3(50, 0, 5);
+            grid.sizeX = 200;
+            grid.sizeZ = 10;
+            var ground = god.GetComponent<Ground>();
+            ground.MinZ = 3;
+            ground.MaxZ = 7;
             var ui = new GameObject("UI").AddComponent<UIGod>();
             ui.MoveForwardArrow = new GameObject("Arrow");
 
@@ -213,21 +237,49 @@ public class LevelTests
 
     static GameObject EnemyGui;
 
+    // A playing person as GameplayPlayersManager holds one: a VikingPlayer with its valkyrie and her actor.
+    static VikingPlayer MakePlayer(float x)
+    {
+        var player = new GameObject("Player").AddComponent<VikingPlayer>();
+        var valkyrie = player.Valkyrie = Make<Valkyrie>("Valkyrie", player.transform);
+        valkyrie.transform.position = new Vector3(x, 0, 5);
+        valkyrie.SpineSkeletonAnimation = valkyrie.gameObject.AddComponent<SkeletonAnimation>();
+        valkyrie.IdleAnimation = "idle";
+        valkyrie.PlayerRessurectionGui = Make<Fenlemex.NestedPrefab>("ResurrectionGui", valkyrie.transform);
+        valkyrie.PlayerRessurectionGui.Prefab = EnemyGui ?? (EnemyGui = MakeEnemyGui());
+        var actor = Make<ValkyrieActor>("ValkyrieActor", valkyrie.transform);
+        actor.gameObject.AddComponent<lifeBrain>().WoundAnimation = "";
+        actor.SpineSkeletonAnimation = valkyrie.SpineSkeletonAnimation;
+        actor.hp = 100;
+        return player;
+    }
+
     // The possession hint an enemy carries as a nested prefab.
     static GameObject MakeEnemyGui()
     {
-        var prefab = Host.Prefab("EnemyGui", typeof(ActorPlayersGui));
+        var prefab = Host.Prefab("ActorPlayersGui", typeof(ActorPlayersGui));
         var gui = prefab.GetComponent<ActorPlayersGui>();
-        gui.possessionSlider = new PossessionSlider();
-        gui.possessionSlider.Image = Make<Image>("Fill", prefab.transform);
+        gui.TieredSoundEffect = prefab.AddComponent<SoundEffectSFXClipTiered>();
+        gui.DifferentAxisFollower = prefab.AddComponent<DifferentAxisFollower>();
+        gui.possessionHints = Make<Canvas>("Hints", prefab.transform);
+        gui.possessionSlider = new PossessionSlider { Image = Make<Image>("Fill", prefab.transform), standardButton = Make<Image>("Button", prefab.transform) };
+        gui.ressurectionSlider = new PossessionSlider { Image = Make<Image>("ResurrectionFill", prefab.transform), standardButton = Make<Image>("ResurrectionButton", prefab.transform) };
         return prefab;
     }
 
     static EnemyBrain MakeEnemy(string name, float x)
     {
         var go = new GameObject(name);
-        go.transform.position = new Vector3(x, 0, 1);
-        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        go.transform.position = new Vector3(x, 0, 5);
+        return SetUpEnemy(go);
+    }
+
+    // An enemy as its prefab is: life, brain, skeleton, the possession hint over it, a unit to path with.
+    static EnemyBrain SetUpEnemy(GameObject go)
+    {
+        var life = go.AddComponent<lifeBrain>();
+        life.WoundAnimation = "";
+        life.CanDropPoints = false;
         var enemy = go.AddComponent<EnemyBrain>();
         enemy.hp = 10;
         enemy.points = 5;
@@ -235,7 +287,28 @@ public class LevelTests
         enemy.LevelManager = new LevelManager();
         enemy.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("Gui", go.transform);
         enemy.PlayerGuiSpawner.Prefab = EnemyGui ?? (EnemyGui = MakeEnemyGui());
+        go.AddComponent<Apex.Units.UnitComponent>();
         return enemy;
+    }
+
+    // A plain actor (a shrine, a villager): life and a skeleton.
+    static ActorBrain MakeActor(string name, float x)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 5);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var actor = go.AddComponent<ActorBrain>();
+        actor.ActorType = ActorType.Destructible;
+        actor.hp = 10;
+        actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        return actor;
+    }
+
+    static GameObject EnemyPrefab(string name)
+    {
+        var prefab = Host.Prefab(name);
+        SetUpEnemy(prefab);
+        return prefab;
     }
 
     // A module of the given length whose exit is a distance condition at exitX (local).
@@ -333,5 +406,246 @@ public class LevelTests
         Assert.True(last.PlayerEnteredThisModule);
         Assert.True(modA != null);
         Assert.Equal(new[] { "ModA", last.name }, changes.ToArray());
+    }
+
+    // J20: a kill encounter starts when the camera reaches it: walls go up at its boundaries, its wave spawns off screen;
+    // when its target and the wave are dead it succeeds, fires Started/Success/Finished, finishes the module's condition
+    // and lifts the camera boundaries.
+    [Fact]
+    public void KillEncounterRunsItsWaveAndSucceeds()
+    {
+        Fresh();
+        var level = BuildLevel(RegionName.None);
+        var god = GameGod.I;
+        GameObjectPool.I.AddEntries(new System.Collections.Generic.List<GameObjectPool.ObjectPoolEntry>
+        {
+            new GameObjectPool.ObjectPoolEntry { Name = "grunt", Prefab = EnemyPrefab("grunt") }
+        });
+        KillEncounter encounter = null;
+        EnemyBrain target = null;
+        Host.Build(() =>
+        {
+            GameplayPlayersManager.Instance.VikingPlayers.Add(MakePlayer(2f));
+            var module = level.Stages[0].Module;
+            encounter = Make<KillEncounter>("Encounter", module.transform);
+            encounter.transform.position = new Vector3(5, 0, 0);
+            encounter.GenerateEncounter = false;
+            encounter.Title = "encounter.kill";
+            encounter.Boundaries = Make<ProCamera2DTriggerBoundaries>("Boundaries", encounter.transform);
+            encounter.Boundaries.TriggerSize = new Vector2(4, 20);
+            var waves = ScriptableObject.CreateInstance<EncounterWavesData>();
+            var wave = new EncounterWave { Duration = 90, Wave = new ReinforcementData() };
+            wave.Wave.Reinforcments.Add(new Reinforcement { Name = "grunt", Count = 2 });
+            waves.Waves = new[] { wave };
+            encounter.WavesDatas = new System.Collections.Generic.List<EncounterWavesData> { waves };
+            target = MakeEnemy("Target", 8f);
+            encounter.Actors = new System.Collections.Generic.List<ActorBrain> { target };
+        });
+        var events = new System.Collections.Generic.List<EncounterEvents>();
+        encounter.EventHub.Add((e, args) => events.Add(args.Event));
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        Assert.False(encounter.IsStarted);
+
+        ProCamera2D.Instance.AddCameraTarget(GameplayPlayersManager.Instance.VikingPlayers[0].Valkyrie.Transform);
+        GameplayPlayersManager.Instance.VikingPlayers[0].Valkyrie.Transform.position = new Vector3(5, 0, 5);
+        Host.Run(3f);
+        Assert.True(encounter.IsStarted);
+        Assert.Equal(EncounterEvents.Started, events[0]);
+        Assert.True(god.EncounterWallsManager.LeftWall.activeSelf);
+        Assert.Equal(5 + encounter.Boundaries.LeftBoundary, god.EncounterWallsManager.LeftWall.transform.position.x);
+        Assert.Equal(2, encounter.CurrentWave.Actors.Count);
+        foreach (var spawned in encounter.CurrentWave.Actors)
+            Assert.True(spawned.Transform.position.x < GameGlobals.Global.ograniczenieLewe || spawned.Transform.position.x > GameGlobals.Global.ograniczeniePrawe);
+
+        foreach (var spawned in encounter.CurrentWave.Actors.ToArray()) spawned.LifeBrain.KillMe();
+        Host.Run(1f);
+        Assert.False(encounter.IsFinished);
+        target.LifeBrain.KillMe();
+        Host.Run(1f);
+
+        Assert.True(encounter.IsFinished);
+        Assert.Contains(EncounterEvents.Success, events);
+        Assert.Equal(EncounterEvents.Finished, events[events.Count - 1]);
+        Assert.Empty(level.CurrentModule.SwitchToNextConditions.FindAll(c => c is EncounterFinishedCondition && !c.IsFinished));
+        Assert.False(ProCamera2D.Instance.GetComponent<ProCamera2DNumericBoundaries>().UseLeftBoundary);
+    }
+
+    // J20 rules: a defended actor's death reports OptionalFailed and the encounter then finishes without a Success;
+    // an encounter whose failure conditions finish fails: Failure fires, the game is over, nothing reports it finished.
+    [Fact]
+    public void EncounterFailureRules()
+    {
+        Fresh();
+        var level = BuildLevel(RegionName.None);
+        DefendEncounter defend = null;
+        Encounter guard = null;
+        ActorBrain keeper = null, shrine = null, villager = null;
+        DistanceCondition defendDone = null;
+        Host.Build(() =>
+        {
+            var module = level.Stages[0].Module;
+            keeper = MakeActor("Keeper", 30f);
+            shrine = MakeActor("Shrine", 31f);
+            villager = MakeActor("Villager", 32f);
+            defend = Make<DefendEncounter>("Defend", module.transform);
+            defend.Actors = new System.Collections.Generic.List<ActorBrain> { keeper, shrine };
+            defend.ActorsKilledConditionType = ActorsKilledConditionType.AnyActorDead;
+            defendDone = Make<DistanceCondition>("DefendDone", module.transform);
+            defendDone.transform.position = new Vector3(15, 0, 0);
+            defend.SuccessConditions.Add(defendDone);
+            guard = Make<Encounter>("Guard", module.transform);
+            var never = Make<DistanceCondition>("Never", module.transform);
+            never.transform.position = new Vector3(1000, 0, 0);
+            guard.SuccessConditions.Add(never);
+            var villagerDead = Make<ActorsKilledCondition>("VillagerDead", module.transform);
+            villagerDead.Actors = new System.Collections.Generic.List<ActorBrain> { villager };
+            guard.FailureConditions.Add(villagerDead);
+            foreach (var e in new[] { defend, guard })
+            {
+                e.GenerateEncounter = false;
+                e.ActivateOnTriggerEnter = false;
+                e.WavesDatas = new System.Collections.Generic.List<EncounterWavesData>();
+            }
+        });
+        var defendEvents = new System.Collections.Generic.List<EncounterEvents>();
+        defend.EventHub.Add((e, args) => defendEvents.Add(args.Event));
+        var guardEvents = new System.Collections.Generic.List<EncounterEvents>();
+        guard.EventHub.Add((e, args) => guardEvents.Add(args.Event));
+        var lost = false;
+        GameStateWatchman.Instance.EventHub.Add((w, args) => lost |= args.Event == GameStateWatchmenEvents.LevelLose);
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+
+        defend.ActivateEncounter();
+        keeper.LifeBrain.KillMe();
+        Host.Step(0.02f);
+        Assert.Equal(EncounterEvents.OptionalFailed, defendEvents[defendEvents.Count - 1]);
+        Assert.False(defend.IsFinished);
+        ProCamera2D.Instance.transform.position = new Vector3(16, 0, 0);
+        Host.Run(0.5f);
+        Assert.True(defend.IsFinished);
+        Assert.DoesNotContain(EncounterEvents.Success, defendEvents);
+        Assert.DoesNotContain(EncounterEvents.PerfectSuccess, defendEvents);
+        Assert.Equal(EncounterEvents.Finished, defendEvents[defendEvents.Count - 1]);
+
+        guard.ActivateEncounter();
+        villager.LifeBrain.KillMe();
+        Host.Run(0.5f);
+        Assert.Equal(new[] { EncounterEvents.Started, EncounterEvents.Failure }, guardEvents.ToArray());
+        Assert.True(guard.IsFinished);
+        Assert.True(lost);
+        var guardCondition = level.CurrentModule.SwitchToNextConditions.Find(c => c is EncounterFinishedCondition && ((EncounterFinishedCondition)c).Encounter == guard);
+        Assert.False(guardCondition.IsFinished);
+    }
+
+    // A wave generator for a region: one kind of known enemy, fixed points and wave count, no leader.
+    static EncounterWavesGenerator MakeGenerator(RegionName region, ActorBrain enemy, int points, int waves)
+    {
+        var generator = ScriptableObject.CreateInstance<EncounterWavesGenerator>();
+        generator.Region = region;
+        generator.Points = new IntRange(points, points);
+        generator.LastModulePoints = new IntRange(points, points);
+        generator.WavesNumber = new IntRange(waves, waves);
+        generator.KnownEnemies = new System.Collections.Generic.List<ActorBrain> { enemy };
+        generator.NewEnemies = new System.Collections.Generic.List<ActorBrain>();
+        generator.FinalModuleLeaders = new System.Collections.Generic.List<ActorBrain>();
+        generator.GenerationPatterns = new GenerationPatterns
+        {
+            WaveGroupingPattern = WaveGroupingPattern.LargerGroupAtOnce,
+            CreatureTypesPattern = CreatureTypesPattern.MultiKulti,
+            EncounterLeaderPattern = EncounterLeaderPattern.None
+        };
+        return generator;
+    }
+
+    static int Alive(System.Collections.Generic.IEnumerable<ActorBrain> actors)
+    {
+        var n = 0;
+        foreach (var a in actors) if (a != null && a.IsAlive()) n++;
+        return n;
+    }
+
+    // J21: the director picks the region's generator, the encounter's waves are generated from it and counted for the pool;
+    // the first wave's enemies spawn off screen, no more at once than the throttle allows, the next comes as one dies;
+    // a reinforcements caller calls its enemies when its delay is over.
+    [Fact]
+    public void GeneratedWavesSpawnThrottledAndReinforcementsCome()
+    {
+        Fresh();
+        var level = BuildLevel(RegionName.GU_Garden);
+        var grunt = EnemyPrefab("grunt");
+        grunt.GetComponent<EnemyBrain>().points = 4;
+        GameObjectPool.I.AddEntries(new System.Collections.Generic.List<GameObjectPool.ObjectPoolEntry>
+        {
+            new GameObjectPool.ObjectPoolEntry { Name = "grunt", Prefab = grunt }
+        });
+        Encounter encounter = null;
+        ReinforcementsCaller caller = null;
+        Host.Build(() =>
+        {
+            var director = new GameObject("WavesDirector").AddComponent<EncounterWavesDirector>();
+            director.Data = ScriptableObject.CreateInstance<EncounterWavesGeneratorsData>();
+            director.Data.Generators = new System.Collections.Generic.List<EncounterWavesGenerator>
+            {
+                MakeGenerator(RegionName._VikingPaths, grunt.GetComponent<EnemyBrain>(), 100, 5),
+                MakeGenerator(RegionName.GU_Garden, grunt.GetComponent<EnemyBrain>(), 40, 2)
+            };
+            GameplayPlayersManager.Instance.VikingPlayers.Add(MakePlayer(2f));
+            encounter = Make<Encounter>("Encounter", level.Stages[0].Module.transform);
+            encounter.ActivateOnTriggerEnter = false;
+            encounter.WavesDatas = new System.Collections.Generic.List<EncounterWavesData>();
+            caller = Make<ReinforcementsCaller>("Caller", level.transform);
+            caller.Delay = 1f;
+            caller.ReinforcementData = new ReinforcementData();
+            caller.ReinforcementData.Reinforcments.Add(new Reinforcement { Name = "grunt", Count = 1 });
+            caller.enabled = false;
+        });
+        GameGod.I.ThrottleEnemyCount = 1;
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+
+        Assert.Equal(2, encounter.WavesCount);
+        Assert.Equal("grunt", encounter.Counts[0].Name);
+        Assert.True(encounter.Counts[0].Count >= 2);
+
+        caller.enabled = true;
+        Host.Run(0.5f);
+        Assert.Equal(0, Alive(cameraScript.I.GetAllEnemies()));
+        Host.Run(1.5f);
+        Assert.Equal(1, Alive(cameraScript.I.GetAllEnemies()));
+
+        encounter.ActivateEncounter();
+        Host.Run(2f);
+        var wave = encounter.CurrentWave;
+        Assert.Equal(1, Alive(wave.Actors));
+        var first = wave.Actors[0];
+        Assert.True(first.Transform.position.x < GameGlobals.Global.ograniczenieLewe || first.Transform.position.x > GameGlobals.Global.ograniczeniePrawe);
+        first.LifeBrain.KillMe();
+        Host.Run(2f);
+        Assert.Equal(1, Alive(encounter.CurrentWave.Actors));
+        Assert.NotSame(first, encounter.CurrentWave.Actors[0]);
+    }
+
+    // J21 rule: the generator spends the encounter's budget (half its points) on enemies and no more; a wave that can't
+    // afford one enemy borrows from the waves after it.
+    [Fact]
+    public void WaveGeneratorSpendsItsBudget()
+    {
+        Fresh();
+        var grunt = EnemyPrefab("grunt").GetComponent<EnemyBrain>();
+        grunt.points = 4;
+
+        int Spent(EncounterWave[] generated)
+        {
+            var total = 0;
+            foreach (var w in generated) foreach (var r in w.Wave.Reinforcments) total += (int)r.Count * 4;
+            return total;
+        }
+
+        var rich = MakeGenerator(RegionName.GU_Garden, grunt, 80, 2).GetWaves(null, false, false, false, -1, 0);
+        Assert.Equal(2, rich.Length);
+        Assert.Equal(40, Spent(rich));
+
+        var poor = MakeGenerator(RegionName.GU_Garden, grunt, 12, 4).GetWaves(null, false, false, false, -1, 0);
+        Assert.True(Spent(poor) <= 6, "spent " + Spent(poor));
+        Assert.Single(poor);
     }
 }

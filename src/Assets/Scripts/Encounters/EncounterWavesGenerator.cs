@@ -335,7 +335,7 @@ public class EncounterWavesGenerator : EncounterWavesGeneratorBase
             if (budget < 0)
             {
                 budgetPerWave[next] = 0;
-                BorrowFromTheNextWave(budget, next, budgetPerWave);
+                BorrowFromTheNextWave(-budget, next, budgetPerWave);
             }
             else
             {
