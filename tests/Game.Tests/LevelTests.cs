@@ -8,8 +8,14 @@ using Spine.Unity;
 
 // J3 level bootstrap and module chain, J4 scene presentation, J20 encounters, J21 waves and spawners, J22 module conditions, J27 balancing data.
 [Collection("Host")]
-public class LevelTests
+public class LevelTests : System.IDisposable
 {
+    // Other test classes share the host: leave no singleton of ours behind.
+    public void Dispose()
+    {
+        Fresh();
+    }
+
     const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
     const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_followers\":" + Unit + ",\"_valkyries\":" + Unit
         + ",\"_destructibles\":" + Unit + ",\"_champions\":{\"_hp\":3,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":4},\"_uniques\":" + Unit
@@ -245,6 +251,7 @@ public class LevelTests
         valkyrie.transform.position = new Vector3(x, 0, 5);
         valkyrie.SpineSkeletonAnimation = valkyrie.gameObject.AddComponent<SkeletonAnimation>();
         valkyrie.IdleAnimation = "idle";
+        valkyrie.DeatAnimation = "death";
         valkyrie.PlayerRessurectionGui = Make<Fenlemex.NestedPrefab>("ResurrectionGui", valkyrie.transform);
         valkyrie.PlayerRessurectionGui.Prefab = EnemyGui ?? (EnemyGui = MakeEnemyGui());
         var actor = Make<ValkyrieActor>("ValkyrieActor", valkyrie.transform);
@@ -647,5 +654,146 @@ public class LevelTests
         var poor = MakeGenerator(RegionName.GU_Garden, grunt, 12, 4).GetWaves(null, false, false, false, -1, 0);
         Assert.True(Spent(poor) <= 6, "spent " + Spent(poor));
         Assert.Single(poor);
+    }
+
+    // J22: a module's exit needs every condition on it: two actors killed, an enemy killed, two static waves beaten, an
+    // actor's hub event, a viking walking into a trigger. Each finishes on its own rule; the module switches after the last.
+    [Fact]
+    public void ModuleConditionsFinishOnTheirRulesAndSwitchTheModule()
+    {
+        Fresh();
+        Module module = null;
+        ActorBrain guardA = null, guardB = null, herald = null, viking = null, waveOne = null, waveTwo = null;
+        EnemyBrain boss = null;
+        ActorsKilledCondition actorsKilled = null;
+        EnemiesKilledCondition enemiesKilled = null;
+        WavesFinishedCondition wavesFinished = null;
+        ActorEventCondition heraldEvent = null;
+        AnyVikingEnteredTriggerCondition gate = null;
+        UnityEngine.SceneManagement.SceneManager.RegisterScene("Conditions", () =>
+        {
+            module = MakeModule("Conditions", 40f, 1000f);
+            module.SwitchToNextConditions.Clear();
+            guardA = MakeActor("GuardA", 5f);
+            guardB = MakeActor("GuardB", 6f);
+            actorsKilled = Make<ActorsKilledCondition>("ActorsKilled", module.transform);
+            actorsKilled.Actors = new System.Collections.Generic.List<ActorBrain> { guardA, guardB };
+            actorsKilled.ActorsKilledConditionType = ActorsKilledConditionType.AllActorsDead;
+            boss = MakeEnemy("Boss", 7f);
+            enemiesKilled = Make<EnemiesKilledCondition>("EnemiesKilled", module.transform);
+            enemiesKilled.Actors = new System.Collections.Generic.List<ActorBrain> { boss };
+            var waves = Make<WavesManager>("Waves", module.transform);
+            var one = Make<StaticWave>("WaveOne", waves.transform);
+            waveOne = MakeActor("WaveOneActor", 8f);
+            waveOne.transform.SetParent(one.transform, true);
+            var two = Make<StaticWave>("WaveTwo", waves.transform);
+            waveTwo = MakeActor("WaveTwoActor", 9f);
+            waveTwo.transform.SetParent(two.transform, true);
+            two.gameObject.SetActive(false);
+            wavesFinished = Make<WavesFinishedCondition>("WavesFinished", module.transform);
+            wavesFinished.WavesManager = waves;
+            herald = MakeActor("Herald", 10f);
+            heraldEvent = Make<ActorEventCondition>("HeraldEvent", herald.transform);
+            heraldEvent.Event = ActorEvents.KillOrderStarted;
+            gate = Make<AnyVikingEnteredTriggerCondition>("Gate", module.transform);
+            gate.transform.position = new Vector3(20, 0, 5);
+            gate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            gate.RequirePossessed = false;
+            viking = MakeActor("Viking", 2f);
+            viking.ActorType = ActorType.SHORT_RANGE_VIKING;
+            var hitbox = Make<HitBox>("HitBox", viking.transform);
+            hitbox.gameObject.layer = 23;
+            hitbox.gameObject.AddComponent<BoxCollider>();
+            hitbox.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            foreach (var c in new ModuleCondition[] { actorsKilled, enemiesKilled, wavesFinished, heraldEvent, gate })
+                module.SwitchToNextConditions.Add(c);
+        });
+        RegisterModuleScene("After", 20f, 10f);
+        var first = new GameObject("First").AddComponent<SpecificModuleStage>();
+        first.scene = new SceneField("Conditions");
+        var after = new GameObject("After").AddComponent<SpecificModuleStage>();
+        after.scene = new SceneField("After");
+        var level = BuildLevel(RegionName.None, first, after);
+        level.Stages[0].Module.SwitchToNextConditions[0].transform.localPosition = new Vector3(1, 0, 0);
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        ProCamera2D.Instance.transform.position = new Vector3(21, 0, 0);
+        Host.Run(1f);
+        Assert.Same(module, level.CurrentModule);
+        Assert.True(module.PlayerEnteredThisModule);
+
+        guardA.LifeBrain.KillMe();
+        boss.LifeBrain.KillMe();
+        herald.EventHub.Invoke(herald, new ActorEventsArgs(ActorEvents.KillOrderEnded));
+        Host.Run(0.5f);
+        Assert.False(actorsKilled.IsFinished);
+        Assert.True(enemiesKilled.IsFinished);
+        Assert.False(heraldEvent.IsFinished);
+
+        guardB.LifeBrain.KillMe();
+        herald.EventHub.Invoke(herald, new ActorEventsArgs(ActorEvents.KillOrderStarted));
+        waveOne.LifeBrain.KillMe();
+        Host.Run(0.5f);
+        Assert.True(actorsKilled.IsFinished);
+        Assert.True(heraldEvent.IsFinished);
+        Assert.False(wavesFinished.IsFinished);
+        Assert.True(waveTwo.gameObject.activeInHierarchy);
+
+        waveTwo.LifeBrain.KillMe();
+        Host.Run(0.5f);
+        Assert.True(wavesFinished.IsFinished);
+        Assert.False(gate.IsFinished);
+        Assert.Same(module, level.CurrentModule);
+
+        viking.transform.position = gate.transform.position;
+        Host.Run(1f);
+        Assert.True(gate.IsFinished);
+        Assert.Equal("After", level.CurrentModule.name);
+    }
+
+    // J22 rules: all-enemies-killed waits its checking delay; a deathmatch ends when one player reaches the kill count;
+    // the last valkyrie standing ends the match once and gets the bonus once.
+    [Fact]
+    public void DeathmatchAndLastManStandingConditions()
+    {
+        Fresh();
+        var level = BuildLevel(RegionName.None);
+        VikingPlayer one = null, two = null, three = null;
+        AllEnemiesKilledCondition allKilled = null;
+        DeathmatchCondition deathmatch = null;
+        LastManStanding lastMan = null;
+        Host.Build(() =>
+        {
+            one = MakePlayer(1f);
+            two = MakePlayer(2f);
+            three = MakePlayer(3f);
+            GameplayPlayersManager.Instance.VikingPlayers.AddRange(new[] { one, two, three });
+            allKilled = Make<AllEnemiesKilledCondition>("AllKilled");
+            allKilled.DelayChecking = 1f;
+            deathmatch = Make<DeathmatchCondition>("Deathmatch");
+            deathmatch.KillCount = 3;
+            lastMan = Make<LastManStanding>("LastMan");
+            lastMan.additionalPointsForStand = 5;
+        });
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        Host.Run(0.5f);
+        Assert.False(allKilled.IsFinished);
+        Host.Run(0.6f);
+        Assert.True(allKilled.IsFinished);
+
+        Assert.Equal(3, GameStateWatchman.Instance.dm_pointToWin);
+        one.Valkyrie.CountVikingsKilled = 2;
+        Host.Run(0.2f);
+        Assert.False(deathmatch.IsFinished);
+        one.Valkyrie.CountVikingsKilled = 3;
+        Host.Run(0.2f);
+        Assert.True(deathmatch.IsFinished);
+
+        two.Valkyrie.Actor.LifeBrain.KillMe();
+        Host.Run(0.2f);
+        Assert.False(lastMan.IsFinished);
+        three.Valkyrie.Actor.LifeBrain.KillMe();
+        Host.Run(1f);
+        Assert.True(lastMan.IsFinished);
+        Assert.Equal(3 + 5, one.Valkyrie.CountVikingsKilled);
     }
 }

@@ -20,6 +20,9 @@ public class LastManStanding : ModuleCondition
 
     protected override void Update()
     {
+        if (IsFinished)
+            return;
+
         List<VikingPlayer> players = GameplayPlayersManager.Instance.VikingPlayers;
         int deadCounter = 0;
         

@@ -5,6 +5,7 @@ public class StaticWave : Wave
     protected override void Start()
     {
         GetComponentsInChildren(true, _actors);
+        _actors.ForEach(a => a.Died.Add(OnActorKilled));
     }
 
     protected override void Update()
