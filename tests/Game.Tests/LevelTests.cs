@@ -17,14 +17,17 @@ public class LevelTests : System.IDisposable
     }
 
     const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
-    const string Balancing = "{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + ",\"_followers\":" + Unit + ",\"_valkyries\":" + Unit
+    const string Balancing = "{\"_enemies\":" + Enemies + ",\"_vikings\":" + Unit + ",\"_followers\":" + Unit + ",\"_valkyries\":" + Unit
         + ",\"_destructibles\":" + Unit + ",\"_champions\":{\"_hp\":3,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":4},\"_uniques\":" + Unit
         + ",\"_encounterCountMultiplier\":1.0,\"_gloryDwarfFrequency\":{\"Min\":100,\"Max\":100},\"_pointsMultiplier\":[1.0]}";
 
-    static BalancingData MakeBalancing()
+    const string Enemies = "ENEMIES";
+
+    static BalancingData MakeBalancing(string difficulty = "Normal", string enemies = Unit)
     {
         var data = ScriptableObject.CreateInstance<BalancingData>();
-        JsonUtility.FromJsonOverwrite(Balancing, data);
+        JsonUtility.FromJsonOverwrite(Balancing.Replace(Enemies, enemies), data);
+        data.difficultyName = difficulty;
         return data;
     }
 
@@ -32,6 +35,7 @@ public class LevelTests : System.IDisposable
     static void Fresh()
     {
         EnemyGui = null;
+        foreach (var go in Object.FindObjectsOfType<GameObject>(true)) if (!go.GetComponent<cameraScript>()) Object.DestroyImmediate(go);
         foreach (var go in Object.FindObjectsOfType<GameObject>(true)) Object.DestroyImmediate(go);
         Host.Reset();
     }
@@ -795,5 +799,97 @@ public class LevelTests : System.IDisposable
         Host.Run(1f);
         Assert.True(lastMan.IsFinished);
         Assert.Equal(3 + 5, one.Valkyrie.CountVikingsKilled);
+    }
+
+    static EncounterWavesData Waves(params float[] gruntsPerWave)
+    {
+        var data = ScriptableObject.CreateInstance<EncounterWavesData>();
+        data.Waves = new EncounterWave[gruntsPerWave.Length];
+        for (var i = 0; i < gruntsPerWave.Length; i++)
+        {
+            data.Waves[i] = new EncounterWave { Wave = new ReinforcementData() };
+            data.Waves[i].Wave.Reinforcments.Add(new Reinforcement { Name = "grunt", Count = gruntsPerWave[i] });
+        }
+        return data;
+    }
+
+    // J27: GameGod takes the balancing of the slot's difficulty and scales an actor's stats with it; the region scales
+    // levelling; the horde table names a master's summons per region; the XP prediction writes the region's average
+    // level XP; the damage chart plots damage falling with defence.
+    [Fact]
+    public void BalancingByDifficultyAndRegionAndXpPrediction()
+    {
+        Fresh();
+        Host.Build(() => new GameObject("Profiles").AddComponent<GameProfileManager>());
+        GameProfileManager.Instance.gameProfile = new GameProfile { difficultyLevel = "Hard" };
+        var normal = MakeBalancing();
+        var hard = MakeBalancing("Hard", "{\"_hp\":2,\"_atk\":1.5,\"_def\":1,\"_spirit\":1,\"_points\":3}");
+        var leveling = ScriptableObject.CreateInstance<RegionScalingData>();
+        JsonUtility.FromJsonOverwrite("{\"Data\":[{\"RegionName\":" + (int)RegionName.GU_Garden + ",\"Scale\":1.5}]}", leveling);
+        typeof(BalancingData).GetField("VikingLevelingScaling", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(hard, leveling);
+        GameGod god = null;
+        ActorBrain grunt = null;
+        Host.Build(() =>
+        {
+            god = new GameObject("GameGod").AddComponent<GameGod>();
+            god.BalancingData = normal;
+            god.availableBalancingDatas = new[] { normal, hard };
+            god.gameObject.AddComponent<Ground>();
+            grunt = MakeActor("grunt", 0f);
+            grunt.hp = 10;
+            grunt.atk = 4;
+            grunt.points = 5;
+        });
+
+        god.enabled = false;
+        Assert.Same(hard, god.BalancingData);
+        god.BalanceStats(grunt, god.BalancingData.Enemies);
+        Assert.Equal(new[] { 20, 6, 15 }, new[] { grunt.hp, grunt.atk, grunt.points });
+        Assert.Equal(1.5f, hard.GetVikingLevelingScale(RegionName.GU_Garden));
+        Assert.Equal(1f, hard.GetVikingLevelingScale(RegionName._VikingPaths));
+
+        var horde = ScriptableObject.CreateInstance<HordeSummoningTable>();
+        JsonUtility.FromJsonOverwrite("{\"Fallback\":\"rat\",\"Table\":[{\"Region\":" + (int)RegionName.GU_Garden
+            + ",\"Fallback\":\"imp\",\"Table\":[{\"Master\":\"witch\",\"Summon\":\"crow\"}]}]}", horde);
+        Assert.Equal("crow", horde.Get("witch", RegionName.GU_Garden));
+        Assert.Equal("imp", horde.Get("troll", RegionName.GU_Garden));
+        Assert.Equal("rat", horde.Get("witch", RegionName._VikingPaths));
+
+        grunt.points = 5;
+        var actors = ScriptableObject.CreateInstance<ActorsData>();
+        actors.Actors = new System.Collections.Generic.List<ActorBrain> { grunt };
+        var main = ScriptableObject.CreateInstance<EncountersData>();
+        main.Encounters = new System.Collections.Generic.List<EncounterWavesData> { Waves(2), Waves(1, 3) };
+        var random = ScriptableObject.CreateInstance<EncountersData>();
+        random.Encounters = new System.Collections.Generic.List<EncounterWavesData> { Waves(1) };
+        var regionExp = ScriptableObject.CreateInstance<RegionExpData>();
+        EncountersDataExpPrediction prediction = null;
+        LineChart chart = null;
+        Host.Build(() =>
+        {
+            prediction = new GameObject("Prediction").AddComponent<EncountersDataExpPrediction>();
+            prediction.ActorsData = actors;
+            prediction.BalancingData = normal;
+            prediction.MainEncountersData = main;
+            prediction.RandomEncountersData = random;
+            prediction.LevelsPlayed = new IntRange(2, 2);
+            prediction.RegionExpData = regionExp;
+            prediction.RegionName = RegionName.GU_Garden;
+            prediction.UpdateOnRequestOnly = true;
+            chart = new GameObject("Chart").AddComponent<LineChart>();
+            var damage = chart.gameObject.AddComponent<DamageDefToPoints>();
+            damage.Chart = chart;
+            damage.GameGod = god;
+            damage.Damage = 100;
+        });
+        prediction.InvokeUpdate();
+        Assert.Equal(60f, prediction.Value);
+        Assert.Equal(60f, prediction.Median1000);
+        Assert.Equal(30, regionExp.Data.Find(r => r.RegionName == RegionName.GU_Garden).Exp);
+
+        Host.Step(0.02f);
+        Assert.Equal(Mathf.CeilToInt(god.MaxDef * 1.5f), chart.Points.Length);
+        Assert.True(chart.Points[(int)god.MaxDef].y < chart.Points[0].y);
+        for (var i = 1; i < chart.Points.Length; i++) Assert.True(chart.Points[i].y <= chart.Points[i - 1].y);
     }
 }
