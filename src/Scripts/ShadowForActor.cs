@@ -53,6 +53,7 @@ public class ShadowForActor : MonoBehaviour
             ActorBrain b = GetComponentInParent<ActorBrain>();
             var hitBox = b.GetComponentInChildren<HitBox>();
             boneFollower = hitBox.transform.parent.GetComponent<BoneFollower>();
+            _boneFollowerFound = boneFollower != null;
             b.actorShadow = this;
         }
         else if (fallowType == ShadowFallowType.BoneFallower)

@@ -5,6 +5,7 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using Xunit;
 using MCStorage;
 using Spine.Unity;
+using UnityEngine.Audio;
 
 // J3 level bootstrap and module chain, J4 scene presentation, J20 encounters, J21 waves and spawners, J22 module conditions, J27 balancing data.
 [Collection("Host")]
@@ -47,13 +48,20 @@ public class LevelTests : System.IDisposable
         return go.AddComponent<T>();
     }
 
-    // J4: the screen fades out and in, darkness deepens the vignette and lifts, rain darkens the screen and stops.
+    // J4: in a level the screen fades out and in, darkness deepens the vignette and lifts, rain darkens the screen and stops;
+    // the music fades its track in and crossfades to the fight track while enemies are on screen; the world jump swaps
+    // backgrounds, foreground and ground; a garden prop turns to the region; a shadow shrinks as its actor's hitbox rises.
     [Fact]
-    public void FadeDarknessAndRainRunOverTime()
+    public void LevelPresentationFollowsTheGame()
     {
         Fresh();
+        var level = BuildLevel(RegionName.GU_Garden);
         EnvironmentManager env = null;
         FadeTools fade = null;
+        MainSoundPlayer sound = null;
+        WorldJumpManager worlds = null;
+        Transform prop = null, bone = null, shadow = null;
+        var far = new GameObject[2];
         Host.Build(() =>
         {
             env = Make<EnvironmentManager>("Environment");
@@ -76,14 +84,57 @@ public class LevelTests : System.IDisposable
             fade.FadeInTween = fade.FadeInImage.gameObject.AddComponent<LeanTweenColor>();
             fade.FadeInTween.From = Color.black;
             fade.FadeInTween.To = new Color(0, 0, 0, 0);
-        });
-        Host.Step(0.02f);
 
+            sound = Make<MainSoundPlayer>("Sound");
+            sound.DelayChecking = 0.5f;
+            var music = new GameObject("Music");
+            music.AddComponent<AudioSource>();
+            music.AddComponent<AudioSource>();
+            sound.Music = music.AddComponent<MultiAudioSource>();
+            sound.Music.PlayOnStart = false;
+
+            worlds = Make<WorldJumpManager>("Worlds");
+            worlds.Worlds = new System.Collections.Generic.List<WorldJumpManager.WorldJumpDestination>();
+            for (var w = 0; w < 2; w++)
+            {
+                var name = w == 0 ? "Midgard" : "Garden";
+                var background = new GameObject(name + "Background");
+                var layers = Make<BackgroundManager>("Layers", background.transform);
+                layers.Layers.Add(new BackgroundManager.BackgroundLayer { BackgroundsParent = far[w] = new GameObject(name + "Far") });
+                worlds.Worlds.Add(new WorldJumpManager.WorldJumpDestination { Name = name, Background = background, GroundMaterial = new Material(Shader.Find("Standard")) { name = name } });
+                Make<WorldJumpRegisterForeground>(name + "Foreground").WorldName = name;
+            }
+            var ground = Make<WorldJumpRegisterGround>("Ground");
+            ground.Renderer = ground.gameObject.AddComponent<MeshRenderer>();
+
+            prop = Make<RotateToLevel>("GardenProp").transform;
+            var actor = MakeActor("Jumper", 0f);
+            bone = Make<BoneFollower>("Bone", actor.transform).transform;
+            Make<HitBox>("HitBox", bone);
+            var caster = Make<ShadowForActor>("ShadowCaster", actor.transform);
+            caster.fallowType = ShadowForActor.ShadowFallowType.Hitbox;
+            caster.shadow = new GameObject("Shadow");
+            shadow = caster.shadow.transform;
+        });
+        Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
+        Host.Run(0.6f);
+        Assert.NotEqual(Quaternion.identity, prop.localRotation);
+        Assert.False(far[1].activeSelf);
+
+        var fight = ScriptableObject.CreateInstance<MultiTrackSound>();
+        fight.clips = new System.Collections.Generic.List<AudioClipDefinition>
+        {
+            new AudioClipDefinition { clip = new AudioClip(), startVolume = 0, volume = 0.8f },
+            new AudioClipDefinition { clip = new AudioClip(), startVolume = 0, volume = 0.5f }
+        };
+        sound.SetMusic(fight, 1f, 1f);
         var faded = false;
         fade.FadeOut(() => faded = true, 0.5f);
         env.EnterDarkness(1f, 2f);
         env.StartRaining();
-        Host.Run(1.2f);
+        worlds.JumpToNextWorld();
+        bone.position = new Vector3(0, 3, 5);
+        Host.Run(1.5f);
 
         Assert.True(faded);
         Assert.Equal(1f, fade.FadeOutImage.color.a, 2);
@@ -91,12 +142,23 @@ public class LevelTests : System.IDisposable
         Assert.Equal(0.8f, env.Vignete.intensity, 2);
         Assert.Equal(env.RainManager.DarkScreenColorOn, env.RainManager.DarkScreen.color);
         Assert.True(env.RainManager.RainParticles.isPlaying);
+        Assert.True(sound.Music.isPlaying);
+        var sources = sound.Music.GetComponents<AudioSource>();
+        Assert.Equal(0.8f, sources[0].volume, 2);
+        Assert.Equal(0f, sources[1].volume, 2);
+        Assert.True(far[1].activeSelf);
+        Assert.False(far[0].activeSelf);
+        Assert.Equal("Garden", Object.FindObjectOfType<WorldJumpRegisterGround>().Renderer.sharedMaterial.name);
+        Assert.Equal(1f / 1.9f, shadow.localScale.x, 2);
+        Assert.Equal(0.01f, shadow.position.y, 3);
 
+        Host.Build(() => MakeEnemy("Intruder", 3f));
         fade.FadeIn();
         env.ExitDarkness(2f);
         env.StopRaining();
-        Host.Run(1.2f);
-
+        Host.Run(3f);
+        Assert.Equal(0f, sources[0].volume, 2);
+        Assert.Equal(0.5f, sources[1].volume, 2);
         Assert.False(fade.FadeInImage.gameObject.activeSelf);
         Assert.False(env.Vignete.enabled);
         Assert.False(env.RainManager.DarkScreen.gameObject.activeSelf);
