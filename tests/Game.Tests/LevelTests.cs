@@ -56,6 +56,7 @@ public class LevelTests : System.IDisposable
     {
         Fresh();
         var level = BuildLevel(RegionName.GU_Garden);
+        AddPlayServices();
         EnvironmentManager env = null;
         FadeTools fade = null;
         MainSoundPlayer sound = null;
@@ -268,19 +269,12 @@ public class LevelTests : System.IDisposable
             cs.RightBoundary = Make<BoxCollider>("Right", camera.transform);
 
             new GameObject("Players").AddComponent<GameplayPlayersManager>();
-            new GameObject("Watchman").AddComponent<GameStateWatchman>();
-            var timer = new GameObject("Timer").AddComponent<OnScreenTimer>();
-            timer.timerLabel = Make<TMPro.TextMeshProUGUI>("TimerLabel", timer.transform);
-            timer.titleLabel = Make<TMPro.TextMeshProUGUI>("TitleLabel", timer.transform);
             new GameObject("Localization").AddComponent<LocalizationDictionary>();
             var encounters = new GameObject("Encounters").AddComponent<EncounterManager>();
             encounters.EncounterUI = Make<EncounterUI>("EncounterUI", encounters.transform);
             encounters.EncounterUI.Title = encounters.EncounterUI.gameObject.AddComponent<Text>();
             encounters.EncounterUI.Title.font = new Font();
             new GameObject("ActorHub").AddComponent<GlobalActorEventsHub>();
-            new GameObject("ValkyrieHub").AddComponent<GlobalValkyrieEventsHub>();
-            god.bossHpBar = Make<HPBarUIBoss>("BossHpBar", god.transform);
-            god.bossHpBar.gameObject.SetActive(false);
             god.EnemySpawner = Make<EnemySpawner>("EnemySpawner", god.transform);
             god.EnemySpawner.HP = new StatIncreaseOverTime();
             god.EnemySpawner.DMG = new StatIncreaseOverTime();
@@ -382,6 +376,22 @@ public class LevelTests : System.IDisposable
         var prefab = Host.Prefab(name);
         SetUpEnemy(prefab);
         return prefab;
+    }
+
+    // What a played level adds (other tests bring their own): the game state watchman, the on-screen timer, the
+    // valkyries' hub and the boss bar.
+    static void AddPlayServices()
+    {
+        Host.Build(() =>
+        {
+            new GameObject("Watchman").AddComponent<GameStateWatchman>();
+            var timer = new GameObject("Timer").AddComponent<OnScreenTimer>();
+            timer.timerLabel = Make<TMPro.TextMeshProUGUI>("TimerLabel", timer.transform);
+            timer.titleLabel = Make<TMPro.TextMeshProUGUI>("TitleLabel", timer.transform);
+            new GameObject("ValkyrieHub").AddComponent<GlobalValkyrieEventsHub>();
+            GameGod.I.bossHpBar = Make<HPBarUIBoss>("BossHpBar", GameGod.I.transform);
+            GameGod.I.bossHpBar.gameObject.SetActive(false);
+        });
     }
 
     // A module of the given length whose exit is a distance condition at exitX (local).
@@ -489,6 +499,7 @@ public class LevelTests : System.IDisposable
     {
         Fresh();
         var level = BuildLevel(RegionName.None);
+        AddPlayServices();
         var god = GameGod.I;
         GameObjectPool.I.AddEntries(new System.Collections.Generic.List<GameObjectPool.ObjectPoolEntry>
         {
@@ -550,6 +561,7 @@ public class LevelTests : System.IDisposable
     {
         Fresh();
         var level = BuildLevel(RegionName.None);
+        AddPlayServices();
         DefendEncounter defend = null;
         Encounter guard = null;
         ActorBrain keeper = null, shrine = null, villager = null;
@@ -645,6 +657,7 @@ public class LevelTests : System.IDisposable
     {
         Fresh();
         var level = BuildLevel(RegionName.GU_Garden);
+        AddPlayServices();
         var grunt = EnemyPrefab("grunt");
         grunt.GetComponent<EnemyBrain>().points = 4;
         GameObjectPool.I.AddEntries(new System.Collections.Generic.List<GameObjectPool.ObjectPoolEntry>
@@ -780,6 +793,7 @@ public class LevelTests : System.IDisposable
         var after = new GameObject("After").AddComponent<SpecificModuleStage>();
         after.scene = new SceneField("After");
         var level = BuildLevel(RegionName.None, first, after);
+        AddPlayServices();
         level.Stages[0].Module.SwitchToNextConditions[0].transform.localPosition = new Vector3(1, 0, 0);
         Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
         ProCamera2D.Instance.transform.position = new Vector3(21, 0, 0);
@@ -823,6 +837,7 @@ public class LevelTests : System.IDisposable
     {
         Fresh();
         var level = BuildLevel(RegionName.None);
+        AddPlayServices();
         VikingPlayer one = null, two = null, three = null;
         AllEnemiesKilledCondition allKilled = null;
         DeathmatchCondition deathmatch = null;
