@@ -891,7 +891,7 @@ public class LevelTests : System.IDisposable
     }
 
     // J27: GameGod takes the balancing of the slot's difficulty and scales an actor's stats with it; the region scales
-    // levelling; the horde table names a master's summons per region; the XP prediction writes the region's average
+    // levelling; the horde table names a master's summons per region; the XP prediction draws the levels played at random and writes the region's average
     // level XP; the damage chart plots damage falling with defence.
     [Fact]
     public void BalancingByDifficultyAndRegionAndXpPrediction()
@@ -949,7 +949,7 @@ public class LevelTests : System.IDisposable
             prediction.BalancingData = normal;
             prediction.MainEncountersData = main;
             prediction.RandomEncountersData = random;
-            prediction.LevelsPlayed = new IntRange(2, 2);
+            prediction.LevelsPlayed = new IntRange(1, 1);
             prediction.RegionExpData = regionExp;
             prediction.RegionName = RegionName.GU_Garden;
             prediction.UpdateOnRequestOnly = true;
@@ -960,8 +960,8 @@ public class LevelTests : System.IDisposable
             damage.Damage = 100;
         });
         prediction.InvokeUpdate();
-        Assert.Equal(60f, prediction.Value);
-        Assert.Equal(60f, prediction.Median1000);
+        Assert.Contains(prediction.Value, new[] { 20f, 40f });
+        Assert.InRange(prediction.Average1000, 27f, 33f);
         Assert.Equal(30, regionExp.Data.Find(r => r.RegionName == RegionName.GU_Garden).Exp);
 
         Host.Step(0.02f);

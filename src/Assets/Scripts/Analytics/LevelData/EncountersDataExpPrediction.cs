@@ -64,7 +64,7 @@ public class EncountersDataExpPrediction : MonoBehaviour
 
 		int levelsPlayed = LevelsPlayed.RandomValue;
 
-		int[] arr = Enumerable.Range(0, levelsPlayed).ToArray();
+		int[] arr = Enumerable.Range(0, MainEncountersData.Encounters.Count).ToArray();
 
 		ShuffleArray(arr);
 
