@@ -891,8 +891,8 @@ public class LevelTests : System.IDisposable
     }
 
     // J27: GameGod takes the balancing of the slot's difficulty and scales an actor's stats with it; the region scales
-    // levelling; the horde table names a master's summons per region; the XP prediction draws the levels played at random and writes the region's average
-    // level XP; the damage chart plots damage falling with defence.
+    // levelling; the horde table names a master's summons per region; the XP prediction draws the levels played at
+    // random and writes the region's average level XP; the damage chart plots damage falling with defence.
     [Fact]
     public void BalancingByDifficultyAndRegionAndXpPrediction()
     {
