@@ -651,7 +651,7 @@ public class LevelTests : System.IDisposable
 
     // J21: the director picks the region's generator, the encounter's waves are generated from it and counted for the pool;
     // the first wave's enemies spawn off screen, no more at once than the throttle allows, the next comes as one dies;
-    // a reinforcements caller calls its enemies when its delay is over.
+    // a reinforcements caller calls its enemies when its delay is over; spawn points are switched on one a frame.
     [Fact]
     public void GeneratedWavesSpawnThrottledAndReinforcementsCome()
     {
@@ -666,6 +666,7 @@ public class LevelTests : System.IDisposable
         });
         Encounter encounter = null;
         ReinforcementsCaller caller = null;
+        DistributeActivationForRandomSpawn spread = null;
         Host.Build(() =>
         {
             var director = new GameObject("WavesDirector").AddComponent<EncounterWavesDirector>();
@@ -684,8 +685,19 @@ public class LevelTests : System.IDisposable
             caller.ReinforcementData = new ReinforcementData();
             caller.ReinforcementData.Reinforcments.Add(new Reinforcement { Name = "grunt", Count = 1 });
             caller.enabled = false;
+            spread = Make<DistributeActivationForRandomSpawn>("Spread", level.transform);
+            spread.DelayInFrames = 2;
+            for (var i = 0; i < 2; i++) new GameObject("SpawnPoint" + i).transform.SetParent(spread.transform, false);
+            foreach (Transform point in spread.transform) point.gameObject.SetActive(false);
         });
         GameGod.I.ThrottleEnemyCount = 1;
+        Host.Step(0.02f);
+        Assert.False(spread.transform.GetChild(0).gameObject.activeSelf);
+        Host.Step(0.02f); Host.Step(0.02f);
+        Assert.True(spread.transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(spread.transform.GetChild(1).gameObject.activeSelf);
+        Host.Step(0.02f);
+        Assert.True(spread.transform.GetChild(1).gameObject.activeSelf);
         Assert.True(Host.RunUntil(() => level.IsLoaded, 5f));
 
         Assert.Equal(2, encounter.WavesCount);
