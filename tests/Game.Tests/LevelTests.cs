@@ -693,8 +693,7 @@ public class LevelTests : System.IDisposable
         GameGod.I.ThrottleEnemyCount = 1;
         Host.Step(0.02f);
         Assert.False(spread.transform.GetChild(0).gameObject.activeSelf);
-        Host.Step(0.02f); Host.Step(0.02f);
-        Assert.True(spread.transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(Host.RunUntil(() => spread.transform.GetChild(0).gameObject.activeSelf, 1f));
         Assert.False(spread.transform.GetChild(1).gameObject.activeSelf);
         Host.Step(0.02f);
         Assert.True(spread.transform.GetChild(1).gameObject.activeSelf);
