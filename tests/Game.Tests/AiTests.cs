@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using Apex.Steering;
+using Apex.Steering.Components;
+using Apex.Units;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.DieForValhalla;
+using BehaviorDesigner.Runtime.Tasks.DieForValhalla.Tactical;
+using Com.LuisPedroFonseca.ProCamera2D;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+// J12 locomotion and navigation, J13 AI tasks (Behavior Designer) on actors registered with cameraScript.
+[Collection("Host")]
+public class AiTests
+{
+    const string Unit = "{\"_hp\":1,\"_atk\":1,\"_def\":1,\"_spirit\":1,\"_points\":1}";
+
+    static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.AddComponent<T>();
+    }
+
+    // The level's services the AI asks: the camera (cameraScript sees x in -10..10), players, GameGod with an entered module.
+    static void Scene()
+    {
+        var camera = new GameObject("Camera") { tag = "MainCamera" };
+        var cam = camera.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 5;
+        cam.aspect = 2;
+        camera.AddComponent<ProCamera2D>();
+        camera.AddComponent<ProCamera2DNumericBoundaries>();
+        camera.AddComponent<AudioSource>();
+        var cs = camera.AddComponent<cameraScript>();
+        cs.LeftBoundary = Make<BoxCollider>("Left", camera.transform);
+        cs.RightBoundary = Make<BoxCollider>("Right", camera.transform);
+        Make<GameplayPlayersManager>("Players");
+        var god = Make<GameGod>("GameGod");
+        god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
+        JsonUtility.FromJsonOverwrite("{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + "}", god.BalancingData);
+        god.availableBalancingDatas = new BalancingData[0];
+        god.gameObject.AddComponent<Ground>();
+        var level = new GameObject("Level");
+        level.SetActive(false);
+        god.Level = level.AddComponent<Level>();
+    }
+
+    // A viking or an enemy as their prefabs are: life, skeleton, level table; registered with cameraScript when enabled.
+    static T Actor<T>(string name, float x, float z = 1) where T : PossessableActorBrain
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, z);
+        go.AddComponent<lifeBrain>().WoundAnimation = "";
+        var actor = go.AddComponent<T>();
+        actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
+        actor.IdleAnimation = "idle";
+        actor.ForwardWalkAnimation = "walk";
+        actor.BackwardWalkAnimation = "back";
+        actor.Stats.CreatureType = typeof(T) == typeof(VikingBrain) ? CreatureType.Viking : CreatureType.Human;
+        actor.hp = 100;
+        actor.LevelManager = new LevelManager();
+        return actor;
+    }
+
+    static BehaviorTree Tree(ActorBrain owner, params Task[] children)
+    {
+        var tree = owner.gameObject.AddComponent<BehaviorTree>();
+        tree.StartWhenEnabled = false;
+        tree.RootTask = new Sequence { Children = new List<Task>(children) };
+        return tree;
+    }
+
+    static TaskStatus Tick(BehaviorTree tree)
+    {
+        tree.EnableBehavior();
+        Host.Step(0.02f);
+        return tree.ExecutionStatus;
+    }
+
+    static T Shared<T>(string name) where T : SharedVariable, new() { return new T { Name = name, IsShared = true }; }
+
+    // J13: an enemy's tree picks the closest living viking on screen, counts the vikings near and the enemies on screen;
+    // another takes its highest threat (the closest viking, by its threat engine) unless that threat is off screen.
+    [Fact]
+    public void TreePicksClosestVikingAndCounts()
+    {
+        Host.Reset();
+        EnemyBrain enemy = null, other = null;
+        VikingBrain near = null, far = null, offscreen = null;
+        BehaviorTree pick = null, threat = null;
+        var target = Shared<SharedActorBrain>("Target");
+        var inRadius = Shared<SharedActorBrainList>("InRadius");
+        var count = Shared<SharedInt>("Count");
+        Host.Build(() =>
+        {
+            Scene();
+            enemy = Actor<EnemyBrain>("Enemy", 0);
+            other = Actor<EnemyBrain>("Other", -4);
+            near = Actor<VikingBrain>("Near", 3);
+            far = Actor<VikingBrain>("Far", -6);
+            offscreen = Actor<VikingBrain>("Offscreen", 12);
+            pick = Tree(enemy,
+                new GetClosestViking { radius = 20f, returnedActor = target },
+                new GetVikingsInRadius { radius = 7f, returnedObjectList = inRadius },
+                new GetEnemyCount { Count = count });
+            threat = Tree(other, new GetHighestThreatActor { returnedActor = Shared<SharedActorBrain>("Threat") });
+        });
+        Host.Step(0.02f);
+
+        Assert.Equal(TaskStatus.Success, Tick(pick));
+        Assert.Same(near, pick.GetVariable("Target").GetValue());
+        Assert.Same(near, enemy.CurrentTarget);
+        Assert.Equal(1, near.ChasingMeCount);
+        Assert.Equal(new ActorBrain[] { near, far }, (List<ActorBrain>)pick.GetVariable("InRadius").GetValue());
+        Assert.Equal(2, pick.GetVariable("Count").GetValue());
+
+        near.LifeBrain.hp = 0;
+        Assert.Equal(TaskStatus.Success, Tick(pick));
+        Assert.Same(far, pick.GetVariable("Target").GetValue());
+
+        Assert.Equal(TaskStatus.Success, Tick(threat));
+        Assert.Same(far, threat.GetVariable("Threat").GetValue());
+        other.AddThreat(offscreen, 10);
+        Assert.Equal(TaskStatus.Failure, Tick(threat));
+        Assert.Null(threat.GetVariable("Threat").GetValue());
+    }
+    // J13: state checks gate an enemy's tree in turn (wounded below half, max hp above 50, about to attack); then it reads
+    // its target's position, finds it farther than 5 (with hysteresis), picks a spot on a circle and leaves defence mode.
+    [Fact]
+    public void StateChecksGateTheTreeAndPositionsAreShared()
+    {
+        Host.Reset();
+        EnemyBrain enemy = null;
+        VikingBrain viking = null;
+        BehaviorTree tree = null;
+        var home = Shared<SharedVector3>("Home");
+        var far = new IsPositionFartherThan { targetPosition = home, distance = 5f, hysteresis = 0.5f };
+        Host.Build(() =>
+        {
+            Scene();
+            enemy = Actor<EnemyBrain>("Enemy", 0);
+            enemy.ComboManager.Steps.Add(new ComboStep { Animation = "attack", AttackTime = 0.3f });
+            enemy.SpineSkeletonAnimation.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            enemy.SpineSkeletonAnimation.skeletonDataAsset.AddAnimation("attack", 1f);
+            viking = Actor<VikingBrain>("Viking", 6);
+            tree = Tree(enemy,
+                new IsHpPercentageBelow { Percentage = 0.5f },
+                new IsMaxHPAbove { Threshold = 50f },
+                new IsAboutToAttack(),
+                new GetPositionFromGameObject { Target = viking.gameObject, Position = home },
+                far,
+                new GetPositionOnACircle { Radius = 3f, Position = Shared<SharedVector3>("Spot") },
+                new StopDefenceMode());
+        });
+        Host.Step(0.02f);
+        enemy.StartDefenceMode(null);
+
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+        enemy.LifeBrain.hp = 40;
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+        Assert.NotNull(enemy.Act(ActionButton.Light, false));
+        Assert.Equal(TaskStatus.Success, Tick(tree));
+        Assert.Equal(viking.transform.position, tree.GetVariable("Home").GetValue());
+        Assert.Equal(3f, ((Vector3)tree.GetVariable("Spot").GetValue()).magnitude, 3);
+        Assert.False(enemy.DefenceMode);
+
+        viking.transform.position = new Vector3(5.2f, 0, 1);
+        Assert.Equal(TaskStatus.Success, Tick(tree));
+        viking.transform.position = new Vector3(4f, 0, 1);
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+        viking.transform.position = new Vector3(5.2f, 0, 1);
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+
+        Host.Run(0.3f);
+        Assert.Equal(TaskStatus.Failure, Tick(tree));
+    }
+}
