@@ -24,9 +24,17 @@ public class AiTests
         return go.AddComponent<T>();
     }
 
-    // The level's services the AI asks: the camera (cameraScript sees x in -10..10), players, GameGod with an entered module.
+    static GameObject Gui;
+
+    // The level's services the AI asks: the camera (cameraScript sees x in -10..10), profiles, players, GameGod; the possession GUI.
     static void Scene()
     {
+        Make<GameProfileManager>("Profiles");
+        Make<LobbyPlayersManager>("Lobby");
+        Gui = Host.Prefab("Gui", typeof(ActorPlayersGui));
+        var gui = Gui.GetComponent<ActorPlayersGui>();
+        gui.possessionSlider = new PossessionSlider { Image = Make<UnityEngine.UI.Image>("Fill", Gui.transform) };
+        gui.DifferentAxisFollower = Gui.AddComponent<DifferentAxisFollower>();
         var camera = new GameObject("Camera") { tag = "MainCamera" };
         var cam = camera.AddComponent<Camera>();
         cam.orthographic = true;
@@ -43,10 +51,13 @@ public class AiTests
         god.BalancingData = ScriptableObject.CreateInstance<BalancingData>();
         JsonUtility.FromJsonOverwrite("{\"_enemies\":" + Unit + ",\"_vikings\":" + Unit + "}", god.BalancingData);
         god.availableBalancingDatas = new BalancingData[0];
+        god.HeatVibrationFormula = new HeatVibrationFormula { VibrationCurve = new CurveValue() };
         god.gameObject.AddComponent<Ground>();
         var level = new GameObject("Level");
         level.SetActive(false);
         god.Level = level.AddComponent<Level>();
+        typeof(Level).GetProperty("CurrentModule").SetValue(god.Level, Make<Module>("Module"));
+        Make<GameObjectPool>("Pool");
     }
 
     // A viking or an enemy as their prefabs are: life, skeleton, level table; registered with cameraScript when enabled.
@@ -63,6 +74,8 @@ public class AiTests
         actor.Stats.CreatureType = typeof(T) == typeof(VikingBrain) ? CreatureType.Viking : CreatureType.Human;
         actor.hp = 100;
         actor.LevelManager = new LevelManager();
+        actor.PlayerGuiSpawner = Make<Fenlemex.NestedPrefab>("Gui", go.transform);
+        actor.PlayerGuiSpawner.Prefab = Gui;
         return actor;
     }
 
@@ -177,5 +190,45 @@ public class AiTests
 
         Host.Run(0.3f);
         Assert.Equal(TaskStatus.Failure, Tick(tree));
+    }
+    // J12: an Apex unit chasing the closest viking runs to its side (the nearer of +-TargetOffset), walking forward and
+    // facing right, and idles there; when the viking moves to its left, it re-paths and walks back facing left; killed, it stops.
+    [Fact]
+    public void ChaserRunsToTheClosestVikingAndFollowsIt()
+    {
+        Host.Reset();
+        EnemyBrain enemy = null;
+        VikingBrain viking = null;
+        Host.Build(() =>
+        {
+            Scene();
+            viking = Actor<VikingBrain>("Viking", 0);
+            enemy = Actor<EnemyBrain>("Chaser", -9);
+            enemy.gameObject.AddComponent<UnitComponent>();
+            enemy.gameObject.AddComponent<SteerableUnitComponent>();
+            enemy.gameObject.AddComponent<HumanoidSpeedComponent>().runSpeed = 6f;
+            var chase = enemy.gameObject.AddComponent<ChaseBehaviour>();
+            chase.TargetOffset = new Vector3(3, 0, 0);
+            chase.IsOffsetAbsolute = true;
+        });
+        var skeleton = enemy.SpineSkeletonAnimation;
+        Host.Run(0.2f);
+        Assert.Equal("walk", skeleton.state.GetCurrent(0).Animation.Name);
+        Assert.True(enemy.FacingVector.x > 0);
+        Assert.True(Host.RunUntil(() => enemy.transform.position.x > -3.3f, 1f));
+        Host.Run(0.3f);
+        Assert.InRange(enemy.transform.position.x, -3.2f, -3f);
+        Assert.Equal("idle", skeleton.state.GetCurrent(0).Animation.Name);
+
+        viking.transform.position = new Vector3(-9, 0, 1);
+        Host.Run(0.3f);
+        Assert.Equal("back", skeleton.state.GetCurrent(0).Animation.Name);
+        Assert.True(enemy.FacingVector.x < 0);
+        Assert.True(Host.RunUntil(() => enemy.transform.position.x < -4.5f, 1f));
+
+        Assert.Equal(HitResult.Killed, enemy.DoDamage(new DmgInfo { dmg = 1000, damageSource = viking }));
+        var x = enemy.transform.position.x;
+        Host.Run(0.3f);
+        Assert.Equal(x, enemy.transform.position.x);
     }
 }

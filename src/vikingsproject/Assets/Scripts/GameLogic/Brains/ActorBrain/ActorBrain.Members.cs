@@ -68,6 +68,7 @@ public partial class ActorBrain
 
     #region Protected members used by subclasses
     protected IUnitFacade _unitFacade;
+    private Apex.Steering.SteerableUnitComponent _steerable;
     protected Spine.Unity.Modules.SkeletonRagdoll _ragdoll;
     protected int _ragdollCounter;
     protected int _ragdollColliderLayer = 17;

@@ -158,6 +158,8 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
             SpineSkeletonAnimation = GetComponentInChildren<SkeletonAnimation>(true);
         }
         Locomotion = GetComponent<BaseLocomotion>();
+        _unitFacade = this.GetUnitFacade();
+        _steerable = GetComponent<Apex.Steering.SteerableUnitComponent>();
         EffectManager = new EffectManager();
         EffectManager.Actor = this;
         StatEffectManager = new SkillEffectManager();
@@ -292,6 +294,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         UpdateComboMovement(deltaTime);
         UpdateLostControlCounter(deltaTime);
         UpdateButtonGhosting(deltaTime);
+        if (_steerable != null && _steerable.isActiveAndEnabled)
+        {
+            Velocity = _steerable.velocity;
+        }
         UpdateRunningCheck(Velocity, LastInput, deltaTime);
     }
 
