@@ -22,7 +22,7 @@ public class AttackThreat : Action
         if (target == null || !target.IsAlive()) return TaskStatus.Running;
         var to = target.Transform.position - transform.position;
         to.y = 0;
-        if (to.magnitude > _me.AttackDistance() + _agent.Radius())
+        if (to.magnitude > _me.AttackDistance())
         {
             _agent.SetDestination(target.Transform.position - to.normalized * _me.AttackDistance() * 0.8f);
             return TaskStatus.Running;
