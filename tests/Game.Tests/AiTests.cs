@@ -231,4 +231,35 @@ public class AiTests
         Host.Run(0.3f);
         Assert.Equal(x, enemy.transform.position.x);
     }
+    // J12: a follower moves toward its target by its step a frame on its free axes; a pulled body reaches the pull speed
+    // (capped by its max speed) in the pull's direction and keeps its height.
+    [Fact]
+    public void FollowerStepsTowardItsTargetAndPullMovesABody()
+    {
+        Host.Reset();
+        ObjectFollower follower = null;
+        PullMovement pulled = null;
+        Host.Build(() =>
+        {
+            follower = Make<ObjectFollower>("Follower");
+            follower.target = new GameObject("Target");
+            follower.target.transform.position = new Vector3(4, 3, 0);
+            follower.maxDistanceDelta = 0.5f;
+            follower.lockY = true;
+            var body = new GameObject("Body");
+            body.AddComponent<Rigidbody>().useGravity = false;
+            pulled = body.AddComponent<PullMovement>();
+            pulled.PullForce = 10f;
+            pulled.MaxSpeed = 6f;
+        });
+        Host.Run(0.1f);
+        Assert.InRange(follower.transform.position.x, 1.8f, 2.2f);
+        Assert.Equal(0f, follower.transform.position.y);
+
+        pulled.SetDirection(Vector3.left);
+        Host.Run(1f);
+        Assert.Equal(new Vector3(-6, 0, 0), pulled.GetComponent<Rigidbody>().velocity);
+        Assert.InRange(pulled.transform.position.x, -6.2f, -5.7f);
+        Assert.Equal(0f, pulled.transform.position.y);
+    }
 }
