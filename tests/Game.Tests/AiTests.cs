@@ -262,4 +262,85 @@ public class AiTests
         Assert.InRange(pulled.transform.position.x, -6.2f, -5.7f);
         Assert.Equal(0f, pulled.transform.position.y);
     }
+    // J12 rules: a tactical agent orders its unit only for a move of over 0.2 and at most every 0.1 s; it has arrived once
+    // the unit stands at the destination; it turns its actor to a target through the locomotion (then holds that facing),
+    // sees it within attack distance and attacks it.
+    [Fact]
+    public void TacticalAgentPathsTurnsAndAttacks()
+    {
+        Host.Reset();
+        EnemyBrain enemy = null;
+        VikingBrain viking = null;
+        Host.Build(() =>
+        {
+            Scene();
+            viking = Actor<VikingBrain>("Viking", -5);
+            enemy = Actor<EnemyBrain>("Agent", 0);
+            enemy.ComboManager.Steps.Add(new ComboStep());
+            enemy.gameObject.AddComponent<Locomotion>();
+            enemy.gameObject.AddComponent<UnitComponent>();
+            enemy.gameObject.AddComponent<SteerableUnitComponent>();
+        });
+        Host.Run(0.2f);
+        var agent = new dfvTacticalAgent(enemy.transform) { TargetTransform = viking.transform };
+
+        Assert.True(agent.SetDestination(new Vector3(2, 0, 1)));
+        Assert.False(agent.SetDestination(new Vector3(2.1f, 0, 1)));
+        Assert.False(agent.SetDestination(new Vector3(3, 0, 1)));
+        Assert.False(agent.HasArrived());
+        Host.Run(1f);
+        Assert.True(agent.HasArrived());
+        Assert.InRange(enemy.transform.position.x, 1.8f, 2f);
+
+        Assert.True(enemy.FacingVector.x > 0);
+        Assert.True(agent.RotateTowardsPosition(viking.transform.position));
+        Assert.True(enemy.FacingVector.x < 0);
+        Assert.False(agent.RotateTowardsPosition(new Vector3(9, 0, 1)));
+        Assert.True(enemy.FacingVector.x < 0);
+
+        Assert.False(agent.CanSeeTarget());
+        viking.transform.position = new Vector3(1.5f, 0, 1);
+        Assert.True(agent.CanSeeTarget());
+        Assert.True(agent.TryAttack());
+        Assert.True(enemy.IsAttacking());
+    }
+
+    // J12 rules: a player-driven viking turns to its stick on the next frame in that direction; running fast past the
+    // activation time makes it sprint (Running), a stop-movement effect holds its facing and drops it back to run.
+    [Fact]
+    public void VikingTurnsToItsStickAndSprintsUntilStopped()
+    {
+        Host.Reset();
+        VikingBrain viking = null;
+        Host.Build(() =>
+        {
+            Scene();
+            viking = Actor<VikingBrain>("Viking", 0);
+            viking.Stats.WalkMode = WalkMode.Run;
+            viking.gameObject.AddComponent<Locomotion>();
+        });
+        var events = new List<ActorEvents>();
+        viking.ActorEventsHub.Add((a, args) => events.Add(args.Event));
+        System.Action<float> walk = dx =>
+        {
+            viking.SetDirectionalInput(new Vector3(Mathf.Sign(dx), 0, 0));
+            viking.CameraClampedMove(new Vector3(dx, 0, 0), 0.02f);
+            Host.Step(0.02f);
+        };
+
+        walk(-2f);
+        walk(-2f);
+        Assert.True(viking.FacingVector.x < 0);
+        for (int i = 0; i < 90; i++) walk(5f);
+        Assert.True(viking.FacingVector.x > 0);
+        Assert.Equal(WalkMode.Sprint, viking.Stats.WalkMode);
+        Assert.Contains(ActorEvents.Running, events);
+
+        viking.StopMovementFor(0.5f);
+        walk(-5f);
+        walk(-5f);
+        Assert.Equal(WalkMode.Run, viking.Stats.WalkMode);
+        Assert.Contains(ActorEvents.StopRunning, events);
+        Assert.True(viking.FacingVector.x > 0);
+    }
 }
