@@ -305,10 +305,11 @@ public class AiTests
         Assert.True(enemy.IsAttacking());
     }
 
-    // J12 rules: a player-driven viking turns to its stick on the next frame in that direction; running fast past the
-    // activation time makes it sprint (Running), a stop-movement effect holds its facing and drops it back to run.
+    // J12 rules: a player-driven viking turns to its stick; in defence (its WalkModeMachine set) it strafes without turning;
+    // running fast past the activation time makes it sprint (Running), a stop-movement effect holds its facing and drops it
+    // back to run.
     [Fact]
-    public void VikingTurnsToItsStickAndSprintsUntilStopped()
+    public void VikingTurnsToItsStickStrafesInDefenceAndSprintsUntilStopped()
     {
         Host.Reset();
         VikingBrain viking = null;
@@ -317,29 +318,35 @@ public class AiTests
             Scene();
             viking = Actor<VikingBrain>("Viking", 0);
             viking.Stats.WalkMode = WalkMode.Run;
-            viking.gameObject.AddComponent<Locomotion>();
+            viking.gameObject.AddComponent<LookAtLocomotion>();
         });
         var events = new List<ActorEvents>();
         viking.ActorEventsHub.Add((a, args) => events.Add(args.Event));
-        System.Action<float> walk = dx =>
+        System.Action<float, int> walk = (dx, frames) =>
         {
-            viking.SetDirectionalInput(new Vector3(Mathf.Sign(dx), 0, 0));
-            viking.CameraClampedMove(new Vector3(dx, 0, 0), 0.02f);
-            Host.Step(0.02f);
+            for (int i = 0; i < frames; i++)
+            {
+                viking.SetDirectionalInput(new Vector3(Mathf.Sign(dx), 0, 0));
+                viking.CameraClampedMove(new Vector3(dx, 0, 0), 0.02f);
+                Host.Step(0.02f);
+            }
         };
 
-        walk(-2f);
-        walk(-2f);
+        walk(-2f, 2);
         Assert.True(viking.FacingVector.x < 0);
-        for (int i = 0; i < 90; i++) walk(5f);
+        viking.WalkModeMachine.StartDefence();
+        walk(2f, 2);
+        Assert.True(viking.FacingVector.x < 0);
+        viking.StopDefenceMode();
+        walk(2f, 2);
         Assert.True(viking.FacingVector.x > 0);
-        Assert.Equal(WalkMode.Sprint, viking.Stats.WalkMode);
-        Assert.Contains(ActorEvents.Running, events);
 
+        walk(5f, 90);
+        Assert.Equal(WalkMode.Sprint, viking.AffectedStats.WalkMode);
+        Assert.Contains(ActorEvents.Running, events);
         viking.StopMovementFor(0.5f);
-        walk(-5f);
-        walk(-5f);
-        Assert.Equal(WalkMode.Run, viking.Stats.WalkMode);
+        walk(-5f, 2);
+        Assert.Equal(WalkMode.Run, viking.AffectedStats.WalkMode);
         Assert.Contains(ActorEvents.StopRunning, events);
         Assert.True(viking.FacingVector.x > 0);
     }

@@ -7,12 +7,26 @@ public class Stats
     public CreatureType CreatureType = CreatureType.Enemy;
     public CreatureSubtype CreatureSubtype;
     public CreatureSize CreatureSize = CreatureSize.Medium;
-    public WalkState WalkState = WalkState.Idle;
-    public WalkMode WalkMode = WalkMode.Set;
     public GroundedMode GroundedMode = GroundedMode.Grounded;
 
     [UnityEngine.SerializeField]
+    private WalkState _walkState = WalkState.Idle;
+    [UnityEngine.SerializeField]
+    private WalkMode _walkMode = WalkMode.Set;
+    [UnityEngine.SerializeField]
     private ActorState _actorState = ActorState.None;
+
+    public virtual WalkState WalkState
+    {
+        get { return _walkState; }
+        set { _walkState = value; }
+    }
+
+    public virtual WalkMode WalkMode
+    {
+        get { return _walkMode; }
+        set { _walkMode = value; }
+    }
 
     public virtual ActorState ActorState
     {
@@ -21,10 +35,24 @@ public class Stats
     }
 }
 
-/// <summary>The runtime copy of an actor's stats, changed by effects and states; reports state changes.</summary>
+/// <summary>The runtime copy of an actor's stats, changed by effects and states; reports state changes. Its walk state and
+/// walk mode are the base stats' own (the locomotion and the WalkModeMachine set them there).</summary>
 public class AffectedStats : Stats
 {
     public GenericEvent<Stats, ActorState> ActorStateChanged = new GenericEvent<Stats, ActorState>();
+    private Stats _source;
+
+    public override WalkState WalkState
+    {
+        get { return _source != null ? _source.WalkState : base.WalkState; }
+        set { if (_source != null) _source.WalkState = value; else base.WalkState = value; }
+    }
+
+    public override WalkMode WalkMode
+    {
+        get { return _source != null ? _source.WalkMode : base.WalkMode; }
+        set { if (_source != null) _source.WalkMode = value; else base.WalkMode = value; }
+    }
 
     public override ActorState ActorState
     {
@@ -49,8 +77,7 @@ public class AffectedStats : Stats
         CreatureType = stats.CreatureType;
         CreatureSubtype = stats.CreatureSubtype;
         CreatureSize = stats.CreatureSize;
-        WalkState = stats.WalkState;
-        WalkMode = stats.WalkMode;
+        _source = stats;
         GroundedMode = stats.GroundedMode;
         base.ActorState = stats.ActorState;
     }
