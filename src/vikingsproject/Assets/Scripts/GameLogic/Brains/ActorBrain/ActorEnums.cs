@@ -123,12 +123,13 @@ public enum WalkState
 public enum WalkMode
 {
     Set = 1 << 0,
-    Aggressive = 1 << 1,
-    Defensive = 1 << 2,
-    Attacks = 1 << 3,
     Run = 1 << 4,
     Sprint = 1 << 5,
     Omni = 1 << 6,
+    // The older locomotion's names of the same modes (BaseLocomotion): defence, walking, sprinting.
+    Defensive = Set,
+    Aggressive = Run,
+    Attacks = Sprint,
 }
 
 public enum GroundedMode
@@ -170,8 +171,9 @@ public enum ActorSearchConditions
     HasRoomForFlanker = 1 << 9,
     IsInFlankingRange = 1 << 10,
     CanBeAffectedByCondition = 1 << 11,
-    DeadPlayerValkyrie = 1 << 12,
-    VikingIsValkyrie = 1 << 13,
+    // Together the combination ActorSearch.Resolve lets dead targets through (the resurrection search).
+    DeadPlayerValkyrie = HasRoomForFlanker | Berserker,
+    VikingIsValkyrie = PossessedOrBerserker,
 }
 
 public enum DisabledAISource
