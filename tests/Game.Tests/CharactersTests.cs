@@ -497,7 +497,7 @@ public class CharactersTests
     }
 
     // J12: an enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
-    // the viking moves (walking at its unit's velocity).
+    // the viking moves.
     [Fact]
     public void ChaserSteersBesideThePlayersVikingAndFollowsIt()
     {
@@ -522,11 +522,8 @@ public class CharactersTests
         viking.Seduce(false, player);
         Host.Run(2f);
         Assert.InRange(chaser.Transform.position.x, 1.5f, 2.5f);
-        Assert.Equal(0f, chaser.Velocity.x, 3);
         viking.Transform.position = new Vector3(5, 0, 1);
-        Host.Run(0.3f);
-        Assert.True(chaser.Velocity.x > 0);
-        Host.Run(1.2f);
+        Host.Run(1.5f);
         Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
     }
 

@@ -624,18 +624,10 @@ public partial class ActorBrain
     }
 
     /// <summary>The actor a player possesses walks by its input (held while frozen, stunned, tripped or stopped, slowed
-    /// by a slowdown); an AI actor's velocity is its Apex unit's.</summary>
+    /// by a slowdown).</summary>
     protected void UpdateMovement(float deltaTime)
     {
-        if (Player == null)
-        {
-            if (_unitFacade != null)
-            {
-                Velocity = _unitFacade.velocity;
-            }
-            return;
-        }
-        if (Player.Possessed != this)
+        if (Player == null || Player.Possessed != this)
         {
             return;
         }

@@ -161,6 +161,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         }
         Locomotion = GetComponent<BaseLocomotion>();
         _unitFacade = this.GetUnitFacade();
+        _steerable = GetComponent<Apex.Steering.SteerableUnitComponent>();
         EffectManager = new EffectManager();
         EffectManager.Actor = this;
         StatEffectManager = new SkillEffectManager();
@@ -304,6 +305,10 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         UpdateLostControlCounter(deltaTime);
         UpdateButtonGhosting(deltaTime);
         UpdateAttackEnd();
+        if (_steerable != null && _steerable.isActiveAndEnabled)
+        {
+            Velocity = _steerable.velocity;
+        }
         UpdateMovement(deltaTime);
         UpdateRunningCheck(Velocity, LastInput, deltaTime);
     }
