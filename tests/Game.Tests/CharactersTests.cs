@@ -352,8 +352,8 @@ public class CharactersTests
         }
     }
 
-    // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill gives
-    // it experience and a level, the ultimate it earned is used (and spent) with the Ultimate button, and holding
+    // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill counts for
+    // its valkyrie and gives it experience and a level, the ultimate it earned is used (and spent) with the Ultimate button, and holding
     // Defend it parries a blow, which stuns the attacker.
     [Fact]
     public void PossessedVikingFightsLevelsUpAndUsesItsUltimate()
@@ -391,6 +391,7 @@ public class CharactersTests
         Press(input, "Attack", () => !enemy.IsAlive());
         Assert.False(enemy.IsAlive());
         Assert.Equal(1, viking.enemiesKilledByThisChar);
+        Assert.Equal(1, player.Valkyrie.CountActorsKilled);
         Assert.Equal(1, viking.LevelManager.CurrentLevel);
         Assert.Contains(ActorEvents.LevelUp, events);
         Assert.True(viking.ConditionManager.IsAbleToUlti());

@@ -426,12 +426,18 @@ public partial class ActorBrain
         }
     }
 
-    /// <summary>Credits the kill: the killer's (or its player's) kill count, kill-steal and the exp for the victim's points.</summary>
+    /// <summary>Credits the kill: the killer's (and its player's valkyrie's) kill count and multikill, kill-steal and the
+    /// exp for the victim's points.</summary>
     public virtual void OnKilled(ActorBrain victim, bool isItGlorious)
     {
         enemiesKilledByThisChar++;
         int exp = Mathf.CeilToInt(victim.points * victim.GetBonusesForKilling(this));
         AddExp(exp);
+        if (Player != null && Player.Valkyrie != null)
+        {
+            Player.Valkyrie.RegisterKill(victim);
+            Player.Valkyrie.CountKillForMultikill(victim, exp);
+        }
         var player = GetActualPlayer();
         if (player != null && victim.DamageTablePlayers.EverHitMe(player) && victim.DamageTablePlayers.IsKillSteal(player))
         {
