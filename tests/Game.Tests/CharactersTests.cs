@@ -411,8 +411,8 @@ public class CharactersTests
         Assert.True(attacker.IsStunned);
     }
 
-    // Rules: an enemy above the valkyrie's possession level is refused; one she can take is possessed, and when its heat
-    // fills up it goes berserk: the player loses it and its berserk tree runs until it cools down.
+    // Rules: an enemy above the valkyrie's possession level is refused; one she can take is possessed (its state Possessed),
+    // and when its heat fills up it goes berserk: the player loses it and its berserk tree runs until it cools down.
     [Fact]
     public void PossessionRefusedAboveLevelAndFullHeatSendsBerserk()
     {
@@ -439,6 +439,7 @@ public class CharactersTests
         player.Valkyrie.Transform.position = new Vector3(4.5f, 0, 1);
         Press(input, "Interact", () => player.Possessed != null);
         Assert.Same(weak, player.Possessed);
+        Assert.Equal(ActorState.Possessed, weak.ActorState);
 
         var events = new List<ActorEvents>();
         weak.EventHub.Add((a, e) => events.Add(e.Event));

@@ -109,6 +109,7 @@ public class VikingPlayer : MonoBehaviour
         }
         _possessed.Add(actor);
         actor.Init(this);
+        actor.ActorState = ActorState.Possessed;
         actor.OnHit.Add(OnActorHit);
         actor.OnBeingHit.Add(OnActorBeingHit);
         actor.EventHub.Add(OnPossessedEvent);
@@ -125,6 +126,10 @@ public class VikingPlayer : MonoBehaviour
         actor.OnHit.Remove(OnActorHit);
         actor.OnBeingHit.Remove(OnActorBeingHit);
         actor.EventHub.Remove(OnPossessedEvent);
+        if (actor.ActorState == ActorState.Possessed)
+        {
+            actor.ActorState = ActorState.Active;
+        }
         if (PlayerProfile != null)
         {
             PlayerProfile.levelStatistics.LeaveVikingTime();
