@@ -530,7 +530,7 @@ public class CharactersTests
     }
 
     // J8 (souls): a free soul in the level, sent to Freya by the valkyrie holding Interact, brings a new viking of the
-    // clan from the viking spawner, and the valkyrie possesses it.
+    // clan from the viking spawner (god-sent: shown again once it has landed), and the valkyrie possesses it.
     [Fact]
     public void SoulSentToFreyaBringsANewVikingToTheValkyrie()
     {
@@ -573,6 +573,7 @@ public class CharactersTests
         var viking = player.Viking;
         Assert.NotNull(viking);
         Assert.Equal("WarriorPrefab", viking.name);
+        Assert.True(viking.SpineSkeletonAnimation.GetComponent<MeshRenderer>().enabled);
         Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
     }
 

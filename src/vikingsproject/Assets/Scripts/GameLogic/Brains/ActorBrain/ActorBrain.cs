@@ -139,7 +139,13 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected MaterialOverrideEffect _damagedEffect;
     protected ComboStep _lastComboStep;
     protected TrackEntry _currentAttackEntry;
-    protected List<BehaviorDesigner.Runtime.BehaviorTree> _behaviorTrees = new List<BehaviorDesigner.Runtime.BehaviorTree>();
+    private List<BehaviorDesigner.Runtime.BehaviorTree> _trees = new List<BehaviorDesigner.Runtime.BehaviorTree>();
+    /// <summary>The actor's trees; never null (dropping them, as DestroyTrees does, leaves an empty list to fill again).</summary>
+    protected List<BehaviorDesigner.Runtime.BehaviorTree> _behaviorTrees
+    {
+        get { return _trees; }
+        set { _trees = value ?? new List<BehaviorDesigner.Runtime.BehaviorTree>(); }
+    }
     protected Dictionary<ActorBrain, int> _threats = new Dictionary<ActorBrain, int>();
     protected int _healthCheckStep;
     protected int _skeletonRefs;
