@@ -353,8 +353,8 @@ public class CharactersTests
     }
 
     // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill counts for
-    // its valkyrie and gives it experience and a level, the ultimate it earned is used (and spent) with the Ultimate button, and holding
-    // Defend it parries a blow, which stuns the attacker.
+    // its valkyrie and gives it experience and a level, the ultimate it earned (not before) is used and spent with the
+    // Ultimate button, and holding Defend it parries a blow, which stuns the attacker.
     [Fact]
     public void PossessedVikingFightsLevelsUpAndUsesItsUltimate()
     {
@@ -387,6 +387,10 @@ public class CharactersTests
         Host.Run(viking.ShortImmortalDuration);
         var events = new List<ActorEvents>();
         viking.EventHub.Add((a, e) => events.Add(e.Event));
+        input.SetButton("Ultimate", true);
+        Host.Step(0.02f);
+        input.SetButton("Ultimate", false);
+        Assert.DoesNotContain(ActorEvents.UltiTauntExecuted, events);
 
         Press(input, "Attack", () => !enemy.IsAlive());
         Assert.False(enemy.IsAlive());

@@ -14,6 +14,10 @@ public partial class ActorBrain
         {
             return null;
         }
+        if (a == ActionButton.Ultimate && !ConditionManager.IsAbleToUlti())
+        {
+            return null;
+        }
         var step = ComboManager.GetNextStep(a, canCombo, ConditionManager, Time.time);
         if (step != null && step.UsesStamina)
         {
