@@ -354,7 +354,7 @@ public class CharactersTests
 
     // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill counts for
     // its valkyrie and gives it experience and a level, the ultimate it earned (not before) is used and spent with the
-    // Ultimate button, and holding Defend it parries a blow, which stuns the attacker.
+    // Ultimate button, and holding Defend it parries a blow, which stuns the attacker; an actor of no set kind is no friend.
     [Fact]
     public void PossessedVikingFightsLevelsUpAndUsesItsUltimate()
     {
@@ -413,6 +413,7 @@ public class CharactersTests
         Host.Step(0.02f);
         Assert.Equal(HitResult.Parried, viking.DoDamage(new DmgInfo { dmg = 10, damageSource = attacker }));
         Assert.True(attacker.IsStunned);
+        Assert.False(viking.IsFriendlyTowards(new GameObject("Stranger").AddComponent<ActorBrain>()));
     }
 
     // Rules: an enemy above the valkyrie's possession level is refused; one she can take is possessed (its state Possessed),

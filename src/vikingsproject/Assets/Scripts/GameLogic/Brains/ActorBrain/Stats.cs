@@ -4,7 +4,7 @@ using System.Collections.Generic;
 [System.Serializable]
 public class Stats
 {
-    public CreatureType CreatureType = CreatureType.Enemy;
+    public CreatureType CreatureType = CreatureType.Human;
     public CreatureSubtype CreatureSubtype;
     public CreatureSize CreatureSize = CreatureSize.Medium;
     public GroundedMode GroundedMode = GroundedMode.Grounded;
