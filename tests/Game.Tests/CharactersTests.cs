@@ -276,8 +276,9 @@ public class CharactersTests
 
     static Sequence Seq(params Task[] children) { return new Sequence { Children = new List<Task>(children) }; }
 
-    // J7: moved by her player's stick the valkyrie raises a fallen valkyrie, then finds the nearest viking and holding Interact
-    // possesses it, which then walks by the stick (not while stunned); kills close together make a multikill that pays bonus glory.
+    // J7: moved by her player's stick the valkyrie raises a fallen (dead) valkyrie, then finds the nearest viking and holding
+    // Interact possesses it, which then walks by the stick (not while stunned); kills close together make a multikill that
+    // pays bonus glory; when the viking dies she is left without one.
     [Fact]
     public void ValkyrieResurrectsPossessesAndCountsMultikills()
     {
@@ -304,6 +305,7 @@ public class CharactersTests
         Host.Run(fallen.Valkyrie.Actor.ShortImmortalDuration);
         fallen.Valkyrie.Actor.DoDamage(new DmgInfo { dmg = 1000, damageSource = enemy });
         Assert.False(fallen.Valkyrie.IsAlive());
+        Assert.Contains(ValkyrieEvents.Died, events);
         input.SetAxis("Horizontal", 1f);
         Host.Run(0.3f);
         input.SetAxis("Horizontal", 0f);
@@ -338,6 +340,12 @@ public class CharactersTests
         Host.Run(1.2f);
         Assert.Contains(ValkyrieEvents.Multikill, events);
         Assert.Equal(points + Mathf.CeilToInt(100 * GameGod.I.MultikillBonusMultiplier * 2), player.points);
+
+        Host.Run(viking.ShortImmortalDuration);
+        viking.LifeBrain.CanDropPoints = false;
+        viking.DoDamage(new DmgInfo { dmg = 1000, damageSource = enemy });
+        Assert.Null(player.Possessed);
+        Assert.Equal(ValkyrieState.NoViking, player.Valkyrie.State);
     }
 
     // Presses and releases a button frame by frame until done (at most 40 times).

@@ -67,6 +67,7 @@ public class VikingPlayer : MonoBehaviour
         Valkyrie.Actor.OnHit.Add(OnActorHit);
         Valkyrie.Actor.OnBeingHit.Add(OnActorBeingHit);
         Valkyrie.Actor.EventHub.Add(OnAnyActorEvent);
+        Valkyrie.Actor.Died.Add(OnValkyrieDied);
         if (DifferentAxisFollower != null)
         {
             DifferentAxisFollower.Target = Valkyrie.Transform;
@@ -113,6 +114,7 @@ public class VikingPlayer : MonoBehaviour
         actor.OnHit.Add(OnActorHit);
         actor.OnBeingHit.Add(OnActorBeingHit);
         actor.EventHub.Add(OnPossessedEvent);
+        actor.Died.Add(OnPossessedDied);
         Valkyrie.SetWithVikingState();
         Valkyrie.EventHub.Invoke(Valkyrie, new EventHubArgument<ValkyrieEvents>(ValkyrieEvents.PlayerPossessed));
     }
@@ -126,6 +128,7 @@ public class VikingPlayer : MonoBehaviour
         actor.OnHit.Remove(OnActorHit);
         actor.OnBeingHit.Remove(OnActorBeingHit);
         actor.EventHub.Remove(OnPossessedEvent);
+        actor.Died.Remove(OnPossessedDied);
         if (actor.ActorState == ActorState.Possessed)
         {
             actor.ActorState = ActorState.Active;
@@ -171,6 +174,16 @@ public class VikingPlayer : MonoBehaviour
     private void OnActorBeingHit(ActorBrain sender, ActorBrain target)
     {
         OnBeingHit.Invoke(this, new HitArgs { Sender = sender, Target = target });
+    }
+
+    private void OnPossessedDied(ActorBrain actor, DeathHandler handler)
+    {
+        LostControlOver(actor as PossessableActorBrain);
+    }
+
+    private void OnValkyrieDied(ActorBrain actor, DeathHandler handler)
+    {
+        Valkyrie.ValkyriaDied();
     }
 
     private void OnPossessedEvent(ActorBrain sender, ActorEventsArgs args)

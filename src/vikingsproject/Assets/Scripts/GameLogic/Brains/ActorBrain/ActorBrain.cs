@@ -200,6 +200,11 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
 
     public virtual void OnEnable()
     {
+        if (LifeBrain != null)
+        {
+            LifeBrain.Died.Remove(OnLifeBrainDied);
+            LifeBrain.Died.Add(OnLifeBrainDied);
+        }
         if (_hasStarted)
         {
             OnStartAndEnable();
@@ -210,11 +215,6 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     protected virtual void OnStartAndEnable()
     {
         _isDead = false;
-        if (LifeBrain != null)
-        {
-            LifeBrain.Died.Remove(OnLifeBrainDied);
-            LifeBrain.Died.Add(OnLifeBrainDied);
-        }
         RegisterInCamera();
     }
 
