@@ -123,7 +123,10 @@ namespace UnityEngine
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             var read = FromJson(json, objectToOverwrite.GetType());
-            foreach (var f in Serialized.Fields(objectToOverwrite.GetType())) f.SetValue(objectToOverwrite, f.GetValue(read));
+            if (read == null) return;
+            using (var doc = JsonDocument.Parse(json))
+                foreach (var f in Serialized.Fields(objectToOverwrite.GetType()))
+                    if (doc.RootElement.TryGetProperty(f.Name, out _)) f.SetValue(objectToOverwrite, f.GetValue(read));
         }
     }
 
