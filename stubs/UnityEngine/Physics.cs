@@ -47,23 +47,6 @@ namespace UnityEngine
         internal override bool Overlaps(Vector3 point, float r) { return (ClosestPoint(point) - point).sqrMagnitude <= r * r; }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        public int direction = 1;
-        public override Bounds bounds
-        {
-            get
-            {
-                var size = new Vector3(radius * 2, radius * 2, radius * 2);
-                size[direction] = Mathf.Max(height, radius * 2);
-                return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, BoxCollider.Abs(transform.lossyScale)));
-            }
-        }
-    }
-
-    public class MeshCollider : BoxCollider { public bool convex; }
 
     public class CharacterController : Collider
     {
@@ -79,7 +62,6 @@ namespace UnityEngine
             velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
             return CollisionFlags.None;
         }
-        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
     }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -163,9 +145,8 @@ namespace UnityEngine
         public static bool queriesHitTriggers = true;
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
-        internal static void Reset() { ignored.Clear(); touching.Clear(); ignoredLayers.Clear(); }
+        internal static void Reset() { ignored.Clear(); touching.Clear(); }
 
         static IEnumerable<Collider> Live(int layerMask, QueryTriggerInteraction q)
         {
@@ -235,20 +216,12 @@ namespace UnityEngine
                     list.Add(new RaycastHit { collider = c, distance = d, point = origin + dir * d, normal = -dir });
             return list.ToArray();
         }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(start, end - start, (end - start).magnitude, layerMask);
-        }
 
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
         {
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
         public static bool GetIgnoreCollision(Collider a, Collider b) { return ignored.Contains((a, b)); }
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
-        {
-            if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); } else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
-        }
 
         /// <summary>Moves non-kinematic rigidbodies by their velocity (gravity is left to the game: the brawl plane has no floor collider).</summary>
         internal static void Simulate(float dt)
@@ -272,7 +245,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    if (a.gameObject == b.gameObject || ignored.Contains((a, b)) || ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
+                    if (a.gameObject == b.gameObject || ignored.Contains((a, b))) continue;
                     if (!Moves(a) && !Moves(b)) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     now.Add((a, b));

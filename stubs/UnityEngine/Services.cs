@@ -37,8 +37,6 @@ namespace UnityEngine
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString()); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor, OSXEditor, LinuxEditor, XboxOne, PS4, Switch }
@@ -51,7 +49,6 @@ namespace UnityEngine
         public static string version = "1.0", productName = "Game", companyName = "";
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return System.IO.Path.Combine(dataPath, "StreamingAssets"); } }
         /// <summary>A folder under the temp path unless set (the start and tests may point it elsewhere).</summary>
         public static string persistentDataPath
         {
@@ -73,7 +70,6 @@ namespace UnityEngine
             Host.Broadcast("OnApplicationQuit");
             quitting?.Invoke();
         }
-        public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
     }
 
     public static class PlayerPrefs
@@ -88,7 +84,6 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     /// <summary>Unity's JSON: public and [SerializeField] fields, no properties.</summary>
@@ -138,11 +133,6 @@ namespace UnityEngine
         public static Object Load(string path) { return assets.TryGetValue(path, out var a) ? a : null; }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static Object Load(string path, Type type) { var a = Load(path); return type.IsInstanceOfType(a) ? a : null; }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return assets.Where(p => p.Key == path || p.Key.StartsWith(path.TrimEnd('/') + "/")).Select(p => p.Value).OfType<T>().ToArray();
-        }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class ScriptableObject : Object
@@ -178,8 +168,6 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static Vector2 insideUnitCircle { get { var a = value * Mathf.PI * 2; var r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
         public static Vector3 onUnitSphere { get { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); return v.sqrMagnitude > 1e-6f ? v.normalized : Vector3.up; } }
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
         public static Color ColorHSV() { return ColorHSV(0, 1, 0, 1, 0, 1); }
         public static Color ColorHSV(float hueMin, float hueMax) { return ColorHSV(hueMin, hueMax, 0, 1, 0, 1); }
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) { return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0, 1); }
@@ -200,16 +188,10 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> Pressed = new HashSet<KeyCode>();
         public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
         public static Vector3 mousePosition;
-        public static bool anyKey { get { return Held.Count > 0; } }
-        public static bool anyKeyDown { get { return Pressed.Count > 0; } }
         public static bool GetKey(KeyCode key) { return Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return Pressed.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return Pressed.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return Held.Contains(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { return Axes.TryGetValue(axisName, out var v) ? v : 0f; }
         public static float GetAxisRaw(string axisName) { return Mathf.Sign(GetAxis(axisName)) * (GetAxis(axisName) != 0 ? 1 : 0); }
-        public static bool GetButtonDown(string buttonName) { return GetAxis(buttonName) > 0; }
     }
 
     public static class Screen
@@ -246,7 +228,6 @@ namespace UnityEngine
         public static GUISkin skin = new GUISkin();
         public static void Label(Rect position, string text) { Labels.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Labels.Add(text); }
-        public static void Box(Rect position, string text) { Labels.Add(text); }
     }
 
     public static class Gizmos
@@ -254,8 +235,5 @@ namespace UnityEngine
         public static Color color;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 }
