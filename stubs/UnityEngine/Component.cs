@@ -30,9 +30,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return attachedTo.GetComponentInParent<T>(); }
         public Component GetComponentInParent(Type type) { return attachedTo.GetComponentInParent(type); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return attachedTo.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
