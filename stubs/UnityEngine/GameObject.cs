@@ -148,7 +148,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-
         internal void MoveToScene(Scene s) { foreach (var go in SelfAndDescendants()) go.sceneRef = s; }
 
         internal GameObject CloneHierarchy(Dictionary<object, object> map)
