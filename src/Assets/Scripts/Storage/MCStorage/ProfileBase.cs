@@ -79,7 +79,6 @@ namespace MCStorage
                     return null;
                 }
                 profile.slotName = slotName;
-                profile.OnLoaded();
                 return profile;
             }
             catch (Exception e)
@@ -101,10 +100,6 @@ namespace MCStorage
             {
                 onDone();
             }
-        }
-
-        protected virtual void OnLoaded()
-        {
         }
     }
 }

@@ -71,11 +71,6 @@ namespace MCStorage
             _currentViking = -1;
         }
 
-        public void ReportVikingDeath(VikingTypes type)
-        {
-            dieArray.Add(type);
-        }
-
         public void ReportVikingDmg(VikingTypes type, int damage)
         {
             for (int i = 0; i < damageArray.Count; i++)

@@ -231,6 +231,16 @@ public partial class ActorBrain
 
     public virtual void AddBonusStats(LevelDefinition level)
     {
+        atk += level.Atk;
+        def += level.Def;
+        spirit += level.Spirit;
+        hp += level.Hp;
+        if (LifeBrain != null)
+        {
+            LifeBrain.maxHp += level.Hp;
+            LifeBrain.hp += level.Hp;
+            LifeBrain.def = def;
+        }
     }
 
     public float GetBaseSpeed()
@@ -417,15 +427,6 @@ public partial class ActorBrain
             _stopMovementCounter.Return();
         }
         _stopMovementCounter = EffectCounter<float>.Get(0f, duration);
-    }
-
-    public void SlowDownMovement(float multiplier, float duration)
-    {
-        if (_slowdownMovementCounter != null)
-        {
-            _slowdownMovementCounter.Return();
-        }
-        _slowdownMovementCounter = EffectCounter<float>.Get(multiplier, duration);
     }
 
     protected void AddMovementEffect(Vector3 velocity, float duration)
