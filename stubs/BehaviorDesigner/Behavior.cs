@@ -70,8 +70,6 @@ namespace BehaviorDesigner.Runtime
         protected Behavior() { source = new BehaviorSource { owner = this }; }
 
         public bool StartWhenEnabled { get { return startWhenEnabled; } set { startWhenEnabled = value; } }
-        public bool PauseWhenDisabled { get { return pauseWhenDisabled; } set { pauseWhenDisabled = value; } }
-        public bool RestartWhenComplete { get { return restartWhenComplete; } set { restartWhenComplete = value; } }
         /// <summary>Running while the tree executes; Success/Failure after it completed without restarting; Inactive otherwise.</summary>
         public TaskStatus ExecutionStatus { get { return executionStatus; } }
         public bool IsPaused { get { return paused; } }
@@ -93,7 +91,6 @@ namespace BehaviorDesigner.Runtime
 
         // ---- variables ----
         public SharedVariable GetVariable(string name) { return source.variables.FirstOrDefault(v => v.Name == name); }
-        public List<SharedVariable> GetAllVariables() { return source.variables.ToList(); }
 
         /// <summary>Adds the variable, or copies its value into the existing one of that name (tasks bound to it see the change).</summary>
         public void SetVariable(string name, SharedVariable item)

@@ -25,9 +25,7 @@ public class LTDescr
     public LTDescr setOnUpdate(Action<float> onUpdate) { onUpdateFloat = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Color> onUpdate) { onUpdateColor = onUpdate; return this; }
     public LTDescr setTime(float time) { this.time = time; return this; }
-    public LTDescr setDelay(float delay) { this.delay = delay; return this; }
     public LTDescr setEase(LeanTweenType ease) { this.ease = ease; return this; }
-    public LTDescr setIgnoreTimeScale(bool ignore) { ignoreTimeScale = ignore; return this; }
 
     /// <summary>Advances by dt and applies the eased value; returns true when the tween has finished.</summary>
     internal bool Step(float dt)

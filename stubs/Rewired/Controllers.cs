@@ -26,7 +26,6 @@ namespace Rewired
 
         public int id { get; internal set; }
         public string name { get; private set; }
-        public string hardwareName { get { return name; } }
         public ControllerType type { get; private set; }
         public bool isConnected { get; internal set; }
         public bool enabled { get; set; }
@@ -60,7 +59,6 @@ namespace Rewired
         public bool GetButtonById(int elementIdentifierId) { return ElementValue(elementIdentifierId, Time.frameCount) != 0f; }
         public bool GetButtonDownById(int elementIdentifierId) { return GetButtonById(elementIdentifierId) && ElementValue(elementIdentifierId, Time.frameCount - 1) == 0f; }
         public bool GetButtonUpById(int elementIdentifierId) { return !GetButtonById(elementIdentifierId) && ElementValue(elementIdentifierId, Time.frameCount - 1) != 0f; }
-        public float GetAxisById(int elementIdentifierId) { return ElementTypeOf(elementIdentifierId) == ControllerElementType.Axis ? ElementValue(elementIdentifierId, Time.frameCount) : 0f; }
 
         public bool GetAnyButton() { return Buttons().Any(e => ElementValue(e, Time.frameCount) != 0f); }
         public bool GetAnyButtonDown() { return Buttons().Any(e => ElementValue(e, Time.frameCount) != 0f && ElementValue(e, Time.frameCount - 1) == 0f); }
@@ -88,7 +86,6 @@ namespace Rewired
         public override int axisCount { get { return axes; } }
         public override int buttonCount { get { return buttons; } }
         public override IEnumerable<int> ElementIdentifierIds { get { return Enumerable.Range(0, axes + buttons); } }
-        public int GetButtonElementIdentifierId(int buttonIndex) { return axes + buttonIndex; }
         public float GetAxis(int axisIndex) { return axisIndex >= 0 && axisIndex < axes ? ElementValue(axisIndex, Time.frameCount) : 0f; }
         public bool GetButton(int buttonIndex) { return GetButtonById(axes + buttonIndex); }
         public bool GetButtonDown(int buttonIndex) { return GetButtonDownById(axes + buttonIndex); }
@@ -132,7 +129,6 @@ namespace Rewired
             motorUntil[motorIndex] = duration > 0f ? Time.unscaledTime + duration : float.PositiveInfinity;
         }
         public void SetVibration(float leftMotorLevel, float rightMotorLevel) { SetVibration(0, leftMotorLevel); SetVibration(1, rightMotorLevel); }
-        public void StopVibration() { for (int i = 0; i < motorLevels.Length; i++) motorLevels[i] = 0f; }
         public float GetVibration(int motorIndex)
         {
             if (motorIndex < 0 || motorIndex >= motorLevels.Length) return 0f;
@@ -144,7 +140,6 @@ namespace Rewired
     {
         public Mouse() : base(0, "Mouse", ControllerType.Mouse, 3, 7,
             new[] { "Mouse Horizontal", "Mouse Vertical", "Mouse Wheel", "Left Mouse Button", "Right Mouse Button", "Mouse Button 3", "Mouse Button 4", "Mouse Button 5", "Mouse Button 6", "Mouse Button 7" }) { }
-        public Vector2 screenPosition { get; set; }
     }
 
     public sealed class CustomController : ControllerWithAxes
@@ -169,9 +164,7 @@ namespace Rewired
         public void SetKey(KeyCode key, bool pressed) { SetButtonValueById((int)key, pressed); }
         public bool GetKey(KeyCode key) { return GetButtonById((int)key); }
         public bool GetKeyDown(KeyCode key) { return GetButtonDownById((int)key); }
-        public bool GetKeyUp(KeyCode key) { return GetButtonUpById((int)key); }
 
-        public bool GetModifierKey(ModifierKey modifier) { return ModifierHeld(modifier, Time.frameCount); }
 
         internal bool ModifierHeld(ModifierKey modifier, int frame)
         {
@@ -228,11 +221,7 @@ namespace Rewired
         public int controllerId { get { return controller != null ? controller.id : -1; } }
 
         public IList<ActionElementMap> AllMaps { get { return elementMaps.AsReadOnly(); } }
-        public IEnumerable<ActionElementMap> ButtonMaps { get { return elementMaps.Where(m => m.elementType == ControllerElementType.Button); } }
-        public IEnumerable<ActionElementMap> AxisMaps { get { return elementMaps.Where(m => m.elementType == ControllerElementType.Axis); } }
-        public int elementMapCount { get { return elementMaps.Count; } }
 
-        public bool ContainsAction(int actionId) { return elementMaps.Any(m => m.actionId == actionId); }
         public IEnumerable<ActionElementMap> ElementMapsWithAction(int actionId) { return elementMaps.Where(m => m.actionId == actionId); }
         public ActionElementMap GetFirstElementMapWithAction(int actionId) { return elementMaps.FirstOrDefault(m => m.actionId == actionId); }
         public ActionElementMap GetElementMap(int actionElementMapId) { return elementMaps.FirstOrDefault(m => m.id == actionElementMapId); }
@@ -257,8 +246,6 @@ namespace Rewired
             return map;
         }
 
-        public bool DeleteElementMap(int actionElementMapId) { return elementMaps.RemoveAll(m => m.id == actionElementMapId) > 0; }
-        public void ClearElementMaps() { elementMaps.Clear(); }
 
         internal ControllerMap CopyFor(Controller target)
         {
@@ -295,7 +282,6 @@ namespace Rewired
         public int id { get; private set; }
         public ControllerMap controllerMap { get; private set; }
         public int actionId { get; private set; }
-        public string actionDescriptiveName { get { var a = ReInput.mapping.GetAction(actionId); return a != null ? a.descriptiveName : null; } }
         public int elementIdentifierId { get; private set; }
         public ControllerElementType elementType { get; private set; }
         public AxisRange axisRange { get; private set; }

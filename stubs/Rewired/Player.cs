@@ -81,7 +81,6 @@ namespace Rewired
         public string name { get; private set; }
         public string descriptiveName { get; set; }
         public ControllerHelper controllers { get; private set; }
-        public bool isSystem { get { return id == ReInput.SystemPlayerId; } }
 
         // ---- input set by the start or a test (takes effect from the next frame) ----
         public void SetButton(string actionName, bool pressed) { SetAxis(actionName, pressed ? 1f : 0f); }
@@ -137,7 +136,6 @@ namespace Rewired
         public float GetAxisRawPrev(string actionName) { return Value(Id(actionName), Now - 1, false); }
         public Vector2 GetAxis2D(int xAxisActionId, int yAxisActionId) { return new Vector2(GetAxis(xAxisActionId), GetAxis(yAxisActionId)); }
         public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName)); }
-        public Vector2 GetAxis2DRaw(string xAxisActionName, string yAxisActionName) { return new Vector2(GetAxisRaw(xAxisActionName), GetAxisRaw(yAxisActionName)); }
 
         // ---- input behaviors ----
         public InputBehavior GetInputBehavior(int behaviorId)
@@ -244,8 +242,6 @@ namespace Rewired
                 return true;
             }
             public bool RemoveController(ControllerType controllerType, int controllerId) { return RemoveController(GetController(controllerType, controllerId)); }
-            public void ClearAllControllers() { foreach (var c in assigned.ToList()) RemoveController(c); }
-            public void ClearControllersOfType(ControllerType controllerType) { foreach (var c in assigned.Where(c => c.type == controllerType).ToList()) RemoveController(c); }
 
             /// <summary>The assigned controller that last produced input (null when none has).</summary>
             public Controller GetLastActiveController()
@@ -288,7 +284,6 @@ namespace Rewired
                 public void SetMapsEnabled(bool state, int categoryId) { foreach (var m in list) if (m.categoryId == categoryId) m.enabled = state; }
                 public void SetMapsEnabled(bool state, string categoryName, string layoutName) { foreach (var m in list) if (m.categoryName == categoryName && m.layoutName == layoutName) m.enabled = state; }
                 public void SetMapsEnabled(bool state, ControllerType controllerType, string categoryName) { foreach (var m in list) if (m.controllerType == controllerType && m.categoryName == categoryName) m.enabled = state; }
-                public void SetAllMapsEnabled(bool state) { foreach (var m in list) m.enabled = state; }
 
                 public IEnumerable<ActionElementMap> ElementMapsWithAction(int actionId, bool skipDisabledMaps) { return Search(null, actionId, skipDisabledMaps); }
                 public IEnumerable<ActionElementMap> ElementMapsWithAction(string actionName, bool skipDisabledMaps) { return Search(null, ActionId(actionName), skipDisabledMaps); }

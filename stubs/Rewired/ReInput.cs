@@ -87,7 +87,6 @@ namespace Rewired
 
             public Player GetPlayer(int playerId) { return playerId == SystemPlayerId ? SystemPlayer : players.FirstOrDefault(p => p.id == playerId); }
             public Player GetPlayer(string playerName) { return AllPlayers.FirstOrDefault(p => p.name == playerName); }
-            public IList<Player> GetPlayers(bool includeSystemPlayer = false) { return includeSystemPlayer ? AllPlayers : Players; }
 
             /// <summary>Stand-in: adds a player (ids count from 0) and gives it any joystick nobody has, when auto-assign is on.</summary>
             public Player AddPlayer(string name, string descriptiveName = null)
@@ -132,8 +131,6 @@ namespace Rewired
             {
                 return Controllers.FirstOrDefault(c => c.type == controllerType && c.id == controllerId);
             }
-            public Controller[] GetControllers(ControllerType controllerType) { return Controllers.Where(c => c.type == controllerType).ToArray(); }
-            public Joystick GetJoystick(int joystickId) { return joysticks.FirstOrDefault(j => j.id == joystickId); }
 
             /// <summary>The controller that last produced input, or null.</summary>
             public Controller GetLastActiveController() { return lastActive; }
@@ -239,7 +236,6 @@ namespace Rewired
                 return b;
             }
 
-            public int GetMapCategoryId(string categoryName) { return mapCategories.IndexOf(categoryName); }
             internal int RegisterMapCategory(string categoryName)
             {
                 int i = mapCategories.IndexOf(categoryName);

@@ -54,7 +54,6 @@ namespace Spine
         public float TimeScale = 1f;
         /// <summary>For a queued entry: the previous entry's Time at which this one starts.</summary>
         public float Delay;
-        public float MixDuration;
 
         public event StartEndDelegate Start, End;
         public event CompleteDelegate Complete;
@@ -104,7 +103,6 @@ namespace Spine
 
         public AnimationState(SkeletonData data) { Data = data; }
 
-        public ExposedList<TrackEntry> Tracks { get { return tracks; } }
 
         public TrackEntry GetCurrent(int trackIndex)
         {

@@ -21,7 +21,6 @@ namespace Spine
             SetToSetupPose();
         }
 
-        public Bone RootBone { get { Sync(); return Bones.Count > 0 ? Bones.Items[0] : null; } }
 
         /// <summary>Picks up bones and slots the data gained after this skeleton was built.</summary>
         void Sync()

@@ -10,8 +10,6 @@ namespace Steamworks
         public static int StoreCount;
 
         public static bool SetAchievement(string name) { return Achievements.Add(name) || true; }
-        public static bool GetAchievement(string name, out bool achieved) { achieved = Achievements.Contains(name); return true; }
-        public static bool ClearAchievement(string name) { return Achievements.Remove(name); }
         public static bool StoreStats() { StoreCount++; return true; }
     }
 }

@@ -17,7 +17,6 @@ namespace TMPro
     public class TMP_FontAsset : ScriptableObject
     {
         public Material material;
-        public FaceInfo faceInfo;
     }
 
     public abstract class TMP_Text : MaskableGraphic

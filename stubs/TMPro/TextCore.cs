@@ -3,8 +3,5 @@ namespace UnityEngine.TextCore
 {
     public struct FaceInfo
     {
-        public string familyName;
-        public int pointSize;
-        public float lineHeight;
     }
 }

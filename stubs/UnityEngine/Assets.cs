@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -12,7 +11,6 @@ namespace UnityEngine
         public Shader shader;
         public Color color = Color.white;
         public Texture mainTexture;
-        public int renderQueue;
         readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
@@ -22,20 +20,12 @@ namespace UnityEngine
         public Color GetColor(string prop) { return prop == "_Color" ? color : props.TryGetValue(prop, out var v) && v is Color c ? c : default(Color); }
         public void SetInt(string prop, int value) { props[prop] = value; }
         public int GetInt(string prop) { return props.TryGetValue(prop, out var v) && v is int i ? i : 0; }
-        public void SetTexture(string prop, Texture value) { props[prop] = value; }
-        public Texture GetTexture(string prop) { return props.TryGetValue(prop, out var v) ? v as Texture : null; }
-        public void SetVector(string prop, Vector4 value) { props[prop] = value; }
-        public bool HasProperty(string prop) { return props.ContainsKey(prop) || prop == "_Color"; }
-        public void EnableKeyword(string keyword) { props["#" + keyword] = true; }
-        public void DisableKeyword(string keyword) { props.Remove("#" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return props.ContainsKey("#" + keyword); }
     }
 
     public class Texture : Object { public int width, height; }
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
     }
 
     public class Sprite : Object
@@ -63,8 +53,6 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
     }
 

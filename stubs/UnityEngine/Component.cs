@@ -55,7 +55,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -80,12 +79,10 @@ namespace UnityEngine
         public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Host.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvokes(this, methodName); }
         public bool IsInvoking() { return Host.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

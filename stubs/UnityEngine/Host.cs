@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float time, deltaTime, unscaledTime, unscaledDeltaTime, timeSinceLevelLoad, realtimeSinceStartup;
         public static float timeScale = 1f, fixedDeltaTime = 0.02f, fixedTime, fixedUnscaledDeltaTime = 0.02f, maximumDeltaTime = 0.3333f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount;
     }
 

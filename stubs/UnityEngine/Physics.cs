@@ -53,7 +53,6 @@ namespace UnityEngine
         public float radius = 0.5f, height = 2f, slopeLimit = 45, stepOffset = 0.3f, skinWidth = 0.08f;
         public Vector3 center;
         public bool detectCollisions = true;
-        public bool isGrounded { get { return transform.position.y <= 0.001f; } }
         public Vector3 velocity { get; private set; }
         public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), new Vector3(radius * 2, height, radius * 2)); } }
         public CollisionFlags Move(Vector3 motion)
@@ -70,12 +69,8 @@ namespace UnityEngine
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
         public bool isKinematic, useGravity = true, detectCollisions = true, freezeRotation;
-        public RigidbodyConstraints constraints;
-        public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion r) { transform.rotation = r; }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
@@ -90,7 +85,6 @@ namespace UnityEngine
             }
         }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += torque / mass * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1f); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode = ForceMode.Force)
         {
@@ -100,9 +94,6 @@ namespace UnityEngine
             float falloff = explosionRadius > 0 ? 1f - dist / explosionRadius : 1f;
             AddForce((dist > 0 ? d / dist : Vector3.up) * explosionForce * falloff, mode);
         }
-        public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() { return velocity == Vector3.zero; }
     }
 
     public class ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
@@ -114,7 +105,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public ContactPoint[] contacts = new ContactPoint[0];
     }
 
     public struct RaycastHit
@@ -134,8 +124,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int m) { return new LayerMask { mask = m }; }
         static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public static int NameToLayer(string name) { int i = names.IndexOf(name); if (i < 0 && !string.IsNullOrEmpty(name)) { names.Add(name); i = names.Count - 1; } return i; }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
     public static class Physics
@@ -221,7 +209,6 @@ namespace UnityEngine
         {
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
-        public static bool GetIgnoreCollision(Collider a, Collider b) { return ignored.Contains((a, b)); }
 
         /// <summary>Moves non-kinematic rigidbodies by their velocity (gravity is left to the game: the brawl plane has no floor collider).</summary>
         internal static void Simulate(float dt)

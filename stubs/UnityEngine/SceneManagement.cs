@@ -39,7 +39,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
         public int handle { get { return data != null ? data.handle : 0; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects()
         {
@@ -89,7 +88,6 @@ namespace UnityEngine.SceneManagement
         internal static void Tick() { foreach (var op in operations.ToList()) { op.Tick(); if (op.isDone) operations.Remove(op); } }
 
         public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return builders.Count; } }
         public static Scene GetActiveScene() { return new Scene { data = active }; }
         public static bool SetActiveScene(Scene scene)
         {

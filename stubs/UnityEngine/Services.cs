@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         /// <summary>Stand-in only: every line logged, for the start and the tests to read.</summary>
         public static readonly List<string> Lines = new List<string>();
-        public static bool isDebugBuild = true;
         static void Write(LogType type, string text)
         {
             var line = (type == LogType.Log ? "" : type + ": ") + text;
@@ -45,9 +44,7 @@ namespace UnityEngine
     {
         static string persistent;
         public static bool isPlaying = true, isEditor = false, runInBackground, isFocused = true;
-        public static int targetFrameRate = -1;
         public static string version = "1.0", productName = "Game", companyName = "";
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         /// <summary>A folder under the temp path unless set (the start and tests may point it elsewhere).</summary>
         public static string persistentDataPath
@@ -80,10 +77,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
-        public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
     }
 
     /// <summary>Unity's JSON: public and [SerializeField] fields, no properties.</summary>
@@ -155,7 +148,6 @@ namespace UnityEngine
         public string text;
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text ?? ""); } }
     }
 
     public static class Random
@@ -166,8 +158,6 @@ namespace UnityEngine
         public static float value { get { return (float)rng.NextDouble(); } }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static Vector2 insideUnitCircle { get { var a = value * Mathf.PI * 2; var r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-        public static Vector3 onUnitSphere { get { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); return v.sqrMagnitude > 1e-6f ? v.normalized : Vector3.up; } }
         public static Color ColorHSV() { return ColorHSV(0, 1, 0, 1, 0, 1); }
         public static Color ColorHSV(float hueMin, float hueMax) { return ColorHSV(hueMin, hueMax, 0, 1, 0, 1); }
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) { return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0, 1); }
@@ -197,15 +187,12 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1920, height = 1080;
-        public static bool fullScreen = true;
-        public static float dpi = 96;
     }
 
     public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         public static bool visible = true;
-        public static CursorLockMode lockState;
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

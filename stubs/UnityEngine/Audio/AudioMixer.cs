@@ -27,7 +27,6 @@ namespace UnityEngine.Audio
         public AudioMixer(string name) { this.name = name; }
 
         /// <summary>Stand-in only: exposes a parameter with its base value.</summary>
-        public void Expose(string parameter, float baseValue) { exposed[parameter] = baseValue; }
         /// <summary>Stand-in only: adds a snapshot; the first one added is the one heard at the start.</summary>
         public AudioMixerSnapshot AddSnapshot(string snapshotName)
         {
@@ -44,7 +43,6 @@ namespace UnityEngine.Audio
             return g;
         }
         /// <summary>Stand-in only: the snapshot last transitioned to (the heaviest of a weighted transition).</summary>
-        public AudioMixerSnapshot CurrentSnapshot { get { return current; } }
 
         float Clock { get { return updateMode == AudioMixerUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
 
@@ -88,7 +86,6 @@ namespace UnityEngine.Audio
             return Mathf.Lerp(from, to, t);
         }
 
-        public AudioMixerSnapshot FindSnapshot(string name) { return snapshots.FirstOrDefault(s => s.name == name); }
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {
             return groups.Where(g => string.IsNullOrEmpty(subPath) || g.path.Contains(subPath)).ToArray();

@@ -50,8 +50,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop, mute, playOnAwake = true;
-        public float spatialBlend;
-        public AudioMixerGroup outputAudioMixerGroup;
         [SerializeField] float pitchValue = 1f;
 
         bool playing, paused, observedActive;

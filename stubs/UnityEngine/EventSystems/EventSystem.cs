@@ -75,6 +75,5 @@ namespace UnityEngine.EventSystems
         /// <summary>Sends a submit to the selected object's ISubmitHandler components, as the input module does on the Submit button (not while sendNavigationEvents is off).</summary>
         public void Submit() { var go = currentSelectedGameObject; if (go && sendNavigationEvents) foreach (var h in go.GetComponents<ISubmitHandler>()) if (Live(h)) h.OnSubmit(new BaseEventData(this)); }
         /// <summary>Sends a cancel to the selected object's ICancelHandler components, as the input module does on the Cancel button (not while sendNavigationEvents is off).</summary>
-        public void Cancel() { var go = currentSelectedGameObject; if (go && sendNavigationEvents) foreach (var h in go.GetComponents<ICancelHandler>()) if (Live(h)) h.OnCancel(new BaseEventData(this)); }
     }
 }

@@ -41,8 +41,6 @@ namespace UnityEngine
         internal bool looping;
 
         public bool IsName(string name) { return this.name == name || "Base Layer." + this.name == name; }
-        public int shortNameHash { get { return Animator.StringToHash(name); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + name); } }
         /// <summary>Played time over the state's length: the integer part counts the loops.</summary>
         public float normalizedTime { get { return stateLength > 0f ? time / stateLength : 0f; } }
         public float length { get { return stateLength; } }
@@ -151,12 +149,7 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { Sync(); triggers.Add(name); }
-        public void ResetTrigger(string name) { Sync(); triggers.Remove(name); }
-        public void SetBool(string name, bool value) { Sync(); parameters[name] = value; }
-        public bool GetBool(string name) { Sync(); return parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void SetFloat(string name, float value) { Sync(); parameters[name] = value; }
         public float GetFloat(string name) { Sync(); return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { Sync(); parameters[name] = value; }
-        public int GetInteger(string name) { Sync(); return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
     }
 }

@@ -11,14 +11,12 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         /// <summary>Normalized viewport rectangle on the screen.</summary>
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         float aspectSet = -1f;
 
         /// <summary>The first enabled, active camera tagged MainCamera.</summary>
         public static Camera main { get { return Live().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-        public static Camera[] allCameras { get { return Live().ToArray(); } }
         static System.Collections.Generic.IEnumerable<Camera> Live() { return Host.FindAll(typeof(Camera), false).Cast<Camera>(); }
 
         public int pixelWidth { get { return Mathf.RoundToInt(rect.width * Screen.width); } }

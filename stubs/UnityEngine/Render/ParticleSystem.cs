@@ -78,8 +78,6 @@ namespace UnityEngine
             public MinMaxCurve startSpeed { get { return ps.m_StartSpeed; } set { ps.m_StartSpeed = value; } }
             public MinMaxCurve startSize { get { return ps.m_StartSize; } set { ps.m_StartSize = value; } }
             public MinMaxGradient startColor { get { return ps.m_StartColor; } set { ps.m_StartColor = value; } }
-            public float simulationSpeed { get { return ps.m_SimulationSpeed; } set { ps.m_SimulationSpeed = value; } }
-            public int maxParticles { get { return ps.m_MaxParticles; } set { ps.m_MaxParticles = value; } }
             public ParticleSystemSimulationSpace simulationSpace { get { return ps.m_SimulationSpace; } set { ps.m_SimulationSpace = value; } }
         }
 
@@ -106,7 +104,6 @@ namespace UnityEngine
                 while (ps.m_TriggerColliders.Count <= index) ps.m_TriggerColliders.Add(null);
                 ps.m_TriggerColliders[index] = collider;
             }
-            public Component GetCollider(int index) { return index < ps.m_TriggerColliders.Count ? ps.m_TriggerColliders[index] : null; }
         }
 
         const int MaxTriggerColliders = 6;
@@ -140,8 +137,6 @@ namespace UnityEngine
         public TriggerModule trigger { get { return new TriggerModule(this); } }
 
         public bool isPlaying { get { Sync(); return playState == PlayState.Playing; } }
-        public bool isPaused { get { Sync(); return playState == PlayState.Paused; } }
-        public bool isEmitting { get { Sync(); return playState == PlayState.Playing && emitting; } }
         /// <summary>Stopped and every particle gone (a system still fading out after Stop is neither playing nor stopped).</summary>
         public bool isStopped { get { Sync(); return playState == PlayState.Stopped && slots.Count == 0; } }
         public int particleCount { get { Sync(); return slots.Count; } }

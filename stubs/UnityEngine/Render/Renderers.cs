@@ -44,8 +44,6 @@ namespace UnityEngine
 
         /// <summary>Removes every point of the trail.</summary>
         public void Clear() { points.Clear(); }
-        public int positionCount { get { Sample(); return points.Count; } }
-        public Vector3 GetPosition(int index) { Sample(); return points[index].Key; }
     }
 
     /// <summary>Projects its material onto what is in front of it; here the projection settings are kept.</summary>

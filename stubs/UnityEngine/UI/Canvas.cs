@@ -6,7 +6,6 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
     }

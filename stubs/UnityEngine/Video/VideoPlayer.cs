@@ -11,7 +11,6 @@ namespace UnityEngine.Video
     {
         /// <summary>Seconds.</summary>
         public double length;
-        public string originalPath = "";
     }
 
     /// <summary>
