@@ -58,7 +58,6 @@ namespace Rewired
         // ---- reads ----
         public bool GetButtonById(int elementIdentifierId) { return ElementValue(elementIdentifierId, Time.frameCount) != 0f; }
         public bool GetButtonDownById(int elementIdentifierId) { return GetButtonById(elementIdentifierId) && ElementValue(elementIdentifierId, Time.frameCount - 1) == 0f; }
-        public bool GetButtonUpById(int elementIdentifierId) { return !GetButtonById(elementIdentifierId) && ElementValue(elementIdentifierId, Time.frameCount - 1) != 0f; }
 
         public bool GetAnyButton() { return Buttons().Any(e => ElementValue(e, Time.frameCount) != 0f); }
         public bool GetAnyButtonDown() { return Buttons().Any(e => ElementValue(e, Time.frameCount) != 0f && ElementValue(e, Time.frameCount - 1) == 0f); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.TextCore: a font's face metrics (TMP_FontAsset.faceInfo); src only names the namespace.
+// Stand-in for Unity's UnityEngine.TextCore: the namespace only (src imports it).
 namespace UnityEngine.TextCore
 {
     public struct FaceInfo

@@ -38,7 +38,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor, OSXEditor, LinuxEditor, XboxOne, PS4, Switch }
 
     public static class Application
     {
@@ -189,7 +188,6 @@ namespace UnityEngine
         public static int width = 1920, height = 1080;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         public static bool visible = true;

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Canvas (UnityEngine): the root of a UI hierarchy, with render mode, camera and sorting order as plain state.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
