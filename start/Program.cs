@@ -1,8 +1,5 @@
-// The start: does Unity's part. It registers the scenes the game loads by name, creates the boot scene's objects
-// (LoadStartupScene, HandleCmdArgs), runs the frame loop on the engine stand-in and plays as a person would
-// (Pilot), printing what happens (Narrator).
-// Arguments: the game's own command-line switches (-godMode, -levelUnlocking, -valkiriaTimeout, -recording),
-// --seconds N, the simulated time to run (default 3), and --log to show every line the game logs.
+// The start: registers the scenes, boots the game, runs the frame loop and plays as a person would (Pilot, Narrator).
+// Arguments: the game's switches (-godMode, -levelUnlocking, -valkiriaTimeout, -recording), --seconds N (default 3), --log.
 using System;
 using System.Globalization;
 using System.IO;

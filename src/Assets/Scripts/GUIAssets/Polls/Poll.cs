@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
-/// <summary>A vote among choices. A choice is decided when its votes reach what it needs; in Exclusive mode the first
-/// decided choice ends the poll, in Queue mode the poll goes on until every choice is decided. When time runs out the
-/// most voted choice is decided; on a tie the one that reached that count first wins.</summary>
+/// <summary>A vote among choices: a choice is decided when its votes reach what it needs (Exclusive: the first ends
+/// the poll; Queue: goes on until all are). At timeout the most voted wins, ties to the first there.</summary>
 public class Poll
 {
     public PollMode Mode { get; private set; }
