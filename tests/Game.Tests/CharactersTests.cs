@@ -346,6 +346,7 @@ public class CharactersTests
         viking.DoDamage(new DmgInfo { dmg = 1000, damageSource = enemy });
         Assert.Null(player.Possessed);
         Assert.Equal(ValkyrieState.NoViking, player.Valkyrie.State);
+        Assert.Equal(new[] { ((VikingBrain)viking).VikingType }, player.PlayerProfile.levelStatistics.dieArray);
     }
 
     // Presses and releases a button frame by frame until done (at most 40 times).

@@ -178,6 +178,11 @@ public class VikingPlayer : MonoBehaviour
 
     private void OnPossessedDied(ActorBrain actor, DeathHandler handler)
     {
+        var viking = actor as VikingBrain;
+        if (viking != null)
+        {
+            PlayerProfile.levelStatistics.dieArray.Add(viking.VikingType);
+        }
         LostControlOver(actor as PossessableActorBrain);
     }
 
