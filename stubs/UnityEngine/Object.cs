@@ -149,13 +149,13 @@ namespace UnityEngine
 
         /// <summary>Copies the serialized fields; a value Unity can't serialize (an event object, a dictionary) is left as the
         /// copy's own initial value, unless the field is marked [SerializeField] (a stand-in's own way to hand state on).</summary>
-        public static void CopyFields(object from, object to, Dictionary<object, object> map)
+        public static void CopyFields(object from, object to, Dictionary<object, object> map, int depth = 0)
         {
             foreach (var f in Fields(from.GetType()))
             {
                 var value = f.GetValue(from);
                 if (value != null && !CanSerialize(value.GetType()) && !f.IsDefined(typeof(SerializeField), true)) continue;
-                f.SetValue(to, CopyValue(value, map, 0));
+                f.SetValue(to, CopyValue(value, map, depth));
             }
         }
 
@@ -188,7 +188,7 @@ namespace UnityEngine
             if (!type.IsDefined(typeof(SerializableAttribute), false) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                 return value;
             var copy = Activator.CreateInstance(type, true);
-            foreach (var f in Fields(type)) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
+            CopyFields(value, copy, map, depth + 1);
             return copy;
         }
     }

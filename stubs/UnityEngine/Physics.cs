@@ -228,7 +228,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    if (a.gameObject == b.gameObject || ignored.Contains((a, b))) continue;
+                    if (a.gameObject == b.gameObject || (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) || ignored.Contains((a, b))) continue;
                     if (!Moves(a) && !Moves(b)) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     now.Add((a, b));

@@ -317,7 +317,6 @@ public class AiTests
         {
             Scene();
             viking = Actor<VikingBrain>("Viking", 0);
-            viking.Stats.WalkMode = WalkMode.Run;
             viking.gameObject.AddComponent<LookAtLocomotion>();
         });
         var events = new List<ActorEvents>();
@@ -337,7 +336,8 @@ public class AiTests
         viking.WalkModeMachine.StartDefence();
         walk(2f, 2);
         Assert.True(viking.FacingVector.x < 0);
-        viking.StopDefenceMode();
+        viking.DefendUp(true);
+        Assert.Equal(WalkMode.Run, viking.AffectedStats.WalkMode);
         walk(2f, 2);
         Assert.True(viking.FacingVector.x > 0);
 

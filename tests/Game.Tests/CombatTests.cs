@@ -61,6 +61,7 @@ public class CombatTests
             viking.ActorType = ActorType.Viking;
             viking.Stats.CreatureType = CreatureType.Viking;
             viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light, UsesStamina = true, Trips = true });
+            viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
             enemy = MakeActor("Enemy", 100, 100, 10, 1);
             enemy.points = 30;
             enemy.GetComponent<lifeBrain>().CanDropPoints = false;
@@ -88,6 +89,9 @@ public class CombatTests
         Host.Run(1.2f);
         Assert.False(enemy.IsTripped);
         Assert.Equal(2f, viking.StaminaManager.CurrentStamina, 2);
+        Assert.Equal(0, viking.Act(ActionButton.Light, true).Index);
+        Host.Run(0.32f);
+        Assert.Equal(1, viking.Act(ActionButton.Light, true).Index);
 
         viking.atk = 1000;
         Assert.Equal(HitResult.Killed, enemy.DoDamage(Hit(viking, enemy)));

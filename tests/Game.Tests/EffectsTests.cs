@@ -331,5 +331,11 @@ public class EffectsTests : System.IDisposable
         Host.Run(0.5f);
         Assert.Equal(100, player.points);
         Assert.False(dropped.gameObject.activeSelf);
+
+        int shown = 0;
+        viking.OnNewPowerUpGenericEvent.Add(() => shown++);
+        viking.AddPowerUp(new PowerUp { type = (Stat)StatType.DefOrb });
+        Assert.True(viking.powerUpManager.HasPowerUp((Stat)StatType.DefOrb));
+        Assert.Equal(1, shown);
     }
 }

@@ -552,6 +552,7 @@ public class LevelTests : System.IDisposable
         Assert.Equal(EncounterEvents.Finished, events[events.Count - 1]);
         Assert.Empty(level.CurrentModule.SwitchToNextConditions.FindAll(c => c is EncounterFinishedCondition && !c.IsFinished));
         Assert.False(ProCamera2D.Instance.GetComponent<ProCamera2DNumericBoundaries>().UseLeftBoundary);
+        Assert.False(god.EncounterWallsManager.LeftWall.activeSelf || god.EncounterWallsManager.RightWall.activeSelf);
     }
 
     // J20 rules: a defended actor's death reports OptionalFailed and the encounter then finishes without a Success;
@@ -790,7 +791,7 @@ public class LevelTests : System.IDisposable
             gate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             gate.RequirePossessed = false;
             viking = MakeActor("Viking", 2f);
-            viking.ActorType = ActorType.SHORT_RANGE_VIKING;
+            viking.ActorType = ActorType.Viking;
             var hitbox = Make<HitBox>("HitBox", viking.transform);
             hitbox.gameObject.layer = 23;
             hitbox.gameObject.AddComponent<BoxCollider>();
@@ -933,6 +934,10 @@ public class LevelTests : System.IDisposable
         Assert.Same(hard, god.BalancingData);
         god.BalanceStats(grunt, god.BalancingData.Enemies);
         Assert.Equal(new[] { 20, 6, 15 }, new[] { grunt.hp, grunt.atk, grunt.points });
+        grunt.ActorType = ActorType.Enemy;
+        grunt.ResetActor();
+        grunt.ResetActor();
+        Assert.Equal(new[] { 20, 6, 15 }, new[] { grunt.hp, grunt.atk, grunt.points });
         Assert.Equal(1.5f, hard.GetVikingLevelingScale(RegionName.GU_Garden));
         Assert.Equal(1f, hard.GetVikingLevelingScale(RegionName._VikingPaths));
 
@@ -974,6 +979,11 @@ public class LevelTests : System.IDisposable
         Assert.Contains(prediction.Value, new[] { 20f, 40f });
         Assert.InRange(prediction.Average1000, 27f, 33f);
         Assert.Equal(30, regionExp.Data.Find(r => r.RegionName == RegionName.GU_Garden).Exp);
+        var pricier = ScriptableObject.CreateInstance<ActorsData>();
+        pricier.Actors = new System.Collections.Generic.List<ActorBrain> { MakeActor("grunt", 0f) };
+        pricier.Actors[0].points = 50;
+        System.Func<ActorsData, int> chartPoints = data => EncountersDataExpToPoints.EncounterWaveDataPointsCalculator.GetPoints(main.Encounters[0], data, normal, 1, null);
+        Assert.Equal(10 * chartPoints(actors), chartPoints(pricier));
 
         Host.Step(0.02f);
         Assert.Equal(Mathf.CeilToInt(god.MaxDef * 1.5f), chart.Points.Length);

@@ -359,6 +359,15 @@ public class ProjectilesAndPropsTests
         Host.Run(0.5f);
         Assert.True(viking.LifeBrain.hp < 100);
         Assert.Equal(50, trap.LifeBrain.hp);
+
+        // the snap over, the trap re-arms and bites the next viking who steps on it
+        viking.transform.position = new Vector3(20, 0, 0);
+        Host.Run(0.5f);
+        Assert.Equal(ActorState.Patrolling, trap.ActorState);
+        int hp = viking.LifeBrain.hp;
+        viking.transform.position = new Vector3(5, 0, 0);
+        Host.Run(0.5f);
+        Assert.True(viking.LifeBrain.hp < hp);
     }
 
     // J28: the small helpers - a nested prefab expands under itself, a text takes the language's font and follows a button's

@@ -17,6 +17,7 @@ namespace StoryStatusUpdate
 
         protected override void Act(EventActionArgs args = null)
         {
+            viking = null;
             var allVikings = cameraScript.I.GetAllVikings();
 
             for (int i = 0; i < allVikings.Length; i++)

@@ -229,7 +229,7 @@ public class VikingPlayer : MonoBehaviour
                 }
                 if (input.GetButtonDown("Defend"))
                 {
-                    possessed.Act(ActionButton.ButtonB_Defend, true);
+                    possessed.ActionB(true);
                 }
                 if (input.GetButtonUp("Defend"))
                 {

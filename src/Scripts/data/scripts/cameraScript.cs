@@ -99,6 +99,7 @@ public class cameraScript : MonoBehaviour {
         var cam = Camera.main;
         var cameraHalfWidth = cam.orthographicSize * cam.aspect;
         var campos = Transform.position;
+        GameGlobals.Global.cameraSpeed = campos - GameGlobals.Global.ActualCameraPosition;
         GameGlobals.Global.ActualCameraPosition = campos;
         GameGlobals.Global.ograniczenieLewe = campos.x - cameraHalfWidth;
         GameGlobals.Global.ograniczeniePrawe = campos.x + cameraHalfWidth;

@@ -278,6 +278,7 @@ public class Encounter : MonoBehaviour, IHaveEventHub<Encounter, IEventHubArgume
             return;
         }
 
+        GameGod.I.EncounterWallsManager.Off();
         _isFinished = true;
         Finished.Invoke(this);
 

@@ -115,7 +115,7 @@ public class EncountersDataExpToPoints : MonoBehaviour
 				}
 			}
 
-			if(ActorsData != null && ad == null)
+			if(ActorsData != null)
 			{
 				ad = ActorsData.GetCache();
 			}

@@ -200,7 +200,6 @@ public partial class ActorBrain
     public void AddPowerUp(PowerUp powerUp)
     {
         powerUpManager.AddPowerUp(powerUp);
-        OnNewPowerUpGenericEvent.Invoke();
     }
 
     public void AddPersistentPotion(int potionId, EffectBehaviour potion)

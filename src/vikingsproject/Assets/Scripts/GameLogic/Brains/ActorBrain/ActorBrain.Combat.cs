@@ -66,6 +66,7 @@ public partial class ActorBrain
     #region Virtual hooks
     protected virtual void WireUpBasics()
     {
+        ComboManager.Init(SpineSkeletonAnimation);
     }
 
     protected virtual void SetupStaminaMager()
@@ -125,6 +126,7 @@ public partial class ActorBrain
         hp = baseHp;
         spirit = baseSpirit;
         stamina = baseStamina;
+        points = basePoints;
         if (GameGod.I != null)
         {
             GameGod.I.BalanceStats(this);
@@ -147,8 +149,11 @@ public partial class ActorBrain
         {
             return;
         }
-        int max = Mathf.CeilToInt((hp + GetAdditiveBonus(Stat.Life)) * GetMultiplicativeBonus(Stat.Life));
-        LifeBrain.maxHp = Mathf.Max(1, max);
+        if (!(LifeBrain is SharedLifeBrain))
+        {
+            int max = Mathf.CeilToInt((hp + GetAdditiveBonus(Stat.Life)) * GetMultiplicativeBonus(Stat.Life));
+            LifeBrain.maxHp = Mathf.Max(1, max);
+        }
         LifeBrain.hp = Mathf.Max(1, Mathf.CeilToInt(LifeBrain.maxHp * startingHpPercentage));
         LifeBrain.def = def;
         LifeBrain.points = points;

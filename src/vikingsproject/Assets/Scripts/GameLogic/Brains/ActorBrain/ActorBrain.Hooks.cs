@@ -50,6 +50,7 @@ public partial class ActorBrain
         if (SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null && !string.IsNullOrEmpty(step.Animation))
         {
             _currentAttackEntry = SpineSkeletonAnimation.state.SetAnimation(step.AnimationTrack, step.Animation, false);
+            _currentAttackEntry.Complete += (state, trackIndex, loopCount) => UpdateAttackEnd();
         }
         if (step.Movement != null && step.Movement.Use && step.Movement.Duration > 0)
         {
@@ -102,6 +103,10 @@ public partial class ActorBrain
             LifeBrain.DefenceMode = false;
             LifeBrain.parrying = 0;
         }
+        if (WalkModeMachine.Initialized() && Stats.WalkMode == WalkMode.Set)
+        {
+            WalkModeMachine.StopDefence();
+        }
     }
 
     public virtual void StartDefenceMode(ComboStep comboStep)
@@ -117,10 +122,6 @@ public partial class ActorBrain
     public void StopDefenceMode()
     {
         DefendUp(false);
-        if (WalkModeMachine.Initialized())
-        {
-            WalkModeMachine.StopDefence();
-        }
     }
 
     protected virtual void StartParrying(float duration)

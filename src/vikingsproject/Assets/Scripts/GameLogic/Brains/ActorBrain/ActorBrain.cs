@@ -67,6 +67,7 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
     [HideInInspector] public int baseHp;
     [HideInInspector] public int baseSpirit;
     [HideInInspector] public int baseStamina;
+    [HideInInspector] public int basePoints;
     [HideInInspector] public int enemiesKilledByThisChar;
     [HideInInspector] public bool IsKillOrderTarget;
     [HideInInspector] public int ChasingMeCount;
@@ -182,6 +183,8 @@ public partial class ActorBrain : ResetableMonoBehviour, IHaveEventHub<ActorBrai
         baseHp = hp;
         baseSpirit = spirit;
         baseStamina = stamina;
+        basePoints = points;
+        powerUpManager = new PowerUpManager(this);
         SetupStaminaMager();
         WireUpBasics();
     }

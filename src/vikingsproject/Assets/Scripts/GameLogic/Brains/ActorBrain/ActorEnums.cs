@@ -8,7 +8,7 @@ public enum ActorType
     PLAYER = Player,
     Viking = 1 << 1,
     VIKING = Viking,
-    SHORT_RANGE_VIKING = 1 << 2,
+    SHORT_RANGE_VIKING = Viking,
     Follower = 1 << 3,
     FOLLOWER = Follower,
     Berserker = 1 << 4,

@@ -12,7 +12,7 @@ public class Stats
     [UnityEngine.SerializeField]
     private WalkState _walkState = WalkState.Idle;
     [UnityEngine.SerializeField]
-    private WalkMode _walkMode = WalkMode.Set;
+    private WalkMode _walkMode = WalkMode.Run;
     [UnityEngine.SerializeField]
     private ActorState _actorState = ActorState.None;
 
