@@ -61,6 +61,26 @@ public static class LevelScene
         for (int i = 0; i < summary.Trees.Length; i++) summary.Trees[i] = Make<RectTransform>("Panel" + i, summary.transform).gameObject;
         summary.PlayerLines = new UnityEngine.UI.Text[4];
         for (int i = 0; i < summary.PlayerLines.Length; i++) summary.PlayerLines[i] = Make<UnityEngine.UI.Text>("Player" + i, summary.transform);
+        Make<UnityEngine.UI.Button>("Continue", summary.transform).onClick.AddListener(summary.Continue);
+
+        // the pause menu (it keeps itself across scenes): the Pause button opens it, Resume closes it
+        var pause = Make<PauseMenuScript>("PauseMenu");
+        pause.pauseMenu = Make<RectTransform>("PausePanel", pause.transform, false).gameObject;
+        pause.minorPanel = Make<RectTransform>("Buttons", pause.pauseMenu.transform).gameObject;
+        pause.Resume = Make<UnityEngine.UI.Button>("Resume", pause.minorPanel.transform);
+        pause.Resume.onClick.AddListener(pause.ResumeGame);
+        pause.DisconnectPlayer = Make<UnityEngine.UI.Button>("DisconnectPlayer", pause.minorPanel.transform);
+        var quit = Make<UnityEngine.UI.Button>("Quit", pause.minorPanel.transform);
+        quit.onClick.AddListener(pause.ReturnToMenu);
+        pause.ExitBtnText = Make<UnityEngine.UI.Text>("Text", quit.transform);
+        pause.optionSpawner = Make<Fenlemex.NestedPrefab>("Options", pause.pauseMenu.transform);
+        pause.optionSpawner.Prefab = Host.Prefab("OptionsPanel", typeof(OptionsButtonHandler));
+        pause.saveIconIndicator = Make<RectTransform>("SaveIcon", pause.transform, false).gameObject;
+        pause.quitConfirmation = Make<RectTransform>("QuitConfirmation", pause.transform, false).gameObject;
+        pause.controllerDisconnected = Make<RectTransform>("ControllerDisconnected", pause.transform, false).gameObject;
+        pause.profileSignOut = Make<RectTransform>("ProfileSignOut", pause.transform, false).gameObject;
+        pause.saveFailedInd = Make<SaveFailedIndicator>("SaveFailed", pause.transform);
+        pause.saveFailedInd.message = Make<UnityEngine.UI.Text>("Message", pause.saveFailedInd.transform);
 
         var camera = Make<Camera>("Main Camera");
         camera.tag = "MainCamera";

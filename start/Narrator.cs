@@ -1,4 +1,5 @@
-// Prints one line per notable event, with the simulated time, by subscribing to the game's own events.
+// Prints one line per notable event, with the simulated time (unscaled: it runs on while the game is paused), by
+// subscribing to the game's own events.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -9,7 +10,8 @@ public class Narrator
     readonly TextWriter _out;
     readonly HashSet<ActorBrain> _known = new HashSet<ActorBrain>();
     readonly Dictionary<VikingPlayer, int> _glory = new Dictionary<VikingPlayer, int>();
-    bool _loadingShown;
+    bool _loadingShown, _pausedShown, _onMap;
+    BoardManager _boardDone;
     string _last;
 
     public bool Over { get; private set; }
@@ -25,7 +27,7 @@ public class Narrator
     {
         if (text == _last) return;
         _last = text;
-        _out.WriteLine($"[{Time.time:0.00}s] {text}");
+        _out.WriteLine($"[{Time.unscaledTime:0.00}s] {text}");
     }
 
     readonly Dictionary<Object, string> _names = new Dictionary<Object, string>();
@@ -46,6 +48,9 @@ public class Narrator
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         Say($"scene '{scene.name}' loaded ({mode})");
+        var map = Object.FindObjectOfType<RogulikeMap.MapPlayerManager>();
+        if (map != null) Say($"map: the players stand at '{map.Current.name}', leading to '{(string)map.Current.Level}'");
+        _onMap = map != null;
         if (scene.name != LevelScene.Name) return;
         LoadingManagerEventHub.I.EventHub.Add((hub, args) => Say("loading manager: " + args.Event));
         var level = GameGod.I.Level;
@@ -72,12 +77,9 @@ public class Narrator
         {
             var lines = GameStateWatchman.Instance.summaryScreen.PlayerLines;
             Say($"summary screen: {type}" + (lines.Length > 0 && lines[0].gameObject.activeSelf ? " (" + lines[0].text + ")" : ""));
-            Result = (type == SummaryScreen.ScreenType.GameWon ? "level won" : "level lost") + $" ({type}) at {Time.time:0.00}s";
-            _overAt = Time.time + 0.5f;
+            Result = (type == SummaryScreen.ScreenType.GameWon ? "level won" : "level lost") + $" ({type}) at {Time.unscaledTime:0.00}s";
         });
     }
-
-    float _overAt = float.MaxValue;
 
     static readonly HashSet<ActorEvents> Told = new HashSet<ActorEvents>
     {
@@ -107,7 +109,14 @@ public class Narrator
         bool loading = GameGlobals.Global.blockUserInputLoading;
         if (loading != _loadingShown) Say(loading ? "loading screen up (input blocked)" : "loading screen gone (input free)");
         _loadingShown = loading;
-        if (Time.time >= _overAt) Over = true;
+        Over = _onMap && !loading;
+        bool paused = PauseMenuScript.Instance != null && PauseMenuScript.Instance.gameIsPaused;
+        if (paused != _pausedShown) Say(paused ? $"game paused: pause menu up, time scale {Time.timeScale}" : "game resumed");
+        _pausedShown = paused;
+        var board = Object.FindObjectOfType<BoardManager>();
+        if (board != null && board.playerIsDone && board != _boardDone)
+            Say($"rune board of '{board.lobbyPlayer.profile.profileName}' done: player level {board.lobbyPlayer.profile.playerLevel}");
+        if (board != null && board.playerIsDone) _boardDone = board;
         if (cameraScript.I == null) return;
         foreach (var a in cameraScript.I.GetAllVikings()) if (a != null) Follow(a);
         foreach (var a in cameraScript.I.GetAllEnemies()) if (a != null) Follow(a);

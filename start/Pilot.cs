@@ -1,4 +1,5 @@
-// The person at the controller: presses the menu's buttons through the UI stand-in and plays through Rewired player 0.
+// The person at the controller: presses the menu's buttons through the UI stand-in and plays through Rewired player 0;
+// in the level pauses once, then plays; presses Continue on the summary and submits on the rune board.
 using System.Linq;
 using MainMenuUI;
 using Rewired;
@@ -10,8 +11,8 @@ public class Pilot
 {
     readonly Narrator _narrator;
     readonly Player _input;
-    int _step;
     float _waitUntil;
+    bool _paused, _readSummary;
 
     public Pilot(Narrator narrator)
     {
@@ -23,14 +24,15 @@ public class Pilot
 
     void Press(Button button, string what)
     {
-        if (button.Press()) _narrator.Say("presses " + what);
+        if (button.IsActive() && button.IsInteractable()) _narrator.Say("presses " + what);
+        button.Press();
     }
 
     /// <summary>Sets this frame's input from what is on screen.</summary>
     public void Tick()
     {
         _input.ClearInput();
-        if (Time.time < _waitUntil) return;
+        if (Time.unscaledTime < _waitUntil) return;
         var menu = Object.FindObjectOfType<MainMenuButtonHandlers>();
         if (menu != null && LobbyPlayersManager.Instance != null)
         {
@@ -54,11 +56,38 @@ public class Pilot
                 _input.SetButton(joined ? "Start" : "UISubmit", true);
                 _narrator.Say(joined ? "presses Start" : "presses Submit to join");
             }
-            _waitUntil = Time.time + 0.25f;
+            _waitUntil = Time.unscaledTime + 0.25f;
             return;
         }
+        if (GameGlobals.Global.blockUserInputLoading) return;
+        var summary = Object.FindObjectOfType<SummaryScreen.SummaryScreenEvents>();
+        var board = Object.FindObjectOfType<BoardManager>();
         var players = GameplayPlayersManager.Instance;
-        if (players != null && players.VikingPlayers.Count > 0 && !GameGlobals.Global.blockUserInputLoading)
+        if (summary != null)
+        {
+            if (_readSummary) Press(summary.GetComponentInChildren<Button>(), "Continue");
+            _readSummary = true;
+            _waitUntil = Time.unscaledTime + 1f;
+        }
+        else if (board != null && board.lobbyPlayer != null && !board.playerIsDone)
+        {
+            _input.SetButton("UISubmit", true);
+            _narrator.Say("submits on the rune board");
+            _waitUntil = Time.unscaledTime + 0.25f;
+        }
+        else if (PauseMenuScript.Instance != null && PauseMenuScript.Instance.pauseMenu.activeInHierarchy)
+        {
+            Press(PauseMenuScript.Instance.Resume, "Resume");
+            _waitUntil = Time.unscaledTime + 0.25f;
+        }
+        else if (players != null && players.VikingPlayers.Count > 0 && !_paused)
+        {
+            _input.SetButton("Pause", true);
+            _paused = true;
+            _narrator.Say("presses Pause");
+            _waitUntil = Time.unscaledTime + 1f;
+        }
+        else if (players != null && players.VikingPlayers.Count > 0)
         {
             Play(players.VikingPlayers[0]);
         }

@@ -63,12 +63,12 @@ public class GameLog : TextWriter
     public override void WriteLine(string value)
     {
         value = value ?? "";
-        if (_all) { _out.WriteLine($"[{Time.time:0.00}s]   log: {value}"); return; }
+        if (_all) { _out.WriteLine($"[{Time.unscaledTime:0.00}s]   log: {value}"); return; }
         if (!value.StartsWith("Error") && !value.StartsWith("Exception") && !value.StartsWith("Assert")) return;
         var first = value.Split('\n')[0].TrimEnd();
         var where = value.Split('\n');
         if (where.Length > 1) first += " @" + where[1].Trim().Replace("at ", "");
-        if (_seen.Add(first)) _out.WriteLine($"[{Time.time:0.00}s]   game {first}");
+        if (_seen.Add(first)) _out.WriteLine($"[{Time.unscaledTime:0.00}s]   game {first}");
     }
 
     public override void Write(string value) { WriteLine(value); }

@@ -1,5 +1,7 @@
 // The scenes the game loads by name, each built from the first commit's components as its scene file would hold them.
+using System.Collections.Generic;
 using MainMenuUI;
+using RogulikeMap;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -10,12 +12,18 @@ public static class Scenes
 {
     public const string Menu = "Menu";
     public const string Loading = GameGlobals.CustomSceneManager.LoadingScene;
+    public const string Credits = "Credits";
+    public const string UpgradeScreen = "UpgradeScreen";
+    public const string Map = "Map";
 
     public static void Register()
     {
         SceneManager.RegisterScene(Menu, BuildMenu);
         SceneManager.RegisterScene(Loading, BuildLoading);
         SceneManager.RegisterScene(LevelScene.Name, LevelScene.Build);
+        SceneManager.RegisterScene(Credits, BuildCredits);
+        SceneManager.RegisterScene(UpgradeScreen, BuildUpgradeScreen);
+        SceneManager.RegisterScene(Map, BuildMap);
     }
 
     /// <summary>The first scene: starts the startup scene (the main menu) and reads the command line.</summary>
@@ -39,9 +47,19 @@ public static class Scenes
         return Make<RectTransform>(name, parent, active).gameObject;
     }
 
+    /// <summary>What the loading screen waits for in a scene it loads: the global hubs and LevelLoaded, which
+    /// LoadingEventForce fires in a scene without a Level.</summary>
+    static void LoadingEvents()
+    {
+        Make<GlobalEventHubResolver>("GlobalEventHubResolver");
+        Make<LoadingManagerEventHub>("LoadingManagerEventHub");
+        Make<LoadingEventForce>("LoadingEventForce").timeOut = 0.5f;
+    }
+
     /// <summary>The main menu with the game's persistent managers (they keep themselves across scenes).</summary>
     static void BuildMenu()
     {
+        LoadingEvents();
         Make<LocalizationDictionary>("LocalizationDictionary").Languages.Add(GameData.English());
         Make<GameProfileManager>("GameProfileManager");
         Make<LobbyPlayersManager>("LobbyPlayersManager");
@@ -62,6 +80,7 @@ public static class Scenes
         menu.contin.onClick.AddListener(menu.Continue);
         menu.options.onClick.AddListener(menu.Options);
         menu.ExitBtn.onClick.AddListener(menu.Exit);
+        Make<Button>("Credits", menu.mainMenu.transform).onClick.AddListener(menu.Credits);
 
         var slots = menu.slots = Make<SlotInfo>("Slots", canvas, false);
         slots.panel = Panel("SlotsPanel", slots.transform, false);
@@ -76,6 +95,9 @@ public static class Scenes
             slot.progressLabel = Make<Text>("Progress", slot.transform);
             int id = i;
             slot.slotButton.onClick.AddListener(() => menu.SlotSelected(id));
+            var selected = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+            selected.callback.AddListener(e => menu.SetSelectedSlot(slot));
+            slot.gameObject.AddComponent<EventTrigger>().triggers.Add(selected);
             menu.slotBtns[i] = slot.slotButton;
             if (i == 0) slots.slot1 = slot; else slots.slot2 = slot;
         }
@@ -109,7 +131,9 @@ public static class Scenes
         menu.rightSlotLabel = Make<TextPic>("RightLabel", canvas);
         menu.fadeOut = Make<LeanTweenColor>("FadeOut", canvas);
         menu.CreditsScene = new SceneField("Credits");
-        menu.mixer = new AudioMixer("Master");
+        menu.mixer = menu.optionsButtonHandler.mixer = new AudioMixer("Master");
+        menu.mixer.Expose("MusicVol", 0f);
+        menu.mixer.Expose("SfxVol", 0f);
         Make<SaveFailedIndicator>("SaveFailed", canvas).message = Make<Text>("Message", canvas);
     }
 
@@ -129,8 +153,53 @@ public static class Scenes
         onLoaded.Event = LoadingManagerEvents.LevelLoaded;
         var sw = onLoaded.gameObject.AddComponent<SwitchToLoadedSceneAction>();
         sw.Loading = loading;
-        onLoaded.Actions = new System.Collections.Generic.List<EventAction> { sw };
+        onLoaded.Actions = new List<EventAction> { sw };
         loading.loadingEventGo = onLoaded.gameObject;
+    }
+
+    /// <summary>The credits: CreditsScript lays out its credit groups from the template texts and scrolls them.</summary>
+    static void BuildCredits()
+    {
+        LoadingEvents();
+        var credits = Make<CreditsScript>("Credits", Make<Canvas>("Canvas").transform);
+        credits.firstLogo = Make<RectTransform>("FirstLogo", credits.transform);
+        credits.endingLogo = Make<RectTransform>("EndingLogo", credits.transform);
+        credits.headerBig = Make<Text>("HeaderBig", credits.transform).rectTransform;
+        credits.headerSmall = Make<Text>("HeaderSmall", credits.transform).rectTransform;
+        credits.content = Make<Text>("Content", credits.transform).rectTransform;
+        credits.ThreeColumn = Make<RectTransform>("ThreeColumn", credits.transform);
+        credits.TwoColumn = Make<RectTransform>("TwoColumn", credits.transform);
+        credits.ColumnContent = Make<Text>("ColumnContent", credits.transform).rectTransform;
+        credits.baseSpeed = 100f;
+        credits.credits.Add(JsonUtility.FromJson<CreditGroup>(
+            "{\"name\":\"Team\",\"credits\":[{\"_tekst\":\"Vikings\",\"type\":1},{\"_tekst\":\"Design,Code,Art\",\"type\":4}]}"));
+    }
+
+    /// <summary>The rune board: RunesUIPlayersManager lays out the boards for the number of players, a BoardManager each.</summary>
+    static void BuildUpgradeScreen()
+    {
+        LoadingEvents();
+        var runes = Make<RunesUIPlayersManager>("RunesUIPlayersManager");
+        runes.autosaveIcon = Panel("Autosave", runes.transform, false);
+        runes.fadeOut = Make<LeanTweenColor>("FadeOut", runes.transform);
+        runes.playerBoardsPref = new List<BoardCompositeManager>();
+        for (int players = 1; players <= 4; players++)
+        {
+            var layout = Host.Prefab("Boards" + players, typeof(BoardCompositeManager)).GetComponent<BoardCompositeManager>();
+            layout.boards = new GameObject[players];
+            for (int i = 0; i < players; i++) layout.boards[i] = Make<BoardManager>("Board" + (i + 1), layout.transform).gameObject;
+            runes.playerBoardsPref.Add(layout);
+        }
+    }
+
+    /// <summary>The map: the players' marker on the map point of the level.</summary>
+    static void BuildMap()
+    {
+        LoadingEvents();
+        var point = Make<MapPoint>("MapPoint_" + LevelScene.Name);
+        point.Level = new SceneField(LevelScene.Name);
+        point.unlocked = true;
+        Make<MapPlayerManager>("MapPlayerManager").Current = point;
     }
 }
 

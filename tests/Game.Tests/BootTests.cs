@@ -33,11 +33,12 @@ public class BootTests
     }
 
     // The whole run: menu (New Game, slot, difficulty, join, Start) -> loading -> level; the valkyrie possesses the viking,
-    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the encounter succeeds and the level is won.
+    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the encounter succeeds, the level is won,
+    // and Continue on the summary leads through the rune board to the Map.
     [Fact]
     public void StartPlaysFromMenuThroughLoadingIntoTheLevelFight()
     {
-        var output = RunStart("--seconds 23");
+        var output = RunStart("--seconds 40");
 
         Assert.Contains("presses New Game", output);
         Assert.Contains("scene 'Loading' loaded (Single)", output);
@@ -50,6 +51,7 @@ public class BootTests
         Assert.Matches(@"glory of 'Blue Valkyrie': [1-9]\d*", output);
         Assert.Contains("encounter 'Encounter_Draugrs': Success", output);
         Assert.Contains("outcome: level won (GameWon)", output);
+        Assert.Contains("scene 'Map' loaded (Additive)", output);
     }
 
     [Fact]

@@ -27,6 +27,7 @@ namespace UnityEngine.Audio
         public AudioMixer(string name) { this.name = name; }
 
         /// <summary>Stand-in only: exposes a parameter with its base value.</summary>
+        public void Expose(string parameter, float baseValue) { exposed[parameter] = baseValue; }
         /// <summary>Stand-in only: adds a snapshot; the first one added is the one heard at the start.</summary>
         public AudioMixerSnapshot AddSnapshot(string snapshotName)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the EventSystem that keeps and changes the selected object (sending OnSelect/OnDeselect), event data and handler interfaces.
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the EventSystem that keeps and changes the selected object (sending OnSelect/OnDeselect), EventTrigger, event data and handler interfaces.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,6 +20,19 @@ namespace UnityEngine.EventSystems
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+
+    public enum EventTriggerType { Select = 9 }
+
+    /// <summary>Calls the callbacks of its entries for the events its object receives (the stand-in sends Select).</summary>
+    public class EventTrigger : MonoBehaviour, ISelectHandler
+    {
+        [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [System.Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        public virtual void OnSelect(BaseEventData eventData) { foreach (var e in triggers) if (e.eventID == EventTriggerType.Select) e.callback.Invoke(eventData); }
+    }
 
     /// <summary>What a handler receives: the EventSystem that sent it.</summary>
     public class BaseEventData
