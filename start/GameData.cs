@@ -45,6 +45,16 @@ public static class GameData
         return wave;
     }
 
+    /// <summary>A viking's level table: the exp for each next level (the last fills the ultimate) and the stats it adds.</summary>
+    public static LevelingData Leveling()
+    {
+        var data = ScriptableObject.CreateInstance<LevelingData>();
+        data.name = "Leveling_Viking";
+        foreach (var exp in new[] { 50, 80, 120 })
+            data.Levels.Add(new LevelDefinition { ExpNeeded = exp, ExpNeededPerExtraPlayer = exp / 2, Atk = 5, Def = 2, Hp = 20, Spirit = 2 });
+        return data;
+    }
+
     /// <summary>The English texts the run shows (the rest fall back to their keys).</summary>
     public static DFV.Localization.LanguageData English()
     {

@@ -1,7 +1,10 @@
 // The level scene: built from the first commit's gameplay components as the level's scene file would hold them.
+using System.Collections.Generic;
+using System.Reflection;
 using Com.LuisPedroFonseca.ProCamera2D;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class LevelScene
 {
@@ -19,6 +22,7 @@ public static class LevelScene
         Make<LoadingManagerEventHub>("LoadingManagerEventHub");
         Make<GlobalActorEventsHub>("GlobalActorEventsHub");
         Make<GlobalValkyrieEventsHub>("GlobalValkyrieEventsHub");
+        Make<GlobalSoulEventsHub>("GlobalSoulEventsHub");
 
         var god = Make<GameGod>("GameGod");
         var ground = god.gameObject.AddComponent<Ground>();
@@ -43,7 +47,23 @@ public static class LevelScene
         god.PossessionBaseTime = 2f;
         god.ValkyrieResurrectionBaseTime = 2f;
         god.LevelTimeout = 1f;
-        god.HeatVibrationFormula = new HeatVibrationFormula();
+        // a possessed enemy that keeps attacking fills its heat in about three seconds; the pad rumbles with the heat
+        god.EnemyHeatPerSecond = 0.3f;
+        god.HeatVibrationFormula = new HeatVibrationFormula { VibrationCurve = new CurveValue { MaxValue = 0.6f } };
+        god.DefaultEnemyHpBarColor = Color.red;
+        god.DefaultChampionHpBarColor = Color.yellow;
+        god.DefaultUniqueHpBarColor = new Color(1f, 0f, 1f);
+        god.DefaultVikingHpBarColor = Color.gray;
+        god.VikingSpawner = Make<VikingSpawner>("VikingSpawner", god.transform);
+        god.SkillRunesManager = Make<SkillRunesManager>("SkillRunesManager", god.transform);
+        god.SkillRunesManager.SkillRunesCollection = ScriptableObject.CreateInstance<SkillRuneData>();
+        god.SkillRunesManager.EnemiesSkillsCollection = ScriptableObject.CreateInstance<SkillRuneData>();
+        god.SkillRunesManager.EffectsCollection = ScriptableObject.CreateInstance<SkillRuneData>();
+        var potions = Make<PotionEffectManager>("PotionEffectManager", god.transform);
+        potions.PotionsData = ScriptableObject.CreateInstance<PotionsData>();
+        potions.PotionsData.Effects = new List<EffectDefinitionObject>();
+        potions.PotionsData.NegativeEffects = new List<EffectDefinitionObject>();
+        potions.PotionsData.Potions = new List<PotionOrbBrain>();
 
         ScriptableObject.CreateInstance<GlyphHelper.GlyphData>();
         var pool = Make<GameObjectPool>("GameObjectPool");
@@ -80,6 +100,21 @@ public static class LevelScene
         var timer = Make<OnScreenTimer>("OnScreenTimer", ui.transform);
         timer.timerLabel = Make<TextMeshProUGUI>("Timer", timer.transform, false);
         timer.titleLabel = Make<TextMeshProUGUI>("Title", timer.transform, false);
+        Hud(ui.transform);
+        god.PollUI = Make<PollUI>("PollUI", ui.transform, false);
+        god.PollUI.PollChoices = new List<PollChoiceUI>();
+        for (int i = 0; i < 3; i++)
+        {
+            var choice = Make<PollChoiceUI>("Choice" + i, god.PollUI.transform, false);
+            choice.Label = Make<Text>("Label", choice.transform);
+            choice.Button = choice.gameObject.AddComponent<Button>();
+            god.PollUI.PollChoices.Add(choice);
+        }
+        god.CardManager = Make<CardManager>("CardManager", ui.transform);
+        god.CardManager.CardCollection = ScriptableObject.CreateInstance<CardData>();
+        Serialized(god.CardManager, "CardsUIPool", new List<CardUI>());
+        Serialized(god.CardManager, "CardContainersPool", new List<CardContainer>());
+        Serialized(god.CardManager, "BottomCardsPanel", Make<RectTransform>("BottomCards", god.CardManager.transform).gameObject);
 
         var players = Make<GameplayPlayersManager>("GameplayPlayersManager");
         players.VikingPlayerPrefab = Prefabs.VikingPlayer();
@@ -108,5 +143,39 @@ public static class LevelScene
         var stage = Make<StartingStage>("StartingStage", level.transform);
         stage.StartingModule = module;
         level.Stages = new LevelStage[] { stage };
+    }
+
+    /// <summary>Sets a component's private [SerializeField] field, as the scene file does.</summary>
+    static void Serialized(Object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>The players' HUD: upgradePointsRefresh gives each joined player a panel with its glory, the XP bar of the
+    /// actor it possesses, its power-ups and its timed effects.</summary>
+    static void Hud(Transform parent)
+    {
+        var hud = Make<upgradePointsRefresh>("PlayersHud", Make<Canvas>("HudCanvas", parent).transform);
+        hud.playerPanel = new InGameJoinPanel.PlayerPanel[4];
+        for (int i = 0; i < hud.playerPanel.Length; i++)
+        {
+            var panel = hud.playerPanel[i] = Make<InGameJoinPanel.PlayerPanel>("PlayerPanel" + i, hud.transform);
+            var points = panel.pointsPanel = Make<PlayerPointsPanel>("Points", panel.transform, false);
+            points.pointsLabel = Make<TextMeshProUGUI>("Glory", points.transform);
+            var xp = points.expSlider = Make<XpBarUI>("XpBar", points.transform, false);
+            xp.IsInWorldSpace = false;
+            xp.Slider = Make<Slider>("Slider", xp.transform);
+            xp.Fill = Make<Image>("Fill", xp.Slider.transform);
+            xp.fillArea = Make<RectTransform>("FillArea", xp.Slider.transform);
+            xp.sliderMarkers = new Image[3];
+            for (int m = 0; m < xp.sliderMarkers.Length; m++) xp.sliderMarkers[m] = Make<Image>("Marker" + m, xp.fillArea, false);
+            points.displayManager = Make<PowerUpDisplayManager>("PowerUps", points.transform);
+            points.displayManager.icons = new PowerUpImage[4];
+            for (int p = 0; p < points.displayManager.icons.Length; p++)
+                points.displayManager.icons[p] = new PowerUpImage { image = Make<Image>("PowerUp" + p, points.displayManager.transform, false) };
+            points.EffectUI = Make<EffectUI>("Effects", points.transform);
+            points.EffectUI.Icons = new Image[4];
+            for (int e = 0; e < points.EffectUI.Icons.Length; e++) points.EffectUI.Icons[e] = Make<Image>("Effect" + e, points.EffectUI.transform, false);
+        }
     }
 }

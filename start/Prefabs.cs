@@ -2,6 +2,7 @@
 // code), and registered in the GameObjectPool's entries where the game takes them from the pool.
 using System.Linq;
 using System.Reflection;
+using BehaviorDesigner.Runtime.Tasks.DieForValhalla.Tactical;
 using Fenlemex;
 using Spine.Unity;
 using UnityEngine;
@@ -25,12 +26,13 @@ public static class Prefabs
 
     public static void Register(GameObjectPool pool)
     {
-        Entry(pool, Host.Prefab("DamageParticle", typeof(DamageParticle)), 15);
+        Entry(pool, Host.Prefab("DamageParticle", typeof(DamageParticle), typeof(TextMesh)), 15);
         foreach (var viking in ClanManager.Instance.GetClanVikings()) Entry(pool, viking.Prefab, 0);
         Entry(pool, Enemy(EnemyName), 0);
         Entry(pool, Orb("orb"), 0);
         Entry(pool, Orb("orb_gold"), 0);
         Entry(pool, Enemy("dwarfGlory1"), 0);
+        Entry(pool, Trap("TrapStun"), 0);
     }
 
     /// <summary>Gives every SkeletonAnimation under the prefab skeleton data with a default skin and the animations that
@@ -87,6 +89,7 @@ public static class Prefabs
             actor.Stats.CreatureType = CreatureType.Player;
             Animations(actor);
             HitBox(go.transform);
+            Bars<HPBarUIValkyrie>(go.transform);
 
             valkyrie.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", go.transform);
             valkyrie.IdleAnimation = "idle";
@@ -134,11 +137,11 @@ public static class Prefabs
         box.gameObject.AddComponent<HitBox>();
     }
 
-    /// <summary>A melee attack: the combo step's animation fires "hit" at its attack time; AOEOnEvent in front of the
+    /// <summary>A melee attack: each combo step's animation fires "hit" at its attack time; AOEOnEvent in front of the
     /// actor damages the hit boxes it reaches.</summary>
-    static void Melee(ActorBrain actor, SkeletonAnimation skeleton, string animation, float reach)
+    static void Melee(ActorBrain actor, SkeletonAnimation skeleton, float reach, params ComboStep[] steps)
     {
-        actor.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light, Animation = animation, AttackTime = 0.15f, ComboWindow = 0.2f });
+        actor.ComboManager.Steps.AddRange(steps);
         var aoe = Make<AOEOnEvent>("AttackArea", actor.transform);
         aoe.Skeleton = skeleton;
         aoe.EventName = HitEvent;
@@ -146,7 +149,33 @@ public static class Prefabs
         aoe.Radius = reach;
     }
 
-    /// <summary>A viking of the clan: VikingBrain with its locomotion, a melee attack and the possession GUI.</summary>
+    /// <summary>A combo step whose animation fires "hit" at 0.15 s; the next step of the chain may follow within 0.2 s.</summary>
+    static ComboStep Step(string animation, ActionButton button = ActionButton.Light)
+    {
+        return new ComboStep { Button = button, Animation = animation, AttackTime = 0.15f, ComboWindow = 0.2f };
+    }
+
+    /// <summary>The bars over an actor: its HP bar (a Canvas with a Slider and its Fill) and its damage numbers.</summary>
+    static void Bars<T>(Transform actor) where T : HPBarUI
+    {
+        var bar = Make<T>("HPBar", actor);
+        bar.Canvas = bar.gameObject.AddComponent<Canvas>();
+        bar.Slider = Make<Slider>("Slider", bar.transform);
+        bar.Fill = Make<Image>("Fill", bar.Slider.transform);
+        Make<DamageParticleManager>("DamageNumbers", actor);
+    }
+
+    /// <summary>The heat bar over a possessable actor, shown while it is possessed (an enemy) or berserk (a viking).</summary>
+    static void HeatBar(Transform actor)
+    {
+        var heat = Make<HeatBarUI>("HeatBar", actor);
+        heat.Slider = Make<Slider>("Slider", heat.transform);
+        heat.Fill = Make<Image>("Fill", heat.Slider.transform);
+        heat.Panel = Make<Image>("Panel", heat.transform).gameObject;
+    }
+
+    /// <summary>A viking of the clan: VikingBrain with its locomotion, a light combo and an ultimate, its level table, its
+    /// soul, its bars and the possession GUI.</summary>
     public static GameObject Viking(string name, VikingTypes type)
     {
         var root = Host.Prefab(name);
@@ -163,18 +192,55 @@ public static class Prefabs
             viking.NeedRescueIdle = "need_rescue";
             viking.TransitionToPossessedAnim = "stand_up";
             viking.Victory = "victory";
-            viking.LevelManager = new LevelManager();
+            viking.LevelManager = new LevelManager { LevelingData = GameData.Leveling() };
             viking.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
             root.AddComponent<Locomotion>();
             root.AddComponent<Apex.Units.UnitComponent>();
             root.AddComponent<Apex.Steering.SteerableUnitComponent>().enabled = false;
             HitBox(root.transform);
-            Melee(viking, viking.SpineSkeletonAnimation, "attack", 1.6f);
+            var finisher = Step("attack_3");
+            finisher.AtkMultiplier = 1.5f;
+            var ultimate = Step("ultimate", ActionButton.Ultimate);
+            ultimate.AtkMultiplier = 3f;
+            ultimate.IsStrong = true;
+            Melee(viking, viking.SpineSkeletonAnimation, 1.6f, Step("attack"), Step("attack_2"), finisher, ultimate);
             viking.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
             viking.PlayerGuiSpawner.Prefab = PlayersGui();
+            Bars<HPBarUIViking>(root.transform);
+            HeatBar(root.transform);
+            StaminaBar(root.transform);
+            Soul(root.transform);
         });
         Animate(root);
+        root.GetComponentInChildren<SkeletonAnimation>(true).skeletonDataAsset.AddAnimation("RunestoneDisabled", AnimationLength);
         return root;
+    }
+
+    /// <summary>The stamina segments over a viking (GameGod.MaxStamina of them), under their canvas.</summary>
+    static void StaminaBar(Transform actor)
+    {
+        var bar = Make<StaminaBarUI>("StaminaBar", Make<Canvas>("StaminaCanvas", actor).transform);
+        bar.FullColor = Color.yellow;
+        bar.LoadingColor = Color.gray;
+        bar.Segments = new StaminaSegment[6];
+        for (int i = 0; i < bar.Segments.Length; i++)
+        {
+            var segment = bar.Segments[i] = Make<StaminaSegment>("Segment" + i, bar.transform);
+            segment.Slider = segment.gameObject.AddComponent<Slider>();
+            segment.Fill = Make<Image>("Fill", segment.transform);
+        }
+    }
+
+    /// <summary>The viking's soul, shown where he fell: the valkyrie sends it to Freya through its sending slider.</summary>
+    static void Soul(Transform viking)
+    {
+        var soul = Make<VikingSoul>("Soul", viking);
+        var ui = Make<SoulSendingUI>("SendingUI", soul.transform);
+        ui.SendingSoundEffect = ui.gameObject.AddComponent<SoundEffectSFXClipTiered>();
+        ui.Canvas = Make<Canvas>("Canvas", ui.transform, false).gameObject;
+        ui.SendingSlider = Slider("SendingSlider", ui.Canvas.transform);
+        ui.SendingToFreya = Make<SendingInstructionsUI>("SendingToFreya", ui.Canvas.transform);
+        ui.SendingToFreya.VikingIcon = Make<Image>("VikingIcon", ui.SendingToFreya.transform);
     }
 
     public const string EnemyName = "Draugr";
@@ -207,7 +273,8 @@ public static class Prefabs
         return root;
     }
 
-    /// <summary>An enemy: EnemyBrain with a melee attack, an Apex unit that steers, and a behaviour tree (AttackThreat).</summary>
+    /// <summary>An enemy: EnemyBrain with a melee attack, an Apex unit that steers, its bars, and a behaviour tree
+    /// (AttackThreat).</summary>
     public static GameObject Enemy(string name)
     {
         var root = Host.Prefab(name);
@@ -228,13 +295,43 @@ public static class Prefabs
             root.AddComponent<Apex.Units.UnitComponent>();
             root.AddComponent<Apex.Steering.SteerableUnitComponent>().defaultSpeed = 2f;
             HitBox(root.transform);
-            Melee(enemy, enemy.SpineSkeletonAnimation, "attack", 1.4f);
+            Melee(enemy, enemy.SpineSkeletonAnimation, 1.4f, Step("attack"));
             enemy.ComboManager.DefaultAIAttack = ActionButton.Light;
             enemy.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
             enemy.PlayerGuiSpawner.Prefab = PlayersGui();
+            Bars<HPBarUIViking>(root.transform);
+            HeatBar(root.transform);
             var tree = root.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
             tree.SetVariable("StateType", new BehaviorDesigner.Runtime.SharedInt());
             tree.RootTask = new AttackThreat();
+        });
+        Animate(root);
+        return root;
+    }
+
+    /// <summary>A stun trap: TrapABrain strikes, once armed, at the hit box that walks into its trigger; the strike stuns.</summary>
+    static GameObject Trap(string name)
+    {
+        var root = Host.Prefab(name);
+        Host.Build(() =>
+        {
+            root.AddComponent<lifeBrain>().WoundAnimation = "";
+            var trap = root.AddComponent<TrapABrain>();
+            trap.hp = 40; trap.atk = 10; trap.def = 0; trap.spirit = 0; trap.stamina = 1; trap.points = 10;
+            trap.Stats.CreatureType = CreatureType.Enemy;
+            Animations(trap);
+            trap.LevelManager = new LevelManager();
+            trap.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
+            root.AddComponent<Rigidbody>().isKinematic = true;
+            var trigger = root.AddComponent<SphereCollider>();
+            trigger.isTrigger = true;
+            trigger.radius = 0.8f;
+            HitBox(root.transform);
+            var strike = Step("attack");
+            strike.StunDuration = StunDuration.Long;
+            Melee(trap, trap.SpineSkeletonAnimation, 1f, strike);
+            trap.PlayerGuiSpawner = Make<NestedPrefab>("PlayerGui", root.transform);
+            trap.PlayerGuiSpawner.Prefab = PlayersGui();
         });
         Animate(root);
         return root;
