@@ -589,6 +589,12 @@ public class CharactersTests
         Assert.Equal("WarriorPrefab", viking.name);
         Assert.True(viking.SpineSkeletonAnimation.GetComponent<MeshRenderer>().enabled);
         Assert.Equal(ValkyrieState.WithViking, player.Valkyrie.State);
+
+        // killed in battle, the viking leaves his own soul to be sent
+        Host.Run(viking.ShortImmortalDuration);
+        viking.LifeBrain.CanDropPoints = false;
+        viking.DoDamage(new DmgInfo { dmg = 1000, damageSource = viking });
+        Assert.True(Host.RunUntil(() => viking.Soul.CanBeSent, 1f));
     }
 
     // J8 (followers): when the level is won a follower plays its victory and then seeks its order, a point off the right

@@ -397,8 +397,17 @@ public partial class ActorBrain
         if (handler.GloriousDeath && !handler.ThroughDisabling)
         {
             OnGloriousDeath();
+            StartCoroutine(WaitForGloriousDeathRest());
         }
         EnqueueForCleanup();
+    }
+
+    /// <summary>The body comes to rest once its death animation has played: then the glorious death's rested part runs.</summary>
+    private IEnumerator WaitForGloriousDeathRest()
+    {
+        var entry = SpineSkeletonAnimation != null && SpineSkeletonAnimation.state != null ? SpineSkeletonAnimation.state.GetCurrent(0) : null;
+        yield return new WaitUntil(() => entry == null || entry.IsComplete);
+        PlayRagdollRestedDeathGloriousAnimation();
     }
 
     protected virtual void OnActorDeath(DeathHandler handler)
