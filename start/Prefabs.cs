@@ -318,7 +318,7 @@ public static class Prefabs
             root.AddComponent<lifeBrain>().WoundAnimation = "";
             var trap = root.AddComponent<TrapABrain>();
             trap.hp = 40; trap.atk = 10; trap.def = 0; trap.spirit = 0; trap.stamina = 1; trap.points = 10;
-            trap.Stats.CreatureType = CreatureType.Enemy;
+            trap.Stats.CreatureType = CreatureType.Creep;
             Animations(trap);
             trap.LevelManager = new LevelManager();
             trap.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);

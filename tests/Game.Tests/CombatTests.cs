@@ -31,7 +31,7 @@ public class CombatTests
         life.WoundAnimation = "";
         var actor = go.AddComponent<ActorBrain>();
         actor.ActorType = ActorType.Enemy;
-        actor.Stats.CreatureType = CreatureType.Enemy;
+        actor.Stats.CreatureType = CreatureType.Creep;
         actor.hp = hp;
         actor.def = def;
         actor.atk = atk;
@@ -106,6 +106,36 @@ public class CombatTests
         Host.Step(0.02f);
         Host.Step(0.02f);
         Assert.True(enemy == null);
+    }
+
+    // Rules: with viking friendly fire off, two players' vikings and valkyries are friends, and so is a viking waiting for
+    // rescue; monsters (Creep) are their foes and friends of each other; with friendly fire on, two players' vikings fight.
+    [Fact]
+    public void FactionsMakeFriendsAndFoes()
+    {
+        Host.Reset();
+        GameGod god = null;
+        ActorBrain viking1 = null, viking2 = null, valkyrie2 = null, waiting = null, draugr = null, draugr2 = null;
+        Host.Build(() =>
+        {
+            god = MakeGod();
+            ActorBrain Side(string name, CreatureType type, VikingPlayer player)
+            {
+                var actor = MakeActor(name, 100, 0, 10, 0);
+                (actor.Stats.CreatureType, actor.Player) = (type, player);
+                return actor;
+            }
+            var p1 = new GameObject("P1").AddComponent<VikingPlayer>();
+            var p2 = new GameObject("P2").AddComponent<VikingPlayer>();
+            (viking1, viking2, valkyrie2) = (Side("Viking1", CreatureType.Viking, p1), Side("Viking2", CreatureType.Viking, p2), Side("Valkyrie2", CreatureType.Player, p2));
+            (waiting, draugr, draugr2) = (Side("Waiting", CreatureType.Viking, null), Side("Draugr", CreatureType.Creep, null), Side("Draugr2", CreatureType.Creep, null));
+        });
+        Assert.False(god.IsFriendlyFireOn());
+        Assert.True(viking1.IsFriendlyTowards(viking2) && viking1.IsFriendlyTowards(valkyrie2) && viking1.IsFriendlyTowards(waiting));
+        Assert.True(waiting.IsFriendlyTowards(viking1) && draugr.IsFriendlyTowards(draugr2));
+        Assert.False(viking1.IsFriendlyTowards(draugr) || waiting.IsFriendlyTowards(draugr) || draugr.IsFriendlyTowards(viking1));
+        god.OverwriteFriendlyFire = true;
+        Assert.False(viking1.IsFriendlyTowards(viking2));
     }
 
     // Rules: defence lowers damage, an immune damage type does nothing, defence mode blocks, a parry stuns the attacker.

@@ -56,7 +56,7 @@ public class EffectsTests : System.IDisposable
         go.AddComponent<lifeBrain>().WoundAnimation = null;
         var actor = go.AddComponent<ActorBrain>();
         actor.Stats.CreatureType = type;
-        actor.ActorType = type == CreatureType.Enemy ? ActorType.Enemy : ActorType.Viking;
+        actor.ActorType = type == CreatureType.Creep ? ActorType.Enemy : ActorType.Viking;
         actor.hp = 100;
         var box = Make<BoxCollider>("HitBox", go.transform);
         box.gameObject.layer = 23;
@@ -100,8 +100,8 @@ public class EffectsTests : System.IDisposable
         Host.Build(() =>
         {
             MakeServices(prefab);
-            shaman = MakeActor("Shaman", CreatureType.Enemy);
-            goblin = MakeActor("Goblin", CreatureType.Enemy, 1f);
+            shaman = MakeActor("Shaman", CreatureType.Creep);
+            goblin = MakeActor("Goblin", CreatureType.Creep, 1f);
             viking = MakeActor("Viking", CreatureType.Viking, 2f);
             farViking = MakeActor("FarViking", CreatureType.Viking, 10f);
         });
@@ -129,7 +129,7 @@ public class EffectsTests : System.IDisposable
             runesManager.SkillRunesCollection = runes;
             viking = MakeActor("Viking");
             viking.gameObject.AddComponent<HasSkills>().Skills.Add("LifeSteal");
-            goblin = MakeActor("Goblin", CreatureType.Enemy, 2f);
+            goblin = MakeActor("Goblin", CreatureType.Creep, 2f);
         });
         Host.Step(0.02f);
 
@@ -187,7 +187,7 @@ public class EffectsTests : System.IDisposable
         Host.Build(() =>
         {
             MakeServices(poison, immunity, resist);
-            shaman = MakeActor("Shaman", CreatureType.Enemy);
+            shaman = MakeActor("Shaman", CreatureType.Creep);
             viking = MakeActor("Viking", CreatureType.Viking, 1f);
             immune = MakeActor("Immune", CreatureType.Viking, 2f);
             resistant = MakeActor("Resistant", CreatureType.Viking, 3f);
@@ -213,7 +213,7 @@ public class EffectsTests : System.IDisposable
         Host.Reset();
         var prefab = Host.Prefab("Heal", typeof(HealEffect));
         ActorBrain viking = null, goblin = null;
-        Host.Build(() => { MakeServices(prefab); viking = MakeActor("Viking"); goblin = MakeActor("Goblin", CreatureType.Enemy, 1f); });
+        Host.Build(() => { MakeServices(prefab); viking = MakeActor("Viking"); goblin = MakeActor("Goblin", CreatureType.Creep, 1f); });
         Host.Step(0.02f);
         var never = new SkillRune(Rune("Never", EffectTriggerType.VikingHit, "Heal", 1, 0f));
         var always = new SkillRune(Rune("Always", EffectTriggerType.VikingHit, "Heal", 1, 1f));
@@ -275,7 +275,7 @@ public class EffectsTests : System.IDisposable
             Inspector(cards, "CardsUIPool", new System.Collections.Generic.List<CardUI> { ui });
             Inspector(cards, "CardContainersPool", new System.Collections.Generic.List<CardContainer> { Make<CardContainer>("Bottom", cards.transform) });
             viking = MakeActor("Viking");
-            goblin = MakeActor("Goblin", CreatureType.Enemy, 1f);
+            goblin = MakeActor("Goblin", CreatureType.Creep, 1f);
         });
         Host.Step(0.02f);
 
@@ -317,7 +317,7 @@ public class EffectsTests : System.IDisposable
             cs.LeftBoundary = Make<BoxCollider>("Left", camera.transform);
             cs.RightBoundary = Make<BoxCollider>("Right", camera.transform);
             MakeServices(orb);
-            goblin = MakeActor("Goblin", CreatureType.Enemy);
+            goblin = MakeActor("Goblin", CreatureType.Creep);
             viking = MakeActor("Viking", CreatureType.Viking, 10f);
             viking.Player = player = Make<VikingPlayer>("Player1");
         });

@@ -208,7 +208,7 @@ public class EventTests
         Assert.True(filter.IsMatch(enemy, args));
     }
 
-    // J23: a trigger zone runs its actions (here: back to the start) when a viking's rigidbody collider is inside, not for an enemy.
+    // J23: a trigger zone runs its actions (here: back to the start) when a viking's hit box (layer 23) is inside, not for an enemy.
     [Fact]
     public void TriggerZoneRunsActionsForTheChosenActorType()
     {
@@ -227,9 +227,13 @@ public class EventTests
             enemy = Actor("Enemy", ActorType.Enemy);
             foreach (var actor in new[] { viking, enemy })
             {
-                actor.gameObject.AddComponent<BoxCollider>();
                 actor.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             }
+            enemy.gameObject.AddComponent<BoxCollider>();
+            var hitBox = Child<HitBox>(viking.gameObject, "HitBox");
+            hitBox.gameObject.AddComponent<BoxCollider>();
+            hitBox.gameObject.layer = 23;
+            hitBox.Actor = viking;
         });
         Host.Step();
 

@@ -483,7 +483,7 @@ public class PlayersAndMenusTests
     }
 
     // J5: in a level, Start opens the join panel; the player moves to the second valkyrie and joins with her profile,
-    // her valkyrie spawns and the panel shows her glory; an enemy's HP bar shows up and follows the damage it takes.
+    // her valkyrie spawns and the panel shows her glory; an enemy's HP bar shows up and follows the damage it takes and a level-up.
     [Fact]
     public void PlayerJoinsInGameAndHudFollows()
     {
@@ -547,6 +547,8 @@ public class PlayersAndMenusTests
         Assert.False(bar.Canvas.enabled);
         enemy.DoDamage(new DmgInfo { dmg = 25, damageSource = enemy });
         Assert.True(bar.Canvas.enabled && enemy.LifeBrain.hp < enemy.LifeBrain.maxHp);
+        Assert.Equal((float)enemy.LifeBrain.hp / enemy.LifeBrain.maxHp, bar.Slider.value, 3);
+        enemy.AddBonusStats(new LevelDefinition { Hp = 20 });
         Assert.Equal((float)enemy.LifeBrain.hp / enemy.LifeBrain.maxHp, bar.Slider.value, 3);
     }
 }

@@ -32,7 +32,7 @@ public class ProjectilesAndPropsTests
         go.AddComponent<lifeBrain>().WoundAnimation = "";
         var actor = go.AddComponent<ActorBrain>();
         actor.Stats.CreatureType = type;
-        actor.ActorType = type == CreatureType.Enemy ? ActorType.Enemy : ActorType.Viking;
+        actor.ActorType = type == CreatureType.Creep ? ActorType.Enemy : ActorType.Viking;
         actor.hp = 100;
         actor.atk = 20;
         var box = new GameObject("HitBox").AddComponent<BoxCollider>();
@@ -119,7 +119,7 @@ public class ProjectilesAndPropsTests
 
     static ActorBrain MakeArcher(GameObject arrowPrefab, float x)
     {
-        var archer = MakeActor("Archer", CreatureType.Enemy, x);
+        var archer = MakeActor("Archer", CreatureType.Creep, x);
         var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
         data.AddAnimation("shoot", 0.5f, (0.1f, "arrow"));
         archer.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = data;
@@ -165,7 +165,7 @@ public class ProjectilesAndPropsTests
         {
             MakeGod(prefab);
             archer = MakeArcher(prefab, 0);
-            goblin = MakeActor("Goblin", CreatureType.Enemy, 2);
+            goblin = MakeActor("Goblin", CreatureType.Creep, 2);
             viking = MakeActor("Viking", CreatureType.Viking, 15);
         });
         Host.Step(0.02f);
@@ -333,7 +333,7 @@ public class ProjectilesAndPropsTests
         {
             MakeGod();
             MakeCamera();
-            trap = MakeProp<TrapABrain>("Trap", 5, 50, CreatureType.Enemy);
+            trap = MakeProp<TrapABrain>("Trap", 5, 50, CreatureType.Creep);
             trap.Stats.ActorState = ActorState.Patrolling;
             trap.atk = 30;
             var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();

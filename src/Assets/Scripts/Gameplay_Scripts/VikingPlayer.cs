@@ -100,6 +100,10 @@ public class VikingPlayer : MonoBehaviour
         {
             PlayerProfile.levelStatistics.collectedGlorry += amount;
         }
+        if (BerserkDirector.Exist)
+        {
+            BerserkDirector.I.Add(amount);
+        }
     }
 
     public void AddPossessed(PossessableActorBrain actor)

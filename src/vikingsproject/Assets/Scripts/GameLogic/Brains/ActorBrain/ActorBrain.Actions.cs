@@ -240,6 +240,7 @@ public partial class ActorBrain
             LifeBrain.hp += level.Hp;
             LifeBrain.def = def;
         }
+        OnHpReset.Invoke();
     }
 
     public float GetBaseSpeed()

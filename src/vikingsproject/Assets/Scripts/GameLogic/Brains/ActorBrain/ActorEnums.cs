@@ -11,7 +11,7 @@ public enum ActorType
     SHORT_RANGE_VIKING = Viking,
     Follower = 1 << 3,
     FOLLOWER = Follower,
-    Berserker = 1 << 4,
+    Berserker = Viking,
     Enemy = 1 << 5,
     Ranged = 1 << 6,
     Special = 1 << 7,
@@ -67,13 +67,13 @@ public enum ActorState
 public enum CreatureType
 {
     Viking,
+    Enemy = Viking,
     Human,
     Animal,
-    Enemy,
     Npc,
     Player,
+    EnemyPlyable = Player,
     PossessableEnemy,
-    EnemyPlyable,
     EvilBuilding,
     Creep,
 }
@@ -186,7 +186,7 @@ public enum DisabledAISource
 public enum CollisionLayer
 {
     Default = 0,
-    HitBox = 9,
+    HitBox = 23,
     AOE = 10,
 }
 
