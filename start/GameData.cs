@@ -25,7 +25,7 @@ public static class GameData
         return _difficulties;
     }
 
-    /// <summary>The encounter's waves: two waves of draugrs, the second called when the first is dead.</summary>
+    /// <summary>The encounter's waves: three waves of draugrs, each called when the one before is dead.</summary>
     public static EncounterWavesData Waves()
     {
         var data = ScriptableObject.CreateInstance<EncounterWavesData>();
@@ -34,6 +34,7 @@ public static class GameData
         {
             Wave(2, 20f),
             Wave(3, 20f),
+            Wave(2, 20f),
         };
         return data;
     }
@@ -43,6 +44,27 @@ public static class GameData
         var wave = new EncounterWave { Duration = duration, Wave = new ReinforcementData() };
         wave.Wave.Reinforcments.Add(new Reinforcement { Name = Prefabs.EnemyName, Count = count, SpawnSide = SpawnSide.Right });
         return wave;
+    }
+
+    public const string BerserkRage = "BerserkRage", BerserkDread = "BerserkDread";
+
+    /// <summary>The berserk mode's event: the berserkers strike harder, the enemies' defence breaks.</summary>
+    public static EffectsEventData BerserkEvent()
+    {
+        var data = ScriptableObject.CreateInstance<EffectsEventData>();
+        data.name = "Berserk_Rage";
+        data.PlayersEffects = new[] { Effect(BerserkRage, 1.5f) };
+        data.EnemiesEffects = new[] { Effect(BerserkDread, 0.5f) };
+        data.UseDeathsDoor = true;
+        return data;
+    }
+
+    static EffectDefinitionObject Effect(string pool, float value)
+    {
+        var effect = ScriptableObject.CreateInstance<EffectDefinitionObject>();
+        effect.name = pool;
+        effect.Effect = new EffectDefinition { EffectPoolName = pool, Value = value };
+        return effect;
     }
 
     /// <summary>A viking's level table: the exp for each next level (the last fills the ultimate) and the stats it adds.</summary>

@@ -64,6 +64,10 @@ public static class LevelScene
         potions.PotionsData.Effects = new List<EffectDefinitionObject>();
         potions.PotionsData.NegativeEffects = new List<EffectDefinitionObject>();
         potions.PotionsData.Potions = new List<PotionOrbBrain>();
+        // berserk mode: entered in an encounter's middle wave once the players' glory in it passes their points
+        var berserk = Make<BerserkDirector>("BerserkDirector", god.transform);
+        berserk.Events = new[] { GameData.BerserkEvent() };
+        berserk.PointsPerPlayer = 60f;
 
         ScriptableObject.CreateInstance<GlyphHelper.GlyphData>();
         var pool = Make<GameObjectPool>("GameObjectPool");

@@ -63,6 +63,8 @@ public class Narrator
             if (args.Event != ValkyrieEvents.TrySeduce) Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}");
         });
         GlobalActorEventsHub.I.EventHub.Add(OnActorEvent);
+        var berserk = Object.FindObjectOfType<BerserkDirector>();
+        if (berserk != null) berserk.EventHub.Add((d, args) => Say("berserk director: " + args.Event));
         foreach (var e in Object.FindObjectsOfType<Encounter>())
         {
             Say($"encounter '{e.name}' waits at x={e.transform.position.x:0.0}");

@@ -33,6 +33,21 @@ public static class Prefabs
         Entry(pool, Orb("orb_gold"), 0);
         Entry(pool, Enemy("dwarfGlory1"), 0);
         Entry(pool, Trap("TrapStun"), 0);
+        Entry(pool, BerserkEffect(GameData.BerserkRage, Stat.Attack), 0);
+        Entry(pool, BerserkEffect(GameData.BerserkDread, Stat.def), 0);
+    }
+
+    /// <summary>A berserk mode's effect: a timed multiplier of one stat; its source is the berserk mode, so the director
+    /// takes it back when the mode ends.</summary>
+    static GameObject BerserkEffect(string name, Stat stat)
+    {
+        var root = Host.Prefab(name);
+        Host.Build(() =>
+        {
+            var effect = root.AddComponent<TimedStatBonusEffect>();
+            (effect.Stat, effect.Multiplicative, effect.Duration, effect.EffectSource) = (stat, true, 30f, EffectSource.BerserkMode);
+        });
+        return root;
     }
 
     /// <summary>Gives every SkeletonAnimation under the prefab skeleton data with a default skin and the animations that
@@ -188,6 +203,7 @@ public static class Prefabs
             viking.hp = 120; viking.atk = 40; viking.def = 10; viking.spirit = 10; viking.stamina = 3; viking.points = 50;
             viking.speed = viking.baseSpeed = 3f;
             viking.Stats.CreatureType = CreatureType.Viking;
+            viking.PoolName = name;
             Animations(viking);
             viking.NeedRescueIdle = "need_rescue";
             viking.TransitionToPossessedAnim = "stand_up";
@@ -259,7 +275,7 @@ public static class Prefabs
             var orb = root.AddComponent<orbBrain>();
             orb.Mass = 1f;
             orb.ExplosionForce = 3f;
-            orb.ExplosionRangeX = new Vector2(0.5f, 1f);
+            orb.ExplosionRangeX = new Vector2(-1f, -0.5f);
             orb.ExplosionRangeZ = new Vector2(-0.5f, 0.5f);
             orb.SpawnOffset = Vector3.zero;
             orb.PullRadius = 4f;
@@ -288,6 +304,7 @@ public static class Prefabs
             enemy.attackCooldown = 1.2f;
             enemy.CanBeSpecial = false;
             enemy.Stats.CreatureType = CreatureType.Creep;
+            enemy.PoolName = name;
             Animations(enemy);
             enemy.LevelManager = new LevelManager();
             enemy.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);
@@ -319,6 +336,7 @@ public static class Prefabs
             var trap = root.AddComponent<TrapABrain>();
             trap.hp = 40; trap.atk = 10; trap.def = 0; trap.spirit = 0; trap.stamina = 1; trap.points = 10;
             trap.Stats.CreatureType = CreatureType.Creep;
+            trap.PoolName = name;
             Animations(trap);
             trap.LevelManager = new LevelManager();
             trap.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", root.transform);

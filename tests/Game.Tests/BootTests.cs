@@ -33,7 +33,8 @@ public class BootTests
     }
 
     // The whole run: menu (New Game, slot, difficulty, join, Start) -> loading -> level; the valkyrie possesses the viking,
-    // the encounter calls its draugrs, they fight, die to the viking and drop glory; the encounter succeeds, the level is won,
+    // the encounter calls its draugrs, they fight, die to the viking and drop glory orbs he collects; his glory starts berserk
+    // mode in the middle wave, which ends with the encounter; the encounter succeeds, the level is won,
     // and Continue on the summary leads through the rune board to the Map.
     [Fact]
     public void StartPlaysFromMenuThroughLoadingIntoTheLevelFight()
@@ -45,11 +46,14 @@ public class BootTests
         Assert.Contains("scene 'Level_01' loaded (Additive)", output);
         Assert.Contains("loading manager: LevelLoaded", output);
         Assert.Contains("valkyrie of 'Blue Valkyrie': PlayerPossessed", output);
-        Assert.Contains("encounter 'Encounter_Draugrs': Started, wave 1/2", output);
+        Assert.Contains("encounter 'Encounter_Draugrs': Started, wave 1/3", output);
         Assert.Matches(@"Draugr(#\d)? hits Viking_Warrior", output);
         Assert.Matches(@"Draugr(#\d)? dies \(killed by Viking_Warrior\)", output);
         Assert.Matches(@"glory of 'Blue Valkyrie': [1-9]\d*", output);
+        Assert.Contains("Viking_Warrior: CollectedGloryOrb", output);
+        Assert.Contains("berserk director: BerserkModeEntered", output);
         Assert.Contains("encounter 'Encounter_Draugrs': Success", output);
+        Assert.Contains("berserk director: BerserkModeExit", output);
         Assert.Contains("outcome: level won (GameWon)", output);
         Assert.Contains("scene 'Map' loaded (Additive)", output);
     }
