@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Com.LuisPedroFonseca.ProCamera2D;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -120,7 +121,8 @@ public static class LevelScene
         var timer = Make<OnScreenTimer>("OnScreenTimer", ui.transform);
         timer.timerLabel = Make<TextMeshProUGUI>("Timer", timer.transform, false);
         timer.titleLabel = Make<TextMeshProUGUI>("Title", timer.transform, false);
-        Hud(ui.transform);
+        var vikingPlayer = Prefabs.VikingPlayer();
+        Hud(ui.transform, vikingPlayer.GetComponentInChildren<SkeletonAnimation>(true).skeletonDataAsset);
         god.PollUI = Make<PollUI>("PollUI", ui.transform, false);
         god.PollUI.PollChoices = new List<PollChoiceUI>();
         for (int i = 0; i < 3; i++)
@@ -132,12 +134,27 @@ public static class LevelScene
         }
         god.CardManager = Make<CardManager>("CardManager", ui.transform);
         god.CardManager.CardCollection = ScriptableObject.CreateInstance<CardData>();
-        Serialized(god.CardManager, "CardsUIPool", new List<CardUI>());
-        Serialized(god.CardManager, "CardContainersPool", new List<CardContainer>());
-        Serialized(god.CardManager, "BottomCardsPanel", Make<RectTransform>("BottomCards", god.CardManager.transform).gameObject);
+        // the shown cards: a CardUI shows a card's image, title, chance and description, then moves to its container
+        var cards = new List<CardUI>();
+        var containers = new List<CardContainer>();
+        var bottom = Make<RectTransform>("BottomCards", god.CardManager.transform);
+        for (int i = 0; i < 4; i++)
+        {
+            var card = Make<RectTransform>("Card" + i, god.CardManager.transform, false).gameObject.AddComponent<CardUI>();
+            card.CardImage = Make<Image>("Image", card.transform);
+            card.Title = CardTitle("Title", card.transform);
+            card.TitleSide = CardTitle("TitleSide", card.transform);
+            card.Description = Make<Text>("Description", card.transform);
+            card.Animator = card.gameObject.AddComponent<Animator>();
+            cards.Add(card);
+            containers.Add(Make<CardContainer>("CardContainer" + i, bottom, false));
+        }
+        Serialized(god.CardManager, "CardsUIPool", cards);
+        Serialized(god.CardManager, "CardContainersPool", containers);
+        Serialized(god.CardManager, "BottomCardsPanel", bottom.gameObject);
 
         var players = Make<GameplayPlayersManager>("GameplayPlayersManager");
-        players.VikingPlayerPrefab = Prefabs.VikingPlayer();
+        players.VikingPlayerPrefab = vikingPlayer;
 
         var module = Make<Module>("Module_Start");
         module.Length = ModuleLength;
@@ -171,11 +188,27 @@ public static class LevelScene
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
+    static CardTitle CardTitle(string name, Transform card)
+    {
+        var title = Make<Text>(name, card);
+        return new CardTitle { Title = title, Chance = Make<Text>("Chance", title.transform) };
+    }
+
     /// <summary>The players' HUD: upgradePointsRefresh gives each joined player a panel with its glory, the XP bar of the
-    /// actor it possesses, its power-ups and its timed effects.</summary>
-    static void Hud(Transform parent)
+    /// actor it possesses, its power-ups and its timed effects. A pad pressing Start opens a free panel's join panel:
+    /// she picks one of the four valkyries (the game's player profiles) not yet playing.</summary>
+    static void Hud(Transform parent, SkeletonDataAsset valkyrie)
     {
         var hud = Make<upgradePointsRefresh>("PlayersHud", Make<Canvas>("HudCanvas", parent).transform);
+        var definitions = new PlayerDefinitionScriptable[4];
+        for (int i = 0; i < definitions.Length; i++)
+        {
+            var definition = definitions[i] = ScriptableObject.CreateInstance<PlayerDefinitionScriptable>();
+            definition.colorType = (PlayerColorType)i;
+            definition.name = definition.skinName = definition.colorType.ToString().ToLower();
+            definition.playerColor = GameProfileManager.PlayerColors[i];
+            definition.skeletonDataAsset = valkyrie;
+        }
         hud.playerPanel = new InGameJoinPanel.PlayerPanel[4];
         for (int i = 0; i < hud.playerPanel.Length; i++)
         {
@@ -196,6 +229,28 @@ public static class LevelScene
             points.EffectUI = Make<EffectUI>("Effects", points.transform);
             points.EffectUI.Icons = new Image[4];
             for (int e = 0; e < points.EffectUI.Icons.Length; e++) points.EffectUI.Icons[e] = Make<Image>("Effect" + e, points.EffectUI.transform, false);
+
+            var join = panel.joinPanel = Make<InGameJoinPanel.PlayerJoinPanel>("Join", panel.transform, false);
+            join.selectSound = Sound("SelectSound", join.transform);
+            join.confirmSound = Sound("ConfirmSound", join.transform);
+            join.players = new PlayerInGameSlot[definitions.Length];
+            for (int s = 0; s < join.players.Length; s++)
+            {
+                var slot = join.players[s] = Make<PlayerInGameSlot>("Slot" + s, join.transform);
+                slot.playerDefinition = definitions[s];
+                slot.skeletonGraphic = slot.gameObject.AddComponent<SkeletonGraphic>();
+                slot.skeletonGraphic.skeletonDataAsset = valkyrie;
+                slot.button = slot.gameObject.AddComponent<RewiredButton>();
+                slot.lvl = Make<TextMeshProUGUI>("Level", slot.transform);
+                slot.charName = Make<TextMeshProUGUI>("Name", slot.transform);
+            }
         }
+    }
+
+    static PlaySoundAction Sound(string name, Transform parent)
+    {
+        var sound = Make<PlaySoundAction>(name, parent);
+        sound.Sounds = new List<SoundEffect> { sound.gameObject.AddComponent<SoundEffect>() };
+        return sound;
     }
 }

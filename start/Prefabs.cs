@@ -114,6 +114,8 @@ public static class Prefabs
             valkyrie.PlayerRessurectionGui.Prefab = PlayersGui();
         });
         Animate(root, "blue", "green", "yellow", "red", "dark");
+        // the join panel's slots show her too: idle, and highlight while chosen
+        root.GetComponentInChildren<SkeletonAnimation>(true).skeletonDataAsset.AddAnimation("highlight", AnimationLength);
         return player;
     }
 
