@@ -90,6 +90,7 @@ public static class LevelScene
         pause.Resume = Make<UnityEngine.UI.Button>("Resume", pause.minorPanel.transform);
         pause.Resume.onClick.AddListener(pause.ResumeGame);
         pause.DisconnectPlayer = Make<UnityEngine.UI.Button>("DisconnectPlayer", pause.minorPanel.transform);
+        Make<UnityEngine.UI.Button>("Options", pause.minorPanel.transform).onClick.AddListener(pause.OpenOptions);
         var quit = Make<UnityEngine.UI.Button>("Quit", pause.minorPanel.transform);
         quit.onClick.AddListener(pause.ReturnToMenu);
         pause.ExitBtnText = Make<UnityEngine.UI.Text>("Text", quit.transform);
@@ -97,8 +98,13 @@ public static class LevelScene
         pause.optionSpawner.Prefab = Host.Prefab("OptionsPanel", typeof(OptionsButtonHandler));
         pause.saveIconIndicator = Make<RectTransform>("SaveIcon", pause.transform, false).gameObject;
         pause.quitConfirmation = Make<RectTransform>("QuitConfirmation", pause.transform, false).gameObject;
+        Make<UnityEngine.UI.Button>("Yes", pause.quitConfirmation.transform).onClick.AddListener(pause.ConfirmReturnToMenu);
+        // No: ResumeGame is what closes the confirmation (with the pause panel)
+        Make<UnityEngine.UI.Button>("No", pause.quitConfirmation.transform).onClick.AddListener(pause.ResumeGame);
         pause.controllerDisconnected = Make<RectTransform>("ControllerDisconnected", pause.transform, false).gameObject;
         pause.profileSignOut = Make<RectTransform>("ProfileSignOut", pause.transform, false).gameObject;
+        Make<UnityEngine.UI.Button>("Dismiss", pause.profileSignOut.transform).onClick.AddListener(pause.PlayerDisconnectedDismiss);
+        pause.audioSnapshot = Scenes.Paused;
         pause.saveFailedInd = Make<SaveFailedIndicator>("SaveFailed", pause.transform);
         pause.saveFailedInd.message = Make<UnityEngine.UI.Text>("Message", pause.saveFailedInd.transform);
 

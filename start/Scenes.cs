@@ -16,6 +16,11 @@ public static class Scenes
     public const string UpgradeScreen = "UpgradeScreen";
     public const string Map = "Map";
 
+    /// <summary>The game's mixer asset, shared by the menu and the level's pause menu: the snapshot heard at the start and
+    /// the pause menu's.</summary>
+    public static readonly AudioMixer Mixer = new AudioMixer("Master");
+    public static readonly AudioMixerSnapshot Calm = Mixer.AddSnapshot("Calm"), Paused = Mixer.AddSnapshot("Paused");
+
     public static void Register()
     {
         SceneManager.RegisterScene(Menu, BuildMenu);
@@ -66,6 +71,21 @@ public static class Scenes
         var clans = Make<ClanManager>("ClanManager");
         clans.Clans.Add(GameData.Clan());
         Make<EventSystem>("EventSystem");
+
+        // the music: a calm track and a fight track (drums) it crossfades to while enemies live
+        var sound = Make<MainSoundPlayer>("MainSoundPlayer");
+        sound.currentSnapshot = Calm; // the snapshot Resume goes back to after the paused one
+        var music = Make<MultiAudioSource>("Music", sound.transform);
+        music.gameObject.AddComponent<AudioSource>();
+        music.gameObject.AddComponent<AudioSource>();
+        sound.Music = music;
+        var tracks = ScriptableObject.CreateInstance<MultiTrackSound>();
+        tracks.clips = new List<AudioClipDefinition>
+        {
+            new AudioClipDefinition { clip = new AudioClip { name = "Calm" }, volume = 1f },
+            new AudioClipDefinition { clip = new AudioClip { name = "Fight" }, volume = 1f },
+        };
+        sound.gameObject.AddComponent<StartMusic>().Tracks = tracks;
 
         var canvas = Make<Canvas>("Canvas").transform;
         var menu = Make<MainMenuButtonHandlers>("MainMenu", canvas);
@@ -119,8 +139,13 @@ public static class Scenes
         menu.playerProfiles = selector.gameObject;
 
         menu.confirmationBox = Panel("Overwrite?", canvas, false);
+        Make<Button>("Yes", menu.confirmationBox.transform).onClick.AddListener(menu.OverwriteProfile);
+        Make<Button>("No", menu.confirmationBox.transform).onClick.AddListener(menu.DontOverwriteProfile);
         menu.deleteConfirmation = Panel("Delete?", canvas, false);
+        Make<Button>("Yes", menu.deleteConfirmation.transform).onClick.AddListener(menu.DeleteCurrentSelectedSlot);
+        Make<Button>("No", menu.deleteConfirmation.transform).onClick.AddListener(menu.DontDeleteCurrentSelectedSlot);
         menu.rogulikeDeathMessageBox = Panel("RogulikeDeath", canvas, false);
+        Make<Button>("Ok", menu.rogulikeDeathMessageBox.transform).onClick.AddListener(menu.DismissRogulikeDeathMessageBox);
         menu.twitchPanel = Panel("Twitch", canvas, false);
         menu.optionsButtonHandler = Make<OptionsButtonHandler>("Options", canvas, false);
         menu.optionPanel = menu.optionsButtonHandler.gameObject;
@@ -131,7 +156,7 @@ public static class Scenes
         menu.rightSlotLabel = Make<TextPic>("RightLabel", canvas);
         menu.fadeOut = Make<LeanTweenColor>("FadeOut", canvas);
         menu.CreditsScene = new SceneField("Credits");
-        menu.mixer = menu.optionsButtonHandler.mixer = new AudioMixer("Master");
+        menu.mixer = menu.optionsButtonHandler.mixer = Mixer;
         menu.mixer.Expose("MusicVol", 0f);
         menu.mixer.Expose("SfxVol", 0f);
         Make<SaveFailedIndicator>("SaveFailed", canvas).message = Make<Text>("Message", canvas);
@@ -211,5 +236,16 @@ public class SwitchToLoadedSceneAction : EventAction
     protected override void Act(EventActionArgs args = null)
     {
         Loading.SwitchToLoadedScene();
+    }
+}
+
+/// <summary>Hands the music's tracks to MainSoundPlayer.SetMusic (the game's caller of it is not in the first commit).</summary>
+public class StartMusic : MonoBehaviour
+{
+    public MultiTrackSound Tracks;
+
+    void Start()
+    {
+        MainSoundPlayer.Instance.SetMusic(Tracks);
     }
 }
