@@ -135,6 +135,7 @@ namespace UnityEngine.SceneManagement
         {
             var data = new SceneData { name = builders[index].Key, buildIndex = index, handle = ++handles };
             var scene = new Scene { data = data };
+            var previous = GetActiveScene();
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var old in loaded.ToList()) Unload(old);
@@ -148,6 +149,7 @@ namespace UnityEngine.SceneManagement
             data.loaded = true;
             loaded.Add(data);
             Time.timeSinceLevelLoad = 0;
+            if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(previous, scene);
             sceneLoaded?.Invoke(scene, mode);
         }
 
