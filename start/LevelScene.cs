@@ -19,6 +19,38 @@ public static class LevelScene
 
     public static void Build()
     {
+        Parts();
+
+        var module = Make<Module>("Module_Start");
+        module.Length = ModuleLength;
+
+        // a viking waiting to be rescued, placed in the starting module
+        var viking = Object.Instantiate(ClanManager.Instance.GetClanVikings()[0].Prefab, module.transform);
+        viking.name = "Viking_Warrior";
+        viking.transform.position = new Vector3(6f, 0f, 5f);
+
+        // the encounter: entered when the camera's target reaches it; its waves come from the right
+        var encounter = Make<Encounter>("Encounter_Draugrs", module.transform);
+        encounter.transform.position = new Vector3(14f, 0f, 5f);
+        encounter.Title = "encounter.draugrs";
+        encounter.GenerateEncounter = false;
+        encounter.WavesDatas = new System.Collections.Generic.List<EncounterWavesData> { GameData.Waves() };
+        encounter.Boundaries = encounter.gameObject.AddComponent<ProCamera2DTriggerBoundaries>();
+        encounter.Boundaries.TriggerSize = new Vector2(4f, 100f);
+        encounter.Boundaries.LeftBoundary = -10f;
+        encounter.Boundaries.RightBoundary = 10f;
+
+        var level = Make<Level>("Level");
+        level.RegionName = RegionName.None;
+        var stage = Make<StartingStage>("StartingStage", level.transform);
+        stage.StartingModule = module;
+        level.Stages = new LevelStage[] { stage };
+    }
+
+    /// <summary>What a level scene holds beside its modules: the hubs, GameGod and its services, the pool, the encounter
+    /// manager, GameStateWatchman with the summary, the pause menu, the camera, the HUD and GameplayPlayersManager.</summary>
+    public static void Parts()
+    {
         Make<GlobalEventHubResolver>("GlobalEventHubResolver");
         Make<LoadingManagerEventHub>("LoadingManagerEventHub");
         Make<GlobalActorEventsHub>("GlobalActorEventsHub");
@@ -165,31 +197,6 @@ public static class LevelScene
 
         var players = Make<GameplayPlayersManager>("GameplayPlayersManager");
         players.VikingPlayerPrefab = vikingPlayer;
-
-        var module = Make<Module>("Module_Start");
-        module.Length = ModuleLength;
-
-        // a viking waiting to be rescued, placed in the starting module
-        var viking = Object.Instantiate(ClanManager.Instance.GetClanVikings()[0].Prefab, module.transform);
-        viking.name = "Viking_Warrior";
-        viking.transform.position = new Vector3(6f, 0f, 5f);
-
-        // the encounter: entered when the camera's target reaches it; its waves come from the right
-        var encounter = Make<Encounter>("Encounter_Draugrs", module.transform);
-        encounter.transform.position = new Vector3(14f, 0f, 5f);
-        encounter.Title = "encounter.draugrs";
-        encounter.GenerateEncounter = false;
-        encounter.WavesDatas = new System.Collections.Generic.List<EncounterWavesData> { GameData.Waves() };
-        encounter.Boundaries = encounter.gameObject.AddComponent<ProCamera2DTriggerBoundaries>();
-        encounter.Boundaries.TriggerSize = new Vector2(4f, 100f);
-        encounter.Boundaries.LeftBoundary = -10f;
-        encounter.Boundaries.RightBoundary = 10f;
-
-        var level = Make<Level>("Level");
-        level.RegionName = RegionName.None;
-        var stage = Make<StartingStage>("StartingStage", level.transform);
-        stage.StartingModule = module;
-        level.Stages = new LevelStage[] { stage };
     }
 
     /// <summary>Sets a component's private [SerializeField] field, as the scene file does.</summary>
