@@ -103,7 +103,6 @@ public static class Prefabs
             actor.speed = actor.baseSpeed = 4f;
             actor.Stats.CreatureType = CreatureType.Player;
             Animations(actor);
-            HitBox(go.transform);
             Bars<HPBarUIValkyrie>(go.transform);
 
             valkyrie.SpineSkeletonAnimation = Make<SkeletonAnimation>("Skeleton", go.transform);
@@ -111,6 +110,7 @@ public static class Prefabs
             valkyrie.DeatAnimation = "death";
             valkyrie.WithVikingState = Make<Transform>("WithViking", go.transform).gameObject;
             valkyrie.NoVikingState = Make<Transform>("NoViking", go.transform).gameObject;
+            HitBox(valkyrie.NoVikingState.transform); // she is out of play while she rides a viking
             valkyrie.OtherVisuals = Make<Transform>("OtherVisuals", go.transform).gameObject;
             valkyrie.ManaSlider = new ManaSlider
             {
