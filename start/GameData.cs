@@ -7,15 +7,16 @@ public static class GameData
 {
     static List<BalancingData> _difficulties;
 
-    /// <summary>The difficulties of the new-game panel (a BalancingData asset each, as the inspector would set them).</summary>
+    /// <summary>The difficulties of the new-game panel (a BalancingData asset each, as the inspector would set them); the
+    /// third is the roguelike mode.</summary>
     public static List<BalancingData> Difficulties()
     {
         if (_difficulties != null) return _difficulties;
         _difficulties = new List<BalancingData>();
-        foreach (var name in new[] { "normal", "hard" })
+        foreach (var (name, roguelike) in new[] { ("normal", false), ("hard", false), ("roguelike", true) })
         {
             var data = ScriptableObject.CreateInstance<BalancingData>();
-            JsonUtility.FromJsonOverwrite("{\"_encounterCountMultiplier\":1,\"_pointsMultiplier\":[1],\"_enemies\":{},\"_vikings\":{},"
+            JsonUtility.FromJsonOverwrite("{\"_rogulikeMode\":" + (roguelike ? "true" : "false") + ",\"_encounterCountMultiplier\":1,\"_pointsMultiplier\":[1],\"_enemies\":{},\"_vikings\":{},"
                 + "\"_valkyries\":{},\"_followers\":{},\"_destructibles\":{},\"_champions\":{},\"_uniques\":{}}", data);
             data.name = name;
             data.difficultyName = name;
