@@ -1,9 +1,11 @@
 // The scenes the game loads by name, each built from the first commit's components as its scene file would hold them.
 using System.Collections.Generic;
+using System.Reflection;
 using MainMenuUI;
 using RogulikeMap;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -70,6 +72,7 @@ public static class Scenes
         Make<LobbyPlayersManager>("LobbyPlayersManager");
         var clans = Make<ClanManager>("ClanManager");
         clans.Clans.Add(GameData.Clan());
+        Make<TwitchSettings>("TwitchSettings"); // logs TwitchIrc (persistent) in with the global profile's Twitch fields
         Make<EventSystem>("EventSystem");
 
         // the music: a calm track and a fight track (drums) it crossfades to while enemies live
@@ -147,6 +150,9 @@ public static class Scenes
         menu.rogulikeDeathMessageBox = Panel("RogulikeDeath", canvas, false);
         Make<Button>("Ok", menu.rogulikeDeathMessageBox.transform).onClick.AddListener(menu.DismissRogulikeDeathMessageBox);
         menu.twitchPanel = Panel("Twitch", canvas, false);
+        var pool = Make<TwitchPool>("TwitchPool"); // the chat's poll: removes itself when the chat is not connected
+        PoolOption(pool, "New Game", menu.NewGame);
+        PoolOption(pool, "Options", menu.Options);
         menu.optionsButtonHandler = Make<OptionsButtonHandler>("Options", canvas, false);
         menu.optionPanel = menu.optionsButtonHandler.gameObject;
         menu.logo = Panel("Logo", canvas);
@@ -160,6 +166,19 @@ public static class Scenes
         menu.mixer.Expose("MusicVol", 0f);
         menu.mixer.Expose("SfxVol", 0f);
         Make<SaveFailedIndicator>("SaveFailed", canvas).message = Make<Text>("Message", canvas);
+    }
+
+    /// <summary>Adds an option to TwitchPool's serialized list, as the scene file holds it: the chat keyword and the action
+    /// its win runs (PoolOption is internal to the game).</summary>
+    static void PoolOption(TwitchPool pool, string keyword, UnityAction action)
+    {
+        var options = (System.Collections.IList)typeof(TwitchPool).GetField("poolOptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pool);
+        var option = System.Activator.CreateInstance(options.GetType().GetGenericArguments()[0]);
+        option.GetType().GetField("keyword").SetValue(option, keyword);
+        var optionAction = new UnityEvent();
+        optionAction.AddListener(action);
+        option.GetType().GetField("optionAction").SetValue(option, optionAction);
+        options.Add(option);
     }
 
     /// <summary>The loading screen: LoadingScript loads the level behind it; its event object waits for LevelLoaded.</summary>
