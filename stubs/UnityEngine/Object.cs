@@ -169,6 +169,7 @@ namespace UnityEngine
         {
             if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
             if (value is Object) return map.TryGetValue(value, out var mapped) ? mapped : value;
+            if (value is Delegate call) return call.Target != null && map.TryGetValue(call.Target, out var to) ? Delegate.CreateDelegate(call.GetType(), to, call.Method) : value;
             if (depth > 8) return value;
             var type = value.GetType();
             if (type.IsArray)

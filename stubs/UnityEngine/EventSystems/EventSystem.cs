@@ -21,17 +21,19 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
-    public enum EventTriggerType { Select = 9 }
+    public enum EventTriggerType { Select = 9, Deselect = 10 }
 
-    /// <summary>Calls the callbacks of its entries for the events its object receives (the stand-in sends Select).</summary>
-    public class EventTrigger : MonoBehaviour, ISelectHandler
+    /// <summary>Calls the callbacks of its entries for the events its object receives (the stand-in sends Select and Deselect).</summary>
+    public class EventTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
     {
         [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
         [System.Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
 
         public List<Entry> triggers = new List<Entry>();
 
-        public virtual void OnSelect(BaseEventData eventData) { foreach (var e in triggers) if (e.eventID == EventTriggerType.Select) e.callback.Invoke(eventData); }
+        public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
+        public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
+        void Execute(EventTriggerType id, BaseEventData eventData) { foreach (var e in triggers) if (e.eventID == id) e.callback.Invoke(eventData); }
     }
 
     /// <summary>What a handler receives: the EventSystem that sent it.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent listener lists that Invoke calls in order.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent listener lists that Invoke calls in order;
+// the listeners stand for a scene's or prefab's persistent calls: Instantiate copies them, re-pointed to the clone's objects.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -16,7 +17,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        [SerializeField] List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
@@ -26,7 +27,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        [SerializeField] List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
@@ -36,7 +37,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+        [SerializeField] List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }

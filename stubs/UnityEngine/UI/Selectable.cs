@@ -65,6 +65,8 @@ namespace UnityEngine.UI
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
+        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
 
         /// <summary>The value, clamped to minValue..maxValue; a change fires onValueChanged.</summary>
