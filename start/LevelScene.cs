@@ -120,19 +120,29 @@ public static class LevelScene
         for (int i = 0; i < summary.PlayerLines.Length; i++) summary.PlayerLines[i] = Make<UnityEngine.UI.Text>("Player" + i, summary.transform);
         Make<UnityEngine.UI.Button>("Continue", summary.transform).onClick.AddListener(summary.Continue);
 
-        // the pause menu (it keeps itself across scenes): the Pause button opens it, Resume closes it
+        // the pause menu (it keeps itself across scenes): the Pause button opens it, Resume closes it; the level's
+        // EventSystem keeps the selected button
+        Make<UnityEngine.EventSystems.EventSystem>("EventSystem");
         var pause = Make<PauseMenuScript>("PauseMenu");
         pause.pauseMenu = Make<RectTransform>("PausePanel", pause.transform, false).gameObject;
         pause.minorPanel = Make<RectTransform>("Buttons", pause.pauseMenu.transform).gameObject;
         pause.Resume = Make<UnityEngine.UI.Button>("Resume", pause.minorPanel.transform);
         pause.Resume.onClick.AddListener(pause.ResumeGame);
+        pause.RestartBtn = Make<UnityEngine.UI.Button>("Restart", pause.minorPanel.transform);
+        pause.RestartBtn.onClick.AddListener(pause.Restart);
+        pause.Win = Make<UnityEngine.UI.Button>("AutoWin", pause.minorPanel.transform);
+        pause.Win.onClick.AddListener(pause.AutoWin);
         pause.DisconnectPlayer = Make<UnityEngine.UI.Button>("DisconnectPlayer", pause.minorPanel.transform);
+        // selected, the next player to press Leave leaves the game
+        Scenes.Trigger(pause.DisconnectPlayer.gameObject, UnityEngine.EventSystems.EventTriggerType.Select, e => pause.MarkAsReadyToLeave(true));
+        Scenes.Trigger(pause.DisconnectPlayer.gameObject, UnityEngine.EventSystems.EventTriggerType.Deselect, e => pause.MarkAsReadyToLeave(false));
         Make<UnityEngine.UI.Button>("Options", pause.minorPanel.transform).onClick.AddListener(pause.OpenOptions);
         var quit = Make<UnityEngine.UI.Button>("Quit", pause.minorPanel.transform);
         quit.onClick.AddListener(pause.ReturnToMenu);
         pause.ExitBtnText = Make<UnityEngine.UI.Text>("Text", quit.transform);
         pause.optionSpawner = Make<Fenlemex.NestedPrefab>("Options", pause.pauseMenu.transform);
         pause.optionSpawner.Prefab = Host.Prefab("OptionsPanel", typeof(OptionsButtonHandler));
+        Scenes.OptionsControls(pause.optionSpawner.Prefab.GetComponent<OptionsButtonHandler>());
         pause.saveIconIndicator = Make<RectTransform>("SaveIcon", pause.transform, false).gameObject;
         pause.quitConfirmation = Make<RectTransform>("QuitConfirmation", pause.transform, false).gameObject;
         Make<UnityEngine.UI.Button>("Yes", pause.quitConfirmation.transform).onClick.AddListener(pause.ConfirmReturnToMenu);
@@ -144,6 +154,8 @@ public static class LevelScene
         pause.audioSnapshot = Scenes.Paused;
         pause.saveFailedInd = Make<SaveFailedIndicator>("SaveFailed", pause.transform);
         pause.saveFailedInd.message = Make<UnityEngine.UI.Text>("Message", pause.saveFailedInd.transform);
+        Make<UnityEngine.UI.Button>("Ok", pause.saveFailedInd.transform).onClick.AddListener(pause.saveFailedInd.Confirm);
+        Make<PauseMenuMode>("PauseMenuMode").Mode = PausePanelMode.InGame;
 
         var camera = Make<Camera>("Main Camera");
         camera.tag = "MainCamera";

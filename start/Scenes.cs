@@ -115,9 +115,8 @@ public static class Scenes
             slot.progressLabel = Make<Text>("Progress", slot.transform);
             int id = i;
             slot.slotButton.onClick.AddListener(() => menu.SlotSelected(id));
-            var selected = new EventTrigger.Entry { eventID = EventTriggerType.Select };
-            selected.callback.AddListener(e => menu.SetSelectedSlot(slot));
-            slot.gameObject.AddComponent<EventTrigger>().triggers.Add(selected);
+            Trigger(slot.gameObject, EventTriggerType.Select, e => menu.SetSelectedSlot(slot));
+            Trigger(slot.gameObject, EventTriggerType.Deselect, e => menu.CleanSelectedSlot());
             menu.slotBtns[i] = slot.slotButton;
             if (i == 0) slots.slot1 = slot; else slots.slot2 = slot;
         }
@@ -149,6 +148,7 @@ public static class Scenes
         menu.twitchPanel = Panel("Twitch", canvas, false);
         menu.optionsButtonHandler = Make<OptionsButtonHandler>("Options", canvas, false);
         menu.optionPanel = menu.optionsButtonHandler.gameObject;
+        OptionsControls(menu.optionsButtonHandler);
         menu.logo = Panel("Logo", canvas);
         menu.autosaveIcon = Panel("Autosave", canvas, false);
         menu.loadingValknut = Panel("Valknut", canvas, false);
@@ -159,7 +159,36 @@ public static class Scenes
         menu.mixer = menu.optionsButtonHandler.mixer = Mixer;
         menu.mixer.Expose("MusicVol", 0f);
         menu.mixer.Expose("SfxVol", 0f);
-        Make<SaveFailedIndicator>("SaveFailed", canvas).message = Make<Text>("Message", canvas);
+        var saveFailed = Make<SaveFailedIndicator>("SaveFailed", canvas);
+        saveFailed.message = Make<Text>("Message", saveFailed.transform);
+        Make<Button>("Ok", saveFailed.transform).onClick.AddListener(saveFailed.Confirm);
+        Make<PauseMenuMode>("PauseMenuMode").Mode = PausePanelMode.InMenu;
+
+        // the attract movie: shown instead of the menu after timeOut seconds without input
+        var movie = Make<MoviePlayerScript>("MoviePlayer");
+        movie.timeOut = 30f;
+        movie.menuCanvas = canvas.gameObject;
+        Make<UnityEngine.Video.VideoPlayer>("VideoPlayer", movie.transform, false);
+    }
+
+    /// <summary>An options panel's controls: the music and sound volume sliders (in dB) and Close; the game's mixer.</summary>
+    public static void OptionsControls(OptionsButtonHandler options)
+    {
+        options.mixer = Mixer;
+        options.musicVolume = Make<Slider>("MusicVolume", options.transform);
+        options.soundVolume = Make<Slider>("SoundVolume", options.transform);
+        options.musicVolume.minValue = options.soundVolume.minValue = -80f;
+        options.musicVolume.onValueChanged.AddListener(options.SetMusicVolume);
+        options.soundVolume.onValueChanged.AddListener(options.SetSoundVolume);
+        Make<Button>("Close", options.transform).onClick.AddListener(options.Close);
+    }
+
+    /// <summary>Adds an EventTrigger entry to the object: the call runs on that event.</summary>
+    public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Events.UnityAction<BaseEventData> call)
+    {
+        var entry = new EventTrigger.Entry { eventID = type };
+        entry.callback.AddListener(call);
+        (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
     }
 
     /// <summary>The loading screen: LoadingScript loads the level behind it; its event object waits for LevelLoaded.</summary>
@@ -186,6 +215,7 @@ public static class Scenes
     static void BuildCredits()
     {
         LoadingEvents();
+        Make<PauseMenuMode>("PauseMenuMode").Mode = PausePanelMode.InMenu;
         var credits = Make<CreditsScript>("Credits", Make<Canvas>("Canvas").transform);
         credits.firstLogo = Make<RectTransform>("FirstLogo", credits.transform);
         credits.endingLogo = Make<RectTransform>("EndingLogo", credits.transform);
@@ -204,6 +234,7 @@ public static class Scenes
     static void BuildUpgradeScreen()
     {
         LoadingEvents();
+        Make<PauseMenuMode>("PauseMenuMode").Mode = PausePanelMode.InMenu;
         var runes = Make<RunesUIPlayersManager>("RunesUIPlayersManager");
         runes.autosaveIcon = Panel("Autosave", runes.transform, false);
         runes.fadeOut = Make<LeanTweenColor>("FadeOut", runes.transform);
@@ -221,6 +252,7 @@ public static class Scenes
     static void BuildMap()
     {
         LoadingEvents();
+        Make<PauseMenuMode>("PauseMenuMode").Mode = PausePanelMode.OnMap;
         var point = Make<MapPoint>("MapPoint_" + LevelScene.Name);
         point.Level = new SceneField(LevelScene.Name);
         point.unlocked = true;
@@ -247,5 +279,17 @@ public class StartMusic : MonoBehaviour
     void Start()
     {
         MainSoundPlayer.Instance.SetMusic(Tracks);
+    }
+}
+
+/// <summary>Gives the pause menu (kept across scenes) this scene's mode when the scene loads (the scene's UnityEvent sets
+/// PauseMenuScript.panelMode).</summary>
+public class PauseMenuMode : MonoBehaviour
+{
+    public PausePanelMode Mode;
+
+    void Start()
+    {
+        if (PauseMenuScript.Instance != null) PauseMenuScript.Instance.panelMode = Mode;
     }
 }
