@@ -87,6 +87,7 @@ public static class GameData
             ("coregame.valkiriaName.yellow", "Yellow Valkyrie"), ("coregame.valkiriaName.red", "Red Valkyrie"),
             ("encounter.draugrs", "The draugrs rise!"), ("encounters.yeah", "Yeah!"),
             ("menu.game_slots.empty", "Empty"), ("loading.hint.possess", "Mash Interact near a viking to possess him."),
+            ("deathmatch.welcomeText", "Deathmatch: kill the other players' vikings!"),
         })
             en.entries.Add(new DFV.Localization.LanguageData.Entry { key = key, text = text });
         return en;

@@ -119,6 +119,12 @@ public static class LevelScene
         summary.PlayerLines = new UnityEngine.UI.Text[4];
         for (int i = 0; i < summary.PlayerLines.Length; i++) summary.PlayerLines[i] = Make<UnityEngine.UI.Text>("Player" + i, summary.transform);
         Make<UnityEngine.UI.Button>("Continue", summary.transform).onClick.AddListener(summary.Continue);
+        // the deathmatch panel: the round's winner and the players' round points; its animation gives the winner a point
+        var end = summary.Trees[(int)SummaryScreen.ScreenType.DeathMatch].AddComponent<DeathmatchEndScreen>();
+        end.winnerPlayerName = Make<Text>("Winner", end.transform);
+        end.otherPlayers = new List<PlayerDeathmatchPoints>();
+        for (int i = 0; i < 4; i++) end.otherPlayers.Add(DeathmatchPoints("Player" + i, end.transform, false));
+        end.gameObject.AddComponent<ShownAnimationEvent>().Event.AddListener(end.AssignPointToWinner);
 
         // the pause menu (it keeps itself across scenes): the Pause button opens it, Resume closes it
         var pause = Make<PauseMenuScript>("PauseMenu");
@@ -246,6 +252,7 @@ public static class LevelScene
             points.EffectUI = Make<EffectUI>("Effects", points.transform);
             points.EffectUI.Icons = new Image[4];
             for (int e = 0; e < points.EffectUI.Icons.Length; e++) points.EffectUI.Icons[e] = Make<Image>("Effect" + e, points.EffectUI.transform, false);
+            panel.killPanel = DeathmatchPoints("Kills", panel.transform, true);
 
             var join = panel.joinPanel = Make<InGameJoinPanel.PlayerJoinPanel>("Join", panel.transform, false);
             join.selectSound = Sound("SelectSound", join.transform);
@@ -262,6 +269,17 @@ public static class LevelScene
                 slot.charName = Make<TextMeshProUGUI>("Name", slot.transform);
             }
         }
+    }
+
+    /// <summary>A player's deathmatch score: a pip for each point to play to, lit as the points come (in game: the kills).</summary>
+    static PlayerDeathmatchPoints DeathmatchPoints(string name, Transform parent, bool inGame)
+    {
+        var points = Make<PlayerDeathmatchPoints>(name, parent, false);
+        points.pointGo = Prefabs.DeathmatchPoint();
+        points.pointGoParrent = Make<RectTransform>("Points", points.transform);
+        points.nameLabel = Make<TextMeshProUGUI>("Name", points.transform);
+        points.inGamePoints = inGame;
+        return points;
     }
 
     static PlaySoundAction Sound(string name, Transform parent)

@@ -2,6 +2,7 @@
 // subscribing to the game's own events.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -10,7 +11,11 @@ public class Narrator
     readonly TextWriter _out;
     readonly HashSet<ActorBrain> _known = new HashSet<ActorBrain>();
     readonly Dictionary<VikingPlayer, int> _glory = new Dictionary<VikingPlayer, int>();
-    bool _loadingShown, _pausedShown, _onMap;
+    bool _loadingShown, _pausedShown, _onMap, _played, _backInMenu;
+    string _title, _endScreen;
+    PlayerDeathmatchPoints[] _killPanels = new PlayerDeathmatchPoints[0];
+    DeathmatchEndScreen _end;
+    readonly Dictionary<PlayerDeathmatchPoints, int> _kills = new Dictionary<PlayerDeathmatchPoints, int>();
     BoardManager _boardDone;
     string _last;
 
@@ -51,10 +56,14 @@ public class Narrator
         var map = Object.FindObjectOfType<RogulikeMap.MapPlayerManager>();
         if (map != null) Say($"map: the players stand at '{map.Current.name}', leading to '{(string)map.Current.Level}'");
         _onMap = map != null;
-        if (scene.name != LevelScene.Name) return;
+        _backInMenu = scene.name == Scenes.Menu && _played;
+        if (scene.name != LevelScene.Name && scene.name != ArenaScene.Name) return;
         LoadingManagerEventHub.I.EventHub.Add((hub, args) => Say("loading manager: " + args.Event));
         var level = GameGod.I.Level;
         Say($"level '{level.name}' up: {level.ModulesCount()} module(s), current '{level.CurrentModule.name}'");
+        var dm = GameProfileManager.Instance.gameProfile.deathMatchProfile;
+        if (dm.isDeathMatch || dm.isSurvivalMode)
+            Say($"mode: {(dm.isDeathMatch ? "deathmatch" : "survival")}, resurrection {(GameGod.I.IsResurrectionOn() ? "on" : "off")}");
         level.ModuleChanged.Add((l, args) => Say($"module changed to '{l.CurrentModule.name}'"));
         GameplayPlayersManager.Instance.PlayerJoined.Add(p =>
             Say($"player '{p.PlayerProfile.profileName}' joined: valkyrie '{Name(p.Valkyrie)}' at {At(p.Valkyrie)}"));
@@ -63,12 +72,14 @@ public class Narrator
             if (args.Event != ValkyrieEvents.TrySeduce) Say($"valkyrie of '{(v.Player != null ? v.Player.PlayerProfile.profileName : "?")}': {args.Event}");
         });
         GlobalActorEventsHub.I.EventHub.Add(OnActorEvent);
+        _killPanels = Object.FindObjectsOfType<PlayerDeathmatchPoints>(true).Where(p => p.inGamePoints).ToArray();
+        _end = Object.FindObjectOfType<DeathmatchEndScreen>(true);
         var berserk = Object.FindObjectOfType<BerserkDirector>();
         if (berserk != null) berserk.EventHub.Add((d, args) => Say("berserk director: " + args.Event));
         foreach (var e in Object.FindObjectsOfType<Encounter>())
         {
             Say($"encounter '{e.name}' waits at x={e.transform.position.x:0.0}");
-            e.EventHub.Add((enc, args) => Say($"encounter '{enc.name}': {args.Event}{(args.Event == EncounterEvents.Started || args.Event == EncounterEvents.WaveFinished ? ", wave " + enc.GetWaveNumber() + "/" + enc.WavesCount : "")}"));
+            e.EventHub.Add((enc, args) => Say($"encounter '{enc.name}': {args.Event}{((args.Event == EncounterEvents.Started || args.Event == EncounterEvents.WaveFinished) && enc.WavesDatas.Count > 0 ? ", wave " + enc.GetWaveNumber() + "/" + enc.WavesCount : "")}{(GameGod.I.OverwriteFriendlyFire ? ", friendly fire on" : "")}"));
         }
         GameStateWatchman.Instance.EventHub.Add((w, args) =>
         {
@@ -79,7 +90,8 @@ public class Narrator
         {
             var lines = GameStateWatchman.Instance.summaryScreen.PlayerLines;
             Say($"summary screen: {type}" + (lines.Length > 0 && lines[0].gameObject.activeSelf ? " (" + lines[0].text + ")" : ""));
-            Result = (type == SummaryScreen.ScreenType.GameWon ? "level won" : "level lost") + $" ({type}) at {Time.unscaledTime:0.00}s";
+            Result = (type == SummaryScreen.ScreenType.GameWon ? "level won" : type == SummaryScreen.ScreenType.GameLost ? "level lost" : "level ended") + $" ({type}) at {Time.unscaledTime:0.00}s";
+            _played = true;
         });
     }
 
@@ -111,7 +123,7 @@ public class Narrator
         bool loading = GameGlobals.Global.blockUserInputLoading;
         if (loading != _loadingShown) Say(loading ? "loading screen up (input blocked)" : "loading screen gone (input free)");
         _loadingShown = loading;
-        Over = _onMap && !loading;
+        Over = (_onMap || _backInMenu) && !loading;
         bool paused = PauseMenuScript.Instance != null && PauseMenuScript.Instance.gameIsPaused;
         if (paused != _pausedShown) Say(paused ? $"game paused: pause menu up, time scale {Time.timeScale}" : "game resumed");
         _pausedShown = paused;
@@ -119,6 +131,19 @@ public class Narrator
         if (board != null && board.playerIsDone && board != _boardDone)
             Say($"rune board of '{board.lobbyPlayer.profile.profileName}' done: player level {board.lobbyPlayer.profile.playerLevel}");
         if (board != null && board.playerIsDone) _boardDone = board;
+        var title = OnScreenTimer.Instance != null && OnScreenTimer.Instance.titleLabel.gameObject.activeSelf ? OnScreenTimer.Instance.titleLabel.text : null;
+        if (title != null && title != _title) Say("title: " + title);
+        _title = title;
+        foreach (var panel in _killPanels.Where(p => p != null && p.isActiveAndEnabled))
+        {
+            _kills.TryGetValue(panel, out var before);
+            if (panel.points != before) Say($"kill panel of '{panel.nameLabel.text}': {panel.points}");
+            _kills[panel] = panel.points;
+        }
+        var points = _end == null || !_end.isActiveAndEnabled || _end.winnerPlayerName.text == "" ? null
+            : string.Join(", ", _end.otherPlayers.Where(p => p.gameObject.activeSelf).Select(p => $"{p.nameLabel.text} {p.points}"));
+        if (points != null && points != _endScreen) Say($"deathmatch end screen: winner '{_end.winnerPlayerName.text}', round points: {points}");
+        _endScreen = points;
         if (cameraScript.I == null) return;
         foreach (var a in cameraScript.I.GetAllVikings()) if (a != null) Follow(a);
         foreach (var a in cameraScript.I.GetAllEnemies()) if (a != null) Follow(a);

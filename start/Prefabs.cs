@@ -374,4 +374,17 @@ public static class Prefabs
         });
         return root;
     }
+
+    /// <summary>A pip of a deathmatch score: its image takes the player's colour, its mark shows when lit.</summary>
+    public static GameObject DeathmatchPoint()
+    {
+        var point = Host.Prefab("DeathmatchPoint", typeof(DeathmatchSinglePoint), typeof(Image));
+        Host.Build(() =>
+        {
+            var pip = point.GetComponent<DeathmatchSinglePoint>();
+            pip.PointImage = point.GetComponent<Image>();
+            pip.ActiveMark = Make<Image>("Active", point.transform, false).gameObject;
+        });
+        return point;
+    }
 }

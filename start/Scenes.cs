@@ -26,6 +26,7 @@ public static class Scenes
         SceneManager.RegisterScene(Menu, BuildMenu);
         SceneManager.RegisterScene(Loading, BuildLoading);
         SceneManager.RegisterScene(LevelScene.Name, LevelScene.Build);
+        SceneManager.RegisterScene(ArenaScene.Name, ArenaScene.Build);
         SceneManager.RegisterScene(Credits, BuildCredits);
         SceneManager.RegisterScene(UpgradeScreen, BuildUpgradeScreen);
         SceneManager.RegisterScene(Map, BuildMap);
@@ -101,6 +102,9 @@ public static class Scenes
         menu.options.onClick.AddListener(menu.Options);
         menu.ExitBtn.onClick.AddListener(menu.Exit);
         Make<Button>("Credits", menu.mainMenu.transform).onClick.AddListener(menu.Credits);
+        // the two-player modes: each button hands its difficulty asset to its handler
+        menu.deathmatchBtn.onClick.AddListener(() => menu.DeathMatch(GameData.Difficulties()[0]));
+        Make<Button>("Challenge", menu.mainMenu.transform).onClick.AddListener(() => menu.Challange(GameData.Difficulties()[0]));
 
         var slots = menu.slots = Make<SlotInfo>("Slots", canvas, false);
         slots.panel = Panel("SlotsPanel", slots.transform, false);
@@ -133,7 +137,7 @@ public static class Scenes
         var selector = Make<PlayerProfileSelector>("PlayerProfiles", canvas, false);
         selector.newGameScene = new SceneField(LevelScene.Name);
         selector.continueScene = new SceneField(LevelScene.Name);
-        selector.deathMatchScene = new SceneField(LevelScene.Name);
+        selector.deathMatchScene = new SceneField(ArenaScene.Name);
         selector.profileLabels = new Text[4];
         for (int i = 0; i < 4; i++) selector.profileLabels[i] = Make<Text>("Profile" + i, selector.transform);
         menu.playerProfiles = selector.gameObject;
