@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace SummaryScreen
 {
     /// <summary>The end-of-level screen: shows the panel of its type (won, lost, deathmatch, survival) with the players'
-    /// statistics; Continue saves a won game and goes on to the rune board, or back to the menu.</summary>
+    /// statistics; Continue saves a won game and goes on to the rune board, starts a deathmatch's next round until a
+    /// player has won its rounds, or goes back to the menu.</summary>
     public class SummaryScreenEvents : MonoBehaviour
     {
         public ScreenType type;
@@ -58,6 +59,12 @@ namespace SummaryScreen
                 manager.gameProfile.levelsToUpgrade++;
                 manager.SaveGame(() => GameGlobals.CustomSceneManager.LoadWithLoading(WonScene, false),
                     () => SaveFailedIndicator.I.Show(Continue));
+                return;
+            }
+            if (type == ScreenType.DeathMatch && !manager.gameProfile.deathMatchProfile.isFinished)
+            {
+                // the next round: this arena again, with the same players and their points
+                GameGlobals.CustomSceneManager.LoadWithLoading(gameObject.scene.name, false);
                 return;
             }
             if (type == ScreenType.GameLost && manager.gameProfile.itsRoguelike)
