@@ -1,5 +1,6 @@
 // The person at the controller: presses the menu's buttons through the UI stand-in and plays through Rewired player 0;
-// in the level pauses once, then plays; presses Continue on the summary and submits on the rune board.
+// in the level pauses once, then plays; presses Continue on the summary and submits on the rune board. With a mode to
+// play (the Deathmatch or Challenge button), a second person joins on Rewired player 1 and they fight each other.
 using System.Linq;
 using MainMenuUI;
 using Rewired;
@@ -11,15 +12,22 @@ public class Pilot
 {
     readonly Narrator _narrator;
     readonly Player _input;
+    readonly Player[] _inputs;
+    readonly string _mode;
     float _waitUntil;
     bool _paused, _readSummary;
 
-    public Pilot(Narrator narrator)
+    public Pilot(Narrator narrator, string mode = null)
     {
         _narrator = narrator;
+        _mode = mode;
         foreach (ActionId id in System.Enum.GetValues(typeof(ActionId))) ReInput.mapping.AddAction((int)id, id.ToString());
         _input = ReInput.players.AddPlayer("Player0");
         ReInput.controllers.AddJoystick("Gamepad 1");
+        _inputs = new[] { _input };
+        if (mode == null) return;
+        _inputs = new[] { _input, ReInput.players.AddPlayer("Player1") };
+        ReInput.controllers.AddJoystick("Gamepad 2");
     }
 
     void Press(Button button, string what)
@@ -31,14 +39,15 @@ public class Pilot
     /// <summary>Sets this frame's input from what is on screen.</summary>
     public void Tick()
     {
-        _input.ClearInput();
-        if (Time.unscaledTime < _waitUntil) return;
+        foreach (var input in _inputs) input.ClearInput();
+        if (Time.unscaledTime < _waitUntil || GameGlobals.Global.blockUserInputLoading) return;
         var menu = Object.FindObjectOfType<MainMenuButtonHandlers>();
         if (menu != null && LobbyPlayersManager.Instance != null)
         {
             if (menu.mainMenu.activeInHierarchy && menu.newGame.IsInteractable())
             {
-                Press(menu.newGame, "New Game");
+                if (_mode == null) Press(menu.newGame, "New Game");
+                else Press(menu.mainMenu.transform.Find(_mode).GetComponent<Button>(), _mode);
             }
             else if (menu.slots.panel.activeInHierarchy && EventSystem.current.currentSelectedGameObject != null)
             {
@@ -52,17 +61,17 @@ public class Pilot
             }
             else if (menu.playerProfiles.activeInHierarchy)
             {
-                bool joined = LobbyPlayersManager.Instance.FindLobbyPlayer(_input) != null;
-                _input.SetButton(joined ? "Start" : "UISubmit", true);
-                _narrator.Say(joined ? "presses Start" : "presses Submit to join");
+                var joining = _inputs.FirstOrDefault(p => LobbyPlayersManager.Instance.FindLobbyPlayer(p) == null);
+                (joining ?? _input).SetButton(joining != null ? "UISubmit" : "Start", true);
+                _narrator.Say((joining != null && joining != _input ? joining.name + " " : "") + (joining != null ? "presses Submit to join" : "presses Start"));
             }
             _waitUntil = Time.unscaledTime + 0.25f;
             return;
         }
-        if (GameGlobals.Global.blockUserInputLoading) return;
         var summary = Object.FindObjectOfType<SummaryScreen.SummaryScreenEvents>();
         var board = Object.FindObjectOfType<BoardManager>();
         var players = GameplayPlayersManager.Instance;
+        _readSummary &= summary != null;
         if (summary != null)
         {
             if (_readSummary) Press(summary.GetComponentInChildren<Button>(), "Continue");
@@ -89,34 +98,39 @@ public class Pilot
         }
         else if (players != null && players.VikingPlayers.Count > 0)
         {
-            Play(players.VikingPlayers[0]);
+            foreach (var p in players.VikingPlayers) Play(p, p._player.InputPlayer);
         }
     }
 
-    /// <summary>In the level: as the valkyrie, possesses the viking in reach; with a viking, attacks the enemy in reach,
-    /// else walks right.</summary>
-    void Play(VikingPlayer me)
+    /// <summary>In the level: as the valkyrie, walks to the nearest free viking (else right) and possesses it; with a
+    /// viking, attacks the enemy in reach, with friendly fire on (a deathmatch) the nearest viking of another player, else
+    /// walks right.</summary>
+    void Play(VikingPlayer me, Player input)
     {
         bool tap = Time.frameCount % 6 == 0;
         var self = me.Actor;
         if (self == null || !self.IsAlive()) return;
         if (me.Possessed == null)
         {
-            var viking = cameraScript.I.GetAllVikings().OfType<PossessableActorBrain>()
-                .FirstOrDefault(v => v.Player == null && v.IsAlive() && Mathf.Abs(v.Transform.position.x - self.Transform.position.x) < GameGod.I.PossessionRadius * 0.8f);
-            if (viking != null) _input.SetButton("Interact", tap);
-            else _input.SetAxis("Horizontal", 1f);
+            var viking = cameraScript.I.GetAllVikings().OfType<PossessableActorBrain>().Where(v => v.Player == null && v.IsAlive())
+                .OrderBy(v => Mathf.Abs(v.Transform.position.x - self.Transform.position.x)).FirstOrDefault();
+            float dx = viking != null ? viking.Transform.position.x - self.Transform.position.x : 1f;
+            if (Mathf.Abs(dx) < GameGod.I.PossessionRadius * 0.8f) input.SetButton("Interact", tap);
+            else input.SetAxis("Horizontal", Mathf.Sign(dx));
             return;
         }
-        var enemy = cameraScript.I.GetClosestEnemy(self.Transform, 8f);
+        ActorBrain enemy = cameraScript.I.GetClosestEnemy(self.Transform, 8f);
+        if (enemy == null && GameGod.I.IsFriendlyFireOn())
+            enemy = GameplayPlayersManager.Instance.VikingPlayers.Where(p => p != me && p.Possessed != null && p.Possessed.IsAlive())
+                .Select(p => p.Possessed).OrderBy(v => Mathf.Abs(v.Transform.position.x - self.Transform.position.x)).FirstOrDefault();
         if (enemy == null)
         {
-            _input.SetAxis("Horizontal", 1f);
+            if (!GameGod.I.IsFriendlyFireOn()) input.SetAxis("Horizontal", 1f);
             return;
         }
         var to = enemy.Transform.position - self.Transform.position;
-        _input.SetAxis("Horizontal", Mathf.Abs(to.x) > 1f ? Mathf.Sign(to.x) : Mathf.Sign(to.x) * 0.05f);
-        _input.SetAxis("Vertical", Mathf.Abs(to.z) > 0.4f ? Mathf.Sign(to.z) : 0f);
-        if (Mathf.Abs(to.x) < 1.5f && Mathf.Abs(to.z) < 1f) _input.SetButton("Attack", tap);
+        input.SetAxis("Horizontal", Mathf.Abs(to.x) > 1f ? Mathf.Sign(to.x) : Mathf.Sign(to.x) * 0.05f);
+        input.SetAxis("Vertical", Mathf.Abs(to.z) > 0.4f ? Mathf.Sign(to.z) : 0f);
+        if (Mathf.Abs(to.x) < 1.5f && Mathf.Abs(to.z) < 1f) input.SetButton("Attack", tap);
     }
 }

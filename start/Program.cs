@@ -1,5 +1,6 @@
 // The start: registers the scenes, boots the game, runs the frame loop and plays as a person would (Pilot, Narrator).
-// Arguments: the game's switches (-godMode, -levelUnlocking, -valkiriaTimeout, -recording), --seconds N (default 3), --log.
+// Arguments: the game's switches (-godMode, -levelUnlocking, -valkiriaTimeout, -recording), --seconds N (default 3), --log,
+// --play Deathmatch|Challenge (two players press that menu button instead of New Game).
 using System;
 using System.Globalization;
 using System.IO;
@@ -12,6 +13,7 @@ public static class Program
         float seconds = 3f;
         int at = Array.IndexOf(args, "--seconds");
         if (at >= 0 && at + 1 < args.Length) seconds = float.Parse(args[at + 1], CultureInfo.InvariantCulture);
+        int play = Array.IndexOf(args, "--play");
         var output = Console.Out;
         GameLog.Install(output, Array.IndexOf(args, "--log") >= 0);
 
@@ -21,7 +23,7 @@ public static class Program
         {
             Scenes.Register();
             var narrator = new Narrator(output);
-            var pilot = new Pilot(narrator);
+            var pilot = new Pilot(narrator, play >= 0 && play + 1 < args.Length ? args[play + 1] : null);
             Host.Build(Scenes.Boot);
 
             string shown = "";

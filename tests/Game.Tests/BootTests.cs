@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // J1: the start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come
@@ -56,6 +57,28 @@ public class BootTests
         Assert.Contains("berserk director: BerserkModeExit", output);
         Assert.Contains("outcome: level won (GameWon)", output);
         Assert.Contains("scene 'Map' loaded (Additive)", output);
+    }
+
+    // J29: two players press the menu's Deathmatch button; in the arena each kill shows on the killer's kill panel, the kill
+    // count ends the round on the DeathMatch screen, which names the winner and gives a point; Continue plays the next round
+    // with the points kept, until a player has won three (WinsLimit), then goes back to the menu.
+    [Fact]
+    public void DeathmatchFromTheMenuPlaysRoundsUntilAPlayerHasWonThree()
+    {
+        var output = RunStart("--play Deathmatch --seconds 80");
+
+        Assert.Contains("presses Deathmatch", output);
+        Assert.Contains("title: Deathmatch: kill the other players' vikings!", output);
+        Assert.Contains("encounter 'Encounter_Deathmatch': Started, friendly fire on", output);
+        Assert.Matches(@"kill panel of '(Blue|Green) Valkyrie': 3", output);
+        Assert.Matches(@"winner '(Blue|Green) Valkyrie', round points: Blue Valkyrie 0, Green Valkyrie 0\n.*round points: .*Valkyrie 1", output);
+        Assert.True(Regex.Matches(output, "summary screen: DeathMatch").Count >= 3);
+        var lastRound = output.Substring(output.LastIndexOf("summary screen: DeathMatch"));
+        Assert.Matches(@"round points: .*Valkyrie 3", lastRound);
+        Assert.Contains("presses Continue", lastRound);
+        Assert.DoesNotContain("scene 'Arena' loaded", lastRound);
+        Assert.Contains("scene 'Menu' loaded", lastRound);
+        Assert.Contains("outcome: level ended (DeathMatch)", output);
     }
 
     [Fact]
