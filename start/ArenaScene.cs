@@ -11,11 +11,6 @@ public static class ArenaScene
     public const string Name = "Arena";
     public const float Width = 20f;
 
-    static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
-    {
-        return Scenes.Make<T>(name, parent, active);
-    }
-
     public static void Build()
     {
         LevelScene.Parts();
@@ -23,12 +18,12 @@ public static class ArenaScene
         bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
         bounds.RightBoundary = Width;
 
-        var module = Make<Module>("Module_Arena");
+        var module = Scenes.Make<Module>("Module_Arena");
         module.Length = Width;
         // the valkyries arrive at both ends; the free vikings stand between them
         for (int i = 0; i < 2; i++)
         {
-            var spot = Make<ValkyrieStartingSpot>("ValkyrieSpot" + i, module.transform);
+            var spot = Scenes.Make<ValkyrieStartingSpot>("ValkyrieSpot" + i, module.transform);
             spot.transform.position = new Vector3(i == 0 ? 3f : Width - 3f, 0f, 5f);
             spot.ignoreCameraBoundries = true;
         }
@@ -40,7 +35,7 @@ public static class ArenaScene
         }
 
         // a lone player gets the waves instead of a deathmatch
-        var waves = Make<Encounter>("Encounter_Waves", module.transform);
+        var waves = Scenes.Make<Encounter>("Encounter_Waves", module.transform);
         waves.transform.position = new Vector3(Width / 2f, 0f, 5f);
         waves.Title = "encounter.draugrs";
         waves.GenerateEncounter = false;
@@ -49,7 +44,7 @@ public static class ArenaScene
         waves.WavesDatas = new List<EncounterWavesData> { GameData.Waves() };
 
         // entered as the players arrive; the kill count ends the level, not the encounter's last man standing
-        var deathmatch = Make<DeathmatchEncounter>("Encounter_Deathmatch", module.transform);
+        var deathmatch = Scenes.Make<DeathmatchEncounter>("Encounter_Deathmatch", module.transform);
         deathmatch.transform.position = waves.transform.position;
         deathmatch.GenerateEncounter = false;
         deathmatch.FinishingEncounterIsAModuleContidion = false;
@@ -64,12 +59,7 @@ public static class ArenaScene
         kills.KillCount = 3;
         module.SwitchToNextConditions.Add(kills);
 
-        var level = Make<Level>("Level");
-        level.RegionName = RegionName.None;
-        level.IsDeathmatch = true;
-        var stage = Make<StartingStage>("StartingStage", level.transform);
-        stage.StartingModule = module;
-        level.Stages = new LevelStage[] { stage };
+        LevelScene.StartingLevel(module).IsDeathmatch = true;
     }
 }
 

@@ -40,11 +40,18 @@ public static class LevelScene
         encounter.Boundaries.LeftBoundary = -10f;
         encounter.Boundaries.RightBoundary = 10f;
 
+        StartingLevel(module);
+    }
+
+    /// <summary>The scene's Level: one starting stage that begins at the module.</summary>
+    public static Level StartingLevel(Module module)
+    {
         var level = Make<Level>("Level");
         level.RegionName = RegionName.None;
         var stage = Make<StartingStage>("StartingStage", level.transform);
         stage.StartingModule = module;
         level.Stages = new LevelStage[] { stage };
+        return level;
     }
 
     /// <summary>What a level scene holds beside its modules: the hubs, GameGod and its services, the pool, the encounter

@@ -166,7 +166,7 @@ public static class Scenes
         menu.rightSlotLabel = Make<TextPic>("RightLabel", canvas);
         menu.fadeOut = Make<LeanTweenColor>("FadeOut", canvas);
         menu.CreditsScene = new SceneField("Credits");
-        menu.mixer = menu.optionsButtonHandler.mixer = Mixer;
+        menu.mixer = Mixer;
         menu.mixer.Expose("MusicVol", 0f);
         menu.mixer.Expose("SfxVol", 0f);
         var saveFailed = Make<SaveFailedIndicator>("SaveFailed", canvas);
