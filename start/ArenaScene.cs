@@ -43,7 +43,7 @@ public static class ArenaScene
         waves.FinishingEncounterIsAModuleContidion = false;
         waves.WavesDatas = new List<EncounterWavesData> { GameData.Waves() };
 
-        // entered as the players arrive; the kill count ends the level, not the encounter's last man standing
+        // entered as the players arrive
         var deathmatch = Scenes.Make<DeathmatchEncounter>("Encounter_Deathmatch", module.transform);
         deathmatch.transform.position = waves.transform.position;
         deathmatch.GenerateEncounter = false;
@@ -55,9 +55,15 @@ public static class ArenaScene
         deathmatch.Boundaries.LeftBoundary = -Width / 2f;
         deathmatch.Boundaries.RightBoundary = Width / 2f;
 
+        // the round ends on 3 kills, or when the encounter finishes (last man standing, or a lone player's waves)
         var kills = module.gameObject.AddComponent<DeathmatchCondition>();
         kills.KillCount = 3;
-        module.SwitchToNextConditions.Add(kills);
+        var finished = module.gameObject.AddComponent<EncounterFinishedCondition>();
+        finished.Encounter = deathmatch;
+        var roundOver = module.gameObject.AddComponent<OrModuleCondition>();
+        roundOver.Conditions.Add(kills);
+        roundOver.Conditions.Add(finished);
+        module.SwitchToNextConditions.Add(roundOver);
 
         LevelScene.StartingLevel(module).IsDeathmatch = true;
     }

@@ -98,7 +98,9 @@ public static class GameData
     {
         var clan = ScriptableObject.CreateInstance<ClanDefinitonsData>();
         clan.name = clan.ClanName = "Raven";
-        clan.Vikings.Add(new VikingDefinition { Name = "Warrior", Type = VikingTypes.Warrior, Sex = VikingSex.male, Prefab = Prefabs.Viking("Viking_Warrior", VikingTypes.Warrior) });
+        // the Warrior first: the scenes' free vikings; the viking poll asks for each kind by type
+        foreach (var type in new[] { VikingTypes.Warrior, VikingTypes.Archer, VikingTypes.Berserker })
+            clan.Vikings.Add(new VikingDefinition { Name = type.ToString(), Type = type, Sex = VikingSex.male, Prefab = Prefabs.Viking("Viking_" + type, type) });
         return clan;
     }
 }

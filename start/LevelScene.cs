@@ -85,7 +85,7 @@ public static class LevelScene
         god.bossHpBar = Make<HPBarUIBoss>("BossHpBar", god.transform, false);
         god.PossessionRadius = 2f;
         god.PossessionBaseTime = 2f;
-        god.ValkyrieResurrectionBaseTime = 2f;
+        god.ValkyrieResurrectionBaseTime = 10f;
         god.LevelTimeout = 1f;
         // a possessed enemy that keeps attacking fills its heat in about three seconds; the pad rumbles with the heat
         god.EnemyHeatPerSecond = 0.3f;

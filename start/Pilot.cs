@@ -1,6 +1,7 @@
 // The person at the controller: presses the menu's buttons through the UI stand-in and plays through Rewired player 0;
 // in the level pauses once, then plays; presses Continue on the summary and submits on the rune board. With a mode to
-// play (the Deathmatch or Challenge button), a second person joins on Rewired player 1 and they fight each other.
+// play (the Deathmatch or Challenge button), a second person joins on Rewired player 1 and they fight each other, unless
+// the first plays alone.
 using System.Linq;
 using MainMenuUI;
 using Rewired;
@@ -17,7 +18,7 @@ public class Pilot
     float _waitUntil;
     bool _paused, _readSummary;
 
-    public Pilot(Narrator narrator, string mode = null)
+    public Pilot(Narrator narrator, string mode = null, bool alone = false)
     {
         _narrator = narrator;
         _mode = mode;
@@ -25,7 +26,7 @@ public class Pilot
         _input = ReInput.players.AddPlayer("Player0");
         ReInput.controllers.AddJoystick("Gamepad 1");
         _inputs = new[] { _input };
-        if (mode == null) return;
+        if (mode == null || alone) return;
         _inputs = new[] { _input, ReInput.players.AddPlayer("Player1") };
         ReInput.controllers.AddJoystick("Gamepad 2");
     }

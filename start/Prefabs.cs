@@ -365,7 +365,7 @@ public static class Prefabs
         {
             var gui = root.AddComponent<ActorPlayersGui>();
             gui.possessionHints = Make<Canvas>("PossessionHints", root.transform);
-            gui.ressurectionHints = Make<Transform>("ResurrectionHints", root.transform).gameObject;
+            gui.ressurectionHints = Make<Transform>("ResurrectionHints", root.transform, false).gameObject; // the game shows them
             gui.possessionSlider = Slider("PossessionSlider", root.transform);
             gui.ressurectionSlider = Slider("ResurrectionSlider", root.transform);
             gui.DifferentAxisFollower = root.AddComponent<DifferentAxisFollower>();

@@ -1,6 +1,6 @@
 // The start: registers the scenes, boots the game, runs the frame loop and plays as a person would (Pilot, Narrator).
 // Arguments: the game's switches (-godMode, -levelUnlocking, -valkiriaTimeout, -recording), --seconds N (default 3), --log,
-// --play Deathmatch|Challenge (two players press that menu button instead of New Game).
+// --play Deathmatch|Challenge (two players press that menu button instead of New Game; one with --alone).
 using System;
 using System.Globalization;
 using System.IO;
@@ -23,7 +23,7 @@ public static class Program
         {
             Scenes.Register();
             var narrator = new Narrator(output);
-            var pilot = new Pilot(narrator, play >= 0 && play + 1 < args.Length ? args[play + 1] : null);
+            var pilot = new Pilot(narrator, play >= 0 && play + 1 < args.Length ? args[play + 1] : null, Array.IndexOf(args, "--alone") >= 0);
             Host.Build(Scenes.Boot);
 
             string shown = "";

@@ -114,6 +114,8 @@ public static class Scenes
         slots.loadingValknut = Panel("SlotsValknut", slots.transform, false);
         slots.backBtn = Make<Button>("Back", slots.panel.transform);
         slots.backBtn.onClick.AddListener(menu.Back);
+        // the selection leaves the slots for Back: no slot is chosen (the Delete question's buttons keep it)
+        Trigger(slots.backBtn.gameObject, EventTriggerType.Select, e => menu.CleanSelectedSlot());
         menu.slotBtns = new Button[2];
         for (int i = 0; i < 2; i++)
         {
@@ -123,7 +125,6 @@ public static class Scenes
             int id = i;
             slot.slotButton.onClick.AddListener(() => menu.SlotSelected(id));
             Trigger(slot.gameObject, EventTriggerType.Select, e => menu.SetSelectedSlot(slot));
-            Trigger(slot.gameObject, EventTriggerType.Deselect, e => menu.CleanSelectedSlot());
             menu.slotBtns[i] = slot.slotButton;
             if (i == 0) slots.slot1 = slot; else slots.slot2 = slot;
         }
@@ -176,7 +177,7 @@ public static class Scenes
 
         // the attract movie: shown instead of the menu after timeOut seconds without input
         var movie = Make<MoviePlayerScript>("MoviePlayer");
-        movie.timeOut = 30f;
+        movie.timeOut = 60f; // longer than the chat's poll in the menu
         movie.menuCanvas = canvas.gameObject;
         Make<UnityEngine.Video.VideoPlayer>("VideoPlayer", movie.transform, false);
     }
@@ -188,6 +189,7 @@ public static class Scenes
         options.musicVolume = Make<Slider>("MusicVolume", options.transform);
         options.soundVolume = Make<Slider>("SoundVolume", options.transform);
         options.musicVolume.minValue = options.soundVolume.minValue = -80f;
+        options.musicVolume.maxValue = options.soundVolume.maxValue = 0f;
         options.musicVolume.onValueChanged.AddListener(options.SetMusicVolume);
         options.soundVolume.onValueChanged.AddListener(options.SetSoundVolume);
         Make<Button>("Close", options.transform).onClick.AddListener(options.Close);

@@ -81,6 +81,19 @@ public class BootTests
         Assert.Contains("outcome: level ended (DeathMatch)", output);
     }
 
+    // Rule: a player who starts the deathmatch alone gets the waves instead; when they are done, her round ends on the
+    // DeathMatch screen, which names her and gives her a point.
+    [Fact]
+    public void LonePlayersDeathmatchEndsWhenHerWavesAreDone()
+    {
+        var output = RunStart("--play Deathmatch --alone --seconds 25");
+
+        Assert.Contains("encounter 'Encounter_Waves': Started, wave 1/3", output);
+        var end = output.Substring(output.IndexOf("encounter 'Encounter_Waves': Success"));
+        Assert.Contains("summary screen: DeathMatch", end);
+        Assert.Contains("deathmatch end screen: winner 'Blue Valkyrie', round points: Blue Valkyrie 1", end);
+    }
+
     [Fact]
     public void UnknownArgumentSetsNoCheat()
     {
