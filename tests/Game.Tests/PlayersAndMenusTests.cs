@@ -22,7 +22,7 @@ public class PlayersAndMenusTests
     }
 
     // A fresh player: the last test's objects destroyed (their singletons let go), the host and input reset.
-    static void Fresh()
+    internal static void Fresh()
     {
         GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
         LevelTests.Fresh(); ReInput.Reset(); NewDataPath();

@@ -18,9 +18,7 @@ public class StartScenesTests
 
     void Boot()
     {
-        GameProfileManager.Instance = null; LobbyPlayersManager.Instance = null; ClanManager.Instance = null; SaveFailedIndicator.I = null;
-        LevelTests.Fresh(); ReInput.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+        PlayersAndMenusTests.Fresh();
         Console.SetOut(_log);
         Scenes.Register();
         _narrator = new Narrator(_log);
