@@ -350,6 +350,10 @@ public class Encounter : MonoBehaviour, IHaveEventHub<Encounter, IEventHubArgume
     {
         if (RequireAllEnemiesDeadForSuccess)
         {
+            if (_allKilled != null)
+            {
+                return;
+            }
             _allKilled = gameObject.AddComponent<AllEnemiesKilledCondition>();
             _allKilled.DelayChecking = -1.0f;
             _allKilled.FinishEventDelay = 0.0f;
