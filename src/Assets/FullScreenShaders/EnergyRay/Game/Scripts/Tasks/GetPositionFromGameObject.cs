@@ -11,6 +11,8 @@ namespace BehaviorDesigner.Runtime.Tasks.DieForValhalla
 
 		public override TaskStatus OnUpdate()
 		{
+			if (Target == null || Target.Value == null)
+				return TaskStatus.Failure;
 			var vec3 = (Vector3)Target.Value.transform.position;
 			Position.Value = vec3;
 			return TaskStatus.Success;
