@@ -87,6 +87,7 @@ public class MultiAudioSource : MonoBehaviour
     public void SetCurrentTrack(MultiTrackSound tracks)
     {
         CurrentTrack = tracks;
+        currentTrack = tracks;
     }
 
     public void FadeOutAll(float time)
@@ -117,6 +118,12 @@ public class MultiAudioSource : MonoBehaviour
 
     private IEnumerator FadeInCR(int track, float time, Action result)
     {
+        if (track >= currentTrack.clips.Count)
+        {
+            result?.Invoke();
+            yield break;
+        }
+
         float t = 0;
         float step = 1f / time;
         var startVolume = audioSources[track].volume;
