@@ -99,6 +99,11 @@ public class EncountersDataExpToPoints : MonoBehaviour
 
 			PointsParams cacheResult;
 
+			if (!Application.isPlaying)
+			{
+				Remove(data);
+			}
+
 			if (_pointCache.TryGetValue(data, out cacheResult))
 			{
 				if (
