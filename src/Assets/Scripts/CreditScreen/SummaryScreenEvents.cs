@@ -16,6 +16,8 @@ namespace SummaryScreen
 
         public GenericEvent<ScreenType> Shown = new GenericEvent<ScreenType>();
 
+        private bool upgradeGranted;
+
         /// <summary>Puts every type's panel away until the screen is shown.</summary>
         public void LoadTrees()
         {
@@ -31,6 +33,7 @@ namespace SummaryScreen
         void OnEnable()
         {
             LoadTrees();
+            upgradeGranted = false;
             int index = (int)type;
             if (index < Trees.Length && Trees[index] != null)
             {
@@ -56,7 +59,11 @@ namespace SummaryScreen
             var manager = GameProfileManager.Instance;
             if (type == ScreenType.GameWon)
             {
-                manager.gameProfile.levelsToUpgrade++;
+                if (!upgradeGranted)
+                {
+                    upgradeGranted = true;
+                    manager.gameProfile.levelsToUpgrade++;
+                }
                 manager.SaveGame(() => GameGlobals.CustomSceneManager.LoadWithLoading(WonScene, false),
                     () => SaveFailedIndicator.I.Show(Continue));
                 return;
