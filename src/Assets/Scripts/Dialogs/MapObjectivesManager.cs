@@ -71,7 +71,7 @@ public class MapObjective {
 	}
 	public bool isClosed {
 		get {
-			if (string.IsNullOrEmpty((string)storyStatusToClose) || GameProfileManager.Instance.gameProfile.StoryStatusExists(storyStatusToClose)) {
+			if (!string.IsNullOrEmpty((string)storyStatusToClose) && GameProfileManager.Instance.gameProfile.StoryStatusExists(storyStatusToClose)) {
 				return true;
 			}
 			return false;
