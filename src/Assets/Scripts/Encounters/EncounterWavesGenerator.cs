@@ -404,6 +404,8 @@ public class EncounterWavesGenerator : EncounterWavesGeneratorBase
 
         List<ActorBrain> filteredLeaders = null;
 
+        potentialLeaders = new List<ActorBrain>(potentialLeaders);
+
         if (leaderSpecial != SpecialType.Normal)
         {
             potentialLeaders.RemoveAll(_removeNullsAndThoseWhoCannotBeSpecial);
@@ -468,6 +470,7 @@ public class EncounterWavesGenerator : EncounterWavesGeneratorBase
 
                 break;
             case EncounterLeaderPattern.None:
+                enemyPrefab = filteredLeaders.RandomElement();
                 break;
         }
 
