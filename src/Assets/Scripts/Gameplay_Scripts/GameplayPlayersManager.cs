@@ -190,7 +190,7 @@ public class GameplayPlayersManager : MonoBehaviour
 
     IEnumerator DelayedSpawnFollowers()
     {
-        while (!GameObjectPool.I.Initialized)
+        while (GameObjectPool.I == null || !GameObjectPool.I.Initialized)
         {
             yield return null;
         }
@@ -325,6 +325,10 @@ public class GameplayPlayersManager : MonoBehaviour
             vikingPlayer.Valkyrie.Actor.startingHpPercentage = 1f;
         }
 
+        while (GameGod.I == null || GameGod.I.Level == null)
+        {
+            yield return null;
+        }
         if (GameGod.I.Level.RegionName == RegionKind._VikingPaths)
         {
         }
