@@ -194,6 +194,7 @@ public class Level : MonoBehaviour, IHaveSceneField
             if (encounter.Counts == null)
             {
                 Debug.LogErrorFormat("Encounters counts are null for: {0} in: {1}", encounter.name, levelStage.GetModuleName());
+                continue;
             }
 
             foreach (var wave in encounter.Counts)
@@ -222,6 +223,7 @@ public class Level : MonoBehaviour, IHaveSceneField
                 if (phase.Counts == null)
                 {
                     Debug.LogErrorFormat("Encounters counts are null for: {0} in: {1}", phase.name, phase.transform.GetHierarchyForDebug());
+                    continue;
                 }
 
                 foreach (var wave in phase.Counts)
