@@ -100,7 +100,7 @@ Vector3 newPos;
         if (!GameStateWatchman.SingletonExists)
             return;
         _randomStrength = Random.Range(0.94f, 1.06f);
-        float delta = Time.fixedDeltaTime / 1f;
+        float delta = Time.deltaTime / 1f;
 
         _velocity.y -= 9.8f * delta;
 
