@@ -159,7 +159,7 @@ public class BerserkDirector : MonoBehaviour, IHaveEventHub<BerserkDirector, Eve
 		List<VikingPlayer> vikings = GameplayPlayersManager.Instance.VikingPlayers;
 		foreach (VikingPlayer vikingPlayer in vikings)
 		{
-			if (vikingPlayer.Actor.ActorType == ActorType.Berserker)
+			if (vikingPlayer.Actor.ActorType == ActorType.Berserker && vikingPlayer.Actor.IsAlive())
 			{
 				vikingPlayer.Actor.UseDeathsDoor = CurrentEvent.UseDeathsDoor;
 				vikingPlayer.Actor.Died.AddOneTime(OnBerserkerDeath);
