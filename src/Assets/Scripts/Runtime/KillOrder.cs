@@ -36,7 +36,7 @@ public class KillOrder
             return SetCurrent(null);
         }
         
-        if (actors.Length == 1 && actors[0].IsAlive())
+        if (actors.Length == 1 && actors[0] != null && !actors[0].IgnoreForKillOrder && actors[0].IsAlive())
         {
             return SetCurrent(actors[0]);
         }
