@@ -115,12 +115,13 @@ public static class DFVAchievements
             {
                 return;
             }
+            if (!SteamManager.Initialized || !Steamworks.SteamUserStats.SetAchievement(id))
+            {
+                return;
+            }
             unlocked.Add(id);
             Debug.Log("Achievement unlocked: " + id);
-            if (Steamworks.SteamUserStats.SetAchievement(id))
-            {
-                Steamworks.SteamUserStats.StoreStats();
-            }
+            Steamworks.SteamUserStats.StoreStats();
         }
     }
 }
