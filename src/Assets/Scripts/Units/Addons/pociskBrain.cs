@@ -159,6 +159,8 @@ public class pociskBrain : ResetableMonoBehviour, IHaveEventHub<pociskBrain, Pro
     {
            
         _collisionDetectionDelayCounter = CollisionDetectionDelay;
+        _attackReported = false;
+        moving = true;
 
         _destroyRequested = false; 
 
@@ -170,8 +172,6 @@ public class pociskBrain : ResetableMonoBehviour, IHaveEventHub<pociskBrain, Pro
                 BlocksCollision(_boxOverlap[0]);
             }
         }
-
-        moving = true;
 
         _lifeTimeCoundDown = Lifetime;
         Vector3 specialScale = Vector3.Lerp(directionalScale, maxDirectionalScale, strength);
