@@ -5,6 +5,8 @@ public class TagEffect : EffectBehaviour, ITagSkillEffect
     [SerializeField]
     protected EffectTags _tag;
     private bool _isGlobal;
+    private ActorBrain _actor;
+    private VikingPlayer _player;
 
     public virtual bool AreConditionsMet(ActorBrain actor)
     {
@@ -21,6 +23,8 @@ public class TagEffect : EffectBehaviour, ITagSkillEffect
         base.Play(actor, target, effect, targetPosition, args);
 
         _isGlobal = false;
+        _actor = actor;
+        _player = null;
 
         actor.StatEffectManager.AddSkillTag(Tag, this);
     }
@@ -38,6 +42,8 @@ public class TagEffect : EffectBehaviour, ITagSkillEffect
     {
         player.StatEffectManager.AddSkillTag(Tag, this);
         _isGlobal = false;
+        _player = player;
+        _actor = null;
     }
 
     protected override void OnDisable()
@@ -51,6 +57,16 @@ public class TagEffect : EffectBehaviour, ITagSkillEffect
                 return;
             }
             GameGod.I.StatEffectManager.RemoveSkillTag(Tag, this);
+        }
+        else if (_actor != null)
+        {
+            _actor.StatEffectManager.RemoveSkillTag(Tag, this);
+            _actor = null;
+        }
+        else if (_player != null)
+        {
+            _player.StatEffectManager.RemoveSkillTag(Tag, this);
+            _player = null;
         }
     }
 
