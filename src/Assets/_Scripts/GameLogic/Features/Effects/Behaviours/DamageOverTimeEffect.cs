@@ -93,6 +93,12 @@ public class DamageOverTimeEffect : EffectBehaviour, IEffect
             {
                 currentDuration += _additionalDuration;
                 _additionalDuration = 0f;
+                if (_delaydDestroyRoutine != null)
+                {
+                    StopCoroutine(_delaydDestroyRoutine);
+                    _destroyReqested = false;
+                    _delaydDestroyRoutine = StartCoroutine(DelayedDestroy(currentDuration - t - Duration));
+                }
             }
 
             if (_resetStartTime)
@@ -194,6 +200,7 @@ public class DamageOverTimeEffect : EffectBehaviour, IEffect
         {
             Debug.LogError("PoisonEffect.ApplyTo effect was applied second time while running. Tell Prisario.");
         }
+        _additionalDuration = bonusDuration;
         _routine = StartCoroutine(_dot(Duration, _damagePerSecond));
         target.Died.AddOneTime(targetDied);
 
