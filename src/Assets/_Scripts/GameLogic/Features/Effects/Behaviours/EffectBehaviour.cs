@@ -171,7 +171,7 @@ public class EffectBehaviour : ResetableMonoBehviour, IHaveEventHub<EffectBehavi
 
             if (targetPosition.HasValue)
                 TargetPartTransform.position = GetPlayPosition(targetPosition.Value);
-            else
+            else if (target != null)
                 TargetPartTransform.position = GetPlayPosition(target.Transform.position);
 
             customPosArgsSet = true;
