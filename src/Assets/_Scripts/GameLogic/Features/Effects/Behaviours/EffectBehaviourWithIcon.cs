@@ -9,6 +9,7 @@ public class EffectBehaviourWithIcon : EffectBehaviour, IEffect
     public EffectMergeStrategies MergeDifferentSources;
     private Coroutine _delaydDestroyRoutine = null;
     private float _additionalDuration = 0f;
+    private float _destroyStartTime = 0f;
 
     #region IEffect
     EffectType IEffect.EffectType => this.EffectType;
@@ -60,6 +61,8 @@ public class EffectBehaviourWithIcon : EffectBehaviour, IEffect
     {
         if (Duration > 0f)
         {
+            _additionalDuration = 0f;
+            _destroyStartTime = Time.time;
             _delaydDestroyRoutine = StartCoroutine(DelayedDestroy());
         }
     }
@@ -72,6 +75,13 @@ public class EffectBehaviourWithIcon : EffectBehaviour, IEffect
     public virtual void AddTime(float time, float bonusTime)
     {
         _additionalDuration += bonusTime;
+
+        if (_delaydDestroyRoutine != null)
+        {
+            StopCoroutine(_delaydDestroyRoutine);
+            _destroyReqested = false;
+            _delaydDestroyRoutine = StartCoroutine(DelayedDestroy(_additionalDuration - (Time.time - _destroyStartTime)));
+        }
     }
 
     public virtual void ResetStartTime(float time)
@@ -79,9 +89,11 @@ public class EffectBehaviourWithIcon : EffectBehaviour, IEffect
         if(_delaydDestroyRoutine != null)
         {
             StopCoroutine(_delaydDestroyRoutine);
+            _destroyReqested = false;
         }
 
-        _delaydDestroyRoutine = StartCoroutine(DelayedDestroy());
+        _destroyStartTime = Time.time;
+        _delaydDestroyRoutine = StartCoroutine(DelayedDestroy(_additionalDuration));
     }
 
     public override void Reset()
