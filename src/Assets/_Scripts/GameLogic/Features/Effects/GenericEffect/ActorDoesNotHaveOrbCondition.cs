@@ -10,9 +10,9 @@ public class ActorDoesNotHaveOrbCondition : GenericEffectCondition
         //obets se ze zaden aktor nie ma
         if (cameraScript.I == null)
             return false;
-        if (cameraScript.I.PickupsCount((Stat)StatType.DefOrb) > 0)
+        if (cameraScript.I.PickupsCount(this.Stat) > 0)
             return false;
-        if (cameraScript.I.PlayersPickupCountIsTooMuch((Stat)StatType.DefOrb))
+        if (cameraScript.I.PlayersPickupCountIsTooMuch(this.Stat))
             return false;
 
         switch (EffectTargeting)
