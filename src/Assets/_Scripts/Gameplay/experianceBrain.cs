@@ -34,8 +34,15 @@ public class experianceBrain : MonoBehaviour {
 		
 		if (currentPoint < 0) 
 		{
-			this.currentPoint = (pointsForLevel - 1);
-			this.level = this.level - 1;
+			if (this.level > 1)
+			{
+				this.currentPoint = (pointsForLevel - 1);
+				this.level = this.level - 1;
+			}
+			else
+			{
+				this.currentPoint = 0;
+			}
 		}
 	}
 }
