@@ -338,7 +338,7 @@ public class lifeBrain : MonoBehaviour
             int dmgChanged = CalculateDamage(dmgInfo.dmg, dmgInfo.decreasedByDef, friendlyFire, shielded, sourceSize);
 
             // if ignore immunities, do not apply deaths door
-			if (!dmgInfo.ignoreImmunities && this.Owner.CanBeSavedByDeathsDoor() && dmgChanged > this.hp && this.hp > 1)
+			if (!dmgInfo.ignoreImmunities && this.Owner.CanBeSavedByDeathsDoor() && dmgChanged >= this.hp && this.hp > 1)
 			{
 				if (this.Owner.Player != null)
 				{
