@@ -33,7 +33,7 @@ namespace Steamworks
             return callback;
         }
 
-        public void Unregister() { registered.Remove(this); }
+        public void Dispose() { registered.Remove(this); }
 
         /// <summary>Stand-in only: Steam posts a callback; every registered handler receives it, in registration order.</summary>
         public static void Dispatch(T param)

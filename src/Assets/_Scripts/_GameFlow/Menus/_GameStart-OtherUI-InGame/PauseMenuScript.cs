@@ -56,6 +56,7 @@ public class PauseMenuScript : MonoBehaviour
 		if (Instance != null)
 		{
 			Destroy(gameObject);
+			yield break;
 		}
 		else
 		{
@@ -78,6 +79,10 @@ public class PauseMenuScript : MonoBehaviour
 	}
 	void OnDestroy()
 	{
+		if (m_GameOverlayActivated != null) {
+			m_GameOverlayActivated.Dispose();
+			m_GameOverlayActivated = null;
+		}
 	}
 
 	private void OnGameOverlayActivated(GameOverlayActivated_t pCallback) {
