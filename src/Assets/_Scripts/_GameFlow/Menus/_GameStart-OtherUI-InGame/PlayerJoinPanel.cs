@@ -27,6 +27,8 @@ namespace InGameJoinPanel
 		public void PlayerJoining(Player player)
 		{
 			availableSlots = new List<PlayerInGameSlot>();
+			currentSelect = 0;
+			prevSelect = -1;
 			GameProfileManager.Instance.OnUsedProfilesAdded += Instance_OnUsedProfilesAdded;
 			GameProfileManager.Instance.OnUsedProfilesRemoved += Instance_OnUsedProfilesRemoved;
 
@@ -77,7 +79,7 @@ namespace InGameJoinPanel
 				}
 				availableSlots.Insert(insertAt, slot);
 
-				if (currentSelect >= insertAt && currentSelect - 1 < availableSlots.Count)
+				if (currentSelect >= insertAt && availableSlots.Count > 1)
 				{
 					currentSelect++;
 				}
@@ -103,9 +105,10 @@ namespace InGameJoinPanel
 			if (slot != null)
 			{
 				slot.Disable();
+				int removedAt = availableSlots.IndexOf(slot);
 				availableSlots.Remove(slot);
 
-				if (currentSelect >= availableSlots.Count)
+				if (currentSelect > 0 && (removedAt < currentSelect || currentSelect >= availableSlots.Count))
 				{
 					currentSelect--;
 				}
@@ -117,6 +120,11 @@ namespace InGameJoinPanel
 
 		public void Update()
 		{
+			if (availableSlots.Count == 0)
+			{
+				return;
+			}
+
 			if(player.GetButtonDown("UIHorizontal") && currentSelect < availableSlots.Count - 1){
 				availableSlots[currentSelect].Deselect();
 				currentSelect++;
