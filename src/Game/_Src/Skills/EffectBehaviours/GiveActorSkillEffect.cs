@@ -62,7 +62,7 @@ public class GiveActorSkillEffect : EffectBehaviourWithIcon
 			if (newEffect.EffectType != EffectType)
 				return EffectMergeStrategies.KeepBoth;
 
-			if (newEffect.Skills[0] != Skills[0])
+			if (newEffect.Skills.Count == 0 || Skills.Count == 0 || newEffect.Skills[0] != Skills[0])
 				return EffectMergeStrategies.KeepBoth;
 
 			if (newEffect.Source == Source && Source != null)
