@@ -9,6 +9,7 @@ public class SpawnEffect : EffectBehaviour
 	public override void Play(ActorBrain actor, ActorBrain target, EffectDefinition effect, Vector3? targetPosition = null, EffectArgs args = null)
 	{
 		base.Play(actor, target, effect, targetPosition, args);
+		var configuredPrefabs = Prefabs;
 
 		if (args != null && args.Prefabs != null && args.Prefabs.Length>0)
 		{
@@ -16,6 +17,7 @@ public class SpawnEffect : EffectBehaviour
 		}
 
 		Act(actor, args);
+		Prefabs = configuredPrefabs;
 		StartCoroutine(DelayedDestroy(0f));
 	}
 
