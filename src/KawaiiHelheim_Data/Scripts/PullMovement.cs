@@ -41,6 +41,8 @@ public class PullMovement : MonoBehaviour
         _rigidbody = GetComponent<Rigidbody>();
 
         _collider = GetComponent<Collider>();
+
+        _jumpCounter = JumpFrequency.RandomValue;
     }
 
     private static float distanceModifier(ActorBrain actor, float distance)
