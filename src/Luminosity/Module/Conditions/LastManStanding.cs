@@ -36,7 +36,7 @@ public class LastManStanding : ModuleCondition
         }
 
         // Finish if all but one players are dead
-        if (deadCounter > 0 && deadCounter + 1 == players.Count)
+        if (deadCounter > 0 && deadCounter + 1 >= players.Count)
         {
             // Winner players gets points
             for (int i = 0; i < players.Count; i++)
