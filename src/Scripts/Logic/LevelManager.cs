@@ -98,7 +98,7 @@ public class LevelManager
         {
             return false;
         }
-        if (Exp > requiredExp && CurrentLevel < LevelingData.MaxLevel)
+        if (Exp >= requiredExp && CurrentLevel < LevelingData.MaxLevel)
         {
             Exp -= requiredExp;
             CurrentLevel += GainedLevel(CurrentLevel + 1);
