@@ -110,6 +110,12 @@ public class PotionEffectManager : MonoBehaviour
             }
         }
 
+        if (index < 0)
+        {
+            Debug.LogErrorFormat("No potion is assigned to effect: {0}.", effectID);
+            return null;
+        }
+
         return PotionsData.Potions[index].ObjectPoolName;
     }
 
@@ -121,6 +127,10 @@ public class PotionEffectManager : MonoBehaviour
         }
 
         var potionName = GetPotionById(effectID);
+        if (potionName == null)
+        {
+            return;
+        }
         StuffDropper.Drop(potionName, explodeLeft, position);
     }
 
@@ -137,6 +147,10 @@ public class PotionEffectManager : MonoBehaviour
         }
 
         var potionName = GetPotionByEffect(effect);
+        if (potionName == null)
+        {
+            return;
+        }
         StuffDropper.Drop(potionName, explodeLeft, position);
         StuffDropper.CheckSecondPotionDrop(potionName, explodeLeft, position);
     }
