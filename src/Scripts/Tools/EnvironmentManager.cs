@@ -47,7 +47,11 @@ public class EnvironmentManager : MonoBehaviour
         if (Darkness)
         {
             if (_darknessness > _targetDarkness)
+            {
+                _darknessness = Mathf.Max(_darknessness - time * _darknessVelocity, _targetDarkness);
+                Vignete.intensity = Mathf.Lerp(0f, DarkVigneteMaxIntensity, _darknessness);
                 return;
+            }
 
             if (_targetDarkness == 0)
             {
