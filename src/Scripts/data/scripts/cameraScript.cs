@@ -884,18 +884,18 @@ public class cameraScript : MonoBehaviour {
 
     public ActorBrain GetClosestViking(Transform from, float radius, Func<ActorBrain, Vector3, bool> condition = null, ActorSearchConditions basicConditions = ActorSearchConditions.None, bool ignoreHiding = false)
     {
-        return GetClosestActor(vikingList, from, radius, condition, basicConditions, ignoreHiding);
+        return GetClosestActor(vikingList, from, radius, condition, basicConditions, ignoreHiding: ignoreHiding);
     }
     public ActorBrain GetClosestViking(Transform from, float radius, Func<ActorBrain, float, float> distanceModifier, Func<ActorBrain, Vector3, bool> condition = null, ActorSearchConditions basicConditions = ActorSearchConditions.None, bool ignoreHiding = false)
     {
-        return GetClosestActor(vikingList, from, radius, distanceModifier, condition, basicConditions, ignoreHiding);
+        return GetClosestActor(vikingList, from, radius, distanceModifier, condition, basicConditions, ignoreHiding: ignoreHiding);
     }
     public ActorBrain GetClosestVikingGreedy(Transform from, float radius, Func<ActorBrain, Vector3, bool> condition = null, ActorSearchConditions basicConditions = ActorSearchConditions.None, bool ignoreHiding = false, Func<ActorBrain, float, float> distanceModifier = null)
     {
         if (distanceModifier == null) {
-            return GetClosestActorGreedy(vikingList, from, radius, condition, basicConditions, ignoreHiding);
+            return GetClosestActorGreedy(vikingList, from, radius, (a, p) => !(ignoreHiding && a.IsHiding) && (condition == null || condition(a, p)), basicConditions);
         } else {
-            return GetClosestActor(vikingList, from, radius, distanceModifier, condition, basicConditions, ignoreHiding);
+            return GetClosestActor(vikingList, from, radius, distanceModifier, condition, basicConditions, ignoreHiding: ignoreHiding);
         }
     }
     public ActorBrain GetClosestPossesable(Transform from, float radius, Func<ActorBrain, Vector3, bool> condition = null, ActorSearchConditions basicConditions = ActorSearchConditions.None)
