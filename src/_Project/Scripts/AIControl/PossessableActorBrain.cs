@@ -114,17 +114,17 @@ public class PossessableActorBrain : ActorBrain, IInteractive
         if (this._behaviorTrees == null || this._behaviorTrees.Count == 0)
         {
             this.GetComponents(_behaviorTrees);
-            if (this._behaviorTrees == null)
-            {
-                return;
-            }
-            for (int i = 0; i < this._behaviorTrees.Count; ++i)
-            {
-                var tree = this._behaviorTrees[i];
-                Destroy(tree);
-            }
         }
-        this._behaviorTrees = null;
+        if (this._behaviorTrees == null)
+        {
+            return;
+        }
+        for (int i = 0; i < this._behaviorTrees.Count; ++i)
+        {
+            var tree = this._behaviorTrees[i];
+            Destroy(tree);
+        }
+        this._behaviorTrees.Clear();
     }
 
     #endregion
