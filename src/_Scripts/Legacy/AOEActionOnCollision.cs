@@ -10,6 +10,7 @@ public class ActionOnTriggerEnter : MonoBehaviour {
 
     Dictionary<Collider, ActorBrain> _dictionary = new Dictionary<Collider, ActorBrain>();
     HashSet<ActorBrain> _staying = new HashSet<ActorBrain>();
+    HashSet<Collider> _inside = new HashSet<Collider>();
     bool _called = false;
 
 
@@ -40,6 +41,8 @@ public class ActionOnTriggerEnter : MonoBehaviour {
             }
         }
 
+        _inside.Add(collider);
+
         if (_staying.Contains(actorDetected))
         {
             return;
@@ -65,6 +68,15 @@ public class ActionOnTriggerEnter : MonoBehaviour {
             return;
         }
 
+
+        _inside.Remove(collider);
+        foreach (var other in _inside)
+        {
+            if (_dictionary[other] == actorDetected)
+            {
+                return;
+            }
+        }
 
         _staying.Remove(actorDetected);
     }
@@ -129,6 +141,7 @@ public class ActionOnTriggerEnter : MonoBehaviour {
     {
         _dictionary.Clear();
         _staying.Clear();
+        _inside.Clear();
     }
 
     [ContextMenu("Test Event")]
