@@ -119,6 +119,8 @@ public class SpawnObjectAction : EventAction
 		// set limit of resources
 		if(ResourceLimit > 0)
 		{
+			if(_resources == null)
+				_resources = new Queue<GameObject>( ResourceLimit + 1 );
 			_resources.Enqueue( spawnedObj );
 			if(_resources.Count > ResourceLimit)
 			{
