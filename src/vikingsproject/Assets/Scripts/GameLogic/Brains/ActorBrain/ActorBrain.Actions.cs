@@ -464,6 +464,10 @@ public partial class ActorBrain
         DropFinished(_movementEffectsCounters);
         foreach (var counter in _movementEffectsCounters)
         {
+            if (!counter.IsInEffect)
+            {
+                continue;
+            }
             _movementEffects.Add(counter.Value);
             Transform.position += counter.Value * deltaTime;
         }
