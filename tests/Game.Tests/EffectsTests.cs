@@ -206,6 +206,37 @@ public class EffectsTests : System.IDisposable
         Assert.Equal(100, resistant.LifeBrain.hp);
     }
 
+    // Rules: a poison or an icon effect bitten again by the same source keeps running for the time added, then goes back to the pool.
+    [Fact]
+    public void AddedTimeKeepsPoisonAndIconEffectsRunning()
+    {
+        Host.Reset();
+        var poison = Host.Prefab("Poison", typeof(DamageOverTimeEffect));
+        var dot = poison.GetComponent<DamageOverTimeEffect>();
+        dot.Duration = 2.5f;
+        dot.EffectType = EffectType.Poison;
+        dot.MergeSameSource = EffectMergeStrategies.AddTime;
+        var mark = Host.Prefab("Mark", typeof(EffectBehaviourWithIcon));
+        var icon = mark.GetComponent<EffectBehaviourWithIcon>();
+        icon.Duration = 2f;
+        icon.EffectTargeting = EffectTargeting.Target;
+        icon.MergeSameSource = EffectMergeStrategies.AddTime;
+        ActorBrain shaman = null, viking = null;
+        Host.Build(() => { MakeServices(poison, mark); shaman = MakeActor("Shaman", CreatureType.Creep); viking = MakeActor("Viking", CreatureType.Viking, 1f); });
+        Host.Step(0.02f);
+        var bite = new EffectDefinition { EffectPoolName = "Poison", Value = 10 };
+        var marking = new EffectDefinition { EffectPoolName = "Mark" };
+        var running = new[] { GameGod.I.EffectTriggered(shaman, viking, bite), GameGod.I.EffectTriggered(shaman, viking, marking) };
+        Host.Run(1f);
+        GameGod.I.EffectTriggered(shaman, viking, bite);
+        GameGod.I.EffectTriggered(shaman, viking, marking);
+        Host.Run(2.5f);
+        Assert.True(running.All(e => e.gameObject.activeSelf));
+        Host.Run(2.5f);
+        Assert.Equal(50, viking.LifeBrain.hp);
+        Assert.True(running.All(e => !e.gameObject.activeSelf));
+    }
+
     // Rules: a rune with chance 0 never fires, one with chance 1 fires on every hit.
     [Fact]
     public void RuneChanceZeroNeverOneAlways()

@@ -380,7 +380,8 @@ public class PlayersAndMenusTests
 
     // J6: a player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
     // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win;
-    // the level made as a valkyrie unlocks its achievement on Steam (J26 platform part).
+    // the level made as a valkyrie unlocks its achievement on Steam (J26 platform part); Continue grants one upgrade, however
+    // often a failed save is retried.
     [Fact]
     public void PauseResumesAndFinishedLevelIsWon()
     {
@@ -409,6 +410,27 @@ public class PlayersAndMenusTests
         Assert.Equal(SummaryScreen.ScreenType.GameWon, watchman.summaryScreen.type);
         Assert.True(watchman.summaryScreen.gameObject.activeSelf);
         Assert.True(player.Valkyrie.Actor.LifeBrain.immortal);
+        Assert.Contains("LEVEL_AS_VALKYRIE", Steamworks.SteamUserStats.Achievements);
+
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "blocked"), "");
+        Application.persistentDataPath = Path.Combine(Application.persistentDataPath, "blocked", "saves");
+        watchman.summaryScreen.Continue();
+        SaveFailedIndicator.I.Confirm();
+        Assert.Equal(1, GameProfileManager.Instance.gameProfile.levelsToUpgrade);
+    }
+
+    // Rule: an achievement earned while Steam is not running is not kept as unlocked; it reaches Steam once Steam runs.
+    [Fact]
+    public void AchievementEarnedWithoutSteamIsSentOnceSteamRuns()
+    {
+        Fresh();
+        var stats = new DFVAchievements.AchievementStats();
+        var won = new DFVAchievements.AchievementStatsChangedArgs(DFVAchievements.AchievementReportType.CompleteSave) { levelMadeAsValkyria = true };
+        stats.UpdateStats(won);
+        Assert.Empty(stats.unlocked);
+        SteamManager.Initialized = true;
+        stats.UpdateStats(won);
+        Assert.Equal(new[] { "LEVEL_AS_VALKYRIE" }, stats.unlocked);
         Assert.Contains("LEVEL_AS_VALKYRIE", Steamworks.SteamUserStats.Achievements);
     }
 
@@ -482,7 +504,8 @@ public class PlayersAndMenusTests
         Assert.Equal(profile.storyStatuses, ProfileBase.TryLoad<GameProfile>(profile.slotName).storyStatuses);
     }
 
-    // J5: in a level, Start opens the join panel; the player moves to the second valkyrie and joins with her profile,
+    // J5: in a level, Start opens the join panel; the player moves to the second valkyrie, who stays selected when another
+    // player takes the first one, and joins with her profile,
     // her valkyrie spawns and the panel shows her glory; an enemy's HP bar shows up and follows the damage it takes and a level-up.
     [Fact]
     public void PlayerJoinsInGameAndHudFollows()
@@ -532,6 +555,10 @@ public class PlayersAndMenusTests
         Host.Run(0.1f);
         var chosen = panel.joinPanel.players[1];
         Assert.True(chosen.button.IsSelected);
+        GameProfileManager.Instance.AddUsedProfile(GameProfileManager.Instance.gameProfile.playerProfiles[0]);
+        Host.Run(0.1f);
+        Assert.True(chosen.button.IsSelected);
+        Assert.False(panel.joinPanel.players[2].button.IsSelected);
         Assert.Equal("highlight", chosen.skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name);
         input.SetButton("UISubmit", true);
         Assert.True(Host.RunUntil(() => GameplayPlayersManager.Instance.VikingPlayers.Count == 1, 2f));
