@@ -12,7 +12,6 @@ public static class Prefabs
 {
     public const float AnimationLength = 0.3f;
     public const string HitEvent = "hit";
-    public const int HitBoxLayer = 23;
 
     static T Make<T>(string name, Transform parent, bool active = true) where T : Component
     {
@@ -145,12 +144,12 @@ public static class Prefabs
         };
     }
 
-    /// <summary>The collider other actors' attacks find (layer 23), sized like a body.</summary>
+    /// <summary>The collider other actors' attacks find (the hit-box layer), sized like a body.</summary>
     static void HitBox(Transform actor)
     {
         var box = Make<BoxCollider>("HitBox", actor);
         box.size = new Vector3(1f, 2f, 1f);
-        box.gameObject.layer = HitBoxLayer;
+        box.gameObject.layer = (int)CollisionLayer.HitBox;
         box.gameObject.AddComponent<HitBox>();
     }
 
