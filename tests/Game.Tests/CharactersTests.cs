@@ -199,7 +199,7 @@ public class CharactersTests
         viking.ComboManager.Steps.Add(new ComboStep { Button = ActionButton.Light });
         Make<VikingSoul>("Soul", go.transform);
         var hitBox = Make<HitBox>("HitBox", go.transform);
-        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.layer = (int)CollisionLayer.HitBox;
         hitBox.gameObject.AddComponent<BoxCollider>();
         hitBox.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         return viking;
@@ -226,7 +226,7 @@ public class CharactersTests
         enemy.BerserkBehavior = go.AddComponent<BehaviorTree>();
         enemy.BerserkBehavior.StartWhenEnabled = false;
         var hitBox = Make<HitBox>("HitBox", go.transform);
-        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.layer = (int)CollisionLayer.HitBox;
         hitBox.gameObject.AddComponent<BoxCollider>();
         return enemy;
     }
@@ -245,7 +245,7 @@ public class CharactersTests
         actor.atk = 10;
         actor.SpineSkeletonAnimation = go.AddComponent<SkeletonAnimation>();
         var hitBox = Make<HitBox>("HitBox", go.transform);
-        hitBox.gameObject.layer = 23;
+        hitBox.gameObject.layer = (int)CollisionLayer.HitBox;
         hitBox.gameObject.AddComponent<BoxCollider>();
         return actor;
     }

@@ -59,7 +59,7 @@ public class EffectsTests : System.IDisposable
         actor.ActorType = type == CreatureType.Creep ? ActorType.Enemy : ActorType.Viking;
         actor.hp = 100;
         var box = Make<BoxCollider>("HitBox", go.transform);
-        box.gameObject.layer = 23;
+        box.gameObject.layer = (int)CollisionLayer.HitBox;
         box.gameObject.AddComponent<HitBox>().Actor = actor;
         return actor;
     }

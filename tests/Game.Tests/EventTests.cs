@@ -232,7 +232,7 @@ public class EventTests
             enemy.gameObject.AddComponent<BoxCollider>();
             var hitBox = Child<HitBox>(viking.gameObject, "HitBox");
             hitBox.gameObject.AddComponent<BoxCollider>();
-            hitBox.gameObject.layer = 23;
+            hitBox.gameObject.layer = (int)CollisionLayer.HitBox;
             hitBox.Actor = viking;
         });
         Host.Step();

@@ -793,7 +793,7 @@ public class LevelTests : System.IDisposable
             viking = MakeActor("Viking", 2f);
             viking.ActorType = ActorType.Viking;
             var hitbox = Make<HitBox>("HitBox", viking.transform);
-            hitbox.gameObject.layer = 23;
+            hitbox.gameObject.layer = (int)CollisionLayer.HitBox;
             hitbox.gameObject.AddComponent<BoxCollider>();
             hitbox.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             foreach (var c in new ModuleCondition[] { actorsKilled, enemiesKilled, wavesFinished, heraldEvent, gate })

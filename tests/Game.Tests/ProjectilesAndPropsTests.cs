@@ -39,7 +39,7 @@ public class ProjectilesAndPropsTests
         box.transform.SetParent(go.transform, false);
         box.center = new Vector3(0, 1, 0);
         box.size = new Vector3(1, 2, 1);
-        box.gameObject.layer = 23;
+        box.gameObject.layer = (int)CollisionLayer.HitBox;
         box.gameObject.AddComponent<HitBox>().Actor = actor;
         return actor;
     }
@@ -99,7 +99,7 @@ public class ProjectilesAndPropsTests
         box.transform.SetParent(go.transform, false);
         box.center = new Vector3(0, 1, 0);
         box.size = new Vector3(1, 2, 1);
-        box.gameObject.layer = 23;
+        box.gameObject.layer = (int)CollisionLayer.HitBox;
         box.gameObject.AddComponent<HitBox>().Actor = prop;
         return prop;
     }
