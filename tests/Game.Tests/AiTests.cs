@@ -11,7 +11,7 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-// J12 locomotion and navigation, J13 AI tasks (Behavior Designer) on actors registered with cameraScript.
+// Locomotion and navigation, AI tasks (Behavior Designer) on actors registered with cameraScript.
 [Collection("Host")]
 public class AiTests
 {
@@ -96,7 +96,7 @@ public class AiTests
 
     static T Shared<T>(string name) where T : SharedVariable, new() { return new T { Name = name, IsShared = true }; }
 
-    // J13: an enemy's tree picks the closest living viking on screen, counts the vikings near and the enemies on screen;
+    // An enemy's tree picks the closest living viking on screen, counts the vikings near and the enemies on screen;
     // another takes its highest threat (the closest viking, by its threat engine) unless that threat is off screen.
     [Fact]
     public void TreePicksClosestVikingAndCounts()
@@ -141,7 +141,7 @@ public class AiTests
         Assert.Equal(TaskStatus.Failure, Tick(threat));
         Assert.Null(threat.GetVariable("Threat").GetValue());
     }
-    // J13: state checks gate an enemy's tree in turn (wounded below half, max hp above 50, about to attack); then it reads
+    // State checks gate an enemy's tree in turn (wounded below half, max hp above 50, about to attack); then it reads
     // its target's position, finds it farther than 5 (with hysteresis), picks a spot on a circle and leaves defence mode.
     [Fact]
     public void StateChecksGateTheTreeAndPositionsAreShared()
@@ -191,7 +191,7 @@ public class AiTests
         Host.Run(0.3f);
         Assert.Equal(TaskStatus.Failure, Tick(tree));
     }
-    // J12: an Apex unit chasing the closest viking runs to its side (the nearer of +-TargetOffset), walking forward and
+    // An Apex unit chasing the closest viking runs to its side (the nearer of +-TargetOffset), walking forward and
     // facing right, and idles there; when the viking moves to its left, it re-paths and walks back facing left; killed, it stops.
     [Fact]
     public void ChaserRunsToTheClosestVikingAndFollowsIt()
@@ -231,7 +231,7 @@ public class AiTests
         Host.Run(0.3f);
         Assert.Equal(x, enemy.transform.position.x);
     }
-    // J12: a follower moves toward its target by its step a frame on its free axes; a pulled body reaches the pull speed
+    // A follower moves toward its target by its step a frame on its free axes; a pulled body reaches the pull speed
     // (capped by its max speed) in the pull's direction and keeps its height.
     [Fact]
     public void FollowerStepsTowardItsTargetAndPullMovesABody()
@@ -262,7 +262,7 @@ public class AiTests
         Assert.InRange(pulled.transform.position.x, -6.2f, -5.7f);
         Assert.Equal(0f, pulled.transform.position.y);
     }
-    // J12 rules: a tactical agent orders its unit only for a move of over 0.2 and at most every 0.1 s; it has arrived once
+    // Rules: a tactical agent orders its unit only for a move of over 0.2 and at most every 0.1 s; it has arrived once
     // the unit stands at the destination; it turns its actor to a target through the locomotion (then holds that facing),
     // sees it within attack distance and attacks it.
     [Fact]
@@ -305,7 +305,7 @@ public class AiTests
         Assert.True(enemy.IsAttacking());
     }
 
-    // J12 rules: a player-driven viking turns to its stick; in defence (its WalkModeMachine set) it strafes without turning;
+    // Rules: a player-driven viking turns to its stick; in defence (its WalkModeMachine set) it strafes without turning;
     // running fast past the activation time makes it sprint (Running), a stop-movement effect holds its facing and drops it
     // back to run.
     [Fact]

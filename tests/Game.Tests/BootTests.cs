@@ -3,7 +3,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J1: the start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come
+// The start creates LoadStartupScene and HandleCmdArgs; the startup scene (the main menu) loads 0.4 s in, cheats come
 // from the command line; then the start plays the game through its menu, loading screen and a level.
 public class BootTests
 {
@@ -59,7 +59,7 @@ public class BootTests
         Assert.Contains("scene 'Map' loaded (Additive)", output);
     }
 
-    // J29: two players press the menu's Deathmatch button; in the arena each kill shows on the killer's kill panel, the kill
+    // Two players press the menu's Deathmatch button; in the arena each kill shows on the killer's kill panel, the kill
     // count ends the round on the DeathMatch screen, which names the winner and gives a point; Continue plays the next round
     // with the points kept, until a player has won three (WinsLimit), then goes back to the menu.
     [Fact]

@@ -7,8 +7,8 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-// J7 valkyrie, J8 vikings and followers, J10 enemies and bosses, J12 locomotion, J13 AI tasks
-// (J11, J15 and J28 are in ProjectilesAndPropsTests).
+// Valkyrie, vikings and followers, enemies and bosses, locomotion, AI tasks
+// (Environment actors, projectiles and small helpers are in ProjectilesAndPropsTests.)
 [Collection("Host")]
 public class CharactersTests
 {
@@ -276,7 +276,7 @@ public class CharactersTests
 
     static Sequence Seq(params Task[] children) { return new Sequence { Children = new List<Task>(children) }; }
 
-    // J7: moved by her player's stick the valkyrie raises a fallen (dead) valkyrie, then finds the nearest viking and holding
+    // Moved by her player's stick the valkyrie raises a fallen (dead) valkyrie, then finds the nearest viking and holding
     // Interact possesses it, which then walks by the stick (not while stunned); kills close together make a multikill that
     // pays bonus glory; when the viking dies she is left without one.
     [Fact]
@@ -361,7 +361,7 @@ public class CharactersTests
         }
     }
 
-    // J8: the player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill counts for
+    // The player's viking strikes with its combo (the spine "hit" event damages what is in front), the kill counts for
     // its valkyrie and gives it experience and a level, the ultimate it earned (not before) is used and spent with the
     // Ultimate button, and holding Defend it parries a blow, which stuns the attacker; an actor of no set kind is no friend.
     [Fact]
@@ -469,7 +469,7 @@ public class CharactersTests
         Assert.Equal(ActorState.NeedRescue, weak.ActorState);
     }
 
-    // J10: an enemy taken from the pool (as the spawner does) gets the balanced stats, takes the valkyrie near it as its
+    // An enemy taken from the pool (as the spawner does) gets the balanced stats, takes the valkyrie near it as its
     // biggest threat over a viking, attacks only when its cooldown has passed (its attack over, it may turn again), and a
     // champion hint makes it a champion.
     [Fact]
@@ -512,7 +512,7 @@ public class CharactersTests
         Assert.Equal(1, changed);
     }
 
-    // J12: an enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
+    // An enemy chasing the closest player's viking steers its Apex unit to its offset beside it and follows when
     // the viking moves.
     [Fact]
     public void ChaserSteersBesideThePlayersVikingAndFollowsIt()
@@ -543,7 +543,7 @@ public class CharactersTests
         Assert.InRange(chaser.Transform.position.x, 6.5f, 7.5f);
     }
 
-    // J8 (souls): a free soul in the level, sent to Freya by the valkyrie holding Interact, brings a new viking of the
+    // A free soul in the level, sent to Freya by the valkyrie holding Interact, brings a new viking of the
     // clan from the viking spawner (god-sent: shown again once it has landed), and the valkyrie possesses it.
     [Fact]
     public void SoulSentToFreyaBringsANewVikingToTheValkyrie()
@@ -597,7 +597,7 @@ public class CharactersTests
         Assert.True(Host.RunUntil(() => viking.Soul.CanBeSent, 1f));
     }
 
-    // J8 (followers): when the level is won a follower plays its victory and then seeks its order, a point off the right
+    // When the level is won a follower plays its victory and then seeks its order, a point off the right
     // of the screen, walking its Apex unit there until it is out of sight.
     [Fact]
     public void VictoriousFollowerSeeksItsOrderOffScreen()
@@ -632,7 +632,7 @@ public class CharactersTests
         Assert.False(follower.IsVisible(2f));
     }
 
-    // J10 (bosses): the Dagon worshipper fights on its walker legs; losing 60% of its life makes it drop into its head
+    // The Dagon worshipper fights on its walker legs; losing 60% of its life makes it drop into its head
     // form (its head AI, locomotion, combos and sounds take over); healed back over half it stands up again.
     [Fact]
     public void DagonBossSwitchesPhasesWithItsLife()
@@ -674,7 +674,7 @@ public class CharactersTests
         Assert.True(dagon.WalkerSounds.activeSelf);
     }
 
-    // J13: a wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
+    // A wounded enemy's tree finds its highest threat, shares it with the next task and checks what it is.
     [Fact]
     public void TasksCheckStateAndShareTheirTarget()
     {

@@ -2,7 +2,7 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-// J9 combat core: damage after defence through lifeBrain, stun/trip/push, stamina, death and Died/ActorEvents, kill credit, kill order, clean-up.
+// Combat core: damage after defence through lifeBrain, stun/trip/push, stamina, death and Died/ActorEvents, kill credit, kill order, clean-up.
 [Collection("Host")]
 public class CombatTests
 {
@@ -46,7 +46,7 @@ public class CombatTests
         return new DmgInfo { dmg = attacker.GetAtk(out crit, target, false), damageSource = attacker, FromCombo = true };
     }
 
-    // J9: a combo hit lands through defence, trips; stamina is spent and regained; a second hit kills once, credits the killer, moves the kill order and the corpse is cleaned up.
+    // A combo hit lands through defence, trips; stamina is spent and regained; a second hit kills once, credits the killer, moves the kill order and the corpse is cleaned up.
     [Fact]
     public void AttackDamagesKillsCreditsAndCleansUp()
     {

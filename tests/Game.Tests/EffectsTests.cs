@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J16 effects framework, J17 skill and area effects, J18 skill runes and cards, J19 pickups and loot.
+// Effects framework, skill and area effects, skill runes and cards, pickups and loot.
 [Collection("Host")]
 public class EffectsTests : System.IDisposable
 {
@@ -64,7 +64,7 @@ public class EffectsTests : System.IDisposable
         return actor;
     }
 
-    // J16: a timed buff played through GameGod raises the actor's attack until it expires, then goes back to the pool.
+    // A timed buff played through GameGod raises the actor's attack until it expires, then goes back to the pool.
     [Fact]
     public void TimedBuffRaisesStatUntilItExpires()
     {
@@ -85,7 +85,7 @@ public class EffectsTests : System.IDisposable
         Assert.False(played.gameObject.activeSelf);
     }
 
-    // J17: an AoE damage effect played at a spot hurts the hostile actors in its radius, not friends nor those further off.
+    // An AoE damage effect played at a spot hurts the hostile actors in its radius, not friends nor those further off.
     [Fact]
     public void AoEDamageHurtsHostilesInRadius()
     {
@@ -113,7 +113,7 @@ public class EffectsTests : System.IDisposable
         Assert.Equal(100, farViking.LifeBrain.hp);
     }
 
-    // J18: an actor's HasSkills loads a rune; the rune fires on the actor's hit and its heal effect heals the actor.
+    // An actor's HasSkills loads a rune; the rune fires on the actor's hit and its heal effect heals the actor.
     [Fact]
     public void RuneFromHasSkillsHealsOnHit()
     {
@@ -169,7 +169,7 @@ public class EffectsTests : System.IDisposable
         Assert.Equal(new[] { 0f, 0f, 0f, 0f }, attack());
     }
 
-    // J16 and rules: poison ticks its damage each second until it ends; an actor immune to poison, or to its damage type, takes none.
+    // Rules: poison ticks its damage each second until it ends; an actor immune to poison, or to its damage type, takes none.
     [Fact]
     public void DamageOverTimeTicksUnlessImmune()
     {
@@ -277,7 +277,7 @@ public class EffectsTests : System.IDisposable
         return ui;
     }
 
-    // J18: an unlocked card is shown, watches the players, fires its effect on a player's hit and is kept in the profile.
+    // An unlocked card is shown, watches the players, fires its effect on a player's hit and is kept in the profile.
     [Fact]
     public void UnlockedCardShowsFiresOnHitAndIsSaved()
     {
@@ -323,7 +323,7 @@ public class EffectsTests : System.IDisposable
         Assert.Equal(new[] { "Thor" }, GameProfileManager.Instance.gameProfile.unlockedCards);
     }
 
-    // J19: a dead goblin's glory drops as an orb; the viking who walks onto it collects the glory, and the orb goes back to the pool.
+    // A dead goblin's glory drops as an orb; the viking who walks onto it collects the glory, and the orb goes back to the pool.
     [Fact]
     public void DroppedGloryOrbIsCollected()
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Com.LuisPedroFonseca.ProCamera2D;
 using Xunit;
 
-// J23 hub events, triggers -> designer actions; J24 Spine events -> presentation; rules: one-time handlers, event filters.
+// Hub events, triggers -> designer actions; Spine events -> presentation; rules: one-time handlers, event filters.
 [Collection("Host")]
 public class EventTests
 {
@@ -97,7 +97,7 @@ public class EventTests
         Assert.Equal(1, once);
     }
 
-    // J24: one Spine event shakes the camera, bursts particles, plays a sound and runs the designer's actions.
+    // One Spine event shakes the camera, bursts particles, plays a sound and runs the designer's actions.
     [Fact]
     public void SpineEventShakesBurstsSoundsAndActs()
     {
@@ -153,7 +153,7 @@ public class EventTests
         return actor;
     }
 
-    // J23: an enemy's hub event, relayed by the global actors hub, runs the filtered handler's teleport on that enemy only.
+    // An enemy's hub event, relayed by the global actors hub, runs the filtered handler's teleport on that enemy only.
     [Fact]
     public void GlobalActorEventRunsTheFilteredHandlersActions()
     {
@@ -208,7 +208,7 @@ public class EventTests
         Assert.True(filter.IsMatch(enemy, args));
     }
 
-    // J23: a trigger zone runs its actions (here: back to the start) when a viking's hit box (layer 23) is inside, not for an enemy.
+    // A trigger zone runs its actions (here: back to the start) when a viking's hit box (layer 23) is inside, not for an enemy.
     [Fact]
     public void TriggerZoneRunsActionsForTheChosenActorType()
     {
@@ -251,7 +251,7 @@ public class EventTests
         }
     }
 
-    // J23: designer actions do their work when invoked: a delayed spawn at an offset, a local move, a story status saved to the profile.
+    // Designer actions do their work when invoked: a delayed spawn at an offset, a local move, a story status saved to the profile.
     [Fact]
     public void DesignerActionsSpawnMoveAndSetStoryStatus()
     {

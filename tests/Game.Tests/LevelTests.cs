@@ -7,7 +7,7 @@ using MCStorage;
 using Spine.Unity;
 using UnityEngine.Audio;
 
-// J3 level bootstrap and module chain, J4 scene presentation, J20 encounters, J21 waves and spawners, J22 module conditions, J27 balancing data.
+// Level bootstrap and module chain, scene presentation, encounters, waves and spawners, module conditions, balancing data.
 [Collection("Host")]
 public class LevelTests : System.IDisposable
 {
@@ -48,7 +48,7 @@ public class LevelTests : System.IDisposable
         return go.AddComponent<T>();
     }
 
-    // J4: in a level the screen fades out and in, darkness deepens the vignette and lifts, rain darkens the screen and stops;
+    // In a level the screen fades out and in, darkness deepens the vignette and lifts, rain darkens the screen and stops;
     // the music fades its track in and crossfades to the fight track while enemies are on screen; the world jump swaps
     // backgrounds, foreground and ground; a garden prop turns to the region; a shadow shrinks as its actor's hitbox rises.
     [Fact]
@@ -165,7 +165,7 @@ public class LevelTests : System.IDisposable
         Assert.False(env.RainManager.DarkScreen.gameObject.activeSelf);
     }
 
-    // J21 rule: a caller waits its delay, then calls its waves one interval apart (Duration spread over the waves).
+    // Rule: a caller waits its delay, then calls its waves one interval apart (Duration spread over the waves).
     [Fact]
     public void ReinforcementsCallerBlackBoxCallsWavesOnTheirTimers()
     {
@@ -185,7 +185,7 @@ public class LevelTests : System.IDisposable
         Assert.Equal(3f, calls[2], 1);
     }
 
-    // J22 rules: a distance condition needs the camera past it for more than 3 frames; an OR finishes on its first child
+    // Rules: a distance condition needs the camera past it for more than 3 frames; an OR finishes on its first child
     // and turns the others off; a finish delay holds the Finished event back.
     [Fact]
     public void DistanceOrAndDelayedConditionsFinishOnTheirRules()
@@ -416,7 +416,7 @@ public class LevelTests : System.IDisposable
         UnityEngine.SceneManagement.SceneManager.RegisterScene(name, () => MakeModule(name, length, exitX, unloadPreviousX));
     }
 
-    // J3: the level comes up with its services, the stages resolve a specific and a random module after the starting one,
+    // The level comes up with its services, the stages resolve a specific and a random module after the starting one,
     // modules are preloaded one after another; the camera script answers closest and on-screen enemy queries; the camera
     // passing a module's exit switches to the next module, passing its unload mark unloads the one before.
     [Fact]
@@ -491,7 +491,7 @@ public class LevelTests : System.IDisposable
         Assert.Equal(new[] { "ModA", last.name }, changes.ToArray());
     }
 
-    // J20: a kill encounter starts when the camera reaches it: walls go up at its boundaries, its wave spawns off screen;
+    // A kill encounter starts when the camera reaches it: walls go up at its boundaries, its wave spawns off screen;
     // when its target and the wave are dead it succeeds, fires Started/Success/Finished, finishes the module's condition
     // and lifts the camera boundaries.
     [Fact]
@@ -555,7 +555,7 @@ public class LevelTests : System.IDisposable
         Assert.False(god.EncounterWallsManager.LeftWall.activeSelf || god.EncounterWallsManager.RightWall.activeSelf);
     }
 
-    // J20 rules: a defended actor's death reports OptionalFailed and the encounter then finishes without a Success;
+    // Rules: a defended actor's death reports OptionalFailed and the encounter then finishes without a Success;
     // an encounter whose failure conditions finish fails: Failure fires, the game is over, nothing reports it finished.
     [Fact]
     public void EncounterFailureRules()
@@ -650,7 +650,7 @@ public class LevelTests : System.IDisposable
         return n;
     }
 
-    // J21: the director picks the region's generator, the encounter's waves are generated from it and counted for the pool;
+    // The director picks the region's generator, the encounter's waves are generated from it and counted for the pool;
     // the first wave's enemies spawn off screen, no more at once than the throttle allows, the next comes as one dies;
     // a reinforcements caller calls its enemies when its delay is over; spawn points are switched on one a frame.
     [Fact]
@@ -722,7 +722,7 @@ public class LevelTests : System.IDisposable
         Assert.NotSame(first, encounter.CurrentWave.Actors[0]);
     }
 
-    // J21 rule: the generator spends the encounter's budget (half its points) on enemies and no more; a wave that can't
+    // Rule: the generator spends the encounter's budget (half its points) on enemies and no more; a wave that can't
     // afford one enemy borrows from the waves after it.
     [Fact]
     public void WaveGeneratorSpendsItsBudget()
@@ -747,7 +747,7 @@ public class LevelTests : System.IDisposable
         Assert.Single(poor);
     }
 
-    // J22: a module's exit needs every condition on it: two actors killed, an enemy killed, two static waves beaten, an
+    // A module's exit needs every condition on it: two actors killed, an enemy killed, two static waves beaten, an
     // actor's hub event, a viking walking into a trigger. Each finishes on its own rule; the module switches after the last.
     [Fact]
     public void ModuleConditionsFinishOnTheirRulesAndSwitchTheModule()
@@ -842,7 +842,7 @@ public class LevelTests : System.IDisposable
         Assert.Equal("After", level.CurrentModule.name);
     }
 
-    // J22 rules: all-enemies-killed waits its checking delay; a deathmatch ends when one player reaches the kill count;
+    // Rules: all-enemies-killed waits its checking delay; a deathmatch ends when one player reaches the kill count;
     // the last valkyrie standing ends the match once and gets the bonus once.
     [Fact]
     public void DeathmatchAndLastManStandingConditions()
@@ -902,7 +902,7 @@ public class LevelTests : System.IDisposable
         return data;
     }
 
-    // J27: GameGod takes the balancing of the slot's difficulty and scales an actor's stats with it; the region scales
+    // GameGod takes the balancing of the slot's difficulty and scales an actor's stats with it; the region scales
     // levelling; the horde table names a master's summons per region; the XP prediction draws the levels played at
     // random and writes the region's average level XP; the damage chart plots damage falling with defence.
     [Fact]

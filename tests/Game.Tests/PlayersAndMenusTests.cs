@@ -118,7 +118,7 @@ public class PlayersAndMenusTests
         Assert.True(queue.IsFinished);
     }
 
-    // J26 (poll part): the chat's "2" / "!vote 2" lines vote through the poll manager until the poll is decided.
+    // The chat's "2" / "!vote 2" lines vote through the poll manager until the poll is decided.
     [Fact]
     public void ChatVotesDecideTheRunningPoll()
     {
@@ -146,7 +146,7 @@ public class PlayersAndMenusTests
         Assert.Null(manager.Current);
     }
 
-    // J1: the loading screen shows a localized hint, loads the level additively, activates it, and the event object's
+    // The loading screen shows a localized hint, loads the level additively, activates it, and the event object's
     // LoadingEventForce fires LevelLoaded after its timeout.
     [Fact]
     public void LoadingScreenLoadsLevelAndFiresLevelLoaded()
@@ -196,7 +196,7 @@ public class PlayersAndMenusTests
         return go;
     }
 
-    // J2: new game makes and saves a profile in the empty slot, continue reads it back the same, delete empties the slot.
+    // New game makes and saves a profile in the empty slot, continue reads it back the same, delete empties the slot.
     [Fact]
     public void MainMenuCreatesContinuesAndDeletesASlot()
     {
@@ -378,9 +378,9 @@ public class PlayersAndMenusTests
         return GameplayPlayersManager.Instance.VikingPlayers[0];
     }
 
-    // J6: a player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
+    // A player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
     // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win;
-    // the level made as a valkyrie unlocks its achievement on Steam (J26 platform part); Continue grants one upgrade, however
+    // the level made as a valkyrie unlocks its achievement on Steam; Continue grants one upgrade, however
     // often a failed save is retried.
     [Fact]
     public void PauseResumesAndFinishedLevelIsWon()
@@ -452,7 +452,7 @@ public class PlayersAndMenusTests
         Assert.False(watchman.IsGameWon);
     }
 
-    // J25: a level action plays an introduction: its title shows localized while the game is halted and input blocked;
+    // A level action plays an introduction: its title shows localized while the game is halted and input blocked;
     // after the skip delay the player's Interact skips it, the hide animation runs, and on Finished the designer's
     // story-status action marks it seen in the game profile, which the save keeps.
     [Fact]
@@ -504,7 +504,7 @@ public class PlayersAndMenusTests
         Assert.Equal(profile.storyStatuses, ProfileBase.TryLoad<GameProfile>(profile.slotName).storyStatuses);
     }
 
-    // J5: in a level, Start opens the join panel; the player moves to the second valkyrie, who stays selected when another
+    // In a level, Start opens the join panel; the player moves to the second valkyrie, who stays selected when another
     // player takes the first one, and joins with her profile,
     // her valkyrie spawns and the panel shows her glory; an enemy's HP bar shows up and follows the damage it takes and a level-up.
     [Fact]

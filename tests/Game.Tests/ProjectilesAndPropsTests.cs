@@ -4,7 +4,7 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-// J15 projectiles, J11 environment actors, J28 misc helpers.
+// Projectiles, environment actors, misc helpers.
 [Collection("Host")]
 public class ProjectilesAndPropsTests
 {
@@ -128,7 +128,7 @@ public class ProjectilesAndPropsTests
         return archer;
     }
 
-    // J15: the archer's shot animation fires a pooled arrow that flies to the viking, hurts it, reports its events and goes back to the pool.
+    // The archer's shot animation fires a pooled arrow that flies to the viking, hurts it, reports its events and goes back to the pool.
     [Fact]
     public void ArrowFliesHitsAndReturnsToPool()
     {
@@ -288,7 +288,7 @@ public class ProjectilesAndPropsTests
         Assert.Equal(1, GameObjectPool.I.Count("Sparks"));
     }
 
-    // J11: the turret shoots once its cooldown is over (one arrow however often told), the arrow breaks the barrel, and the broken barrel drops its glory as orbs.
+    // The turret shoots once its cooldown is over (one arrow however often told), the arrow breaks the barrel, and the broken barrel drops its glory as orbs.
     [Fact]
     public void TurretArrowBreaksBarrelIntoGlory()
     {
@@ -322,7 +322,7 @@ public class ProjectilesAndPropsTests
         Assert.Equal(4f, orbs.Sum(o => o.experience));
     }
 
-    // J11: a patrolling trap snaps when a viking's hitbox touches it: its attack's spine event bites everything hostile in reach.
+    // A patrolling trap snaps when a viking's hitbox touches it: its attack's spine event bites everything hostile in reach.
     [Fact]
     public void TrapSnapsOnContact()
     {
@@ -370,7 +370,7 @@ public class ProjectilesAndPropsTests
         Assert.True(viking.LifeBrain.hp < hp);
     }
 
-    // J28: the small helpers - a nested prefab expands under itself, a text takes the language's font and follows a button's
+    // The small helpers - a nested prefab expands under itself, a text takes the language's font and follows a button's
     // interactable with its colour, a viking's hair is recoloured, the best score shows, a projector scales, forces push.
     [Fact]
     public void SmallHelpersDoWhatTheirNamesSay()

@@ -6,7 +6,7 @@ using Rewired.Integration.BehaviorDesigner;
 using UnityEngine;
 using Xunit;
 
-// J14: the game's Rewired tasks in a Behavior Designer tree read buttons, axes, players, controllers and element maps from ReInput.
+// The game's Rewired tasks in a Behavior Designer tree read buttons, axes, players, controllers and element maps from ReInput.
 [Collection("Host")]
 public class RewiredTasksTests
 {

@@ -41,7 +41,7 @@ public class StartScenesTests
 
     static VikingPlayer Player(int i) { return GameplayPlayersManager.Instance.VikingPlayers[i]; }
 
-    // J26: possessing, Defend starts the viking poll; ten clicks on a choice bring that kind of viking into the level.
+    // Possessing, Defend starts the viking poll; ten clicks on a choice bring that kind of viking into the level.
     [Fact]
     public void ViewerPollBringsEachVikingKindIntoTheLevel()
     {
@@ -62,7 +62,7 @@ public class StartScenesTests
         Assert.DoesNotContain("Exception", _log.ToString());
     }
 
-    // J7: a second person joins; their valkyries show no resurrection hint while they live. One falls: beside her the
+    // A second person joins; their valkyries show no resurrection hint while they live. One falls: beside her the
     // other sees the hint, and Interact ten times a second raises her within a few seconds.
     [Fact]
     public void FallenValkyrieIsRaisedByTenInteractsASecond()
@@ -93,7 +93,7 @@ public class StartScenesTests
         Assert.False(hint(fallen));
     }
 
-    // J2: slot 2 holds a game. Selected, MainMenuDelete asks; No (selected, then pressed) closes the question and selects
+    // Slot 2 holds a game. Selected, MainMenuDelete asks; No (selected, then pressed) closes the question and selects
     // slot 2 again; Yes deletes it and it shows empty. Moving to Back clears the slot labels.
     [Fact]
     public void DeleteQuestionAnswersForTheSelectedSlot()
