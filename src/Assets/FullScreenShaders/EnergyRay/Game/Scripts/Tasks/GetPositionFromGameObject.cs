@@ -13,8 +13,7 @@ namespace BehaviorDesigner.Runtime.Tasks.DieForValhalla
 		{
 			if (Target == null || Target.Value == null)
 				return TaskStatus.Failure;
-			var vec3 = (Vector3)Target.Value.transform.position;
-			Position.Value = vec3;
+			Position.Value = Target.Value.transform.position;
 			return TaskStatus.Success;
 		}
 	}
