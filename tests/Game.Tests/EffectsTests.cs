@@ -169,16 +169,23 @@ public class EffectsTests : System.IDisposable
         Assert.Equal(new[] { 0f, 0f, 0f, 0f }, attack());
     }
 
+    // A poison lasting 2.5 s, pooled as "Poison".
+    static GameObject PoisonPrefab()
+    {
+        var poison = Host.Prefab("Poison", typeof(DamageOverTimeEffect));
+        var dot = poison.GetComponent<DamageOverTimeEffect>();
+        dot.Duration = 2.5f;
+        dot.EffectType = EffectType.Poison;
+        return poison;
+    }
+
     // Rules: poison ticks its damage each second until it ends; an actor immune to poison, or to its damage type, takes none.
     [Fact]
     public void DamageOverTimeTicksUnlessImmune()
     {
         Host.Reset();
-        var poison = Host.Prefab("Poison", typeof(DamageOverTimeEffect));
-        var dot = poison.GetComponent<DamageOverTimeEffect>();
-        dot.Duration = 2.5f;
-        dot.EffectType = EffectType.Poison;
-        dot.DamageType = DamageType.Slash;
+        var poison = PoisonPrefab();
+        poison.GetComponent<DamageOverTimeEffect>().DamageType = DamageType.Slash;
         var immunity = Host.Prefab("PoisonImmunity", typeof(EffectTypeImmunityEffect));
         immunity.GetComponent<EffectTypeImmunityEffect>().Immunities = new System.Collections.Generic.List<EffectType> { EffectType.Poison };
         var resist = Host.Prefab("PoisonResist", typeof(DamageTypeImmunityEffect));
@@ -211,11 +218,8 @@ public class EffectsTests : System.IDisposable
     public void AddedTimeKeepsPoisonAndIconEffectsRunning()
     {
         Host.Reset();
-        var poison = Host.Prefab("Poison", typeof(DamageOverTimeEffect));
-        var dot = poison.GetComponent<DamageOverTimeEffect>();
-        dot.Duration = 2.5f;
-        dot.EffectType = EffectType.Poison;
-        dot.MergeSameSource = EffectMergeStrategies.AddTime;
+        var poison = PoisonPrefab();
+        poison.GetComponent<DamageOverTimeEffect>().MergeSameSource = EffectMergeStrategies.AddTime;
         var mark = Host.Prefab("Mark", typeof(EffectBehaviourWithIcon));
         var icon = mark.GetComponent<EffectBehaviourWithIcon>();
         icon.Duration = 2f;
