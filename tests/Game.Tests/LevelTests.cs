@@ -493,7 +493,7 @@ public class LevelTests : System.IDisposable
 
     // A kill encounter starts when the camera reaches it: walls go up at its boundaries, its wave spawns off screen;
     // when its target and the wave are dead it succeeds, fires Started/Success/Finished, finishes the module's condition
-    // and lifts the camera boundaries.
+    // and lifts the camera boundaries. A time encounter's finished wave is reported in the title, then its own title comes back.
     [Fact]
     public void KillEncounterRunsItsWaveAndSucceeds()
     {
@@ -553,6 +553,27 @@ public class LevelTests : System.IDisposable
         Assert.Empty(level.CurrentModule.SwitchToNextConditions.FindAll(c => c is EncounterFinishedCondition && !c.IsFinished));
         Assert.False(ProCamera2D.Instance.GetComponent<ProCamera2DNumericBoundaries>().UseLeftBoundary);
         Assert.False(god.EncounterWallsManager.LeftWall.activeSelf || god.EncounterWallsManager.RightWall.activeSelf);
+
+        TimeEncounter timed = null;
+        Host.Build(() =>
+        {
+            timed = Make<TimeEncounter>("Timed", level.Stages[0].Module.transform);
+            timed.GenerateEncounter = false;
+            timed.ActivateOnTriggerEnter = false;
+            timed.Title = "encounter.time";
+            timed.Duration = 60;
+            timed.WavesDatas = new System.Collections.Generic.List<EncounterWavesData> { Waves(1, 1) };
+        });
+        Host.Step();
+        timed.ActivateEncounter();
+        Host.Run(1f);
+        foreach (var spawned in timed.CurrentWave.Actors.ToArray()) spawned.LifeBrain.KillMe();
+        Host.Run(0.5f);
+        var title = Object.FindObjectOfType<EncounterUI>().Title;
+        Assert.Equal(timed.GetWaveFinishedText(), title.text);
+        Host.Run(2f);
+        Assert.False(timed.IsFinished);
+        Assert.Equal("encounter.time", title.text);
     }
 
     // Rules: a defended actor's death reports OptionalFailed and the encounter then finishes without a Success;

@@ -63,6 +63,7 @@ public class EncounterUI : MonoBehaviour, IHaveEventHub<EncounterUI, IEventHubAr
                 StopCoroutine(_waveReportCoroutine);
                 _waveReportCoroutine = null;
             }
+            _waveReportCoroutine = StartCoroutine(_waveReportCounter(e, 2));
         }
     }
 
