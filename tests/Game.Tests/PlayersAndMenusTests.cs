@@ -381,7 +381,7 @@ public class PlayersAndMenusTests
     // A player's Pause button freezes the game and opens the pause panel, pressing it again resumes; passing the
     // last module's exit finishes the level: its map point unlocks and, after the timer, the watchman shows the win;
     // the level made as a valkyrie unlocks its achievement on Steam; Continue grants one upgrade, however
-    // often a failed save is retried.
+    // often a failed save is retried; once the pause menu is destroyed, an unplugged controller no longer freezes the game.
     [Fact]
     public void PauseResumesAndFinishedLevelIsWon()
     {
@@ -417,6 +417,16 @@ public class PlayersAndMenusTests
         watchman.summaryScreen.Continue();
         SaveFailedIndicator.I.Confirm();
         Assert.Equal(1, GameProfileManager.Instance.gameProfile.levelsToUpgrade);
+
+        var pad = ReInput.controllers.AddJoystick("Pad");
+        input.controllers.AddController(pad, true);
+        var timeScale = Time.timeScale;
+        UnityEngine.Object.Destroy(pause.gameObject);
+        Host.Step();
+        ReInput.controllers.RemoveJoystick(pad);
+        Host.Step();
+        Assert.Equal(timeScale, Time.timeScale);
+        Assert.False(GameGlobals.Global.blockUserInputPause);
     }
 
     // Rule: an achievement earned while Steam is not running is not kept as unlocked; it reaches Steam once Steam runs.

@@ -83,6 +83,11 @@ public class PauseMenuScript : MonoBehaviour
 			m_GameOverlayActivated.Dispose();
 			m_GameOverlayActivated = null;
 		}
+
+		if (LobbyPlayersManager.Instance != null) {
+			LobbyPlayersManager.Instance.ControllerPreDisconnected.Remove(ControllerDisconnectedWarning);
+			LobbyPlayersManager.Instance.ControllerConnected.Remove(ControllerConnected);
+		}
 	}
 
 	private void OnGameOverlayActivated(GameOverlayActivated_t pCallback) {
