@@ -419,7 +419,6 @@ public class PlayersAndMenusTests
         Assert.Equal(1, GameProfileManager.Instance.gameProfile.levelsToUpgrade);
 
         var pad = ReInput.controllers.AddJoystick("Pad");
-        input.controllers.AddController(pad, true);
         var timeScale = Time.timeScale;
         UnityEngine.Object.Destroy(pause.gameObject);
         Host.Step();
